@@ -1,0 +1,34 @@
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+namespace NativeInterop
+{
+    /// <summary>
+    /// Fixed 8-byte layout holds one long, so native code sees the same size.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Size = 8)]
+    [NativeCppClass]
+    internal struct NativeHandle
+    {
+
+        private long handle;
+
+        [SpecialName]
+
+        public static unsafe void ReleaseNative(NativeHandle* A_0)
+        {
+            Module1.cqc((gb*)A_0);
+        }
+
+    }
+}
+
+[StructLayout(LayoutKind.Sequential, Size = 8)]
+[NativeCppClass]
+internal struct MCImport
+{
+
+    private long value;
+
+    
+}

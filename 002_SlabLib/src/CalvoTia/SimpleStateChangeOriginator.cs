@@ -1,0 +1,95 @@
+namespace CalvoTia
+{
+    using System.Runtime.CompilerServices;
+
+    /// <summary>
+    /// Wraps a single value so that assignments to it take part in the same undo and redo
+    /// transactions as a list.
+    /// </summary>
+    public class SimpleStateChangeOriginator<T> : IAbstractStateChangeOriginator
+    {
+        private T _value;
+        private CompositeStateChange _OpenTransaction;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public SimpleStateChangeOriginator()
+        {
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public SimpleStateChangeOriginator(T boxedValue)
+        {
+        }
+
+        /// <summary>
+        /// Explicit because it unwraps and loses the change tracking; it reads BoxedValue through
+        /// the property.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static explicit operator T(SimpleStateChangeOriginator<T> t)
+        {
+            return t.BoxedValue;
+        }
+
+        /// <summary>
+        /// Implicit because a plain T can always be wrapped. Each conversion builds a new
+        /// originator with no open transaction.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static implicit operator SimpleStateChangeOriginator<T>(T t)
+        {
+            return new SimpleStateChangeOriginator<T>(t);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void CancelNullTransactions()
+        {
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void EndTransaction()
+        {
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool InTransaction()
+        {
+            return true;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void StartTransaction(CompositeStateChange changeList)
+        {
+        }
+
+        public T BoxedValue
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return default(T);
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+            }
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool Update(AbstractStateChange change)
+        {
+            return true;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool Revert(AbstractStateChange change)
+        {
+            return true;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool Repeat(ref AbstractStateChange change)
+        {
+            return true;
+        }
+    }
+}

@@ -1,0 +1,137 @@
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.Drawing.Drawing2D;
+
+namespace Imaging
+{
+    /// <summary>
+    /// Binary view over an EditableBitmap: a pixel counts as "on" when its RGB part is zero,
+    /// whatever its alpha.
+    /// </summary>
+    public class EditableBinaryBitmap : EditableBitmap
+    {
+        private Color defaultBlendColor = Color.White;
+
+        #region Public methods
+
+        /// Sets the value of the given pixel.
+        public void SetBinaryPixel(int x, int y, bool on)
+        {
+            // On is written as 0 (transparent black) and off as -1, which is opaque white
+            // (0xFFFFFFFF).
+            SetPixel(x, y, on ? 0x00000000 : -1);
+        }
+
+        /// Returns true if the given pixel is on, and false if the given pixel is off.
+        public bool GetBinaryPixel(int x, int y)
+        {
+            // Only the low 24 bits are tested, so black at any alpha reads as on.
+            return (GetPixel(x, y) & 0x00FFFFFF) == 0;
+        }
+
+        /// <summary>
+        /// Combines two bitmaps into one using the given areas and blend mode.
+        /// </summary>
+        /// <param name="source">The source bitmap</param>
+        /// <param name="area">The area of the target bitmap the source is drawn to</param>
+        public void BlendFrom(EditableBitmap source)
+        {
+            BlendFrom(source, new Rectangle(0, 0, source.Width, source.Height));
+        }
+        /// <summary>
+        /// Copies the black pixels of the source into this bitmap. The target is indexed at four
+        /// times the source coordinates, so this bitmap is expected to be four times the source
+        /// size in each axis.
+        /// </summary>
+        public void BlendFrom(EditableBitmap source, Rectangle area)
+        {
+            // With a non-negative area origin the loop starts at zero; otherwise it starts at the
+            // negative origin itself.
+            var start = area.Left >= 0 && area.Top >= 0 ? new Point(0, 0) : new Point(area.Left, area.Top);
+            // When the area overruns this bitmap, the end becomes the overrun amount rather than a
+            // clipped size.
+            var end = area.Right <= width && area.Bottom <= height ? new Point(area.Width, area.Height) : new Point(area.Right - width, area.Bottom - height);
+
+            for (int y = start.Y; y < end.Y; y++)
+            {
+                // The target row is y * 4 + area.Y, four target rows per source row, with the
+                // area's Y offset added once.
+                var row1 = rowOffsets[y * 4 + area.Y].Item1;
+                var row2 = source.rowOffsets[y].Item1;
+
+                // x steps by four and each hit writes four neighbouring target slots, so only
+                // every fourth source column is tested.
+                for (int x = start.X; x < end.X; x += 4)
+                {
+                    // A source pixel is treated as set when its RGB is zero, the same rule
+                    // GetBinaryPixel uses.
+                    if ((source.argb[row2 + x] & 0x00FFFFFF) == 0)
+                        argb[row1 + x * 4 + area.X] = argb[row1 + x * 4 + area.X + 1] = argb[row1 + x * 4 + area.X + 2] = argb[row1 + x * 4 + area.X + 3] = 0x00000000;
+                }
+            }
+        }
+        /// <summary>
+        /// Blends two bitmaps together using the given areas and blend mode.
+        /// </summary>
+        /// <param name="blendTarget">The bitmap to apply the blending mode with</param>
+        public override void BlendWith(EditableBitmap blendTarget)
+        {
+            BlendWith(blendTarget, new Rectangle(0, 0, width, height));
+        }
+        /// <summary>
+        /// Blends two bitmaps together using the given areas and blend mode.
+        /// </summary>
+        /// <param name="blendTarget">The bitmap to apply the blending mode with</param>
+        public override void BlendWith(EditableBitmap blendTarget, Rectangle area)
+        {
+            var start = area.Left >= 0 && area.Top >= 0 ? new Point(0, 0) : new Point(area.Left, area.Top);
+            var end = area.Right <= width && area.Bottom <= height ? new Point(area.Width, area.Height) : new Point(area.Right - width, area.Bottom - height);
+
+            for (int y = start.Y; y < end.Y; y++)
+            {
+                var row1 = rowOffsets[y * 4 + area.Y].Item1;
+                var row2 = blendTarget.rowOffsets[y].Item1;
+
+                for (int x = start.X; x < end.X; x += 4)
+                {
+                    if ((blendTarget.argb[row2 + x] & 0x00FFFFFF) == 0)
+                        argb[row1 + x * 4 + area.X] = argb[row1 + x * 4 + area.X + 1] = argb[row1 + x * 4 + area.X + 2] = argb[row1 + x * 4 + area.X + 3] = 0x00000000;
+                }
+            }
+        }
+
+        public Color DefaultBlendColor
+        {
+            get { return defaultBlendColor; }
+            set { defaultBlendColor = value; }
+        }
+
+        public void BlendWith(EditableBitmap blendTarget, Color blendColor)
+        {
+            BlendWith(blendTarget, blendColor, new Rectangle(0, 0, width, height));
+        }
+
+        /// <summary>
+        /// Like BlendWith, except the marked slots get blendColor's ARGB value instead of zero.
+        /// </summary>
+        public void BlendWith(EditableBitmap blendTarget, Color blendColor, Rectangle area)
+        {
+            var start = area.Left >= 0 && area.Top >= 0 ? new Point(0, 0) : new Point(area.Left, area.Top);
+            var end = area.Right <= width && area.Bottom <= height ? new Point(area.Width, area.Height) : new Point(area.Right - width, area.Bottom - height);
+
+            for (int y = start.Y; y < end.Y; y++)
+            {
+                var row1 = rowOffsets[y * 4 + area.Y].Item1;
+                var row2 = blendTarget.rowOffsets[y].Item1;
+
+                for (int x = start.X; x < end.X; x += 4)
+                {
+                    if ((blendTarget.argb[row2 + x] & 0x00FFFFFF) == 0)
+                        argb[row1 + x * 4 + area.X] = argb[row1 + x * 4 + area.X + 1] = argb[row1 + x * 4 + area.X + 2] = argb[row1 + x * 4 + area.X + 3] = blendColor.ToArgb();
+                }
+            }
+        }
+
+        #endregion
+    }
+}

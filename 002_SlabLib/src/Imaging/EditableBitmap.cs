@@ -1,0 +1,1959 @@
+using System;
+using System.Collections;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Threading.Tasks;
+using PelleVio;
+namespace Imaging;
+
+[DebuggerDisplay("{width}x{height}x{pixelFormatSize} owner:{owner}")]
+public partial class EditableBitmap : IDisposable, IComparable
+{
+	public class ConvMatrix
+	{
+		public int TopLeft = 0;
+
+		public int MidTop = 0;
+
+		public int TopRight = 0;
+
+		public int MidLeft = 0;
+
+		public int Pixel = 1;
+
+		public int MidRight = 0;
+
+		public int BottomLeft = 0;
+
+		public int MidBottom = 0;
+
+		public int BottomRight = 0;
+
+		public int Factor = 1;
+
+		public int Offset = 0;
+
+		/// <summary>
+		/// With sigma at or below zero, the caller's default comes back instead of a Gaussian
+		/// weight. This avoids dividing by zero.
+		/// </summary>
+		private float gaussian(float x, float sigma, float def)
+		{
+			if (sigma <= 0f)
+			{
+				return def;
+			}
+			return (float)Math.Exp((0.0 - (double)x * (double)x) / (2.0 * (double)sigma * (double)sigma));
+		}
+
+		/// <summary>
+		/// The kernel radius grows from 1 up to 99. It stops at the first radius where every
+		/// normalised weight is still positive and sigma/radius is at least 0.01. If no radius
+		/// meets both tests, the radius-99 kernel is returned.
+		/// </summary>
+		private float[,] makeFilterMatrix(float sigma)
+		{
+			float[,] array = null;
+			for (int i = 1; i < 100; i++)
+			{
+				array = new float[2 * i + 1, 2 * i + 1];
+				float num = 0f;
+				for (int j = -i; j <= i; j++)
+				{
+					for (int k = -i; k <= i; k++)
+					{
+						float num2 = gaussian(j, sigma, -1f);
+						float num3 = gaussian(k, sigma, -1f);
+						// The kernel is separable: each weight is the product of the row weight
+						// and the column weight.
+						array[j + i, k + i] = num2 * num3;
+						num += array[j + i, k + i];
+					}
+				}
+				bool flag = false;
+				for (int j = -i; j <= i; j++)
+				{
+					for (int k = -i; k <= i; k++)
+					{
+						// After this division the weights sum to 1. A weight that underflows to 0
+						// here makes the radius grow again.
+						array[j + i, k + i] /= num;
+						if (array[j + i, k + i] <= 0f)
+						{
+							flag = true;
+						}
+					}
+				}
+				if (!(flag | (sigma / (float)i < 0.01f)))
+				{
+					break;
+				}
+			}
+			return array;
+		}
+
+		/// <summary>
+		/// Only the centre 3x3 of the Gaussian kernel is kept, in 16.16 fixed point with Factor
+		/// 65536. For kernels wider than 3x3, the nine weights sum to less than Factor.
+		/// </summary>
+		public void MakeBlur(float sigma)
+		{
+			// A sigma of zero or less builds the identity kernel: Pixel equals Factor, so the
+			// centre is passed through unchanged.
+			if (sigma <= 0f)
+			{
+				SetAll(0);
+				Pixel = 100;
+				Factor = 100;
+				return;
+			}
+			float[,] array = makeFilterMatrix(sigma);
+			int num = array.GetLength(0) / 2;
+			SetAll(0);
+			for (int i = -num; i <= num; i++)
+			{
+				for (int j = -num; j <= num; j++)
+				{
+					if (i == 0 && j == 0)
+					{
+						// The weight is scaled by 65536 and truncated, so a weight of 0.25 becomes
+						// 16384.
+						Pixel = (int)(array[num, num] * 65536f);
+					}
+					else if (i == -1 && j == -1)
+					{
+						TopLeft = (int)(array[num - 1, num - 1] * 65536f);
+					}
+					else if (i == -1 && j == 0)
+					{
+						MidTop = (int)(array[num - 1, num] * 65536f);
+					}
+					else if (i == -1 && j == 1)
+					{
+						TopRight = (int)(array[num - 1, num + 1] * 65536f);
+					}
+					else if (i == 0 && j == -1)
+					{
+						MidLeft = (int)(array[num, num - 1] * 65536f);
+					}
+					else if (i == 0 && j == 1)
+					{
+						MidRight = (int)(array[num, num + 1] * 65536f);
+					}
+					else if (i == 1 && j == -1)
+					{
+						BottomLeft = (int)(array[num + 1, num - 1] * 65536f);
+					}
+					else if (i == 1 && j == 0)
+					{
+						MidBottom = (int)(array[num + 1, num] * 65536f);
+					}
+					else if (i == 1 && j == 1)
+					{
+						BottomRight = (int)(array[num + 1, num + 1] * 65536f);
+					}
+				}
+			}
+			Factor = 65536;
+		}
+
+		/// <summary>
+		/// Factor and Offset are left as they are; callers set them separately.
+		/// </summary>
+		public void SetAll(int nVal)
+		{
+			TopLeft = nVal;
+			TopRight = nVal;
+			TopLeft = nVal;
+			MidTop = nVal;
+			MidLeft = nVal;
+			Pixel = nVal;
+			MidRight = nVal;
+			BottomLeft = nVal;
+			MidBottom = nVal;
+			BottomRight = nVal;
+		}
+	}
+
+	protected Bitmap bitmap;
+
+	protected int stride;
+
+	protected int pixelFormatSize;
+
+	protected int width;
+
+	protected int height;
+
+	protected SharedPinnedByteArray byteArray;
+
+	protected EditableBitmap owner;
+
+	protected int startOffset;
+
+	private bool InsertLargeScanline;
+
+	private PixelFormat _PixelFormat;
+
+	private Rectangle _OwnerTrim;
+
+	/// <summary>
+	/// Rows are grouped into blocks of `slice` rows, and each block runs on one task. For example,
+	/// top 0, bottom 99 and slice 32 give block indices 0..3, and the rows are then clipped back to
+	/// 0..99. When top and bottom fall in the same block, every row is scheduled on its own
+	/// instead.
+	/// </summary>
+	public void ParallelProcessScanlines(int top, int bottom, Action<int> func, int slice = 32, Action blockFunc = null)
+	{
+		// Integer division puts rows 0..slice-1 in block 0, so the last block index comes from
+		// bottom, which is inclusive.
+		int num = top / slice;
+		int num2 = bottom / slice;
+		if (num < num2)
+		{
+			// The Partitioner range upper bound is exclusive, so num2 + 1 makes sure the block
+			// holding `bottom` is included.
+			Parallel.ForEach(Partitioner.Create(num, num2 + 1), delegate(Tuple<int, int> range)
+			{
+				// blockFunc runs once for each partition range, before any of its rows, and not
+				// once per row.
+				if (blockFunc != null)
+				{
+					blockFunc();
+				}
+				// The clip keeps the first and last blocks from running rows outside top..bottom,
+				// since whole blocks stretch past them.
+				for (int i = Math.Max(top, range.Item1 * slice); i < Math.Min(bottom + 1, range.Item2 * slice); i++)
+				{
+					func(i);
+				}
+			});
+		}
+		else
+		{
+			// The upper bound is bottom + 1 because bottom is inclusive. If bottom is less than
+			// top, no rows run.
+			Parallel.For(top, bottom + 1, func);
+		}
+	}
+
+	public int Width => width;
+
+	public int Height => height;
+
+	public SharedPinnedByteArray ByteArray => byteArray;
+
+	public int PixelFormatSize => pixelFormatSize;
+
+	public int Stride => stride;
+
+	public PixelFormat PixelFormat
+	{
+		get
+		{
+			return _PixelFormat;
+		}
+		private set
+		{
+			_PixelFormat = value;
+		}
+	}
+
+	public Rectangle OwnerTrim
+	{
+		get
+		{
+			return _OwnerTrim;
+		}
+		set
+		{
+			_OwnerTrim = value;
+		}
+	}
+
+	private bool IsUnbacked()
+	{
+		return false;
+	}
+
+	/// <summary>
+	/// The aspect ratio is kept and the longer side equals thumbnailSize. For example, 800x600 with
+	/// size 200 gives 200x150. A portrait 600x800 gives 150x200.
+	/// </summary>
+	public Bitmap CreateThumbnailBitmap(int thumbnailSize)
+	{
+		double num;
+		double num2;
+		if ((double)width >= (double)height)
+		{
+			num = thumbnailSize;
+			num2 = Math.Floor((double)thumbnailSize * ((double)height / (double)width));
+		}
+		else
+		{
+			num = Math.Floor((double)thumbnailSize * ((double)width / (double)height));
+			num2 = thumbnailSize;
+		}
+		MemoryStream memoryStream = new MemoryStream();
+		// The pixels are round-tripped through a JPEG at quality 90, and the scaling reads from
+		// that decoded copy.
+		SaveJPG(memoryStream, 90);
+		memoryStream.Seek(0L, SeekOrigin.Begin);
+		Bitmap bitmap = (Bitmap)Image.FromStream(memoryStream);
+		InterpolationMode interpolationMode = InterpolationMode.Bicubic;
+		PixelOffsetMode pixelOffsetMode = PixelOffsetMode.HighQuality;
+		// When shrinking by more than half on either axis, HighQualityBicubic with the default
+		// pixel offset is used.
+		if (num * 2.0 < (double)width || num2 * 2.0 < (double)height)
+		{
+			interpolationMode = InterpolationMode.HighQualityBicubic;
+			pixelOffsetMode = PixelOffsetMode.Default;
+		}
+		Bitmap bitmap2 = new Bitmap((int)num, (int)num2);
+		Graphics graphics = Graphics.FromImage(bitmap2);
+		graphics.CompositingQuality = CompositingQuality.HighQuality;
+		graphics.InterpolationMode = interpolationMode;
+		graphics.PixelOffsetMode = pixelOffsetMode;
+		graphics.DrawImage(bitmap, new Rectangle(0, 0, (int)num, (int)num2), new Rectangle(0, 0, width, height), GraphicsUnit.Pixel);
+		graphics.Dispose();
+		bitmap.Dispose();
+		return bitmap2;
+	}
+
+	/// <summary>
+	/// Shrinking by a factor of 3 or more takes two passes: a crop around the centre, then a scale
+	/// to the target. For example, width 3000 and target 1000 give a factor capped at 2, so 2000
+	/// columns, a crop x of 500 and a crop width of (2000+3000)/2 = 2500. Smaller reductions are
+	/// drawn in a single pass.
+	/// </summary>
+	public EditableBitmap CreateReducedResolutionBitmap(int targetWidth, int targetHeight)
+	{
+		if ((float)targetWidth * 3f <= (float)width || (float)targetHeight * 3f <= (float)height)
+		{
+			// The factor is capped at 2, so the intermediate image is at most twice the target on
+			// each axis.
+			float num = Math.Min(2f, (float)width / (float)targetWidth);
+			float num2 = Math.Min(2f, (float)height / (float)targetHeight);
+			int num3 = (int)((float)targetWidth * num);
+			int num4 = (int)((float)targetHeight * num2);
+			Rectangle rectangle = default(Rectangle);
+			rectangle = new Rectangle((width - num3) / 2, (height - num4) / 2, (num3 + width) / 2, (num4 + height) / 2);
+			Bitmap bitmap = CreateBitmapClone();
+			Bitmap bitmap2;
+			using (Graphics graphics = Graphics.FromImage(bitmap))
+			{
+				graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
+				graphics.CompositingQuality = CompositingQuality.Default;
+				graphics.PixelOffsetMode = PixelOffsetMode.Default;
+				bitmap2 = new Bitmap(rectangle.Width, rectangle.Height);
+				using Graphics graphics2 = Graphics.FromImage(bitmap2);
+				graphics2.InterpolationMode = InterpolationMode.HighQualityBicubic;
+				graphics2.CompositingQuality = CompositingQuality.Default;
+				graphics2.PixelOffsetMode = PixelOffsetMode.Default;
+				graphics2.DrawImage(bitmap, new Rectangle(0, 0, rectangle.Width, rectangle.Height), rectangle, GraphicsUnit.Pixel);
+				bitmap.Dispose();
+				bitmap = bitmap2;
+				bitmap2 = new Bitmap(targetWidth, targetHeight);
+				using Graphics graphics4 = Graphics.FromImage(bitmap2);
+				graphics4.InterpolationMode = InterpolationMode.HighQualityBicubic;
+				graphics4.CompositingQuality = CompositingQuality.Default;
+				graphics4.PixelOffsetMode = PixelOffsetMode.Default;
+				graphics4.DrawImage(bitmap, new Rectangle(0, 0, targetWidth, targetHeight), new Rectangle(0, 0, bitmap.Width, bitmap.Height), GraphicsUnit.Pixel);
+			}
+			EditableBitmap editableBitmap = new EditableBitmap(bitmap2);
+			bitmap2.Dispose();
+			bitmap.Dispose();
+			return editableBitmap;
+		}
+		Bitmap bitmap3 = new Bitmap(targetWidth, targetHeight);
+		using Graphics graphics3 = Graphics.FromImage(bitmap3);
+		graphics3.InterpolationMode = InterpolationMode.HighQualityBicubic;
+		graphics3.CompositingQuality = CompositingQuality.Default;
+		graphics3.PixelOffsetMode = PixelOffsetMode.Default;
+		graphics3.DrawImage(bitmap, new Rectangle(0, 0, targetWidth, targetHeight), new Rectangle(0, 0, width, height), GraphicsUnit.Pixel);
+		EditableBitmap editableBitmap2 = new EditableBitmap(bitmap3);
+		bitmap3.Dispose();
+		return editableBitmap2;
+	}
+
+	public void RenderTo(Graphics g, Point location)
+	{
+		RenderTo(g, location, new Size(width, height));
+	}
+
+	public void RenderTo(Graphics g)
+	{
+		RenderTo(g, new Rectangle(0, 0, width, height), new Rectangle(0, 0, width, height));
+	}
+
+	public void RenderTo(Graphics g, Rectangle destRect, Rectangle srcRect)
+	{
+		g.DrawImage(bitmap, destRect, srcRect.X, srcRect.Y, srcRect.Width, srcRect.Height, GraphicsUnit.Pixel);
+	}
+
+	public void RenderToScaled(Graphics g, RectangleF target)
+	{
+		g.DrawImage(bitmap, (int)target.X, (int)target.Y, (int)((float)bitmap.Width * target.Width), (int)((float)bitmap.Height * target.Height));
+	}
+
+	public void RenderTo(Graphics g, Rectangle clipRectangle)
+	{
+		RenderTo(g, clipRectangle, clipRectangle);
+	}
+
+	public void RenderTo(Graphics g, Point imageLocation, Size imageSize)
+	{
+		RenderTo(g, new Rectangle(imageLocation, imageSize), new Rectangle(new Point(0, 0), imageSize));
+	}
+
+	public Graphics CreateGraphics()
+	{
+		Graphics obj = Graphics.FromImage(bitmap);
+		obj.PixelOffsetMode = PixelOffsetMode.Half;
+		return obj;
+	}
+
+	/// <summary>
+	/// When the pixel formats match, rows are copied raw, up to the shorter of the two strides.
+	/// Otherwise GDI+ converts the pixels by drawing the source at 0,0.
+	/// </summary>
+	public void CopyFrom(Bitmap source)
+	{
+		if (source.PixelFormat == bitmap.PixelFormat)
+		{
+			BitmapData bitmapData = source.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, source.PixelFormat);
+			byte[] row = new byte[Math.Min(stride, bitmapData.Stride)];
+			for (int y = 0; y < height; y++)
+			{
+				Marshal.Copy(bitmapData.Scan0 + y * bitmapData.Stride, row, 0, row.Length);
+				Marshal.Copy(row, 0, Bits + startOffset + y * stride, row.Length);
+			}
+			source.UnlockBits(bitmapData);
+			return;
+		}
+		Graphics graphics = CreateGraphics();
+		graphics.DrawImageUnscaled(source, 0, 0);
+		graphics.Dispose();
+	}
+
+	/// <summary>
+	/// The raw encoder is used only when both dimensions are multiples of 16 and standard encoding
+	/// is not forced. All other sizes go through the GDI+ JPEG codec with the given quality.
+	/// </summary>
+	public void SaveJPG(MemoryStream jpgMem, int quality)
+	{
+		if (!FxSettings.Settings.Imaging.ForceStandardEncoding && width % 16 == 0 && height % 16 == 0)
+		{
+			byte[] jpegBytes = RawPixelJpeg.BufferToJpeg(byteArray.Bits, width, height, bitmap.Palette, quality);
+			jpgMem.Write(jpegBytes, 0, jpegBytes.Length);
+			return;
+		}
+		using EncoderParameters encoderParams = new EncoderParameters(1)
+		{
+			Param = { [0] = new EncoderParameter(Encoder.Quality, quality) }
+		};
+		bitmap.Save(jpgMem, GetEncoderInfo("image/jpeg"), encoderParams);
+	}
+
+	public void Save(string target, ImageFormat format)
+	{
+		// Encoding goes to memory first, so the file is created only after the encode succeeds.
+		using (MemoryStream memoryStream = new MemoryStream())
+		{
+			bitmap.Save(memoryStream, format);
+			FileStream fileStream = new FileStream(target, FileMode.Create);
+			fileStream.Write(memoryStream.ToArray(), 0, (int)memoryStream.Length);
+			fileStream.Close();
+		}
+	}
+
+	public void Save(Stream target, ImageFormat format)
+	{
+		using MemoryStream memoryStream = new MemoryStream();
+		bitmap.Save(memoryStream, format);
+		target.Write(memoryStream.ToArray(), 0, (int)memoryStream.Length);
+	}
+
+	public EditableBitmap Clone()
+	{
+		return new EditableBitmap(bitmap, bitmap.PixelFormat);
+	}
+
+	public void FillPolygon(Point[] pixelPoly, Color fillColor)
+	{
+		using Graphics graphics = Graphics.FromImage(bitmap);
+		graphics.SmoothingMode = SmoothingMode.None;
+		graphics.FillPolygon(new SolidBrush(fillColor), pixelPoly);
+	}
+
+	public void FillOutsideCrop(Point leftTop, Point rightTop, Point leftBottom, Point rightBottom)
+	{
+		int num = width;
+		int num2 = 0;
+		int num3 = height;
+		int num4 = 0;
+		if (leftTop != Point.Empty)
+		{
+			num = Math.Min(Math.Min(leftTop.X, leftBottom.X), num);
+			num2 = Math.Max(Math.Max(rightTop.X, rightBottom.X), num2);
+			num3 = Math.Min(Math.Min(leftTop.Y, rightTop.Y), num3);
+			num4 = Math.Max(Math.Max(leftBottom.Y, rightBottom.Y), num4);
+			FillEllipse(Color.White, CompositingMode.SourceCopy, new RectangleF(new PointF((float)num - 12f, (float)num3 - 12f), new SizeF(24f, 24f)));
+			FillEllipse(Color.White, CompositingMode.SourceCopy, new RectangleF(new PointF((float)num2 - 12f, (float)num3 - 12f), new SizeF(24f, 24f)));
+			FillEllipse(Color.White, CompositingMode.SourceCopy, new RectangleF(new PointF((float)num - 12f, (float)num4 - 12f), new SizeF(24f, 24f)));
+			FillEllipse(Color.White, CompositingMode.SourceCopy, new RectangleF(new PointF((float)num2 - 12f, (float)num4 - 12f), new SizeF(24f, 24f)));
+		}
+	}
+
+	public void FillEllipse(Color fill, CompositingMode mode, RectangleF rect)
+	{
+		Graphics graphics = CreateGraphics();
+		graphics.CompositingMode = mode;
+		graphics.FillEllipse(new SolidBrush(fill), rect);
+	}
+
+	public Bitmap CreateBitmapClone()
+	{
+		return new Bitmap(bitmap);
+	}
+
+	/// <summary>
+	/// Bits is the start of the shared buffer. Pixel (0,0) of this bitmap is at BitPtr, which is
+	/// Bits plus startOffset.
+	/// </summary>
+	public IntPtr Bits => byteArray.Bits;
+
+	public int BitsLength => height * stride;
+
+	public EditableBitmap Owner => owner;
+
+	public IntPtr BitPtr => Bits + startOffset;
+
+	public EditableBitmap(Stream imageStream)
+	{
+		Construct(new Bitmap(imageStream));
+	}
+
+	public EditableBitmap(Stream imageStream, PixelFormat format)
+	{
+		Bitmap bitmap = new Bitmap(imageStream);
+		Construct(bitmap, format);
+		bitmap.Dispose();
+	}
+
+	public EditableBitmap(Bitmap source, PixelFormat format)
+	{
+		Construct(source, format);
+	}
+
+	public EditableBitmap(Bitmap source, PixelFormat format, int newWidth, int newHeight)
+	{
+		Construct(source, format, newWidth, newHeight);
+	}
+
+	public EditableBitmap(Bitmap source)
+	{
+		Construct(source);
+	}
+
+	public EditableBitmap(int width, int height)
+	{
+		Construct(width, height, PixelFormat.Format32bppArgb);
+	}
+
+	public EditableBitmap(int width, int height, PixelFormat format)
+	{
+		Construct(width, height, format);
+	}
+
+	/// <summary>
+	/// The freshly allocated pixels are copied into a pinned, pooled buffer, and the Bitmap is then
+	/// re-created over that buffer. This lets GDI+ drawing and direct memory writes see the same
+	/// pixels. The buffer must outlive the Bitmap.
+	/// </summary>
+	private void Construct(int newWidth, int newHeight, PixelFormat format)
+	{
+		PixelFormat pixelFormat = format;
+		width = newWidth;
+		height = newHeight;
+		PixelFormat = pixelFormat;
+		// The size is in bytes per pixel: 4 for 32bpp ARGB and 3 for 24bpp.
+		pixelFormatSize = Image.GetPixelFormatSize(pixelFormat) / 8;
+		bitmap = new Bitmap(width, height, pixelFormat);
+		Rectangle rect = new Rectangle(0, 0, width, height);
+		BitmapData bitmapData = bitmap.LockBits(rect, ImageLockMode.ReadWrite, pixelFormat);
+		stride = bitmapData.Stride;
+		byteArray = FENDETOMemoryPool.Instance.GetPinnedByteArray(bitmap.Height * stride, owner: true, 0);
+		startOffset = 0;
+		IntPtr scan = bitmapData.Scan0;
+		byte[] data = new byte[byteArray.ByteLength];
+		Marshal.Copy(scan, data, 0, data.Length);
+		Marshal.Copy(data, 0, byteArray.Bits, data.Length);
+		bitmap.UnlockBits(bitmapData);
+		bitmap = new Bitmap(width, height, stride, pixelFormat, byteArray.Bits);
+		// The resolution is fixed at 96 DPI, so GDI+ drawing maps one pixel to one unit.
+		bitmap.SetResolution(96f, 96f);
+	}
+
+	public EditableBitmap(EditableBitmap source, PixelFormat format)
+	{
+		Construct(source.bitmap, format);
+	}
+
+	public EditableBitmap(EditableBitmap source, Rectangle viewArea)
+	{
+		Construct(source, viewArea);
+	}
+
+	public EditableBitmap CreateView(Rectangle viewArea)
+	{
+		return new EditableBitmap(this, viewArea);
+	}
+
+	public int StartOffset => startOffset;
+
+	/// <summary>
+	/// The finaliser is suppressed even when already disposed, so calling Dispose twice does
+	/// nothing more.
+	/// </summary>
+	public void Dispose()
+	{
+		if (!Disposed)
+		{
+			Dispose(disposing: true);
+		}
+		GC.SuppressFinalize(this);
+	}
+
+	/// <summary>
+	/// Dispose sets pixelFormatSize to 0, and this marker is what Disposed reads.
+	/// </summary>
+	public bool Disposed => pixelFormatSize == 0;
+
+	/// <summary>
+	/// Only a bitmap with no owner releases its GDI+ Bitmap; views share their owner's Bitmap. All
+	/// sizes are zeroed, so any later pixel access addresses from nothing.
+	/// </summary>
+	protected void Dispose(bool disposing)
+	{
+		if (disposing && owner == null)
+		{
+			bitmap.Dispose();
+		}
+		width = 0;
+		height = 0;
+		stride = 0;
+		pixelFormatSize = 0;
+		owner = null;
+		byteArray = null;
+	}
+
+	/// <summary>
+	/// Alpha is taken from the centre pixel only. The window is clipped to the image, so the count
+	/// is at least 1 whenever (x,y) is inside it.
+	/// </summary>
+	public Color GetPixelAverageAsColor(int x, int y, int diameter)
+	{
+		int num = 0;
+		int pixel = GetPixel(x, y);
+		int a = (pixel >> 24) & 0xFF;
+		int num2 = Math.Max(0, x - diameter / 2);
+		int num3 = Math.Min(width - 1, x + diameter / 2);
+		int num4 = Math.Max(0, y - diameter / 2);
+		int num5 = Math.Min(height - 1, y + diameter / 2);
+		int r = 0;
+		int g = 0;
+		int b = 0;
+		for (int i = num2; i <= num3; i++)
+		{
+			for (int j = num4; j <= num5; j++)
+			{
+				num++;
+				pixel = GetPixel(i, j);
+				Color color = Color.FromArgb(pixel);
+				r += color.R;
+				g += color.G;
+				b += color.B;
+			}
+		}
+		return Color.FromArgb(a, r / num, g / num, b / num);
+	}
+
+	public void SplitImage(out MemoryStream jpgMem, out MemoryStream pngMem)
+	{
+		Rectangle viewArea = new Rectangle(0, 0, width, height);
+		EditableBitmap editableBitmap = new EditableBitmap(this, viewArea);
+		jpgMem = new MemoryStream();
+		editableBitmap.SaveJPG(jpgMem, 50);
+		jpgMem.Seek(0L, SeekOrigin.Begin);
+		editableBitmap.Dispose();
+		Bitmap bitmap = new Bitmap(this.bitmap.Width, this.bitmap.Height, PixelFormat.Format32bppArgb);
+		Graphics graphics = Graphics.FromImage(bitmap);
+		graphics.CompositingMode = CompositingMode.SourceCopy;
+		Rectangle destRect = new Rectangle(0, 0, this.bitmap.Width, this.bitmap.Height);
+		graphics.DrawImage(this.bitmap, destRect, 0, 0, this.bitmap.Width, this.bitmap.Height, GraphicsUnit.Pixel);
+		graphics.Dispose();
+		pngMem = new MemoryStream();
+		bitmap.Save(pngMem, ImageFormat.Png);
+		pngMem.Seek(0L, SeekOrigin.Begin);
+		bitmap.Dispose();
+	}
+
+	/// <summary>
+	/// Grey below the histogram median becomes transparent. Grey from the median up to the maximum
+	/// is stretched: with median 100, max 200 and grey 150, 150*155/200 + 27.5 + 6 = 149. The top
+	/// byte of each written pixel is 0x44.
+	/// </summary>
+	public Bitmap BuildMask()
+	{
+		Histogram grayHistogram = GetHistogram();
+		Bitmap bitmap = new Bitmap(this.bitmap.Width, this.bitmap.Height, PixelFormat.Format32bppArgb);
+		using EditableBitmap editableBitmap = new EditableBitmap(bitmap);
+		CopyTo(GetFullRectangle(), editableBitmap);
+		editableBitmap.SetOpacity(255, forceOpacity: true);
+		editableBitmap.ParallelProcessScanlines(0, bitmap.Height - 1, delegate(int y)
+		{
+			bool flag = InsertLargeScanline;
+			for (int i = 0; i < bitmap.Width; i++)
+			{
+				uint num = (uint)Marshal.ReadInt32(editableBitmap.Bits + y * editableBitmap.Stride + i * 4);
+				int num2 = (int)((4278190080u & num) >> 24);
+				// The weights 28, 151 and 77 sum to 256, so the result after >> 8 stays within
+				// 0..255.
+				int num3 = (int)((uint)((int)(16711680 & num) >> 16) * 28 + (65280 & num) / 256 * 151 + (255 & num) * 77) >> 8;
+				if (num3 < grayHistogram.Median)
+				{
+					num3 = 0;
+					num2 = 0;
+				}
+				else if (num3 >= grayHistogram.Median && num3 <= grayHistogram.Maximum)
+				{
+					num3 = (int)((float)num3 * (float)(255 - grayHistogram.Median) / (float)grayHistogram.Maximum + (255f - (float)grayHistogram.Maximum) / 2f + 6f);
+				}
+				// Pixels made transparent above get white colour channels.
+				if (num2 == 0)
+				{
+					num3 = 255;
+				}
+				Marshal.WriteInt32(editableBitmap.Bits + y * editableBitmap.Stride + i * 4, (((flag & flag) | flag) ? num3 : 0) * 65536 + num3 * 256 + num3 + 1140850688);
+				flag = (((num3 <= 128) | (!flag)) ? true : flag);
+			}
+		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 64 : 32));
+		return bitmap;
+	}
+
+	public int BuildThresholdFromEdges(Point leftTop, Point rightTop, Point leftBottom, Point rightBottom)
+	{
+		int num = width;
+		int num2 = 0;
+		int num3 = height;
+		int num4 = 0;
+		if (leftTop != Point.Empty)
+		{
+			num = Math.Min(Math.Min(leftTop.X, leftBottom.X), num);
+			num2 = Math.Max(Math.Max(rightTop.X, rightBottom.X), num2);
+			num3 = Math.Min(Math.Min(leftTop.Y, rightTop.Y), num3);
+			num4 = Math.Max(Math.Max(leftBottom.Y, rightBottom.Y), num4);
+		}
+		return new EditableBitmap(this, new Rectangle(num, num3, Math.Abs(num2 - num), Math.Abs(num4 - num3))).GetHistogram().HighestCount;
+	}
+
+	public Histogram BuildHistogramFromEdges(Point leftTop, Point rightTop, Point leftBottom, Point rightBottom)
+	{
+		int num = width;
+		int num2 = 0;
+		int num3 = height;
+		int num4 = 0;
+		if (leftTop != Point.Empty)
+		{
+			num = Math.Min(Math.Min(leftTop.X, leftBottom.X), num);
+			num2 = Math.Max(Math.Max(rightTop.X, rightBottom.X), num2);
+			num3 = Math.Min(Math.Min(leftTop.Y, rightTop.Y), num3);
+			num4 = Math.Max(Math.Max(leftBottom.Y, rightBottom.Y), num4);
+		}
+		return new EditableBitmap(this, new Rectangle(num, num3, Math.Abs(num2 - num), Math.Abs(num4 - num3))).GetHistogram();
+	}
+
+	/// <summary>
+	/// The address assumes x is within the row and y within the height; nothing is range-checked
+	/// here.
+	/// </summary>
+	public unsafe uint* GetPixelAddress(int x, int y)
+	{
+		return (uint*)(void*)(Bits + (IsUnbacked() ? 0 : startOffset) + x * pixelFormatSize + y * stride);
+	}
+
+	/// <summary>
+	/// Coordinates outside the image return black instead of reading memory.
+	/// </summary>
+	public Color GetPixelAsColor(int x, int y)
+	{
+		if (x < 0 || x >= width || y < 0 || y >= height)
+		{
+			return Color.Black;
+		}
+		return Color.FromArgb(GetPixel(x, y));
+	}
+
+	public int GetPixel(int x, int y)
+	{
+		if (IsUnbacked())
+		{
+			return 0;
+		}
+		// Reads four bytes even for 3-byte formats, so the top byte then belongs to the next
+		// pixel.
+		return Marshal.ReadInt32(Bits + (0 + startOffset) + x * pixelFormatSize + y * stride);
+	}
+
+	public Color GetPixelAsColor(float x, float y)
+	{
+		if (x < 0f || x >= (float)width || y < 0f || y >= (float)height)
+		{
+			return Color.Black;
+		}
+		return Color.FromArgb(GetPixel((int)x, (int)y));
+	}
+
+	public void SetPixel(int x, int y, Color c)
+	{
+		SetPixel(x, y, c.ToArgb());
+	}
+
+	public int GetPixelOffset(int x, int y)
+	{
+		if (IsUnbacked())
+		{
+			return 0;
+		}
+		return startOffset + x * pixelFormatSize + y * stride;
+	}
+
+	public unsafe byte* GetPixelMemory(int x, int y)
+	{
+		if (IsUnbacked())
+		{
+			return null;
+		}
+		return (byte*)(void*)(Bits + startOffset + x * pixelFormatSize + y * stride);
+	}
+
+	/// <summary>
+	/// Bits are laid out row-major: the index for (x,y) is y*width + x.
+	/// </summary>
+	public BitArray BuildBitArray()
+	{
+		BitArray locations = new BitArray(width * height);
+		SetColor(locations);
+		return locations;
+	}
+
+	public void SetColor(BitArray locations)
+	{
+		SetColor(locations, Color.Black);
+	}
+
+	/// <summary>
+	/// A colour with a non-zero red channel is written through Win32Stuff as three bytes. Each byte
+	/// is 0 when the colour has any bit set in the matching mask, and 255 otherwise. Every other
+	/// colour is written directly as ARGB.
+	/// </summary>
+	public void SetColor(BitArray locations, Color color)
+	{
+		uint icolor = (uint)color.ToArgb();
+		bool setBW = color.R != 0;
+		ParallelProcessScanlines(0, height - 1, delegate(int y)
+		{
+			for (int i = 0; i < width; i++)
+			{
+				if (locations[y * width + i])
+				{
+					if (setBW)
+					{
+						byte[] bits = new byte[3]
+						{
+							byte.MaxValue,
+							byte.MaxValue,
+							byte.MaxValue
+						};
+						if ((icolor & 0xF800) != 0)
+						{
+							bits[0] = 0;
+						}
+						if ((icolor & 0x7E0) != 0)
+						{
+							bits[1] = 0;
+						}
+						if ((icolor & 0x1F) != 0)
+						{
+							bits[2] = 0;
+						}
+						Win32Stuff.SetPixels(this, bits, i, y);
+					}
+					else
+					{
+						SetPixel(i, y, (int)icolor);
+					}
+				}
+			}
+		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 64 : 32));
+	}
+
+	public void ReplaceColor(Color search, Color replace, int channelTolerance = 0, bool toleranceIsHueSaturation = false)
+	{
+		ReplaceColor(new Rectangle(0, 0, width, height), search, replace, channelTolerance, toleranceIsHueSaturation);
+	}
+
+	/// <summary>
+	/// With a fully transparent search colour, every pixel with alpha 0 is replaced by the whole
+	/// replace colour, including its alpha. Otherwise matching pixels keep their alpha and take
+	/// only the replace colour's RGB.
+	/// </summary>
+	public void ReplaceColor(Rectangle area, Color search, Color replace, int channelTolerance = 0, bool toleranceIsHueSaturation = false)
+	{
+		int left = area.Left;
+		int right = area.Right - 1;
+		int searchColor = search.ToArgb();
+		int replaceColor = replace.ToArgb();
+		bool flag = search.A == 0;
+		int searchB = search.B;
+		int searchG = search.G;
+		int searchR = search.R;
+		float searchH = search.GetHue();
+		float searchS = search.GetSaturation();
+		float searchL = search.GetBrightness();
+		float num = 255f;
+		float num2 = 255f;
+		float num3 = 255f;
+		// In hue/saturation mode, squared differences are compared. Tolerance 36 allows a hue
+		// difference up to 0.01 degrees, and saturation and brightness differences up to 0.1.
+		if (toleranceIsHueSaturation)
+		{
+			num = (float)channelTolerance / 360000f;
+			num2 = (float)channelTolerance / 3600f;
+			num3 = (float)channelTolerance / 3600f;
+		}
+		float tol = (float)channelTolerance / 360000f;
+		ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
+		{
+			int num4 = y * stride;
+			for (int i = left; i <= right; i++)
+			{
+				if (flag)
+				{
+					try
+					{
+						if (Color.FromArgb(GetPixel(i, y)).A == 0)
+						{
+							SetPixel(i, y, replaceColor);
+						}
+						continue;
+					}
+					catch
+					{
+						continue;
+					}
+				}
+				int pixel = GetPixel(i, y);
+				if (!toleranceIsHueSaturation)
+				{
+					int num5 = (pixel >> 16) & 0xFF;
+					int num6 = (pixel >> 8) & 0xFF;
+					int num7 = pixel & 0xFF;
+					// In channel mode, a pixel matches only when all three channels are within the
+					// tolerance; 0 means an exact match.
+					if ((Math.Abs(searchR - num5) <= channelTolerance) & (Math.Abs(searchG - num6) <= channelTolerance) & (Math.Abs(searchB - num7) <= channelTolerance))
+					{
+						int num8 = (pixel & -16777216) + (replaceColor & 0xFFFFFF);
+						if (InsertLargeScanline)
+						{
+							Marshal.WriteInt32(Bits + num4 + i * 4, num8);
+						}
+						else
+						{
+							SetPixel(i, y, num8);
+						}
+					}
+				}
+				else
+				{
+					float num9 = Color.FromArgb(pixel).GetHue() - searchH;
+					float num10 = Color.FromArgb(pixel).GetSaturation() - searchS;
+					float num11 = Color.FromArgb(pixel).GetBrightness() - searchL;
+					num9 *= num9;
+					num10 *= num10;
+					num11 *= num11;
+					if ((num9 <= num) & (num10 <= num2) & (num11 <= num3))
+					{
+						int num5 = (pixel & -16777216) + (replaceColor & 0xFFFFFF);
+						if (InsertLargeScanline)
+						{
+							Marshal.WriteInt32(Bits + num4 + i * 4, num5);
+						}
+						else
+						{
+							SetPixel(i, y, num5);
+						}
+					}
+				}
+			}
+		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 32 : 16));
+	}
+
+	/// <summary>
+	/// In forced mode, alpha is set to value everywhere.
+	/// </summary>
+	public void SetOpacity(int value, bool forceOpacity)
+	{
+		SetOpacity(new Rectangle(0, 0, width, height), value, forceOpacity);
+	}
+
+	/// <summary>
+	/// In forced mode every alpha becomes value. Otherwise fully transparent black pixels get alpha
+	/// value, and other pixels only have their alpha lowered to value, never raised.
+	/// </summary>
+	public void SetOpacity(Rectangle area, int value, bool forceOpacity)
+	{
+		int left = area.Left;
+		int right = area.Right;
+		try
+		{
+			if (forceOpacity)
+			{
+				ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
+				{
+					int num = y * stride;
+					for (int i = left; i < right; i++)
+					{
+						int num2 = Marshal.ReadInt32(Bits + num + i * 4) & 0xFFFFFF;
+						// Value is shifted into the top byte, so it must be 0..255 or it corrupts
+						// the colour bits.
+						Marshal.WriteInt32(Bits + num + i * 4, num2 + (value << 24));
+					}
+				}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 64 : 32));
+				return;
+			}
+			ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
+			{
+				int num2 = y * stride;
+				for (int i = left; i < right; i++)
+				{
+					int num3 = Marshal.ReadInt32(Bits + num2 + i * 4) & 0xFFFFFF;
+					int num4 = (int)((uint)Marshal.ReadInt32(Bits + num2 + i * 4) >> 24);
+					if (num4 == 0 && num3 == 0)
+					{
+						Marshal.WriteInt32(Bits + num2 + i * 4, value << 24);
+					}
+					else if (num4 > value)
+					{
+						Marshal.WriteInt32(Bits + num2 + i * 4, num3 + (value << 24));
+					}
+				}
+			}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 64 : 32));
+		}
+		catch (Exception ex)
+		{
+			throw ex;
+		}
+	}
+
+	public void Shift(int a, int r, int g, int b)
+	{
+		Shift(new Rectangle(0, 0, width, height), a, r, g, b);
+	}
+
+	/// <summary>
+	/// A channel pushed below 0 is clamped to 0. A channel pushed above 255 keeps its old value
+	/// rather than saturating: red 250 with +10 stays 250.
+	/// </summary>
+	public void Shift(Rectangle area, int a, int r, int g, int b)
+	{
+		int left = area.Left;
+		int right = area.Right;
+		ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
+		{
+			int num = y * stride;
+			for (int i = left; i < right; i++)
+			{
+				int num2 = Marshal.ReadInt32(Bits + num + i * 4);
+				int alpha = ((num2 >> 24) & 0xFF) + a;
+				int red = ((num2 >> 16) & 0xFF) + r;
+				int green = ((num2 >> 8) & 0xFF) + g;
+				int blue = (num2 & 0xFF) + b;
+				alpha = (alpha < 0) ? 0 : ((alpha > 255) ? ((num2 >> 24) & 0xFF) : alpha);
+				red = (red < 0) ? 0 : ((red > 255) ? ((num2 >> 16) & 0xFF) : red);
+				green = (green < 0) ? 0 : ((green > 255) ? ((num2 >> 8) & 0xFF) : green);
+				blue = (blue < 0) ? 0 : ((blue > 255) ? (num2 & 0xFF) : blue);
+				Marshal.WriteInt32(Bits + num + i * 4, (alpha << 24) | (red << 16) | (green << 8) | blue);
+			}
+		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 64 : 32));
+	}
+
+	/// <summary>
+	/// An int wrapper for the uint blend, which reinterprets the same 32 bits.
+	/// </summary>
+	public static void PixelBlend(ref int d, int s)
+	{
+		uint blended = (uint)d;
+		PixelBlend(ref blended, (uint)s);
+		d = (int)blended;
+	}
+
+	/// <summary>
+	/// Source-over blend with straight alpha. With source alpha 128 and destination alpha 255, the
+	/// output alpha is 128 + 255*127/255 = 255. When both alphas are 0, the output alpha is 0 and
+	/// the pixel becomes transparent black instead of dividing by zero.
+	/// </summary>
+	public static void PixelBlend(ref uint d, uint s)
+	{
+		uint sourceAlpha = s >> 24;
+		uint destAlpha = d >> 24;
+		uint inverseAlpha = 255 - sourceAlpha;
+		uint outAlpha = sourceAlpha + destAlpha * inverseAlpha / 255;
+		if (outAlpha == 0)
+		{
+			d = 0u;
+			return;
+		}
+		uint red = (((s >> 16) & 0xFF) * sourceAlpha + ((d >> 16) & 0xFF) * destAlpha * inverseAlpha / 255) / outAlpha;
+		uint green = (((s >> 8) & 0xFF) * sourceAlpha + ((d >> 8) & 0xFF) * destAlpha * inverseAlpha / 255) / outAlpha;
+		uint blue = ((s & 0xFF) * sourceAlpha + (d & 0xFF) * destAlpha * inverseAlpha / 255) / outAlpha;
+		d = (outAlpha << 24) | (red << 16) | (green << 8) | blue;
+	}
+
+	/// <summary>
+	/// Addresses from Bits with 4 bytes per pixel and no startOffset.
+	/// </summary>
+	public unsafe void SetAlpha(int x, int y, byte c)
+	{
+		uint* ptr = (uint*)(void*)(Bits + x * 4 + y * stride);
+		*ptr = (*ptr & 0xFFFFFF) | ((uint)c << 24);
+	}
+
+	/// <summary>
+	/// Writes 4 bytes at Bits + x*4 + y*stride, without startOffset and whatever the pixel format.
+	/// </summary>
+	public void SetPixel(int x, int y, int c)
+	{
+		Marshal.WriteInt32(Bits + x * 4 + y * stride, c);
+	}
+
+	public unsafe void SetPixel(int x, int y, ref EditableBitmap from, int fromX, int fromY)
+	{
+		uint* ptr = (uint*)(void*)(Bits + x * 4 + y * stride);
+		uint* ptr2 = (uint*)(void*)(from.Bits + fromX * 4 + fromY * from.Stride);
+		*ptr = *ptr2;
+	}
+
+	public void BinaryThreshold(int level)
+	{
+		BinaryThreshold(new Rectangle(0, 0, width, height), level);
+	}
+
+	/// <summary>
+	/// Luma uses weights 30, 59 and 11, which sum to 100, so it is compared against level*100.
+	/// Darker pixels become black and the rest white. Alpha is kept in both cases.
+	/// </summary>
+	public void BinaryThreshold(Rectangle area, int level)
+	{
+		int left = area.Left;
+		int right = area.Right;
+		ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
+		{
+			int num = y * stride;
+			for (int i = left; i < right; i++)
+			{
+				int num2 = Marshal.ReadInt32(Bits + num + i * 4);
+				if (((num2 & 0xFF0000) >> 16) * 30 + ((uint)((num2 & 0xFF00) >> 8) * 59u) + ((num2 & 0xFF) * 11) < level * 100)
+				{
+					Marshal.WriteInt32(Bits + num + i * 4, num2 & -16777216);
+				}
+				else
+				{
+					Marshal.WriteInt32(Bits + num + i * 4, num2 | 0xFFFFFF);
+				}
+			}
+		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 64 : 32));
+	}
+
+	public void OpacityThreshold()
+	{
+		OpacityThreshold(new Rectangle(0, 0, width, height));
+	}
+
+	/// <summary>
+	/// Alpha below 128 becomes 1, not 0, and everything else becomes 255.
+	/// </summary>
+	public void OpacityThreshold(Rectangle area)
+	{
+		int left = area.Left;
+		int right = area.Right;
+		ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
+		{
+			// Offset +3 is the alpha byte of a little-endian 32bpp ARGB pixel.
+			IntPtr intPtr3 = Bits + y * stride + left * 4 + 3;
+			for (int i = left; i < right; i++)
+			{
+				Marshal.WriteByte(intPtr3, (byte)((Marshal.ReadByte(intPtr3) < 128) ? 1 : 255));
+				intPtr3 += 4;
+			}
+		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 64 : 32));
+	}
+
+	/// <summary>
+	/// Each row takes ceil(width/8) bytes; width 10 gives 2. A bit is set, most significant bit
+	/// first, when the source pixel's alpha is non-zero.
+	/// </summary>
+	public Bitmap Build1BPPBitmap()
+	{
+		int num = (width % 8 == 0) ? (width / 8) : (width / 8 + 1);
+		Bitmap bitmap = new Bitmap(width, height, PixelFormat.Format1bppIndexed);
+		bitmap.SetResolution(96f, 96f);
+		BitmapData bitmapData = bitmap.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadWrite, bitmap.PixelFormat);
+		SharedPinnedByteArray pinnedByteArray = FENDETOMemoryPool.Instance.GetPinnedByteArray(height * num, owner: true, 0);
+		if (PixelFormat == PixelFormat.Format1bppIndexed)
+		{
+			for (int i = 0; i < height; i++)
+			{
+				for (int j = 0; j < num; j++)
+				{
+					// A 1bpp source is copied as packed bytes without conversion.
+					Marshal.WriteByte(pinnedByteArray.Bits + i * num + j, Marshal.ReadByte(Bits + startOffset + i * stride + j));
+				}
+			}
+		}
+		else
+		{
+			byte[] array = new byte[num];
+			for (int k = 0; k < height; k++)
+			{
+				Array.Clear(array, 0, num);
+				for (int l = 0; l < width; l++)
+				{
+					if ((uint)Marshal.ReadInt32(Bits + l * 4 + k * stride) > 16777215u)
+					{
+						array[l / 8] = (byte)(array[l / 8] | (128 >> (l % 8)));
+					}
+				}
+				Marshal.Copy(array, 0, pinnedByteArray.Bits + k * num, array.Length);
+			}
+		}
+		byte[] data = new byte[pinnedByteArray.ByteLength];
+		Marshal.Copy(pinnedByteArray.Bits, data, 0, data.Length);
+		for (int m = 0; m < height; m++)
+		{
+			// Rows are copied one at a time because the 1bpp bitmap's stride is padded, and may be
+			// wider than num.
+			Marshal.Copy(data, m * num, bitmapData.Scan0 + m * bitmapData.Stride, num);
+		}
+		bitmap.UnlockBits(bitmapData);
+		pinnedByteArray.Dispose();
+		return bitmap;
+	}
+
+	private void PromoteTo32bpp()
+	{
+		if (PixelFormat != PixelFormat.Format32bppArgb)
+		{
+			CopyTo(GetFullRectangle(), this);
+		}
+	}
+
+	/// <summary>
+	/// The mask is converted to 32bpp, and this image takes its alpha from it pixel by pixel. In
+	/// the temporary copy, fully opaque mask pixels are rewritten to 0x00FFFFFF, so they give alpha
+	/// 0. This image's RGB is kept.
+	/// </summary>
+	public void MakeOpacityFrom(EditableBitmap mask1BPP)
+	{
+		try
+		{
+			if (PixelFormat != PixelFormat.Format32bppArgb)
+			{
+				PromoteTo32bpp();
+			}
+			EditableBitmap editableBitmap = new EditableBitmap(mask1BPP.bitmap, PixelFormat.Format32bppArgb);
+			ParallelProcessScanlines(0, height - 1, delegate(int y)
+			{
+				int num = y * stride;
+				int num2 = y * editableBitmap.Stride;
+				for (int i = 0; i < width; i++)
+				{
+					IntPtr intPtr = editableBitmap.Bits + num2 + i * 4;
+					if ((Marshal.ReadInt32(intPtr) & 0xFF000000u) == 4278190080u)
+					{
+						Marshal.WriteInt32(intPtr, 16777215);
+					}
+					Marshal.WriteInt32(Bits + num + i * 4, (Marshal.ReadInt32(intPtr) & -16777216) | (Marshal.ReadInt32(Bits + num + i * 4) & 0xFFFFFF));
+				}
+			}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 64 : 32));
+			editableBitmap.Dispose();
+		}
+		catch (Exception ex)
+		{
+			throw ex;
+		}
+	}
+
+	/// <summary>
+	/// Nearest-neighbour scaling. Halving 100 to 50 reads source column 2i for destination column
+	/// i. A destination that is not 32bpp is filled through a 32bpp temporary, and pixels from a
+	/// source that is not 32bpp are made opaque.
+	/// </summary>
+	public void ScaleTo(EditableBitmap dest)
+	{
+		if (dest.PixelFormat != PixelFormat.Format32bppArgb)
+		{
+			EditableBitmap editableBitmap = new EditableBitmap(dest.width, dest.height, PixelFormat.Format32bppArgb);
+			ScaleTo(editableBitmap);
+			editableBitmap.CopyTo(dest);
+			editableBitmap.Dispose();
+			return;
+		}
+		bool flag = PixelFormat != PixelFormat.Format32bppArgb;
+		ParallelProcessScanlines(0, dest.Height - 1, delegate(int y)
+		{
+			// Both ratios are per-row constants, recomputed inside each row.
+			float num = (float)height / (float)dest.height;
+			float num2 = (float)width / (float)dest.width;
+			int num3 = (int)((float)y * num) * stride;
+			int num4 = y * dest.stride;
+			for (int i = 0; i < dest.width; i++)
+			{
+				int num5 = (int)((float)i * num2);
+				int num6 = Marshal.ReadInt32(Bits + num3 + num5 * pixelFormatSize);
+				if (flag)
+				{
+					num6 |= -16777216;
+				}
+				Marshal.WriteInt32(dest.Bits + num4 + i * 4, num6);
+			}
+		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 64 : 32));
+	}
+
+	public void CopyTo(EditableBitmap dest)
+	{
+		Rectangle area = new Rectangle(0, 0, width, height);
+		CopyTo(area, dest);
+	}
+
+	/// <summary>
+	/// A channel of -1 with both images 32bpp copies the source's first byte into the first three
+	/// bytes of the destination, giving grey, and leaves the destination's alpha alone. The channel
+	/// must be less than the source's bytes per pixel.
+	/// </summary>
+	public unsafe void CopyTo(Rectangle area, EditableBitmap dest, int channel = -1)
+	{
+		int left = area.Left;
+		int right = area.Right;
+		if (channel > pixelFormatSize - 1)
+		{
+			throw new Exception("Requested copy of invalid-sized pixel format: " + PixelFormat);
+		}
+		if (channel == -1 && PixelFormat == PixelFormat.Format32bppArgb && dest.PixelFormat == PixelFormat.Format32bppArgb)
+		{
+			ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
+			{
+				byte* dest2 = (byte*)(void*)(dest.Bits + y * dest.Stride + left * 4);
+				byte* source = (byte*)(void*)(Bits + y * stride + left * 4);
+				for (int i = left; i < right; i++)
+				{
+					// The pointer is advanced first, so the writes that follow use negative
+					// offsets back into the current pixel.
+					dest2 += 4;
+					int num = *source;
+					source += 4;
+					*(dest2 - 4) = (byte)num;
+					*(dest2 - 3) = (byte)num;
+					*(dest2 - 2) = (byte)num;
+				}
+			}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 32 : 16));
+			return;
+		}
+		bool formatSize3 = pixelFormatSize == 3;
+		bool formatSize34 = pixelFormatSize == 3 && dest.PixelFormatSize == 4;
+		bool formatSize4 = pixelFormatSize == 4;
+		ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
+		{
+			byte* dest2 = (byte*)(void*)(dest.Bits + y * dest.Stride + left * 4);
+			byte* source = (byte*)(void*)(Bits + y * stride + left * pixelFormatSize + channel);
+			for (int i = left; i < right; i++)
+			{
+				dest2 += 4;
+				int num = *source;
+				source += pixelFormatSize;
+				if (formatSize3 || formatSize34)
+				{
+					*dest2 = byte.MaxValue;
+				}
+				else if (formatSize4 && num > *dest2)
+				{
+					*dest2 = (byte)num;
+				}
+			}
+		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 32 : 16));
+	}
+
+	/// <summary>
+	/// blendTarget is disposed when this method returns, so callers must not use it afterwards.
+	/// Each row's exceptions are swallowed and that row is left partly blended.
+	/// </summary>
+	public virtual unsafe void BlendWith(EditableBitmap blendTarget)
+	{
+		if (PixelFormat != PixelFormat.Format32bppArgb)
+		{
+			CopyTo(GetFullRectangle(), this);
+		}
+		EditableBitmap blendSource = this;
+		int left = 0;
+		int right = width;
+		using (blendTarget)
+		{
+			ParallelProcessScanlines(0, height - 1, delegate(int y)
+			{
+				if (blendTarget.Bits == IntPtr.Zero && blendTarget.ByteArray.Bits.Equals(IntPtr.Zero))
+				{
+					return;
+				}
+				try
+				{
+					int num = y * stride;
+					int num2 = y * blendTarget.Stride;
+					for (int i = left; i < right; i++)
+					{
+						// Rows beyond either buffer's length are skipped. This guards a
+						// blendTarget shorter than this image.
+						if (num2 < blendTarget.BitsLength && num < blendSource.BitsLength)
+						{
+							PixelBlend(ref *(uint*)(void*)(blendSource.Bits + num + i * 4), (uint)Marshal.ReadInt32(blendTarget.Bits + num2 + i * 4));
+						}
+					}
+				}
+				catch
+				{
+				}
+			}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 32 : 16));
+		}
+	}
+
+	/// <summary>
+	/// blendTarget is disposed here as well. Only rows and columns inside the area are blended.
+	/// </summary>
+	public virtual unsafe void BlendWith(EditableBitmap blendTarget, Rectangle area)
+	{
+		if (PixelFormat != PixelFormat.Format32bppArgb)
+		{
+			CopyTo(GetFullRectangle(), this);
+		}
+		EditableBitmap blendSource = this;
+		int left = area.Left;
+		int right = area.Right;
+		using (blendTarget)
+		{
+			ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
+			{
+				if (!(blendTarget.Bits == IntPtr.Zero) || !blendTarget.ByteArray.Bits.Equals(IntPtr.Zero))
+				{
+					int num = y * stride;
+					int num2 = y * blendTarget.Stride;
+					for (int i = left; i < right; i++)
+					{
+						if (num2 < blendTarget.BitsLength && num < blendSource.BitsLength)
+						{
+							PixelBlend(ref *(uint*)(void*)(blendSource.Bits + num + i * 4), (uint)Marshal.ReadInt32(blendTarget.Bits + num2 + i * 4));
+						}
+					}
+				}
+			}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 32 : 16));
+		}
+	}
+
+	public void Diff(EditableBitmap target, ref EditableBitmap diffBitmap)
+	{
+		Diff(target, ref diffBitmap, 0);
+	}
+
+	/// <summary>
+	/// A diff bitmap is created when none is passed. Each pixel holds only the absolute difference
+	/// of bits 16..23, as a whole int, so its alpha and other channels are 0. The tolerance
+	/// argument does not change the output.
+	/// </summary>
+	public void Diff(EditableBitmap target, ref EditableBitmap diffBitmap, int channelTolerance)
+	{
+		if (diffBitmap == null)
+		{
+			diffBitmap = new EditableBitmap(width, height, PixelFormat.Format32bppArgb);
+		}
+		EditableBitmap derefDiff = diffBitmap;
+		int left = 0;
+		int right = width;
+		ParallelProcessScanlines(0, height - 1, delegate(int y)
+		{
+			int num = y * stride;
+			int num2 = y * derefDiff.Stride;
+			int num3 = y * target.Stride;
+			for (int i = left; i < right; i++)
+			{
+				int num4 = Marshal.ReadInt32(Bits + num + i * 4);
+				int num5 = Marshal.ReadInt32(target.Bits + num3 + i * 4);
+				Marshal.WriteInt32(derefDiff.Bits + num2 + i * 4, Math.Abs(((num4 >> 16) & 0xFF) - ((num5 >> 16) & 0xFF)));
+			}
+		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 32 : 16));
+	}
+
+	/// <summary>
+	/// target is disposed before this method returns.
+	/// </summary>
+	public EditableBitmap Diff(EditableBitmap target)
+	{
+		EditableBitmap derefDiff = new EditableBitmap(width, height, PixelFormat.Format32bppArgb);
+		int left = 0;
+		int right = width;
+		using (target)
+		{
+			ParallelProcessScanlines(0, height - 1, delegate(int y)
+			{
+				int num = y * stride;
+				int num2 = y * derefDiff.Stride;
+				int num3 = y * target.Stride;
+				for (int i = left; i < right; i++)
+				{
+					int num4 = Marshal.ReadInt32(Bits + num + i * 4);
+					int num5 = Marshal.ReadInt32(target.Bits + num3 + i * 4);
+					Marshal.WriteInt32(derefDiff.Bits + num2 + i * 4, Math.Abs(((num4 >> 16) & 0xFF) - ((num5 >> 16) & 0xFF)));
+				}
+			}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 32 : 16));
+		}
+		return derefDiff;
+	}
+
+	public Histogram GetHistogram()
+	{
+		return GetHistogram(new Rectangle(0, 0, width, height));
+	}
+
+	/// <summary>
+	/// Each worker adds into a histogram picked by thread id modulo the processor count, and the
+	/// partial histograms are summed afterwards.
+	/// </summary>
+	public Histogram GetHistogram(Rectangle area)
+	{
+		Histogram[] ret = new Histogram[Environment.ProcessorCount];
+		Histogram grayHistogram = new Histogram(promotedHistogram: false);
+		int left = area.Left;
+		int right = area.Right;
+		ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
+		{
+			int num = (int)GlobalState.ThreadId % ret.Length;
+			Histogram histogram = ret[num];
+			if (histogram == null)
+			{
+				histogram = (ret[num] = new Histogram(promotedHistogram: false));
+			}
+			int num2 = y * stride;
+			for (int i = left; i < right; i++)
+			{
+				uint num3 = (uint)Marshal.ReadInt32(Bits + num2 + i * 4);
+				// The weights 151, 28 and 77 sum to 256, so index num4 stays within 0..255.
+				int num4 = (int)((float)((int)((65280 & num3) >> 8) * 151 + ((int)((16711680 & num3) >> 16) * 28 + (255 & num3) * 77)) / 256f);
+				histogram.Values[num4]++;
+			}
+		});
+		for (int i = 0; i < ret.Length; i++)
+		{
+			if (ret[i] != null)
+			{
+				for (int j = 0; j < 256; j++)
+				{
+					grayHistogram.Values[j] += ret[i].Values[j];
+				}
+			}
+		}
+		// The pixel count is the area, not the number of pixels actually counted.
+		grayHistogram.SetPixelArea(area.Width * area.Height);
+		return grayHistogram;
+	}
+
+	public Rectangle GetFullRectangle()
+	{
+		return new Rectangle(0, 0, width, height);
+	}
+
+	public void Clear(Color color)
+	{
+		Fill(color);
+	}
+
+	/// <summary>
+	/// Only negative coordinates are clamped to 0; values past the image edge are left as they are.
+	/// </summary>
+	private void ClampArea(Rectangle area, out int left, out int right, out int top, out int bottom)
+	{
+		left = ((area.X >= 0) ? area.X : 0);
+		right = ((area.Right >= 0) ? area.Right : 0);
+		top = ((area.Top >= 0) ? area.Top : 0);
+		bottom = ((area.Bottom >= 0) ? area.Bottom : 0);
+	}
+
+	public void Fill(Color fill)
+	{
+		Rectangle area = new Rectangle(0, 0, width, height);
+		Fill(area, fill);
+	}
+
+	public void Fill(Rectangle area, Color fill)
+	{
+		int ifill = fill.ToArgb();
+		int left = area.Left;
+		int right = area.Right;
+		ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
+		{
+			if (Bits != IntPtr.Zero)
+			{
+				int num = y * stride;
+				for (int i = left; i < right; i++)
+				{
+					Marshal.WriteInt32(Bits + num + i * 4, ifill);
+				}
+			}
+		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 32 : 16));
+	}
+
+	private void ClearArea(int x, int y, int areaWidth, int areaHeight)
+	{
+		Rectangle area = new Rectangle(x, y, areaWidth, areaHeight);
+		ClampArea(area, out var left, out var right, out var top, out var bottom);
+		Rectangle area2 = new Rectangle(left, top, right - left, bottom - top);
+		Fill(area2, Color.Transparent);
+	}
+
+	/// <summary>
+	/// Clears the whole image to transparent.
+	/// </summary>
+	public void Rotate180()
+	{
+		ClearArea(0, 0, width, height);
+	}
+
+	public EditableBitmap CreateView(Color backgroundColor)
+	{
+		int minx;
+		int miny;
+		return CreateView(backgroundColor, out minx, out miny);
+	}
+
+	public EditableBitmap CreateView(Color backgroundColor, out int minx, out int miny)
+	{
+		return CreateView(backgroundColor, out minx, out miny, useTransparency: true);
+	}
+
+	/// <summary>
+	/// The interior inside a one-pixel inset is set to 0x44000000. Each inset edge line is replaced
+	/// by its own average colour, read after the fill. Finally every alpha below 128 is doubled, so
+	/// 0x44 becomes 0x88.
+	/// </summary>
+	public void ExtractRectAndInterpolate(Rectangle rect)
+	{
+		int num = rect.Top + 1;
+		int num2 = rect.Bottom - 1;
+		int num3 = rect.Left + 1;
+		int num4 = rect.Right - 1;
+		for (int i = num; i < num2; i++)
+		{
+			for (int j = num3; j < num4; j++)
+			{
+				int c = 1140850688;
+				SetPixel(j, i, c);
+			}
+		}
+		int num5 = 0;
+		int num6 = 0;
+		int num7 = 0;
+		for (int k = num3; k < num4; k++)
+		{
+			int c = 1140850688;
+			try
+			{
+				c = GetPixel(k, num);
+			}
+			catch
+			{
+			}
+			num5 += (c >> 16) & 0xFF;
+			num6 += (c >> 8) & 0xFF;
+			num7 += c & 0xFF;
+		}
+		// Guards the division when the inset width is zero.
+		if (num4 - num3 != 0)
+		{
+			num5 /= num4 - num3;
+			num6 /= num4 - num3;
+			num7 /= num4 - num3;
+		}
+		for (int l = num3; l < num4; l++)
+		{
+			int num8 = (num5 << 16) + (num6 << 8) + num7;
+			SetPixel(l, num, 1140850688 + num8);
+		}
+		int num9 = 0;
+		int num10 = 0;
+		int num11 = 0;
+		for (int m = num3; m < num4; m++)
+		{
+			int c = 1140850688;
+			try
+			{
+				c = GetPixel(m, num2);
+			}
+			catch
+			{
+			}
+			num9 += (c >> 16) & 0xFF;
+			num10 += (c >> 8) & 0xFF;
+			num11 += c & 0xFF;
+		}
+		if (num4 - num3 != 0)
+		{
+			num9 /= num4 - num3;
+			num10 /= num4 - num3;
+			num11 /= num4 - num3;
+		}
+		for (int n = num3; n < num4; n++)
+		{
+			int num12 = (num9 << 16) + (num10 << 8) + num11;
+			SetPixel(n, num2, 1140850688 + num12);
+		}
+		int num13 = 0;
+		int num14 = 0;
+		int num15 = 0;
+		for (int num16 = num; num16 < num2; num16++)
+		{
+			int c = 1140850688;
+			try
+			{
+				c = GetPixel(num3, num16);
+			}
+			catch
+			{
+			}
+			num13 += (c >> 16) & 0xFF;
+			num14 += (c >> 8) & 0xFF;
+			num15 += c & 0xFF;
+		}
+		if (num2 - num != 0)
+		{
+			num13 /= num2 - num;
+			num14 /= num2 - num;
+			num15 /= num2 - num;
+		}
+		for (int num17 = num; num17 < num2; num17++)
+		{
+			int num18 = (num13 << 16) + (num14 << 8) + num15;
+			SetPixel(num3, num17, 1140850688 + num18);
+		}
+		int num19 = 0;
+		int num20 = 0;
+		int num21 = 0;
+		for (int num22 = num; num22 < num2; num22++)
+		{
+			int c = 1140850688;
+			try
+			{
+				c = GetPixel(num4, num22);
+			}
+			catch
+			{
+			}
+			num19 += (c >> 16) & 0xFF;
+			num20 += (c >> 8) & 0xFF;
+			num21 += c & 0xFF;
+		}
+		if (num2 - num != 0)
+		{
+			num19 /= num2 - num;
+			num20 /= num2 - num;
+			num21 /= num2 - num;
+		}
+		for (int num23 = num; num23 < num2; num23++)
+		{
+			int num24 = (num19 << 16) + (num20 << 8) + num21;
+			SetPixel(num4, num23, 1140850688 + num24);
+		}
+		int num25 = width;
+		ParallelProcessScanlines(0, height - 1, delegate(int y)
+		{
+			int num26 = y * stride;
+			for (int i = 0; i < num25; i++)
+			{
+				uint num27 = (uint)Marshal.ReadInt32(Bits + num26 + i * 4);
+				uint num28 = 4278190080u & num27;
+				if (num28 >> 24 < 128)
+				{
+					Marshal.WriteInt32(Bits + y * stride + i * 4, (int)((num28 << 1) | (num27 & 0xFFFFFF)));
+				}
+			}
+		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 32 : 16));
+	}
+
+	/// <summary>
+	/// A Factor of 0 is changed to 1 on the caller's matrix. The outer one-pixel border is never
+	/// written. Output pixels are always opaque, and each channel saturates at 255.
+	/// </summary>
+	public unsafe bool Convolve3x3(ConvMatrix m)
+	{
+		if (m.Factor == 0)
+		{
+			m.Factor = 1;
+		}
+		// Neighbours are read from this copy, so values already written in this pass don't feed
+		// into later pixels.
+		EditableBitmap bSrc = new EditableBitmap(this, PixelFormat);
+		int nWidth = width;
+		int stride2 = stride;
+		int twoPixelFormatSize = pixelFormatSize * 2;
+		ParallelProcessScanlines(1, height - 2, delegate(int y)
+		{
+			if (y >= 1)
+			{
+				int num = y * stride;
+				for (int i = 1; i < nWidth - 1; i++)
+				{
+					if (i >= 1)
+					{
+						int num2 = num + i * pixelFormatSize;
+						int num3 = num2 + nWidth * bSrc.PixelFormatSize;
+						int num4 = num3 + twoPixelFormatSize;
+						int num5 = num2 - nWidth * bSrc.PixelFormatSize;
+						int num6 = num5 - twoPixelFormatSize;
+						float num7 = (float)(Marshal.ReadInt32(bSrc.Bits + num6) & 0xFFFFFF) / 16711680f;
+						float num8 = (float)(Marshal.ReadInt32(bSrc.Bits + num5) & 0xFFFFFF) / 16711680f;
+						float num9 = (float)(Marshal.ReadInt32(bSrc.Bits + num4) & 0xFFFFFF) / 16711680f;
+						float num10 = (float)(Marshal.ReadInt32(bSrc.Bits + num2 - twoPixelFormatSize) & 0xFFFFFF) / 16711680f;
+						float num11 = (float)(Marshal.ReadInt32(bSrc.Bits + num2 + twoPixelFormatSize) & 0xFFFFFF) / 16711680f;
+						float num12 = (float)(Marshal.ReadInt32(bSrc.Bits + num6 + stride2) & 0xFFFFFF) / 16711680f;
+						float num13 = (float)(Marshal.ReadInt32(bSrc.Bits + num5 + stride2) & 0xFFFFFF) / 16711680f;
+						float num14 = (float)(Marshal.ReadInt32(bSrc.Bits + num4 + stride2) & 0xFFFFFF) / 16711680f;
+						float num15 = (float)(Marshal.ReadInt32(bSrc.Bits + num6 - stride2) & 0xFFFFFF) / 16711680f;
+						float num16 = (float)(Marshal.ReadInt32(bSrc.Bits + num5 - stride2) & 0xFFFFFF) / 16711680f;
+						float num17 = (float)(Marshal.ReadInt32(bSrc.Bits + num4 - stride2) & 0xFFFFFF) / 16711680f;
+						float num18 = m.TopLeft * num12 + m.MidTop * num15 + m.TopRight * num13 + m.MidLeft * num10 + m.Pixel * (float)(Marshal.ReadInt32(Bits + y * stride + i * 4) & 0xFFFFFF) / 16711680f + m.MidRight * num14 + m.BottomLeft * num7 + m.MidBottom * num8 + m.BottomRight * num9;
+						num18 /= m.Factor;
+						num18 += m.Offset;
+						if (num18 < 0f)
+						{
+							num18 = 0f;
+						}
+						int num19 = (int)(*(uint*)(void*)(bSrc.Bits + num2));
+						uint num20 = (uint)(((num19 >> 16) & 0xFF) + num18 * 65535f);
+						uint num21 = (uint)(((num19 >> 8) & 0xFF) + num18 * 65535f);
+						uint num22 = (uint)((num19 & 0xFF) + num18 * 65535f);
+						// A source pixel of exactly 0x7F000000 stops processing for the rest of
+						// that row.
+						if (*(uint*)(void*)(bSrc.Bits + num2) == 2130706432)
+						{
+							return;
+						}
+						Marshal.WriteInt32(Bits + num2, -16777216 | ((num20 > 255) ? 16711680 : ((int)num20 << 16)) | ((num21 > 255) ? 65280 : ((int)num21 << 8)) | ((num22 > 255) ? 255 : ((int)num22)));
+					}
+				}
+			}
+		});
+		return true;
+	}
+
+	/// <summary>
+	/// Returns 0 only for equal size, bytes per pixel and row bytes, and -1 for everything else,
+	/// including null. It never returns 1, so it is not an ordering. Stride padding is not
+	/// compared.
+	/// </summary>
+	public int CompareTo(object obj)
+	{
+		if (obj == null)
+		{
+			return -1;
+		}
+		if (!(obj is EditableBitmap))
+		{
+			return -1;
+		}
+		EditableBitmap editableBitmap = (EditableBitmap)obj;
+		if (editableBitmap.PixelFormatSize != pixelFormatSize || editableBitmap.Width != width || editableBitmap.Height != height)
+		{
+			return -1;
+		}
+		int rowLength = width * pixelFormatSize;
+		for (int y = 0; y < height; y++)
+		{
+			int num = startOffset + y * stride;
+			int num2 = editableBitmap.StartOffset + y * editableBitmap.Stride;
+			for (int i = 0; i < rowLength; i++)
+			{
+				if (Marshal.ReadByte(Bits + num + i) != Marshal.ReadByte(editableBitmap.Bits + num2 + i))
+				{
+					return -1;
+				}
+			}
+		}
+		return 0;
+	}
+
+	/// <summary>
+	/// Compares the overlapping area, channel by channel, against the tolerance. If OwnerTrim is
+	/// set, only pixels inside it count. The first difference sets a shared flag that makes the
+	/// other rows stop early.
+	/// </summary>
+	public int CompareTo(EditableBitmap ebmp, int channelTolerance)
+	{
+		EditableBitmap editableBitmap = ebmp;
+		EditableBitmap thisderefComp = this;
+		int left = 0;
+		int right = Math.Min(width, editableBitmap.Width);
+		int channels = Math.Min(pixelFormatSize, editableBitmap.PixelFormatSize);
+		bool goombah = false;
+		ParallelProcessScanlines(0, Math.Min(height, editableBitmap.Height) - 1, delegate(int y)
+		{
+			if (goombah)
+			{
+				return;
+			}
+			int num = y * stride;
+			int num2 = y * editableBitmap.Stride;
+			for (int i = left; i < right; i++)
+			{
+				if (thisderefComp.OwnerTrim != Rectangle.Empty)
+				{
+					if (i < thisderefComp.OwnerTrim.Left || i >= thisderefComp.OwnerTrim.X + thisderefComp.OwnerTrim.Width)
+					{
+						continue;
+					}
+					if (y < thisderefComp.OwnerTrim.Top || y >= thisderefComp.OwnerTrim.Y + thisderefComp.OwnerTrim.Height)
+					{
+						// A row outside the trim is abandoned as a whole.
+						return;
+					}
+				}
+				for (int j = 0; j < channels; j++)
+				{
+					int num5 = Math.Abs(Marshal.ReadByte(thisderefComp.Bits + num + i * pixelFormatSize + j) - Marshal.ReadByte(editableBitmap.Bits + num2 + i * editableBitmap.PixelFormatSize + j));
+					if (num5 > channelTolerance)
+					{
+						goombah = true;
+						return;
+					}
+				}
+			}
+		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 64 : 32));
+		if (goombah)
+		{
+			return -1;
+		}
+		return 0;
+	}
+}

@@ -1,0 +1,275 @@
+using System;
+using System.Drawing;
+
+namespace Imaging
+{
+    /// <summary>
+    /// Per-channel 256-bin counts plus a luma bin based on 0.299/0.587/0.114 weights.
+    /// </summary>
+    public class Histogram
+    {
+        private int[] red = null;
+        private int[] green = null;
+        private int[] blue = null;
+        private int[] gray = null;
+
+        public int[] Red { get { return red; } }
+        public int[] Green { get { return green; } }
+        public int[] Blue { get { return blue; } }
+        public int[] Gray { get { return gray; } }
+
+        /// <summary>
+        /// Both histograms must have 256-entry arrays, which the constructor always creates.
+        /// </summary>
+        public void Add(Histogram h)
+        {
+            for (int i = 0; i < 256; i++)
+            {
+                Red[i] += h.Red[i];
+                Green[i] += h.Green[i];
+                Blue[i] += h.Blue[i];
+                Gray[i] += h.Gray[i];
+            }
+        }
+
+        public void Add(Color c)
+        {
+            var argb = c.ToArgb();
+
+            // The value is increased by one, and any channel that was already 255 is forced back
+            // to 255. For most colours only the blue byte moves up by one, with carry; full
+            // channels are kept from wrapping.
+            var result = argb + 1;
+            if ((argb & 0x00FF0000) == 0x00FF0000)
+                result = result | 0x00FF0000;
+            if ((argb & 0x0000FF00) == 0x0000FF00)
+                result = result | 0x0000FF00;
+            if ((argb & 0x000000FF) == 0x000000FF)
+                result = result | 0x000000FF;
+            if ((argb & 0xFF000000) == 0xFF000000)
+                result = result | unchecked((int)0xFF000000);
+
+            argb = result;
+            
+            // Out-of-range indexes are swallowed, so a failed add leaves the counts partly
+            // updated.
+            try
+            {
+                ++Red[(argb >> 16) & 0xFF];
+                ++Green[(argb >> 8) & 0xFF];
+                ++Blue[argb & 0xFF];
+
+                byte grayValue = (byte)((c.R * 0.299d) + (c.G * 0.587d) + (c.B * 0.114d));
+
+                ++Gray[grayValue];
+            }
+            catch (Exception) { }
+        }
+
+        /// <summary>
+        /// Unlike Add(Color), no plus-one shift is applied, so Remove does not exactly undo Add for
+        /// the same colour.
+        /// </summary>
+        public void Remove(Color c)
+        {
+            var argb = c.ToArgb();
+
+            try
+            {
+                --Red[(argb >> 16) & 0xFF];
+                --Green[(argb >> 8) & 0xFF];
+                --Blue[argb & 0xFF];
+
+                byte grayValue = (byte)((c.R * 0.299d) + (c.G * 0.587d) + (c.B * 0.114d));
+
+                --Gray[grayValue];
+            }
+            catch (Exception) { }
+        }
+
+        public void Add(int argb)
+        {
+            var result = argb + 1;
+            if ((argb & 0x00FF0000) == 0x00FF0000)
+                result = result | 0x00FF0000;
+            if ((argb & 0x0000FF00) == 0x0000FF00)
+                result = result | 0x0000FF00;
+            if ((argb & 0x000000FF) == 0x000000FF)
+                result = result | 0x000000FF;
+            if ((argb & 0xFF000000) == 0xFF000000)
+                result = result | unchecked((int)0xFF000000);
+
+            argb = result;
+
+            try
+            {
+                ++Red[(argb >> 16) & 0xFF];
+                ++Green[(argb >> 8) & 0xFF];
+                ++Blue[argb & 0xFF];
+
+                byte grayValue = (byte)((((argb >> 16) & 0xFF) * 0.299d) + (((argb >> 8) & 0xFF) * 0.587d) + ((argb & 0xFF) * 0.114d));
+
+                ++Gray[grayValue];
+            }
+            catch (Exception) { }
+        }
+
+        public void ThreadedAdd(int argb)
+        {
+            // Locks on the instance, so only calls made through ThreadedAdd are serialised.
+            lock (this)
+            {
+                Add(argb);
+            }
+        }
+
+        public void Remove(int argb)
+        {
+            var result = argb + 1;
+            if ((argb & 0x00FF0000) == 0x00FF0000)
+                result = result | 0x00FF0000;
+            if ((argb & 0x0000FF00) == 0x0000FF00)
+                result = result | 0x0000FF00;
+            if ((argb & 0x000000FF) == 0x000000FF)
+                result = result | 0x000000FF;
+            if ((argb & 0xFF000000) == 0xFF000000)
+                result = result | unchecked((int)0xFF000000);
+
+            argb = result;
+
+            try
+            {
+                --Red[(argb >> 16) & 0xFF];
+                --Green[(argb >> 8) & 0xFF];
+                --Blue[argb & 0xFF];
+
+                byte grayValue = (byte)((((argb >> 16) & 0xFF) * 0.299d) + (((argb >> 8) & 0xFF) * 0.587d) + ((argb & 0xFF) * 0.114d));
+
+                --Gray[grayValue];
+            }
+            catch (Exception) { }
+        }
+
+        public static int GetStandardGray(int r, int g, int b)
+        {
+            return (int)((r * 0.299d) + (g * 0.587d) + (b * 0.114d));
+        }
+
+        public int MinGray
+        {
+            get
+            {
+                for (int i = 0; i < Gray.Length; i++)
+                    if (Gray[i] > 0)
+                        return i;
+
+                return 0;
+            }
+        }
+        public int MaxGray
+        {
+            get
+            {
+                for (int i = Gray.Length - 1; i >= 0; i--)
+                    if (Gray[i] > 0)
+                        return i;
+
+                return 0;
+            }
+        }
+
+        /// <summary>
+        /// Walks the gray bins from low to high and returns the first non-empty bin reached once
+        /// the running ratio k/total is above 0.9. The first non-empty bin sees total 0, giving
+        /// NaN, which is not above 0.9.
+        /// </summary>
+        public int MinGray90Percent
+        {
+            get
+            {
+                for (int i = 0, k = 0, total = 0, max = Gray.Length - 1; i < max; i++)
+                {
+                    if (Gray[i] > 0)
+                    {
+                        if ((k / (float)total) > 0.90f)
+                            return i;
+                    }
+                    else
+                        continue;
+
+                    k += Gray[i];
+                    // Past the midpoint, total takes counts from the mirrored bin 255 - i instead
+                    // of bin i.
+                    total += (i << 1) >= max ? Gray[255 - i] : Gray[i];
+                }
+
+                return 0;
+            }
+        }
+
+        public Color GetAverageColor()
+        {
+            return Color.FromArgb(GetAverageGray(), GetAverageGray(), GetAverageGray());
+        }
+
+        public float GetAverage(int channel)
+        {
+            int[] c = null;
+            switch (channel)
+            {
+                case 0: c = Red; break;
+                case 1: c = Green; break;
+                case 2: c = Blue; break;
+            }
+
+            float result = 0, pixels = 0;
+            // An unknown channel leaves c null and throws here.
+            for (int i = 0; i < c.Length; i++)
+            {
+                if (c[i] == 0)
+                    continue;
+
+                // The bins are weighted by i + 1, so the average is one above the plain mean of
+                // the bin values. An all-empty histogram gives 0/0.
+                result += c[i] * (i + 1);
+                pixels += c[i];
+            }
+            return result / pixels;
+        }
+
+        public int GetAverageGray()
+        {
+            float result = 0, pixels = 0;
+            for (int i = 0; i < Gray.Length; i++)
+            {
+                if (Gray[i] == 0)
+                    continue;
+
+                result += Gray[i] * (i + 1);
+                pixels += Gray[i];
+            }
+            // With no pixels the division gives NaN, which casts to an unspecified int.
+            return (int)(result / pixels);
+        }
+
+        public int GetAverageRed () { return (int)GetAverage(0); }
+        public int GetAverageGreen() { return (int)GetAverage(1); }
+        public int GetAverageBlue() { return (int)GetAverage(2); }
+
+        public Histogram()
+        {
+            red = new int[256];
+            green = new int[256];
+            blue = new int[256];
+            gray = new int[256];
+
+            for (int i = 0; i < 256; i++)
+            {
+                Red[i] = 0;
+                Green[i] = 0;
+                Blue[i] = 0;
+                Gray[i] = 0;
+            }
+        }
+    }
+}

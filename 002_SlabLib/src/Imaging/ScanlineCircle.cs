@@ -1,0 +1,9 @@
+namespace Imaging
+{
+    /// <summary>
+    /// Declares no members.
+    /// </summary>
+    public class ScanlineCircle
+    {
+    }
+}

@@ -1,0 +1,194 @@
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Imaging
+{
+    /// <summary>
+    /// Sum table for integral image
+    /// </summary>
+    public class SumTableGrayscale
+    {
+        /// <summary>
+        /// Image height
+        /// </summary>
+        public int Height
+        {
+            get;
+            private set;
+        }
+
+        /// <summary>
+        /// Image width
+        /// </summary>
+        public int Width
+        {
+            get;
+            private set;
+        }
+
+        /// <summary>
+        /// Sum value
+        /// </summary>
+        /// <param name="index">index value</param>
+        /// <returns></returns>
+        public double this[int index]
+        {
+            get
+            {
+                return sumTable[index];
+            }
+            set
+            {
+                sumTable[index] = value;
+            }
+        }
+
+        /// <summary>
+        /// Extract the row and column index
+        /// </summary>
+        /// <param name="a">array index</param>
+        /// <param name="x">x-index</param>
+        /// <param name="y">y-index</param>
+        void IndexToPair(int a, out int x, out int y)
+        {
+            y = a / this.Width;
+            x = a % this.Width;
+        }
+
+        /// <summary>
+        /// Compute the linear index
+        /// </summary>
+        /// <param name="x">x-index</param>
+        /// <param name="y">row index</param>
+        int PairToIndex(int x, int y)
+        {
+            return x + (y * this.Width);
+        }
+
+        /// <summary>
+        /// Build a histogram from the sum table
+        /// </summary>
+        /// <param name="x">X position</param>
+        /// <param name="y">Y position</param>
+        /// <param name="windowWidth">Histogram window width</param>
+        /// <returns></returns>
+        public int Histogram(
+            int x,
+            int y,
+            int windowWidth)
+        {
+            int i00 = PairToIndex(x - windowWidth, y - windowWidth);
+            i00 = i00 < 0 ? 0 : i00;
+            int i11 = PairToIndex(x + windowWidth, y + windowWidth);
+            i11 = i11 >= sumTable.Length ? sumTable.Length - 1 : i11;
+            int i01 = i00 + windowWidth * 2;
+            i01 = i01 >= sumTable.Length ? sumTable.Length - 1 : i01;
+            int i10 = i11 - windowWidth * 2;
+            i10 = i10 < 0 ? 0 : i10;
+            var result = (int)
+                (this[i00] +
+                this[i11] -
+                this[i01] -
+                this[i10]);
+            return result;
+        }
+
+        /// <summary>
+        /// Compute the integral in two parallel passes, first along the rows
+        /// and then down the columns
+        /// </summary>
+        /// <param name="source">Source image</param>
+        /// <param name="completion">Track completion</param>
+        void ComputeParallel(
+            EditableBitmap source,
+            CalvoTia.MultiPercentDone completion)
+        {
+            var complete = 0;
+            Parallel.For(0, source.Height, y =>
+                {
+                    double sum = 0;
+                    var offset = y * source.Width;
+                    for (int x = 0; x < source.Width; ++x)
+                    {
+                        // Only the red channel is used as the grey value.
+                        sum += source.GetPixel(x, y).R;
+                        this.sumTable[offset + x] = sum;
+                    }
+                    // Progress counts rows plus columns as units of work, so it reaches 1.0 only
+                    // after both passes. For a 100x50 image, each line adds 1/150.
+                    completion.Percent = Interlocked.Increment(ref complete) / (double) (source.Height + source.Width);
+                });
+            // The column pass starts only after every row's prefix sum is complete, because
+            // Parallel.For returns only when all its iterations have finished.
+            Parallel.For(0, source.Width, x =>
+                {
+                    for (int y = 1; y < source.Height; ++y)
+                    {
+                        this.sumTable[x + y * source.Width] += this.sumTable[x + (y - 1) * source.Width];
+                    }
+                    completion.Percent = Interlocked.Increment(ref complete) / (double) (source.Height + source.Width);
+                });
+            completion.Percent = 1.0;
+        }
+
+        /// <summary>
+        /// Compute the integral on the calling thread
+        /// </summary>
+        /// <param name="source">Source image</param>
+        void ComputeSerial(EditableBitmap source)
+        {
+            // Don't need to be too fancy - do single-threaded first.
+            for (var x = 0; x != source.Width; ++x)
+            {
+                // Columns run outermost, so the left and upper neighbours are always computed
+                // before the current cell.
+                for (var y = 0; y != source.Height; ++y)
+                {
+                    int index = x + y*source.Width;
+                    var a = source.GetPixel(x, y);
+                    var p = a.R;
+                    // At x==0 or y==0 the missing neighbour is replaced by index 0 instead of
+                    // being skipped. This is exact only while cell 0 is still zero, that is when x
+                    // and y are both 0.
+                    var i = x == 0 ? 0 : x - 1 + y * source.Width;
+                    var j = y == 0 ? 0 : x + (y - 1) * source.Width;
+                    var k = (x == 0 || y == 0) ? 0 : (x - 1) + (y - 1) * source.Width;
+                    this.sumTable[index] = p + this.sumTable[i] + this.sumTable[j] - this.sumTable[k];
+                }
+            }
+        }
+
+        /// <summary>
+        /// Build a sum table of the integral
+        /// </summary>
+        /// <param name="source">Source image</param>
+        public SumTableGrayscale(
+            EditableBitmap source
+            )
+        {
+            this.Height = source.Height;
+            this.Width = source.Width;
+            sumTable = new double[source.Height * source.Width];
+            ComputeSerial(source);
+        }
+
+        /// <summary>
+        /// Build a sum table of the integral in parallel
+        /// </summary>
+        /// <param name="source">Source image</param>
+        /// <param name="completion">Track completion</param>
+        public SumTableGrayscale(
+            EditableBitmap source,
+            CalvoTia.MultiPercentDone completion
+            )
+        {
+            this.Height = source.Height;
+            this.Width = source.Width;
+            sumTable = new double[source.Height * source.Width];
+            ComputeParallel(source, completion);
+        }
+        
+        private double[] sumTable;
+    }
+}

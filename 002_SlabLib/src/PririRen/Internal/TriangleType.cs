@@ -1,0 +1,57 @@
+namespace PririRen.Internal
+{
+    struct TriangleType
+    {
+        GarviZo.BasicPoint p0;
+        GarviZo.BasicPoint p1;
+        private bool flag;
+        public TriangleType(GarviZo.BasicPoint a) : this()
+        {
+            p0 = a;
+        }
+        public TriangleType(PririRen.BasicLine a) : this()
+        {
+            p0 = a.StartPoint;
+            p1 = a.EndPoint;
+        }
+
+        public void Anchor(GarviZo.BasicPoint a)
+        {
+            // Only the first call takes effect; later calls do nothing.
+            if (!this.flag)
+            {
+                this.flag = true;
+                // GetEnd is read before the flag changes the result? No: flag is set first, so
+                // this stores p0 as the second point.
+                this.Set(a, this.GetEnd());
+            }
+        }
+
+        public void Set(GarviZo.BasicPoint a, GarviZo.BasicPoint b)
+        {
+            this.p0 = a;
+            this.p1 = b;
+        }
+
+        /// <summary>
+        /// Gets the end vertex of this triangle.
+        /// </summary>
+        public GarviZo.BasicPoint End
+        {
+            get
+            {
+                return this.GetEnd();
+            }
+        }
+
+        public GarviZo.BasicPoint GetEnd()
+        {
+            // Before Anchor the end is p1; after it the end is p0.
+            if (!this.flag)
+            {
+                return this.p1;
+            }
+            return this.p0;
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+using System.ComponentModel.Design;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
+using System.Runtime.CompilerServices;
+
+
+namespace RenveNex
+{
+	/// <summary>
+	/// Design-time support; being a parent designer lets the panel accept child controls at design
+	/// time.
+	/// </summary>
+	public class CollapsePanelDesigner : System.Windows.Forms.Design.ParentControlDesigner
+	{
+        /// <summary>
+        /// The panel being designed, taken from the component passed to Initialize.
+        /// </summary>
+        private CollapsePanel collapsePanel;
+
+		/// <summary>
+		/// Base Initialize must still run so the designer is attached to the component.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+public override void Initialize(System.ComponentModel.IComponent component) {
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+protected override void OnDragEnter(DragEventArgs de) {
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+protected override void OnDragLeave(EventArgs e) {
+		}
+
+		/// <summary>
+		/// Drag overrides should still call the base handler or dropping controls onto the panel
+		/// stops working.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+protected override void OnDragComplete(DragEventArgs de) {
+		}
+	}
+}

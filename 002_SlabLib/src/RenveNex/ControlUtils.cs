@@ -1,0 +1,53 @@
+using System.Windows.Forms;
+using System.Drawing;
+
+
+namespace RenveNex
+{
+    /// <remarks>
+    /// MeasureText* measures things exactly like the text is currently measured
+    /// in custom controls implemented by the team. The float version returns
+    /// fraction pixels for use when that makes sense. The intent is always to
+    /// insure that hmi items are fully visible.
+    /// </remarks>.
+    public class ControlUtils
+    {
+        /// <summary>
+        /// Measures the control's current Text with its own font.
+        /// </summary>
+        static public SizeF MeasureText(Control control)
+        {
+            string text = control.Text;
+            return MeasureText(control, text);
+        }
+
+        static public SizeF MeasureText(Control control, string text)
+        {
+            // 1000 by 1000 is the proposed bound handed to the measuring call, so layout is worked
+            // out against that area.
+            Size proposedSize = new Size(1000, 1000);
+
+            // Builds a new Graphics from the control for each call; the control needs a handle for
+            // this to work.
+            return TextRenderer.MeasureText(control.CreateGraphics(), text, control.Font, proposedSize);
+        }
+
+        /// <summary>
+        /// Same measuring path as MeasureText, returned as whole pixels.
+        /// </summary>
+        static public Size MeasureTextInt(Control control)
+        {
+            string text = control.Text;
+            return MeasureTextInt(control, text);
+        }
+
+        static public Size MeasureTextInt(Control control, string text)
+        {
+            Size proposedSize = new Size(1000, 1000);
+
+            // TextRenderer returns a Size, so this overload and the float one give the same
+            // numbers.
+            return TextRenderer.MeasureText(control.CreateGraphics(), text, control.Font, proposedSize);
+        }
+    }
+}

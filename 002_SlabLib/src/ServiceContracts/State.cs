@@ -1,0 +1,128 @@
+using System;
+using System.Data;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+using System.Diagnostics;
+
+namespace ServiceContracts
+{
+	/// <summary>
+	/// Maps the dbo.States table. The debugger display reads the backing fields directly, so it
+	/// shows stored values rather than the fixed values the accessors return.
+	/// </summary>
+	[global::System.Data.Linq.Mapping.TableAttribute(Name="dbo.States")]
+	[global::System.Diagnostics.DebuggerDisplayAttribute("Target={_Target}, State={_State1}, Ordinal={_Ordinal}, Lock={_Lock}")]
+	public class State : global::System.ComponentModel.INotifyPropertyChanging, global::System.ComponentModel.INotifyPropertyChanged
+	{
+		private static global::System.ComponentModel.PropertyChangingEventArgs emptyChangingEventArgs;
+		private Guid _StateID;
+		private string _Target;
+		private int _Ordinal;
+		private string _State1;
+		private bool _Lock;
+		private global::System.ComponentModel.PropertyChangingEventHandler propertyChangingHandler;
+		private global::System.ComponentModel.PropertyChangedEventHandler propertyChangedHandler;
+		public State()
+		{
+		}
+		/// <summary>
+		/// The key column is the Guid; LINQ to SQL identity tracking depends on it being unique per
+		/// row.
+		/// </summary>
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_StateID", DbType="UniqueIdentifier NOT NULL", IsPrimaryKey=true)]
+		public Guid StateID
+		{
+			get
+			{
+				return default(Guid);
+			}
+			set
+			{
+			}
+		}
+		/// <summary>
+		/// Target is nullable in the table and limited to 64 characters, so longer values fail on
+		/// submit.
+		/// </summary>
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_Target", DbType="NVarChar(64)")]
+		public string Target
+		{
+			get
+			{
+				return null;
+			}
+			set
+			{
+			}
+		}
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_Ordinal", DbType="int NOT NULL")]
+		public int Ordinal
+		{
+			get
+			{
+				return default(int);
+			}
+			set
+			{
+			}
+		}
+		/// <summary>
+		/// The column is named State in the table, but the member is State1 because a member cannot
+		/// share its enclosing type's name.
+		/// </summary>
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Name="State", Storage="_State1", DbType="NVarChar(32)")]
+		public string State1
+		{
+			get
+			{
+				return null;
+			}
+			set
+			{
+			}
+		}
+		/// <summary>
+		/// Lock is NOT NULL in the table, so it always carries a value, unlike the string columns.
+		/// </summary>
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_Lock", DbType="Bit NOT NULL")]
+		public bool Lock
+		{
+			get
+			{
+				return true;
+			}
+			set
+			{
+			}
+		}
+		public event global::System.ComponentModel.PropertyChangingEventHandler PropertyChanging
+		{
+			add
+			{
+			}
+			remove
+			{
+			}
+		}
+		public event global::System.ComponentModel.PropertyChangedEventHandler PropertyChanged
+		{
+			add
+			{
+			}
+			remove
+			{
+			}
+		}
+		protected virtual void SendPropertyChanging()
+		{
+		}
+		protected virtual void SendPropertyChanged(string propertyName)
+		{
+		}
+		static State()
+		{
+			// A single shared args instance with an empty property name, created once per type.
+			global::ServiceContracts.State.emptyChangingEventArgs = new global::System.ComponentModel.PropertyChangingEventArgs(string.Empty);
+		}
+	}
+}

@@ -1,0 +1,577 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.Runtime.CompilerServices;
+using System.Text;
+
+namespace ServiceContracts
+{
+    public class SlabtributeChoiceManagement
+    {
+        /// <summary>
+        /// The fields are public and carry no initializer. Code that reads choices must allow for a
+        /// null list.
+        /// </summary>
+        public class ChoiceListItem
+        {
+            public String name;
+            
+            public List<String> choices;
+        }
+        
+        /// <summary>
+        /// NoInlining keeps this member as its own stack frame, so stack traces and
+        /// caller-sensitive APIs see it as the caller. Removing the attribute lets the JIT merge it
+        /// into its callers.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public SlabtributeChoiceManagement(SlabsmithDBDataContext dataContext)
+        {
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private List<String> GetSkuantitySelectedItems(SlabtributeDefinition slabtributeDefinition)
+        {
+            return null;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public List<ChoiceListItem> ScanForUnknownSlabtributeChoices()
+        {
+            return null;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void AddChoices(List<ChoiceListItem> choices)
+        {
+        }
+    }
+    
+    
+    /// <summary>
+    /// Implements IDisposable, so each opener should be disposed, for example with a using block,
+    /// once its connection and command are no longer needed.
+    /// </summary>
+    public class SQLConnectionOpener : IDisposable
+    {
+        private bool _disposed;
+        private SqlConnection _sqlCon;
+        private bool _ownsConnection;
+        private bool _openedConnection;
+        private bool _ownsCommand;
+        private SqlCommand _sqlCmd;
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public SQLConnectionOpener(String connectionString, out SqlConnection sqlCon, out SqlCommand sqlCmd)
+        {
+            // A C# out parameter must be assigned before the constructor returns. Callers
+            // therefore receive null here unless a later step assigns these.
+            sqlCon = null;
+            sqlCmd = null;
+        }
+        
+        /// <summary>
+        /// The command is passed by ref, so this constructor can replace the caller's variable with
+        /// a different SqlCommand instance.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public SQLConnectionOpener(SqlConnection sqlCon, ref SqlCommand sqlCmd)
+        {
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public SQLConnectionOpener(SqlConnection sqlCon, bool createCommand = false)
+        {
+        }
+        
+        public SqlConnection SqlCon {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get {
+                return null;
+            }
+        }
+
+        public SqlCommand SqlCmd {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get {
+                return null;
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set {
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Close()
+        {
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Dispose()
+        {
+        }
+        
+        public bool Disposed {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get {
+                return true;
+            }
+        }
+        
+        /// <summary>
+        /// Dispose(bool) is protected and not virtual, so a subclass can call it but cannot
+        /// override it to add its own cleanup.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected void Dispose(bool disposing)
+        {
+        }
+    }
+    
+    
+    public partial class SQLUtils
+    {
+        /// <summary>
+        /// The members take the implicit values 0 to 3 in declaration order. Inserting or
+        /// reordering them changes those numbers wherever they are stored or compared.
+        /// </summary>
+        public enum DBObjectType
+        {
+            Database,
+            View,
+            Table,
+            Role
+        }
+        
+        public class Permissions
+        {
+            private bool _create;
+            
+            private bool _read;
+            
+            private bool _update;
+            
+            private bool _delete;
+            
+            public bool Create {
+                [MethodImpl(MethodImplOptions.NoInlining)]
+                get {
+                    return true;
+                }
+
+                [MethodImpl(MethodImplOptions.NoInlining)]
+                set {
+                }
+            }
+
+            public bool Read {
+                [MethodImpl(MethodImplOptions.NoInlining)]
+                get {
+                    return true;
+                }
+
+                [MethodImpl(MethodImplOptions.NoInlining)]
+                set {
+                }
+            }
+
+            public bool Update {
+                [MethodImpl(MethodImplOptions.NoInlining)]
+                get {
+                    return true;
+                }
+
+                [MethodImpl(MethodImplOptions.NoInlining)]
+                set {
+                }
+            }
+
+            public bool Delete {
+                [MethodImpl(MethodImplOptions.NoInlining)]
+                get {
+                    return true;
+                }
+
+                [MethodImpl(MethodImplOptions.NoInlining)]
+                set {
+                }
+            }
+            
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public void Reset()
+            {
+            }
+        }
+        
+        /// <summary>
+        /// This builder is static, so every caller in the process appends to one shared log.
+        /// StringBuilder is not thread-safe, so concurrent operations need their own locking.
+        /// </summary>
+        static private StringBuilder _log = new StringBuilder();
+        
+        static private bool _logging;
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public bool BackupDatabase(String connectionNoCatalog, String databaseName, String targetFile)
+        {
+            return true;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public bool RemoveDatabase(String connectionNoCatalog, String database, bool forceConnectionsClosed)
+        {
+            return true;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public bool DatabaseExists(String connectionDatabase)
+        {
+            return true;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public List<String> GetImmediateChildrenViews(SqlConnection sqlCon, SqlCommand existingCommand, String parent, bool withSchemaName = false)
+        {
+            return null;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public List<String> GetDependentViews(SqlConnection sqlCon, String masterView, bool withSchemaName = false, SqlCommand existingCommand = null)
+        {
+            return null;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public String SplitSchema(ref String view)
+        {
+            return null;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public bool StoredProcedureExists(SqlConnection sqlConnection, String storedProcedureName)
+        {
+            return true;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public bool ViewExists(SqlConnection sqlConnection, String view)
+        {
+            return true;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public List<String> GetViewableViews(SqlConnection sqlConnection, String schema = null)
+        {
+            return null;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static private bool ViewUsesColumns(SqlConnection sqlCon, String view, String parent, List<String> deletedColumns)
+        {
+            return true;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public bool RemoveColumns(SqlConnection sqlCon, SqlCommand sqlCommand, String view, String parent, List<String> deletedColumns, Dictionary<String, String> queries, String columnDef = null)
+        {
+            return true;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public String DitchBrackets(String item)
+        {
+            return null;
+        }
+        
+        /// <summary>
+        /// This overload writes its result back through the ref argument. Use the returning
+        /// overload when the original string must be kept.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public void DitchBrackets(ref String item)
+        {
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public List<String> GetColumns(SqlConnection connection, String table)
+        {
+            return null;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public bool CopyDatabase(String connectionStringNoCatalog, String source, String target, bool overwrite)
+        {
+            return true;
+        }
+        
+        static public String Log {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get {
+                return null;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public void ClearLog(bool enableLogging = false)
+        {
+        }
+        
+        static public bool Logging {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get {
+                return true;
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set {
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public void LogCommand(SqlCommand cmd)
+        {
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public void LogCommand(String command)
+        {
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static private bool IsBatchSeparator(String line)
+        {
+            return true;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public bool RunScript(SqlConnection sqlCon, String scriptContents, bool continueOnError = false, ScriptStatus scriptStatus = null)
+        {
+            return true;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static private List<String> SplitScript(String scriptContents)
+        {
+            return null;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static private String BuildExtendedPropertyArguments(String dbObject, DBObjectType dbObjectType, String property, String value)
+        {
+            return null;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public String GetExtendedProperty(String dbObject, DBObjectType dbObjectType, String property, SqlConnection sqlCon, SqlCommand sqlCommand = null)
+        {
+            return null;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static private void RunExtendedPropertyProcedure(String dbObject, DBObjectType dbObjectType, String property, String value, SqlCommand sqlCommand, String procedure)
+        {
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public bool SetExtendedProperty(String dbObject, DBObjectType dbObjectType, String property, String value, SqlConnection sqlCon, SqlCommand sqlCommand = null)
+        {
+            return true;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public String GetViewDescription(String view, SqlConnection sqlCon, SqlCommand sqlCommand = null)
+        {
+            return null;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public bool GetPermissionForCurrentUser(SqlConnection sqlCon, SqlCommand existingCommand, String securable, String securableClass, String permission)
+        {
+            return true;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public Permissions GetPermissionsForCurrentUser(SqlConnection sqlCon, SqlCommand existingCommand, String objectName)
+        {
+            return null;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static private List<String> GetTables(SqlConnection sqlCon)
+        {
+            return null;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public bool TransferData(SqlConnection from, SqlConnection to)
+        {
+            return true;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public bool TransferUsers(SqlConnection from, SqlConnection to)
+        {
+            return true;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static private void MapColumns(SqlConnection fromCon, String tableFrom, SqlConnection toCon, String tableTo, SqlBulkCopy sbc)
+        {
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public Dictionary<String, String> GetDBLocations(SqlConnection sqlCon, String database)
+        {
+            return null;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public bool CopyTable(SqlConnection fromCon, String tableFrom, SqlConnection toCon, String tableTo, SqlTransaction transactionTo = null)
+        {
+            return true;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public int ExecuteCommand(SqlConnection sqlCon, String commandText)
+        {
+            return 0;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public bool ReadSqlCommandResults(String connectionString, String commandText, ReaderDelegate visitor)
+        {
+            return true;
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public bool ReadSqlCommandResults(SqlConnection sqlCon, String commandText, ReaderDelegate visitor)
+        {
+            return true;
+        }
+        
+        /// <summary>
+        /// skipDebugBreak defaults to false. Its value is compiled into callers, like the other
+        /// optional parameters here.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public object ReadScalar(SqlConnection sqlCon, String commandText, bool skipDebugBreak = false)
+        {
+            return null;
+        }
+    }
+    
+    public class ViewDefinition
+    {
+        private ViewPermissions _permissions;
+
+        private String _definition;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public ViewDefinition(SqlConnection source, String schema, String view)
+        {
+        }
+
+        public String Name {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get {
+                return null;
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set {
+            }
+        }
+
+        public String Schema {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get {
+                return null;
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set {
+            }
+        }
+
+        public ViewPermissions Permissions {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get {
+                return null;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public String BuildCreationScript(String alternateSchema = null)
+        {
+            return null;
+        }
+    }
+    
+    public class ViewPermissions
+    {
+        /// <summary>
+        /// PermissionEntry is a struct, so reading it from _entries yields a copy. To change a
+        /// stored entry, write the modified value back into the list.
+        /// </summary>
+        private struct PermissionEntry
+        {
+            public String Permission;
+            
+            public String Principal;
+        }
+        
+        private List<PermissionEntry> _entries;
+        
+        private String _schema;
+        
+        private String _name;
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public ViewPermissions(SqlConnection sqlCon, String schema, String view)
+        {
+        }
+        
+        public String Schema {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get {
+                return null;
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set {
+            }
+        }
+
+        public String Name {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get {
+                return null;
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set {
+            }
+        }
+
+        public String Script {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get {
+                return null;
+            }
+        }
+
+        public List<String> ScriptLines {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get {
+                return null;
+            }
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool ReadPermission(SqlDataReader reader)
+        {
+            return true;
+        }
+    }
+}

@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Assistants;
+using ServiceContracts;
+using Xceed.Zip;
+using Xceed.FileSystem;
+
+
+namespace SlabLib
+{
+	/// <summary>
+	/// Contains data that is common to all Slablib programs.
+	/// </summary>
+	public partial class PublicSettings
+	{
+		static List<GallevanDBDataContext.ConnectionParameters> savedConnections;
+		static GallevanDBDataContext.ConnectionParameters currentConnection;
+		static double pickToleranceMultiplier;
+		static string zipLicenseKey;
+		static string fileSystemLicenseKey;
+
+		public static void Save ()
+		{
+			
+		}
+		/// <summary>
+		/// Gets or sets the live (primary) database connection as a connection parameters object (GallevanDBDataContext)
+		/// </summary>
+		public static GallevanDBDataContext.ConnectionParameters CurrentConnection {
+			get {
+				return currentConnection;
+			}
+			set {
+				currentConnection = value;
+				if (currentConnection != null) {
+					// Matching is by reference (==) unless ConnectionParameters overloads the
+					// operator.
+					int i = savedConnections.FindIndex (c => c == currentConnection);
+					if (i < 0) {
+						// savedConnections must already be assigned; the static constructor does
+						// not create it, so a null list throws here.
+						savedConnections.Insert (0, currentConnection);//Add it if it isn't already found.
+					}
+					else if (i != 0) {
+						//put it at the top of the list
+						GallevanDBDataContext.ConnectionParameters temp = savedConnections [0];
+						savedConnections [0] = currentConnection;
+						savedConnections [i] = temp;
+					}
+				}
+			}
+		}
+		public static void SetSingleConnection (GallevanDBDataContext.ConnectionParameters connection)
+		{
+			CurrentConnection = connection;
+			// Clearing after CurrentConnection has inserted the connection, then re-adding it,
+			// leaves a list holding only that connection, or an empty list for null.
+			savedConnections.Clear ();
+			if (connection != null)
+				savedConnections.Add (connection);
+		}
+
+		public static bool SetLogin (string username, string password)
+		{
+			if (CurrentConnection == null)
+				return false;
+			CurrentConnection.Username = username;
+			CurrentConnection.Password = password;
+			
+			return true;
+		}
+
+		/// <summary>
+		/// Gets or sets a list of saved live database connections 
+		/// </summary>
+		public static List<GallevanDBDataContext.ConnectionParameters> SavedConnections {
+			get {
+				return savedConnections;
+			}
+			set {
+				savedConnections=value;
+				// Replacing the list drops the current connection, so CurrentConnection is null
+				// until it is set again.
+				currentConnection = null;
+			}
+		}
+
+		public static double PickToleranceMultiplier {
+			get {
+				return pickToleranceMultiplier;
+			}
+			set {
+				// Clamped to 1..800; for example 0 becomes 1 and 1000 becomes 800.
+				value = Math.Min (800, Math.Max (1, value));
+				if (value!= pickToleranceMultiplier) {
+					pickToleranceMultiplier = value;
+				}
+			}
+		}
+
+		public static double CurrentPickTolerance {
+			get {
+				// PickToleranceMultiplier does not take part in this product.
+				return pixelsPerPoint * pickToleranceScale * displayScale;
+			}
+		}
+
+
+		static PublicSettings()
+		{
+			string zipLicense = "XCEED-ZIP-LICENSE-KEY";
+			// The license keys are assigned to both Xceed licensers on first use of
+			// PublicSettings, before any zip or file-system call made through this class.
+			Xceed.Zip.Licenser.LicenseKey = zipLicense;
+			zipLicenseKey = zipLicense;
+			string fileSystemLicense = "XCEED-FILESYSTEM-LICENSE-KEY";
+			Xceed.FileSystem.Licenser.LicenseKey = fileSystemLicense;
+			fileSystemLicenseKey = fileSystemLicense;
+		}
+		public static System.Drawing.PointF zero;
+		internal static double pixelsPerPoint;
+		static double pickToleranceScale;
+	}
+}

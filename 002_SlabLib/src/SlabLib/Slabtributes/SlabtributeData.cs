@@ -1,0 +1,72 @@
+using System;
+
+namespace SlabLib.Slabtributes
+{
+    /// <summary>
+    /// This is the base class for data slabtributes. Data slabtributes are the only
+    /// type of slabtribute that can be stored.
+    /// </summary>
+    [Serializable()]
+    public abstract class SlabtributeData : Slabtribute, IComparable<SlabtributeData>
+    {
+        public abstract SlabtributeData Clone();
+        public SlabtributeData() : this("Empty Slabtribute", false, false, false) { }
+        public SlabtributeData(string fieldName, bool oimUse, bool readOnly, bool custom) : base(fieldName, oimUse, readOnly, custom) {}
+
+        /// <summary>
+        /// The definition's InternalOnly flag is stored in DisplayInOIM, so both carry the same
+        /// meaning.
+        /// </summary>
+        public void SetDefinitionByFieldType(SlabtributeDef newDef)
+        {
+            Slab = newDef.Slab;
+            DisplayInOIM = newDef.InternalOnly;
+            ReadOnly = newDef.ReadOnly;
+            Custom = newDef.Custom;
+            MapDataItem = newDef.MapDataItem;
+            FieldType = newDef.FieldType;
+            DefaultValue = newDef.DefaultValue;
+            DisplayName = newDef.DisplayName;
+            Special = newDef.Special;
+            StatusItem = newDef.StatusItem;
+            SpecMarker = newDef.SpecMarker;
+        }
+
+        /// <summary>
+        /// The default slabtribute in all its textual glory.
+        /// </summary>
+        /// <returns>Null</returns>
+        public virtual string DataAsText()
+        {
+            // The base gives null, and its SetData overloads do nothing; derived types must
+            // override both to store or read data.
+            return null;
+        }
+
+        public virtual void SetData(string input)
+        {
+        }
+
+        public override string ToString()
+        {
+            // The trailing comma lets derived types append their value, as in "COLOR,Red".
+            return Slab + ",";
+        }
+
+        public virtual object GetData()
+        {
+            return null;
+        }
+
+        public virtual void SetData(object input)
+        {
+        }
+
+        public virtual int CompareTo(SlabtributeData c)
+        {
+            // The base order is by name with the current culture's string comparison; it throws if
+            // this.Slab is null.
+            return this.Slab.CompareTo(c.Slab);
+        }
+    }
+}

@@ -1,0 +1,496 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.ComponentModel;
+using System.Windows.Forms;
+using System.Xml.Serialization;
+
+using FENDETOMath;
+using GarviZo;
+using FenreLor;
+using NWDCADCommandFunctions;
+using NWDCADObjectDB;
+using FENDETOLanguage.FENDETOLanguage;
+using ValtaVel;
+using Imaging;
+
+using ServiceContracts;
+using SlabLib.SlabProcessor;
+using SlabLib.Slabtributes;
+
+namespace SlabLib
+{
+    #region Map Indicators
+
+    public class MapIndicators : DrawnLayer
+    {
+        /// <summary>
+        /// Grid settings stored by SetGrid for later use when dimensions are drawn.
+        /// </summary>
+        private Grid grid;
+
+        private int gridProperLevel;
+        private bool gridForDistortion;
+        private MillimetersPerPixel gridMillimetersPerPixel;
+        private bool gridExists;
+
+        public MapIndicators(): base()
+        {
+        }
+
+        #region Overridden methods
+
+        /// <summary>
+        /// Always reports the button event as handled, whichever button is pressed and wherever the
+        /// cursor is.
+        /// </summary>
+        public override bool MouseButtonDown(MouseButtons buttons, System.Drawing.PointF cursorBitmapLocation)
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// Always reports the button release as handled, in the same way as MouseButtonDown.
+        /// </summary>
+        public override bool MouseButtonUp(MouseButtons buttons, System.Drawing.PointF cursorBitmapLocation)
+        {
+            return true;
+        }
+        #endregion
+        #region Dimension drawing
+        public void SetGrid(Grid grid, int properLevel, bool forDistortion, MillimetersPerPixel mpp)
+        {
+        }
+
+        private int DrawDimensionX(Graphics g, Font font, Pen pen, Pen axisPen, int x, int y, float len, BasicPoint startLocation)
+        {
+            return 0;
+        }
+
+        private int DrawDimensionY(Graphics g, Font font, int x, int y, ref string len, BasicPoint startLocation)
+        {
+            return 0;
+        }
+
+        public override void Composite(RenderLayerTarget target, bool allowImmediate)
+        {
+        }
+
+
+        #endregion 
+
+        #region Helper functions
+
+        private PointF ToPointF(BasicPoint source)
+        {
+            return new PointF();
+        }
+
+        /// <summary>
+        /// Always returns null as shown, so callers must not dereference the result.
+        /// </summary>
+        private BasicVector ToBasicVector(SizeF source)
+        {
+            BasicVector vect = null;
+            return vect;
+        } 
+
+        private void DrawText(Graphics g, Font font, string s, BasicPoint location, Brush brush)
+        {
+        }
+        #endregion
+
+    }
+
+    #endregion
+
+
+
+    #region Presentation directory
+
+    public partial class PresentationDirectory : INotifyPropertyChanged
+    {
+        /// <summary>
+        /// Fixed display name for the master slab view. Anything that matches it by text must use
+        /// exactly this string.
+        /// </summary>
+        public const string MasterSlabViewSynonym = "All data";
+
+        private string targetDir;
+        private string slabDir;
+        private string view;
+        private string slabFileView;
+        private string enabled;
+        private string filename;
+        private bool saveSlabFile;
+        /// <summary>
+        /// Kept as a field so one serializer instance can be reused instead of being rebuilt for
+        /// each save or load.
+        /// </summary>
+        private XmlSerializer serializer;
+        private SlabtributeDefinitionSet slabtributeDefinitions;
+        private CalibrationSet calibrations;
+        private List<PresentationOptions> presentations;
+
+        #region PresentationOptions
+
+        /// <summary>
+        /// Settings for one presentation image: canvas size, margins, background, overlay, drop
+        /// shadow and enhancement. Plain fields hold the values, so the class can be saved with
+        /// XmlSerializer.
+        /// </summary>
+        public class PresentationOptions : INotifyPropertyChanged
+        {
+            private string name;
+            private Color background;
+            private string overlay;
+            private string tag;
+            /// <summary>
+            /// Drop shadow starts on, so new options draw a shadow until it is switched off.
+            /// </summary>
+            private bool dropShadow = true;
+            private int offset;
+            private int blur;
+            private int opacity;
+            private int contrast;
+            private int sharpness;
+            private int height;
+            private int width;
+            private int marginLeft;
+            private int marginTop;
+            private int marginRight;
+            private int marginBottom;
+
+            /// <summary>
+            /// Background, overlay and enhancement also start enabled, so a freshly built options
+            /// object applies all three.
+            /// </summary>
+            private bool backgroundEnabled = true;
+            private bool overlayEnabled = true;
+            private bool enhanceEnabled = true;
+            private EditableBitmap overlayImage = null;
+
+            public event PropertyChangedEventHandler PropertyChanged;
+            private void NotifyPropertyChanged(string name)
+            {
+                // The null check stops a NullReferenceException when nothing has subscribed.
+                if (PropertyChanged != null)
+                    PropertyChanged(this, new PropertyChangedEventArgs(name));
+            }
+
+            public PresentationOptions()
+            {
+            }
+
+            /// <summary>
+            /// An optional name property.
+            /// </summary>
+            /// <remarks>Application defined, may be null.</remarks>
+            public string Name { get { return name; } set { name = value; } }
+
+            /// <summary>
+            /// The width of the image to be produced.
+            /// </summary>
+            public int Width { get { return width; } set { width = value; } }
+            /// <summary>
+            /// The height of the image to be produced.
+            /// </summary>
+            public int Height { get { return height; } set { height = value; } }
+
+            /// <summary>
+            /// Margins are in the same units as Width and Height. ImageWidth and ImageHeight
+            /// subtract them from the canvas size.
+            /// </summary>
+            public int MarginLeft { get { return marginLeft; } set { marginLeft = value; } }
+            public int MarginRight { get { return marginRight; } set { marginRight = value; } }
+            public int MarginTop { get { return marginTop; } set { marginTop = value; } }
+            public int MarginBottom { get { return marginBottom; } set { marginBottom = value; } }
+
+            /// <summary>
+            /// The color used for the background.
+            /// </summary>
+            [XmlIgnore]
+            public Color BackgroundColor { get { return background; } set { background = value; } }
+            public bool BackgroundEnabled
+            {
+                get { return backgroundEnabled; }
+                set
+                {
+                    backgroundEnabled = value;
+                }
+            }
+
+            public string Overlay { get { return overlay; } set { overlay = value; } }
+            public bool OverlayEnabled
+            {
+                get { return overlayEnabled; }
+                set
+                {
+                    overlayEnabled = value;
+                }
+            }
+
+            public string Tag { get { return tag; } set { tag = value; } }
+            public bool DropShadow { get { return dropShadow; } set { dropShadow = value; } }
+
+            /// <summary>
+            /// Nothing clamps these values. For example, Width 800 with MarginLeft 20 and
+            /// MarginRight 30 gives 750, but margins wider than the canvas give a negative size.
+            /// </summary>
+            public int ImageWidth { get { return width - (marginLeft + marginRight); } }
+            public int ImageHeight { get { return height - (marginTop + marginBottom); } }
+
+            public int Offset { get { return offset; } set { offset = value; } }
+            /// <summary>
+            /// Opacity, declared next, must stay within 0 to 100. CurrentColor multiplies it by
+            /// 2.55 to get the alpha for Color.FromArgb, which throws if alpha falls outside 0 to
+            /// 255. For example, 100 gives 255, and 50 gives 127 because 127.5 is truncated.
+            /// </summary>
+            public int Blur { get { return blur; } set { blur = value; } }
+            /// <summary>
+            /// The opacity percentage (zero to 100)
+            /// </summary>
+            public int Opacity { get { return opacity; } set { opacity = value; } }
+            public bool EnhanceEnabled
+            {
+                get { return enhanceEnabled; }
+                set
+                {
+                    enhanceEnabled = value;
+                }
+            }
+            public int Contrast { get { return contrast; } set { contrast = value; } }
+            public int Sharpness { get { return sharpness; } set { sharpness = value; } }
+
+            // Background color with the opacity applied as alpha
+            public Color CurrentColor { get { return Color.FromArgb((int)(1.0 * opacity * 2.55), background); } }
+
+            /// <summary>
+            /// The bitmap is kept out of the XML, so a saved and reloaded options object has no
+            /// overlay image until one is assigned again.
+            /// </summary>
+            [XmlIgnore]
+            public EditableBitmap OverlayImage
+            {
+                get
+                {
+                    return overlayImage;
+                }
+                set
+                {
+                    overlayImage = value;
+                }
+            }
+
+            /// <summary>
+            /// Color does not serialize directly with XmlSerializer. BackgroundColor is therefore
+            /// ignored, and this string property stands in for it under the element name
+            /// "BackgroundColor".
+            /// </summary>
+            [XmlElement("BackgroundColor")]
+            public string XMLColor
+            {
+                get
+                {
+                    string result = null;
+                    return result;
+                }
+                set
+                {
+                }
+            }
+
+            public override string ToString()
+            {
+                return null;
+            }
+        }
+
+        #endregion
+
+        #region PresentationSlab
+
+        public class PresentationSlab
+        {
+            /// <summary>
+            /// Tells the presentation server what to do with the item identified by UniqueID.
+            /// </summary>
+            public enum Commands
+            {
+                /// <summary>
+                /// Do nothing
+                /// </summary>
+                Nothing,
+                /// <summary>
+                /// Update the associated image or regenerate the image if it is missing
+                /// </summary>
+                Update,
+                /// <summary>
+                /// Remove the image and clear the database
+                /// </summary>
+                Delete
+            }
+
+            private Guid uniqueID;
+            private string source;
+            private Commands command;
+            public Guid UniqueID
+            {
+                get { return uniqueID; }
+                set
+                {
+                    uniqueID = value;
+                }
+            }
+
+            /// <summary>
+            /// If no command is passed, the slab is queued as Update.
+            /// </summary>
+            public PresentationSlab(Guid uniqueID, string source, Commands command = Commands.Update)
+            {
+            }
+
+            /// <summary>
+            /// The original source of the Slab. Used for reporting various conditions.
+            /// </summary>
+            public string Source { get { return source; } set { source = value; } }
+            /// <summary>
+            /// Directive to the presentation server on how to handle the item referenced by the UniqueID.
+            /// </summary>
+            public Commands Command { get { return command; } set { command = value; } }
+
+        }
+
+        #endregion
+
+        /// <summary>
+        /// The names sent in change notifications differ from the property names ("target", "mode",
+        /// "slabDirectory" and so on). Listeners must test for these strings, and renaming a
+        /// property does not change them.
+        /// </summary>
+        public string TargetDirectory { get { return targetDir; } set { targetDir = value; NotifyPropertyChanged("target"); } }
+        public string SlabDirectory { get { return slabDir; } set { slabDir = value; NotifyPropertyChanged("slabDirectory"); } }
+        public string View { get { return view; } set { view = value; NotifyPropertyChanged("mode"); } }
+        public string SlabFileView { get { return slabFileView; } set { slabFileView = value; NotifyPropertyChanged("slabFileView"); } }
+        public string Enabled { get { return enabled; } set { enabled = value; NotifyPropertyChanged("enabled"); } }
+        public List<PresentationOptions> Presentations { get { return presentations; } set { presentations = value; NotifyPropertyChanged("presentations"); } }
+        public string FileName { get { return filename; } set { filename = value; NotifyPropertyChanged("filename"); } }
+        public bool SaveSlabFile { get { return saveSlabFile; } set { saveSlabFile = value; NotifyPropertyChanged("saveSlabFile"); } }
+
+        /// <summary>
+        /// The event uses explicit add and remove with a private backing delegate, so notifications
+        /// go through the propertyChanged field.
+        /// </summary>
+        private PropertyChangedEventHandler propertyChanged;
+        public event PropertyChangedEventHandler PropertyChanged
+        {
+            add
+            {
+                propertyChanged += value;
+            }
+            remove
+            {
+                propertyChanged -= value;
+            }
+        }
+        private void NotifyPropertyChanged(string name)
+        {
+        }
+
+        private void NotifySettingChanged(string name)
+        {
+        }
+
+        #region Preview support
+
+        public string GetSlabFileView(bool includeSchema = true)
+        {
+            return null;
+        }
+
+        public string GetImageView(bool includeSchema = true)
+        {
+            return null;
+        }
+
+        #endregion
+        #region Clone
+
+        private void CopyFrom(PresentationDirectory pd)
+        {
+        }
+
+        private void InitObject()
+        {
+        }
+        #endregion
+
+        public PresentationDirectory()
+        {
+        }
+
+        public PresentationDirectory(SlabsmithDBDataContext database)
+        {
+        }
+
+        private void InitFromCollection()
+        {
+        }
+
+        public void SaveSettings()
+        {
+        }
+
+        #region Update
+
+        private string GetLicenseFilename(PresentationSlab slab)
+        {
+            return null;
+        }
+
+        private EditableBitmap LoadTestPattern(PresentationSlab slab)
+        {
+            return null;
+        }
+
+        private EditableBitmap LoadFromStorage(PresentationSlab slab, PresentationOptions po)
+        {
+            return null;
+        }
+
+        public EditableBitmap MakePreview(PresentationSlab element, PresentationOptions options)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// statusReporter is optional and defaults to null. As shown, this returns true for any
+        /// list, including an empty one.
+        /// </summary>
+        public bool PerformUpdates(List<PresentationSlab> targets, ShowStatus statusReporter = null)
+        {
+            return true;
+        }
+
+        private void AlterTextLayer(PresentationSlab element, PresentationOptions po)
+        {
+        }
+
+        public void UpdateSlabFiles(List<PresentationSlab> items)
+        {
+        }
+
+        private string GetWorkingFileName(PresentationOptions PO)
+        {
+            return null;
+        }
+
+        private  void AssignBackgroundOnly(PresentationSlab element, PresentationOptions options)
+        {
+        }
+        
+        #endregion
+    }
+
+    #endregion
+}

@@ -1,0 +1,21 @@
+using System.Windows.Forms;
+
+using GarviZo;
+using PririRen;
+using ValtaVel;
+
+namespace TextureBinding
+{
+    class TriangleTextureBinder
+    {
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        void BindTriangles(LargeTexture texture, BasicTriangle triangle)
+        {
+            BasicMatrix textureTransform = new BasicMatrix();
+
+            texture.CreateTexturedTriangles(new BasicTriangle(new BasicPoint(-1.0, 0.0, -0.5, 0.0, 0.0), new BasicPoint(0.0, 1.1, 0.5, 0.0, 0.0), new BasicPoint(1.0, 0.0, 0.5, 0.0, 0.0)), ref textureTransform);
+
+            texture.CreateTexturedTriangles(triangle, ref textureTransform);
+        }
+    }
+}

@@ -1,0 +1,63 @@
+using System;
+using System.Drawing;
+using System.Xml.Serialization;
+
+namespace ValtaVel
+{
+	[Serializable]
+	public abstract class CustomElementBase
+    {
+        private string mstrID;
+		private PointF pt_LocationGlobal;
+		private SizeF sizeSize;
+		/// <summary>
+		/// Each element type supplies its own drawing and its own content loading.
+		/// </summary>
+		public abstract void Render(Graphics g);
+		public abstract void SetContents(object data);
+
+		/// <summary>
+		/// Built on each read from Location and Size. Read-only, so XmlSerializer does not write
+		/// it.
+		/// </summary>
+		public RectangleF Bounds 
+        {            get            {
+                return new RectangleF(pt_LocationGlobal, sizeSize);
+            }
+        }
+        public string ID 
+        {            get            {
+                return mstrID;
+            }            set            {
+                mstrID = value;
+            }
+        }
+        public PointF Location
+        {
+            get
+            {
+                return pt_LocationGlobal;
+            }
+            set
+            {
+                pt_LocationGlobal = value;
+            }
+        }
+        public SizeF Size
+        {
+            get
+            {
+                return sizeSize;
+            }            set            {
+                sizeSize = value;
+            }
+        }
+
+		/// <summary>
+		/// Protected, so only derived element types can be created.
+		/// </summary>
+		protected CustomElementBase()
+		{
+		}
+	}
+}

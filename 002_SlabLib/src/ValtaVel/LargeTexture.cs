@@ -1,0 +1,431 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+using System.IO;
+
+using SlimDX;
+using SlimDX.Direct3D9;
+
+using GarviZo;
+using PririRen;
+
+namespace ValtaVel
+{
+    public partial class LargeTexture : GenericLargeTexture, IDisposable
+    {
+        /// <summary>
+        /// Every texture, vertex buffer and child is created on this device.
+        /// </summary>
+        Device _d3d2ddevice;
+
+        /// <summary>
+        /// Each texture holds one TexWidth-wide column strip of the source bitmap, left to right.
+        /// </summary>
+        List<Texture> textureList = new List<Texture>();
+
+        VertexBuffer quadVertexBuffer = null; // for fast rendering of textured images
+
+        TextureHandle _preloadedTexture = null;
+        public TextureHandle PreloadedTexture
+        {
+            get { return _preloadedTexture; }
+            // Resets drawnOnce, which turns mouse-map lookups off until the next Render. It also
+            // empties textureList, so GetTexture then returns the preloaded texture for any index.
+            set
+            {
+                _preloadedTexture = value; drawnOnce = false;
+
+                textureList.Clear();
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public LargeTexture(Device d3ddevice)
+        {
+            _d3d2ddevice = d3ddevice;
+        }
+
+        /// <summary>
+        /// Four vertices of 10 floats each (position, normal, two 2D texture coordinate sets), 160
+        /// bytes in all. The quad spans ±0.5. Its second coordinate set holds max u =
+        /// 1/textureList.Count (for example 0.25 with four textures) and max v = 1. It needs
+        /// textures to exist, because an empty list divides by zero and gives infinity.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        void fillVertexBuffer()
+        {
+            byte[] quadBuffer = new byte[4 * 10 * sizeof(float)];
+
+            using (MemoryStream ms = new MemoryStream(quadBuffer))
+            {
+                BinaryWriter writer = new BinaryWriter(ms);
+                writer.Write((float)-0.5); writer.Write((float)-0.5); writer.Write((float)0); // x,y,z
+                writer.Write((float)1.0); writer.Write((float)0.0); writer.Write((float)0.0); // normal x,y,z 
+                writer.Write((float)0.0); writer.Write((float)0);   // u,v
+                writer.Write((float)(TexWidth) / (float)(textureList.Count * TexWidth)); writer.Write((float)(TexHeight) / (float)TexHeight); // max u,v
+
+                writer.Write((float)0.5); writer.Write((float)-0.5); writer.Write((float)0); // x,y,z
+                writer.Write((float)1.0); writer.Write((float)0.0); writer.Write((float)0.0); // normal x,y,z 
+                writer.Write((float)0); writer.Write((float)0);   // u,v
+                writer.Write((float)(TexWidth) / (float)(textureList.Count * TexWidth)); writer.Write((float)(TexHeight) / (float)TexHeight);  // max u,v
+
+                writer.Write((float)-0.5); writer.Write((float)0.5); writer.Write((float)0); // x,y,z
+                writer.Write((float)1.0); writer.Write((float)0.0); writer.Write((float)0.0); // normal x,y,z 
+                writer.Write((float)0); writer.Write((float)0); // u,v
+                writer.Write((float)(TexWidth) / (float)(textureList.Count * TexWidth)); writer.Write((float)(TexHeight) / (float)TexHeight);  // max u,v
+
+                writer.Write((float)0.5); writer.Write((float)0.5); writer.Write((float)0); // x,y,z
+                writer.Write((float)1.0); writer.Write((float)0.0); writer.Write((float)0.0); // normal x,y,z 
+                writer.Write((float)0); writer.Write((float)0);  // u,v
+                writer.Write((float)(TexWidth) / (float)(textureList.Count * TexWidth)); writer.Write((float)(TexHeight) / (float)TexHeight);  // max u,v
+
+                writer.Flush();
+            }
+
+            quadVertexBuffer = new VertexBuffer(_d3d2ddevice, quadBuffer.Length, Usage.None, VertexFormat.Position | VertexFormat.Normal | VertexFormat.Texture2, Pool.Managed);
+
+            // Locking offset 0 with size 0 locks the whole buffer.
+            using (DataStream ds = quadVertexBuffer.Lock(0, 0, LockFlags.None))
+            {
+                // Copy the data
+                ds.Write(quadBuffer, 0, quadBuffer.Length);
+                quadVertexBuffer.Unlock();
+                ds.Close();
+            }
+        }
+
+        /// <summary>
+        /// Rebuilds only when the pixel size differs; same-size bitmaps and null are ignored.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public override void ModifyTexture(Imaging.EditableBitmap target)
+        {
+            if (target != null)
+            {
+                if ((TexWidth != target.PixelWidth) || (TexHeight != target.PixelHeight))
+                    CreateTexture(target);
+            }
+        }
+
+        /// <summary>
+        /// Disposes textures from the end of the list. The preloaded texture reference is only
+        /// dropped, not disposed.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        void DisposeTextures()
+        {
+            while (textureList.Count > 0)
+            {
+                var t = textureList[textureList.Count - 1];
+                t.Dispose();
+                textureList.RemoveAt(textureList.Count - 1);
+            }
+            _preloadedTexture = null;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        protected override unsafe void CreateTexture(Imaging.EditableBitmap target)
+        {
+            // Old textures and children are released first because everything below is rebuilt
+            // from target.
+            DisposeTextures();
+
+            DisposeChildObjects();
+            children.Clear();
+
+            if (target != null)
+            {
+                // Rows are copied in bands of this height, with all textures locked once per band.
+                int yshift = 256;  //TexHeight needs to be powers of 2.  256 seems like a sweet spot
+                TexWidth = 2048;   //TexWidth needs to be powers of 2 to get maximum image quality, 2048 seems like a sweet spot
+
+                // Doubles until the width fits: for a 5000-pixel bitmap, 2048 becomes 8192.
+                while (TexWidth < target.PixelWidth)
+                    TexWidth <<= 1;
+                // TexHeight is only ever doubled here, so it never shrinks across rebuilds.
+                while (TexHeight < target.PixelHeight)
+                    TexHeight <<= 1;
+
+                int sourceBitmapWidth = target.PixelWidth;
+                int sourceBitmapHeight = target.PixelHeight;
+                IntPtr sourceBitmapBits = IntPtr.Zero;
+
+
+                // Rows are read with this lock's stride, taken as ints because each 32bpp pixel is
+                // 4 bytes.
+                BitmapData bData = target.LockBits(new Rectangle(new Point(0, 0), hint.TexSize), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+                sourceBitmapBits = bData.Scan0;
+
+                // Dithering, specular, lighting and fog are switched off so nothing alters texel
+                // colours when they are drawn, and Direct3D clipping is disabled.
+                _d3d2ddevice.SetRenderState(RenderState.DitherEnable, false);
+                _d3d2ddevice.SetRenderState(RenderState.SpecularEnable, false);
+                _d3d2ddevice.SetRenderState(RenderState.Clipping, false);
+                _d3d2ddevice.SetRenderState(RenderState.Lighting, false);
+                _d3d2ddevice.SetRenderState(RenderState.FogTableMode, FogMode.None);
+                _d3d2ddevice.SetRenderState(RenderState.FogVertexMode, FogMode.None);
+
+                // TexWidth already covers the width, so this adds one texture for a non-empty
+                // bitmap and none for width 0.
+                while (textureList.Count * TexWidth < target.PixelWidth)
+                    textureList.Add(new Texture(_d3d2ddevice, TexWidth, TexHeight, 0, Usage.None, Format.A8R8G8B8, Pool.Managed));
+
+                for (int yoffset = 0; yoffset < target.PixelHeight; yoffset += yshift)
+                {
+                    DataRectangle[] textureDataList = new DataRectangle[textureList.Count];
+                    for (int ti = 0; ti < textureList.Count; ti++)
+                        textureDataList[ti] = textureList[ti].LockRectangle(0, LockFlags.None);
+
+                    int strideOverInt = bData.Stride / sizeof(int);
+
+                    // Stops at the band end or at the last source row, whichever comes first.
+                    for (int oy = 0; oy < yshift && yoffset + oy < sourceBitmapHeight; ++oy)
+                    {
+                        int offsetIn = (yoffset + oy) * strideOverInt;
+
+                        for (int ox = 0; ox < target.PixelWidth; ++ox)
+                        {
+                            // When hollow, only pixels inside changeAreaHint are copied. Its Width
+                            // and Height are compared as exclusive right and bottom coordinates,
+                            // not as sizes.
+                            if (IsImageHollow == false || (ox >= changeAreaHint.X && ox < changeAreaHint.Width) && (yoffset + oy) >= changeAreaHint.Y && yoffset + oy < changeAreaHint.Height)
+                            {
+                                int sourcePixelInt = *((int*)sourceBitmapBits + offsetIn + ox);
+
+                                // Format32bppArgb stores B, G, R, A from the low byte up, the same
+                                // int layout as A8R8G8B8, so the value is rebuilt unchanged.
+                                byte blue = (byte)(sourcePixelInt & 0xff);
+                                byte green = (byte)((sourcePixelInt & 0xff00) >> 8);
+                                byte red = (byte)((sourcePixelInt & 0xff0000) >> 16);
+                                byte alpha = (byte)((sourcePixelInt >> 24));
+
+                                for (int ti = 0; ti < textureList.Count; ti++)
+                                {
+                                    // Column within texture ti. Only the texture whose strip holds
+                                    // ox receives the pixel.
+                                    int textureOffset = ox - ti * TexWidth;
+
+                                    if (textureOffset >= 0 && textureOffset < TexWidth)
+                                    {
+                                        unsafe
+                                        {
+                                            int* TEXTUREDATA = (int*)(textureDataList[ti].Data.DataPointer);
+                                            // The row index is absolute (yoffset + oy), using the
+                                            // texture's own pitch in ints.
+                                            TEXTUREDATA[(yoffset + oy) * (textureDataList[ti].Pitch / sizeof(int)) + textureOffset] = blue | (green << 8) | (red << 16) | (alpha << 24);
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                    }
+
+                    for (int ti = 0; ti < textureList.Count; ti++)
+                        textureList[ti].UnlockRectangle(0);
+                }
+
+                target.UnlockBits(bData);
+
+
+                // One child per childEnlargementSize-row band. With height 1000 and size 256 this
+                // gives four children, the last with 232 rows.
+                while (children.Count * childEnlargementSize < target.PixelHeight)
+                {
+                    LargeTexture child = new LargeTexture(_d3d2ddevice);
+
+                    Imaging.EditableBitmap bmp = target.Clone(new Rectangle(0, children.Count * childEnlargementSize, target.PixelWidth, Math.Min(childEnlargementSize, target.PixelHeight - children.Count * childEnlargementSize)), PixelFormat.Format32bppArgb);
+                    // Overwrites the cloned band with black, keeping the alpha of its top-left
+                    // pixel.
+                    bmp.Graphics.FillRectangle(new SolidBrush(Color.FromArgb(bmp.GetPixel(0, 0).A, 0, 0, 0)), 0, 0, bmp.PixelWidth, bmp.PixelHeight);
+
+                    // The child is built before IsImageHollow and changeAreaHint are set, so its
+                    // first build ignores them.
+                    child.CreateTexture(bmp);
+                    child.IsImageHollow = this.IsImageHollow;
+                    // Shifts the hint's Y into the child's band coordinates.
+                    child.changeAreaHint = new Rectangle(changeAreaHint.X, changeAreaHint.Y - children.Count * childEnlargementSize, changeAreaHint.Width, changeAreaHint.Height);
+                    child._mouseMappingMap = _mouseMappingMap;
+                    child.PreloadedTexture = _preloadedTexture;
+
+                    // Rebuilds the child only if its texture size differs from the full target's.
+                    child.ModifyTexture(target);
+                    children.Add(child);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The map is centred on the origin. With Width 100, p.x = -3.2 gives x = floor(46.8) = 46.
+        /// This returns false before the first Render, without a map, or off the map.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        bool getPrecalculatedCollisionSlot(BasicPoint p, out int x, out int y, out double ox, out double oy)
+        {
+            x = 0; y = 0; ox = 0; oy = 0;
+
+            if (drawnOnce && _mouseMappingMap != null)
+            {
+                x = (int)Math.Floor(p.x + _mouseMappingMap.Width / 2.0);
+                y = (int)Math.Floor(p.y + _mouseMappingMap.Height / 2.0);
+
+                if (x >= _mouseMappingMap.Width || y >= _mouseMappingMap.Height || x < 0 || y < 0)
+                    return false;
+
+                setSlotData(p, x, y, out ox, out oy);
+
+                return true;
+            }
+            return false;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        void setSlotData(BasicPoint p, int x, int y, out double ox, out double oy)
+        {
+            // Width / 2 is integer division. For an even Width the two halves cancel and ox is p.x
+            // - x; an odd Width adds 0.5.
+            ox = (p.x - x + _mouseMappingMap.Width / 2.0) - (_mouseMappingMap.Width / 2);
+            oy = _mouseMappingMap.Height - p.y - y - _mouseMappingMap.Height / 2;
+        }
+
+        /// <summary>
+        /// Records t only in the cells under its three vertices, not its interior. A later triangle
+        /// overwrites an earlier one in the same cell.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        void setPrecalculatedCollisionSlot(LargeTextureTriangle t)
+        {
+            foreach (var c in new BasicPoint[] { t.p0.p, t.p1.p, t.p2.p })
+            {
+                int x; int y;
+                double ox;
+                double oy;
+
+                if (getPrecalculatedCollisionSlot(c, out x, out y, out ox, out oy))
+                {
+                    _mouseMappingMap[x, y] = t;
+                }
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public Texture GetTexture(int index)
+        {
+            // A preloaded texture wins for every index.
+            if (_preloadedTexture != null)
+                return _preloadedTexture.MyTexture;
+
+            return textureList[index];
+        }
+
+        /// <summary>
+        /// Cuts the triangle at multiples of childEnlargementSize and emits each piece with the
+        /// index of the band it is emitted in.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public List<LargeTextureTriangle> CreateTexturedTriangles(BasicTriangle triangle, ref BasicMatrix textureTransform)
+        {
+            List<BasicTriangle> splitList = new List<BasicTriangle>();
+            splitList.Add(triangle);
+            List<LargeTextureTriangle> output = new List<LargeTextureTriangle>();
+
+            int ycount = 0;
+            for (int NtexMaxHeightFromParent = triangle.p0.y.Floori(triangle.p1.y.Floori(triangle.p2.y.Floori(0, childEnlargementSize), childEnlargementSize), childEnlargementSize); NtexMaxHeightFromParent < hint.TexSize.Height; NtexMaxHeightFromParent += childEnlargementSize)
+            {
+                // The band bottom is clamped to hint.TexSize.Height.
+                ycount = Math.Min(ycount + childEnlargementSize, hint.TexSize.Height);
+
+                for (int i = 0; i < splitList.Count;)
+                {
+                    // A piece is emitted only when all three corners lie above ycount.
+                    if (splitList[i].p0.y < ycount && splitList[i].p1.y < ycount && splitList[i].p2.y < ycount)
+                    {
+                        LargeTextureTriangle t = new LargeTextureTriangle(splitList[i]);
+                        // A piece must be flat in z. Its depth is replaced by NestedTextureLevel *
+                        // DepthValueIncrement; any slope throws.
+                        if (t.p0.p.z == t.p1.p.z && t.p0.p.z == t.p2.p.z)
+                            t.p0.p.z = t.p1.p.z = t.p2.p.z = NestedTextureLevel * OpenGlExtensionHandler.DepthValueIncrement;
+                        else
+                            throw new Exception();
+
+
+                        // Applied after the depth is set, so textureTransform also acts on that
+                        // depth.
+                        t.Transform(ref textureTransform);
+                        // Band index; for example 600 with a band size of 256 gives 2.
+                        t.texture = NtexMaxHeightFromParent / childEnlargementSize;
+
+                        // The collision map gets the transformed positions.
+                        setPrecalculatedCollisionSlot(t);
+
+                        output.Add(t);
+                        splitList.RemoveAt(i);
+                    }
+                    else
+                    {
+                        // The piece is split at ycount. Both halves are stepped over here and
+                        // tested again on the next band.
+                        SplitTriangle(splitList, new TextureSplitState(triangle, ycount), i, ycount);
+                        i += 2;
+                    }
+                }
+            }
+
+            // A piece still left at this point reached past hint.TexSize.Height.
+            if (splitList.Count > 0)
+                throw new Exception();
+
+            // Sorting by texture groups the SetTexture calls in Render.
+            output.Sort();
+
+            return output;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        void SplitTriangle(List<BasicTriangle> splitList, TextureSplitState state, int index, int line)
+        {
+            BasicTriangle buf = new BasicTriangle();
+            // The upper half replaces the original in place and the lower half is inserted right
+            // after it. buf is scratch space.
+            var halves = splitList[index].SplitToTwoByHorizontalLine(line, ref buf);
+            splitList[index] = halves.Item1;
+            splitList.Insert(index + 1, halves.Item2);
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void Render()
+        {
+            // Set first; from now on CreateTexturedTriangles also fills the mouse map.
+            drawnOnce = true;
+
+            foreach (LargeTextureTriangle t in guaranteedRenderOrder)
+            {
+                // Binds the texture for each triangle and draws them one at a time in
+                // guaranteedRenderOrder.
+                _d3d2ddevice.SetTexture(0, GetTexture(t.texture));
+                _d3d2ddevice.DrawUserPrimitives(PrimitiveType.TriangleList, 1, new BasicPoint[] { t.p0.p, t.p1.p, t.p2.p });
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public override string ToString()
+        {
+            return "LargeTexture";
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        protected override void Dispose(bool disposing)
+        {
+            if (quadVertexBuffer != null)
+            {
+                quadVertexBuffer.Dispose();
+                // Nulling the buffer makes a second Dispose do nothing.
+                quadVertexBuffer = null;
+                DisposeTextures();
+            }
+            GC.SuppressFinalize(this);
+        }
+    }
+}

@@ -1,0 +1,56 @@
+using System;
+using System.Linq;
+using System.Text;
+using System.IO;
+using System.Xml.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Text.RegularExpressions;
+
+namespace ZENTAREN
+{
+    public class UnknownObjectSerialization
+    {
+        public static object Deserialize(string obj)
+        {
+            if (String.IsNullOrWhiteSpace(obj))
+                return null;
+            BinaryFormatter formatter = new BinaryFormatter();
+            MemoryStream stream = GetMemoryStream(obj);
+            object o = formatter.Deserialize(stream);
+            stream.Close();
+            return o;
+        }
+        static string ToByteString(byte[] a)
+        {
+            StringBuilder sb = new StringBuilder();
+            for (int i = 0; i < a.Length; i++)
+            {
+                if (i > 0)
+                    sb.Append(" ");
+                sb.Append((int)a[i]);
+            }
+            return sb.ToString();
+        }
+        public static string Serialize(object obj)
+        {
+            if (obj == null)
+                return null;
+            BinaryFormatter formatter = new BinaryFormatter();
+            MemoryStream writer = new MemoryStream();
+            formatter.Serialize(writer, obj);
+            string currentContent = GetString(writer);
+            writer.Close();
+            return currentContent;
+        }
+
+        public static string GetString(MemoryStream m)
+        {
+            return (ToByteString(m.ToArray()));
+        }
+        public static MemoryStream GetMemoryStream(string s)
+        {
+            var binaryData2 = (new Regex(" ").Split(s)).Where(i => i != String.Empty).Select(i => (byte)Convert.ToInt32(i)).ToArray();
+            return new MemoryStream(binaryData2);
+        }
+    }
+}
