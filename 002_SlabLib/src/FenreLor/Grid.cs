@@ -6,6 +6,7 @@ using System.Xml.Serialization;
 using GarviZo;
 using GarviZo.Unit;
 using PririRen;
+using Math = System.Math;
 
 namespace FenreLor
 {

@@ -7,6 +7,7 @@ using GarviZo;
 using System.Diagnostics;
 using PelleVio;
 using System.Xml.Serialization;
+using Unit = GarviZo.Unit;
 
 namespace ObveRex
 {

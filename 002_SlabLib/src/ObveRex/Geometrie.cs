@@ -9,6 +9,7 @@ using ValtaVel;
 using FENDETOCore;
 using System.Diagnostics;
 using PelleVio;
+using Unit = GarviZo.Unit;
 
 namespace ObveRex
 {

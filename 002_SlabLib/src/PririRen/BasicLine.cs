@@ -248,8 +248,8 @@ namespace PririRen
             }
             else if (ptToChange == PtToMove.Both) // we move the line on both sides of the half length = fl (finalLength)
             {
-                // Moves each end outward by half of finalLength. This adds to the length rather
-                // than setting it: length 10 with finalLength 4 becomes 14.
+                // Moves each end outward (or inward) by half of the change to finalLength.
+                finalLength -= Length;
                 dir = -1 * (end - start);
                 dir.Normalize();
                 start = start + 0.5 * (finalLength * dir);
@@ -286,6 +286,8 @@ namespace PririRen
 
         public void AddToBounds(BoundingBox b)
         {
+            b.Add(start);
+            b.Add(end);
         }
 
         public void Transform(ref BasicMatrix m)

@@ -3,7 +3,6 @@ using System.Linq;
 using GarviZo;
 using GarviZo.Unit;
 using PelleVio;
-using FENDETODotNetToolHelpers;
 using System.IO;
 
 using System.Xml.Serialization;
@@ -283,12 +282,12 @@ namespace PririRen
             if (ratio1 > ratio2) //scale by height
             {
                 w = rect.Width;
-                h = w / Width;
+                h = w / ratio1;
             }
             else //scale by width
             {
                 h = rect.Height;
-                w = h / Height;
+                w = h * ratio1;
             }
 
             // XMin and YMin are read before Width and Height are changed, so they come from the
@@ -315,12 +314,12 @@ namespace PririRen
             if (ratio1 > ratio2) //scale by height
             {
                 w = rect.Width;
-                h = w / Width;
+                h = w / ratio1;
             }
             else //scale by width
             {
                 h = rect.Height;
-                w = h / Height;
+                w = h * ratio1;
             }
 
             // The centre is half the new size, so the minimum corner lands on (0,0) when

@@ -15,23 +15,30 @@ public class BoundingBox : ITestCaptureSupport
 [MethodImpl(MethodImplOptions.NoInlining)]
 public BoundingBox()
 {
+Reset();
 }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 public BoundingBox(List<BasicPoint> source)
 {
+Reset();
+foreach (BasicPoint p in source)
+IncludePoint(p);
 }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 public BoundingBox(BoundingBox b)
 {
+Reset();
+if (!ReferenceEquals(b, null))
+Add(b);
 }
 public BasicPoint Max
 {
 [MethodImpl(MethodImplOptions.NoInlining)]
 get
 {
-return default(BasicPoint);
+return new BasicPoint(maxX, maxY, maxZ);
 }
 }
 
@@ -40,46 +47,68 @@ public BasicPoint Min
 [MethodImpl(MethodImplOptions.NoInlining)]
 get
 {
-return default(BasicPoint);
+return new BasicPoint(minX, minY, minZ);
 }
 }
 [MethodImpl(MethodImplOptions.NoInlining)]
 public BasicPoint GetStandardPoint(int index)
 {
+// Corner index bits: 1 picks max X, 2 max Y, 4 max Z.
+if (index < 0 || index > 7)
 return default(BasicPoint);
+return new BasicPoint((index & 1) != 0 ? maxX : minX, (index & 2) != 0 ? maxY : minY, (index & 4) != 0 ? maxZ : minZ);
 }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 public BasicLine GetStandardEdge(int index)
 {
+// Edges 0-3 run along X, 4-7 along Y, 8-11 along Z, each from a corner without that bit.
+if (index < 0 || index > 11)
 return default(BasicLine);
+int axisBit = 1 << (index / 4);
+int rest = index % 4;
+int low = axisBit == 1 ? rest << 1 : axisBit == 2 ? (rest & 1) | ((rest & 2) << 1) : rest;
+return new BasicLine(GetStandardPoint(low), GetStandardPoint(low | axisBit));
 }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 public BasicPlane GetStandardPlane(int index)
 {
+// Faces 0-5: min X, max X, min Y, max Y, min Z, max Z, each with its outward normal.
+if (index < 0 || index > 5)
 return default(BasicPlane);
+double sign = (index & 1) != 0 ? 1 : -1;
+BasicPoint origin = sign > 0 ? Max : Min;
+BasicVector normal = new BasicVector(index / 2 == 0 ? sign : 0, index / 2 == 1 ? sign : 0, index / 2 == 2 ? sign : 0);
+return new BasicPlane(origin, normal);
 }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 public void Reset()
 {
+minX = minY = minZ = double.PositiveInfinity;
+maxX = maxY = maxZ = double.NegativeInfinity;
 }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 public bool Empty()
 {
-return true;
+return !(minX <= maxX && minY <= maxY && minZ <= maxZ);
 }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 public void Add(BasicPoint p)
 {
+IncludePoint(p);
 }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 public void Add(BoundingBox bb)
 {
+if (ReferenceEquals(bb, null) || bb.Empty())
+return;
+IncludePoint(bb.Min);
+IncludePoint(bb.Max);
 }
 
 /// <summary>
@@ -89,13 +118,17 @@ public void Add(BoundingBox bb)
 [MethodImpl(MethodImplOptions.NoInlining)]
 public static BoundingBox operator +(BoundingBox lhs, BoundingBox rhs)
 {
+if (ReferenceEquals(lhs, null) && ReferenceEquals(rhs, null))
 return null;
+BoundingBox result = new BoundingBox(lhs);
+result.Add(rhs);
+return result;
 }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 public static bool CompareBoundingBoxes(BoundingBox bb1, BoundingBox bb2)
 {
-return true;
+return bb1 == bb2;
 }
 
 /// <summary>
@@ -104,63 +137,83 @@ return true;
 [MethodImpl(MethodImplOptions.NoInlining)]
 public void GetDeltas(out double xDelta, out double yDelta, out double zDelta)
 {
-xDelta = 0;
-yDelta = 0;
-zDelta = 0;
+xDelta = maxX - minX;
+yDelta = maxY - minY;
+zDelta = maxZ - minZ;
 }
 public double DiagonalSize
 {
 [MethodImpl(MethodImplOptions.NoInlining)]
 get
 {
-return 0;
+return Empty() ? 0 : Min.Distance(Max);
 }
 }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 public BasicPoint GetCenter()
 {
-return default(BasicPoint);
+return new BasicPoint((minX + maxX) / 2, (minY + maxY) / 2, (minZ + maxZ) / 2);
 }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 public void Expand(double changeBy)
 {
+if (Empty())
+return;
+minX -= changeBy;
+minY -= changeBy;
+minZ -= changeBy;
+maxX += changeBy;
+maxY += changeBy;
+maxZ += changeBy;
 }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 public void Shift(double x, double y, double z)
 {
+minX += x;
+maxX += x;
+minY += y;
+maxY += y;
+minZ += z;
+maxZ += z;
 }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 public bool PointInBox(BasicPoint p)
 {
-return true;
+return PointInBox2D(p) && p.Z >= minZ && p.Z <= maxZ;
 }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 public bool PointInBox2D(BasicPoint p)
 {
-return true;
+return p.X >= minX && p.X <= maxX && p.Y >= minY && p.Y <= maxY;
 }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 public bool Intersects(BoundingBox test)
 {
-return true;
+return Intersects(test, false);
 }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 public bool Intersects(BoundingBox test, bool flat)
 {
-return true;
+// Touching boxes intersect; flat ignores Z.
+if (ReferenceEquals(test, null) || Empty() || test.Empty())
+return false;
+return minX <= test.maxX && test.minX <= maxX && minY <= test.maxY && test.minY <= maxY
+&& (flat || (minZ <= test.maxZ && test.minZ <= maxZ));
 }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 public bool Contains(BoundingBox test)
 {
-return true;
+if (ReferenceEquals(test, null) || Empty() || test.Empty())
+return false;
+return PointInBox(test.Min) && PointInBox(test.Max);
 }
 
 /// <summary>
@@ -170,18 +223,26 @@ return true;
 [MethodImpl(MethodImplOptions.NoInlining)]
 public void Transform(ref BasicMatrix m)
 {
+// The box of the eight transformed corners.
+if (Empty())
+return;
+List<BasicPoint> corners = new List<BasicPoint>();
+for (int i = 0; i < 8; i++)
+corners.Add(m.Apply(GetStandardPoint(i)));
+Reset();
+corners.ForEach(IncludePoint);
 }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 public override string ToString()
 {
-return null;
+return string.Format("{0} - {1}", Min, Max);
 }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 public override bool Equals(object obj)
 {
-return true;
+return this == obj as BoundingBox;
 }
 
 /// <summary>
@@ -191,13 +252,16 @@ return true;
 [MethodImpl(MethodImplOptions.NoInlining)]
 public static bool operator ==(BoundingBox l, BoundingBox r)
 {
-return true;
+if (ReferenceEquals(l, null) || ReferenceEquals(r, null))
+return ReferenceEquals(l, r);
+return l.minX == r.minX && l.minY == r.minY && l.minZ == r.minZ
+&& l.maxX == r.maxX && l.maxY == r.maxY && l.maxZ == r.maxZ;
 }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 public static bool operator !=(BoundingBox l, BoundingBox r)
 {
-return true;
+return !(l == r);
 }
 
 /// <summary>
@@ -207,7 +271,7 @@ return true;
 [MethodImpl(MethodImplOptions.NoInlining)]
 public override int GetHashCode()
 {
-return 0;
+return Min.GetHashCode() ^ (Max.GetHashCode() * 31);
 }
 
 /// <summary>
@@ -217,11 +281,25 @@ return 0;
 [MethodImpl(MethodImplOptions.NoInlining)]
 public void BinarySerializeIn(BinaryReader reader)
 {
+string version = TestCaptureHelpers.ReadVersion(reader);
+minX = reader.ReadDouble();
+minY = reader.ReadDouble();
+minZ = reader.ReadDouble();
+maxX = reader.ReadDouble();
+maxY = reader.ReadDouble();
+maxZ = reader.ReadDouble();
 }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 public void BinarySerializeOut(BinaryWriter writer)
 {
+TestCaptureHelpers.WriteVersion(writer, GetType().Name);
+writer.Write(minX);
+writer.Write(minY);
+writer.Write(minZ);
+writer.Write(maxX);
+writer.Write(maxY);
+writer.Write(maxZ);
 }
 
 /// <summary>
@@ -231,13 +309,35 @@ public void BinarySerializeOut(BinaryWriter writer)
 [MethodImpl(MethodImplOptions.NoInlining)]
 public string BinarySerializeOut()
 {
-return null;
+return TestCaptureHelpers.CaptureCRC(this);
 }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 public static BoundingBox BinarySerializeFrom(string sourceFilename)
 {
-return null;
+BoundingBox ret = new BoundingBox();
+using (BinaryReader reader = new BinaryReader(new FileStream(sourceFilename, FileMode.Open, FileAccess.Read)))
+ret.BinarySerializeIn(reader);
+return ret;
+}
+/// <summary>
+/// Corners in the XY plane with Y up: top is max Y, left is min X.
+/// </summary>
+public BasicPoint topleft { get { return new BasicPoint(minX, maxY, minZ); } }
+public BasicPoint topright { get { return new BasicPoint(maxX, maxY, minZ); } }
+public BasicPoint bottomleft { get { return new BasicPoint(minX, minY, minZ); } }
+public BasicPoint bottomright { get { return new BasicPoint(maxX, minY, minZ); } }
+
+/// <summary>
+/// Grows the box by margins on its sides: left (min X), top (min Y), right and bottom, as an
+/// image is padded when it is uncropped.
+/// </summary>
+public void UnCrop(int left, int top, int right, int bottom)
+{
+minX -= left;
+minY -= top;
+maxX += right;
+maxY += bottom;
 }
 /// <summary>
 /// The six extents are the box's only state, so Equals, GetHashCode, serialization and the
@@ -252,6 +352,12 @@ double maxZ;
 [MethodImpl(MethodImplOptions.NoInlining)]
 void IncludePoint(BasicPoint point)
 {
+minX = System.Math.Min(minX, point.X);
+minY = System.Math.Min(minY, point.Y);
+minZ = System.Math.Min(minZ, point.Z);
+maxX = System.Math.Max(maxX, point.X);
+maxY = System.Math.Max(maxY, point.Y);
+maxZ = System.Math.Max(maxZ, point.Z);
 }
 }
 }

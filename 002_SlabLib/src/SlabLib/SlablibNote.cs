@@ -93,7 +93,7 @@ namespace SlabLib
 		{
 		}
 
-		private List<BasicPoint> GetRenderedRectangle(IGeometryRenderer device, Rectangle rectangle)
+		private List<BasicPoint> GetRenderedRectangle(IGeometryRenderer device, System.Drawing.Rectangle rectangle)
 		{
 			return null;
 		}

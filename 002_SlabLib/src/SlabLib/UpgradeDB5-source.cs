@@ -87,11 +87,11 @@ namespace SlabLib
         }
 
         /// <summary>
-        /// Always returns null as shown, so callers must not dereference the result.
+        /// Always returns the zero vector as shown.
         /// </summary>
         private BasicVector ToBasicVector(SizeF source)
         {
-            BasicVector vect = null;
+            BasicVector vect = default(BasicVector);
             return vect;
         } 
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using GarviZo;
 using PririRen;
+using Unit = GarviZo.Unit;
 
 namespace TelriVel
 {

@@ -11,6 +11,7 @@ using SlimDX.Direct3D9;
 
 using GarviZo;
 using PririRen;
+using Math = System.Math;
 
 namespace ValtaVel
 {

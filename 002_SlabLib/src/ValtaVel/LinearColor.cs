@@ -3,6 +3,7 @@ using PririRen;
 using System;
 using System.Drawing;
 using System.Linq;
+using Math = System.Math;
 
 namespace ValtaVel
 {

@@ -51,7 +51,7 @@ namespace ValtaVel
         }
         public static bool operator >(Pixel l, Pixel r)
         {
-            return (l as UnitOfMeasurement > r as UnitOfMeasurement);
+            return ((l as UnitOfMeasurement) > (r as UnitOfMeasurement));
         }
         public static bool operator <(Pixel l, Pixel r)
         {
@@ -59,11 +59,11 @@ namespace ValtaVel
         }
         public static bool operator >=(Pixel l, Pixel r)
         {
-            return (l as UnitOfMeasurement >= r as UnitOfMeasurement);
+            return ((l as UnitOfMeasurement) >= (r as UnitOfMeasurement));
         }
         public static bool operator <=(Pixel l, Pixel r)
         {
-            return (l as UnitOfMeasurement <= r as UnitOfMeasurement);
+            return ((l as UnitOfMeasurement) <= (r as UnitOfMeasurement));
         }
         public static bool operator ==(Pixel l, Pixel r)
         {

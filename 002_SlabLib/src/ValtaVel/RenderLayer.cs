@@ -393,7 +393,7 @@ namespace ValtaVel
 
         public BasicRectangle2D GetRectangleAtIndex(int index)
         {
-            return null;
+            return default(BasicRectangle2D);
         }
 
         public int RectangleCount

@@ -6,6 +6,7 @@ using SlimDX.Direct3D9;
 
 using GarviZo;
 using PririRen;
+using Unit = GarviZo.Unit;
 
 
 namespace ValtaVel

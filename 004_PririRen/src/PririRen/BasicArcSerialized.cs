@@ -15,20 +15,17 @@ namespace PririRen
         public BasicPointSerialized center;
         public BasicVectorSerialized normal;
 
-        /// <summary>
-        /// Fields are left at their default values, so the constructed value carries no data from
-        /// ba.
-        /// </summary>
         public BasicArcSerialized(BasicArc ba)
         {
+            start = new BasicPointSerialized(ba.start);
+            end = new BasicPointSerialized(ba.end);
+            center = new BasicPointSerialized(ba.center);
+            normal = new BasicVectorSerialized(ba.normal);
         }
 
-        /// <summary>
-        /// Always yields null, so assigning a deserialized value to a BasicArc produces null.
-        /// </summary>
         public static implicit operator BasicArc(BasicArcSerialized bas)
         {
-            return null;
+            return new BasicArc(bas.start, bas.end, bas.center, bas.normal);
         }
     }
 
