@@ -468,14 +468,16 @@ namespace FenreLor
             for (i = 0; i < board.Count; i++)
             {
                 int y;
-                // Rows are refilled from their start; where no eastern neighbour is found an empty
-                // point is inserted and skipped.
-                for (int j = 0; j < board[i].Count - 1; j = y + 1)
+                // Rows are refilled from their start out to XCount points; where no eastern
+                // neighbour is found an empty point is inserted and skipped.
+                for (int j = 0; j < XCount - 1 && j < board[i].Count; j = y + 1)
                 {
                     y = j;
                     int east = rawPointList.FindIndex(l => l.location.DistanceToY(board[i][y].location.Y) <= tolerance && Math.Abs(l.location.X - board[i][y].location.X - (double)gridSpacing) <= tolerance);
-                    if (east >= 0)
+                    if (east >= 0 && y + 1 < board[i].Count)
                         board[i][y + 1] = rawPointList[east];
+                    else if (east >= 0)
+                        board[i].Add(rawPointList[east]);
                     else
                     {
                         GridPoint empty = new GridPoint();

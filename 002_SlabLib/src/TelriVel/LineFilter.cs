@@ -23,7 +23,7 @@ namespace TelriVel
         {
             get
             {
-                return null;
+                return filtered;
             }
         }
 
@@ -33,20 +33,75 @@ namespace TelriVel
         /// </summary>
         public LineFilter(List<BasicPoint> contour, double fitTolerance, int relaxSteps, Unit.TParameter relaxAmount)
         {
+            if (contour == null)
+                return;
+            tolerance = fitTolerance;
+            relax = relaxAmount;
+            // Relaxing moves each point the relax fraction of the way to the midpoint of its
+            // neighbours; the ends stay, and a closed contour (last point on the first) wraps.
+            relaxed = new List<BasicPoint>(contour);
+            bool closed = relaxed.Count > 3 && relaxed[0] == relaxed[relaxed.Count - 1];
+            int count = closed ? relaxed.Count - 1 : relaxed.Count;
+            for (int step = 0; step < relaxSteps && count > 2; step++)
+            {
+                List<BasicPoint> previous = new List<BasicPoint>(relaxed);
+                for (int i = closed ? 0 : 1; i < (closed ? count : count - 1); i++)
+                {
+                    BasicPoint before = previous[(i + count - 1) % count], after = previous[(i + 1) % count];
+                    BasicPoint middle = (before + after) / 2.0;
+                    relaxed[i] = previous[i] + (double)relax * (middle - previous[i]);
+                }
+                if (closed)
+                    relaxed[count] = relaxed[0];
+            }
+            filtered = fitPath(relaxed);
         }
 
         private  List<BasicPoint> fitPath(List<BasicPoint> relaxedStart)
         {
-            return null;
+            // Each kept point is the farthest along the path that the line from the previous kept
+            // point reaches with every point between within the tolerance.
+            List<BasicPoint> result = new List<BasicPoint>();
+            if (relaxedStart.Count == 0)
+                return result;
+            result.Add(relaxedStart[0]);
+            int start = 0;
+            while (start < relaxedStart.Count - 1)
+            {
+                int end = start + 1;
+                while (end + 1 < relaxedStart.Count)
+                {
+                    BasicLine next = new BasicLine(relaxedStart[start], relaxedStart[end + 1]);
+                    if (Bcut(ref next, start, end + 1))
+                        break;
+                    end++;
+                }
+                result.Add(relaxedStart[end]);
+                swap(ref start, end);
+            }
+            return result;
         }
 
+        /// <summary>
+        /// Moves a on to b.
+        /// </summary>
         private void swap(ref int a, int b)
         {
+            a = b;
         }
 
+        /// <summary>
+        /// True if a point of the relaxed path strictly between i and e is farther than the
+        /// tolerance from the segment a, so the path must be cut there.
+        /// </summary>
         private bool Bcut(ref BasicLine a, int i, int e)
         {
-            return true;
+            for (int k = i + 1; k < e; k++)
+            {
+                if (relaxed[k].distanceToLine(a) > tolerance)
+                    return true;
+            }
+            return false;
         }
     }
 }

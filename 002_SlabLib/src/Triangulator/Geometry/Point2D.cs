@@ -13,19 +13,19 @@ public class Point2D
     /// The coordinates are kept in the protected fields _X and _Y, which subclasses can reach
     /// directly.
     /// </summary>
-    public Point2D(double x, double y){}
+    public Point2D(double x, double y){ _X = x; _Y = y; }
     public double X
     {
-        get {return 0;}
-        set{}
+        get {return _X;}
+        set{_X = value;}
     }
     public double Y
     {
-        get{return 0;}
-        set{}
+        get{return _Y;}
+        set{_Y = value;}
     }
     ///<summary>Prueba la igualdad de 2 puntos</summary>
-    public bool Equals2D(Point2D other){return true;}
+    public bool Equals2D(Point2D other){return X == other.X && Y == other.Y;}
 }
 ///<summary>Punto bidimensional con un valor asociado</summary>
 public class Point2DT<T> : Point2D
@@ -38,8 +38,8 @@ public class Point2DT<T> : Point2D
     public Point2DT(double x, double y) : base(x, y){}
     public T Attribute
     {
-        get{return default(T);}
-        set{}
+        get{return _Attribute;}
+        set{_Attribute = value;}
     }
 }
 }
