@@ -20,18 +20,30 @@ namespace CalvoTia
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Range(uint begin, uint end) : this()
         {
+            first = begin;
+            last = end;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IEnumerator<uint> GetEnumerator()
         {
-            return null;
+            for (uint value = first; ; value++)
+            {
+                yield return value;
+                if (value == last)
+                    break;
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IEnumerator GetReverseEnumerator()
         {
-            return null;
+            for (uint value = last; ; value--)
+            {
+                yield return value;
+                if (value == first)
+                    break;
+            }
         }
 
         /// <summary>
@@ -47,15 +59,19 @@ namespace CalvoTia
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Contains(uint value)
         {
-            return true;
+            return value >= first && value <= last;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public double T(uint value)
         {
-            return 0;
+            // The fraction of the way from first (0) to last (1); a one-value range gives 0.
+            return last == first ? 0 : ((double)value - first) / ((double)last - first);
         }
 
-        public uint Count { [MethodImpl(MethodImplOptions.NoInlining)]get { return 0; } [MethodImpl(MethodImplOptions.NoInlining)]set { } }
+        /// <summary>
+        /// How many values the range holds; setting it moves last.
+        /// </summary>
+        public uint Count { [MethodImpl(MethodImplOptions.NoInlining)]get { return last - first + 1; } [MethodImpl(MethodImplOptions.NoInlining)]set { last = first + value - 1; } }
     }
 }

@@ -19,6 +19,7 @@ namespace CalvoTia
         [MethodImpl(MethodImplOptions.NoInlining)]
         public SimpleStateChangeOriginator(T boxedValue)
         {
+            _value = boxedValue;
         }
 
         /// <summary>
@@ -44,22 +45,26 @@ namespace CalvoTia
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void CancelNullTransactions()
         {
+            if (_OpenTransaction != null && _OpenTransaction.NoChange)
+                _OpenTransaction = null;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void EndTransaction()
         {
+            _OpenTransaction = null;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool InTransaction()
         {
-            return true;
+            return _OpenTransaction != null;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void StartTransaction(CompositeStateChange changeList)
         {
+            _OpenTransaction = changeList;
         }
 
         public T BoxedValue
@@ -67,29 +72,33 @@ namespace CalvoTia
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(T);
+                return _value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                // Inside a transaction the assignment is recorded so it can be undone.
+                if (_OpenTransaction != null)
+                    _OpenTransaction.Add(new SimplePropertyStateChangeT<T>(this, "BoxedValue", _value, value));
+                _value = value;
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Update(AbstractStateChange change)
         {
-            return true;
+            return change.Update();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Revert(AbstractStateChange change)
         {
-            return true;
+            return change.Revert();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Repeat(ref AbstractStateChange change)
         {
-            return true;
+            return change.Update();
         }
     }
 }

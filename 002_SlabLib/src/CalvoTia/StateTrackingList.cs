@@ -25,17 +25,19 @@ namespace CalvoTia
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _XMLElements;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _XMLElements = value ?? new List<T>();
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public StateTrackingList()
         {
+            _XMLElements = new List<T>();
         }
 
         /// <summary>
@@ -45,80 +47,98 @@ namespace CalvoTia
         [MethodImpl(MethodImplOptions.NoInlining)]
         public StateTrackingList(CommandHistory commandTracker = null)
         {
+            _XMLElements = new List<T>();
+            _CommandTracker = commandTracker;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Clear()
         {
+            // Removed from the end, so undo puts the items back in order.
+            for (int i = _XMLElements.Count - 1; i >= 0; i--)
+                RemoveAt(i);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Contains(T item)
         {
-            return true;
+            return _XMLElements.Contains(item);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ForEach(Action<T> action)
         {
+            _XMLElements.ForEach(action);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int IndexOf(T t)
         {
-            return 0;
+            return _XMLElements.IndexOf(t);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool InTransaction()
         {
-            return true;
+            return _OpenTransaction != null;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Add(T t)
         {
+            Insert(_XMLElements.Count, t);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Insert(int index, T t)
         {
+            Record(new InsertListItemChange(this, index, t));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ModifyItem(int index, T newValue)
         {
+            Record(new ModifyListItemChange(this, index, newValue));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public T Read(int index)
         {
-            return default(T);
+            return _XMLElements[index];
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Remove(T t)
         {
+            int index = _XMLElements.IndexOf(t);
+            if (index >= 0)
+                RemoveAt(index);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void RemoveAt(int index)
         {
+            Record(new RemoveListItemChange(this, index));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetCommandTracker(CommandHistory commandTracker)
         {
+            _CommandTracker = commandTracker;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void StartTransaction()
         {
+            // An own transaction: when it ends with changes, it goes to the command history as one step.
+            _OpenTransaction = new CompositeStateChange();
+            _OpenTransactionCommand = new Command(ToString(), _OpenTransaction);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void StartTransaction(CompositeStateChange changeList)
         {
+            StartTransaction(changeList, false);
         }
 
         /// <summary>
@@ -128,11 +148,16 @@ namespace CalvoTia
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void StartTransaction(CompositeStateChange changeList, bool startSubItemTransactions = false)
         {
+            _OpenTransaction = changeList;
+            _OpenTransactionCommand = null;
+            if (startSubItemTransactions)
+                ForEach(item => (item as IAbstractStateChangeOriginator)?.StartTransaction(changeList));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void EndTransaction()
         {
+            EndTransaction(false);
         }
 
         /// <summary>
@@ -142,22 +167,65 @@ namespace CalvoTia
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void EndTransaction(bool endSubItemTransactions = false)
         {
+            if (endSubItemTransactions)
+                ForEach(item => (item as IAbstractStateChangeOriginator)?.EndTransaction());
+            if (_OpenTransactionCommand != null && _CommandTracker != null && !_OpenTransaction.NoChange)
+                _CommandTracker.Add(_OpenTransactionCommand);
+            _OpenTransaction = null;
+            _OpenTransactionCommand = null;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void CancelNullTransactions()
         {
+            if (_OpenTransaction != null && _OpenTransaction.NoChange)
+            {
+                _OpenTransaction = null;
+                _OpenTransactionCommand = null;
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Update(AbstractStateChange change)
         {
+            // Redo: apply the change to the list without recording it.
+            if (change is InsertListItemChange)
+            {
+                InsertListItemChange insert = (InsertListItemChange)change;
+                _XMLElements.Insert(insert.index, insert.value);
+            }
+            else if (change is RemoveListItemChange)
+                _XMLElements.RemoveAt(((RemoveListItemChange)change).index);
+            else if (change is ModifyListItemChange)
+            {
+                ModifyListItemChange modify = (ModifyListItemChange)change;
+                _XMLElements[modify.index] = modify.after;
+            }
+            else
+                return change.Update();
+            _onListChanged?.Invoke(this, EventArgs.Empty);
             return true;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Revert(AbstractStateChange change)
         {
+            // Undo: put the list back as it was before the change, without recording it.
+            if (change is InsertListItemChange)
+                _XMLElements.RemoveAt(((InsertListItemChange)change).index);
+            else if (change is RemoveListItemChange)
+            {
+                RemoveListItemChange remove = (RemoveListItemChange)change;
+                _XMLElements.Insert(remove.index, remove.value);
+            }
+            else if (change is ModifyListItemChange)
+            {
+                ModifyListItemChange modify = (ModifyListItemChange)change;
+                _XMLElements[modify.index] = modify.before;
+            }
+            else
+                return change.Revert();
+            _onListChanged?.Invoke(this, EventArgs.Empty);
             return true;
         }
 
@@ -168,18 +236,22 @@ namespace CalvoTia
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Repeat(ref AbstractStateChange change)
         {
-            return true;
+            change = (AbstractStateChange)change.Clone();
+            return Update(change);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string ToString()
         {
-            return null;
+            return string.Format("List of {0} {1}", _XMLElements.Count, typeof(T).Name);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void CheckTransaction()
         {
+            // Edits are recorded, so they need an open transaction.
+            if (_OpenTransaction == null)
+                throw new InvalidOperationException("Start a transaction before changing the list.");
         }
 
         public int Count
@@ -187,7 +259,7 @@ namespace CalvoTia
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return 0;
+                return _XMLElements.Count;
             }
         }
 
@@ -196,18 +268,29 @@ namespace CalvoTia
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(T);
+                return _XMLElements[index];
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                ModifyItem(index, value);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public T[] ToArray()
         {
-            return null;
+            return _XMLElements.ToArray();
+        }
+
+        /// <summary>
+        /// Records an edit in the open transaction and applies it.
+        /// </summary>
+        private void Record(AbstractStateChange change)
+        {
+            CheckTransaction();
+            _OpenTransaction.Add(change);
+            Update(change);
         }
 
         public event OnListChanged ListChanged
@@ -215,10 +298,12 @@ namespace CalvoTia
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
+                _onListChanged += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
+                _onListChanged -= value;
             }
         }
 
@@ -236,11 +321,19 @@ namespace CalvoTia
             [MethodImpl(MethodImplOptions.NoInlining)]
             public ModifyListItemChange(StateTrackingList<T> target, int index, T value)
             {
+                _originator = target;
+                this.index = index;
+                before = target._XMLElements[index];
+                after = value;
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             public ModifyListItemChange(StateTrackingList<T> target, int idx, T before, T after)
             {
+                _originator = target;
+                index = idx;
+                this.before = before;
+                this.after = after;
             }
 
             public override bool NoChange
@@ -248,7 +341,7 @@ namespace CalvoTia
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return true;
+                    return EqualityComparer<T>.Default.Equals(before, after);
                 }
             }
 
@@ -259,19 +352,24 @@ namespace CalvoTia
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override bool Combine(AbstractStateChange a)
             {
+                // A later edit of the same slot keeps this change's before and takes its after.
+                ModifyListItemChange next = a as ModifyListItemChange;
+                if (next == null || next._originator != _originator || next.index != index)
+                    return false;
+                after = next.after;
                 return true;
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override object Clone()
             {
-                return null;
+                return MemberwiseClone();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override string ToString()
             {
-                return null;
+                return string.Format("change item {0} from {1} to {2}", index, before, after);
             }
         }
 
@@ -288,6 +386,9 @@ namespace CalvoTia
             [MethodImpl(MethodImplOptions.NoInlining)]
             public InsertListItemChange(StateTrackingList<T> target, int index, T value)
             {
+                _originator = target;
+                this.index = index;
+                this.value = value;
             }
 
             public override bool NoChange
@@ -295,20 +396,20 @@ namespace CalvoTia
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return true;
+                    return false;
                 }
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override object Clone()
             {
-                return null;
+                return MemberwiseClone();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override string ToString()
             {
-                return null;
+                return string.Format("insert {0} at {1}", value, index);
             }
         }
 
@@ -328,11 +429,17 @@ namespace CalvoTia
             [MethodImpl(MethodImplOptions.NoInlining)]
             public RemoveListItemChange(StateTrackingList<T> target, int index)
             {
+                _originator = target;
+                this.index = index;
+                value = target._XMLElements[index];
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             public RemoveListItemChange(StateTrackingList<T> target, int index, T value)
             {
+                _originator = target;
+                this.index = index;
+                this.value = value;
             }
 
             public override bool NoChange
@@ -340,20 +447,20 @@ namespace CalvoTia
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return true;
+                    return false;
                 }
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override object Clone()
             {
-                return null;
+                return MemberwiseClone();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override string ToString()
             {
-                return null;
+                return string.Format("remove {0} at {1}", value, index);
             }
         }
     }

@@ -15,36 +15,39 @@ namespace FenreLor
 
         public GeometricContainerTree()
 		{
+		    internalRoot = new GeometricContainerTreeNode<T>();
 		}
 		public System.Collections.Generic.IEnumerator<T> GetEnumerator()
 		{
-			return null;
+		    return internalRoot.GetEnumerator();
 		}
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
 		{
-			return null;
+		    return GetEnumerator();
 		}
 
         public void Add(T item)
 		{
-			
+		    internalRoot.Add(item);
 		}
         public void Clear()
 		{
+		    internalRoot.Clear();
 		}
         public bool Contains(T item)
 		{
-			return true;
+		    return internalRoot.Contains(item);
 		}
         public void CopyTo(T[] array, int arrayIndex)
 		{
+		    internalRoot.CopyTo(array, arrayIndex);
 		}
 
         public int Count
 		{
 			get
 			{
-				return 0;
+			    return internalRoot.Count;
 			}
 		}
 
@@ -52,13 +55,13 @@ namespace FenreLor
 		{
 			get
 			{
-				return true;
+			    return false;
 			}
 		}
 
         public bool Remove(T item)
 		{
-			return true;
+		    return internalRoot.Remove(item);
 		}
 
         #region Sub Classes
@@ -77,54 +80,93 @@ namespace FenreLor
 
             public GeometricContainerTreeNode()
 			{
+			    children = new List<GeometricContainerTreeNode<S>>();
 			}
             public GeometricContainerTreeNode(S element)
 			{
+			    container = element;
+			    children = new List<GeometricContainerTreeNode<S>>();
 			}
 
             public bool CanContain(S element)
 			{
-				return true;
+			    // The root (no container) holds everything.
+			    return container == null || container.Contains(element);
 			}
 			private bool IsContainedDirectlyBy(GeometricContainerTreeNode<S> newChild)
 			{
-				return true;
+			    return newChild.CanContain(container);
 			}
 			
 			public System.Collections.Generic.IEnumerator<S> GetEnumerator()
 			{
-				return null;
+			    // The containers below this node, each before the ones it holds.
+			    foreach (GeometricContainerTreeNode<S> child in children)
+			    {
+			        yield return child.container;
+			        foreach (S inner in child)
+			            yield return inner;
+			    }
 			}
 
             private static bool ElementContentSearch(NodeVisitor nodeVisitor, GeometricContainerTreeNode<S> searchNode)
 			{
-				return true;
+			    foreach (GeometricContainerTreeNode<S> child in searchNode.children)
+			    {
+			        if (!nodeVisitor(child.container) || !ElementContentSearch(nodeVisitor, child))
+			            return false;
+			    }
+			    return true;
 			}
 			
 			System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
 			{
-				return null;
+			    return GetEnumerator();
 			}
 
             public void Add(S item)
 			{
+			    // Goes under the first child that contains it, else here, taking over the children it holds.
+			    foreach (GeometricContainerTreeNode<S> child in children)
+			    {
+			        if (child.CanContain(item))
+			        {
+			            child.Add(item);
+			            return;
+			        }
+			    }
+			    GeometricContainerTreeNode<S> node = new GeometricContainerTreeNode<S>(item);
+			    foreach (GeometricContainerTreeNode<S> child in children.ToList())
+			    {
+			        if (child.IsContainedDirectlyBy(node))
+			        {
+			            children.Remove(child);
+			            node.children.Add(child);
+			        }
+			    }
+			    children.Add(node);
 			}
             public void Clear()
 			{
+			    children.Clear();
 			}
             public bool Contains(S item)
 			{
-				return true;
+			    return !ElementContentSearch(c => !ReferenceEquals(c, item), this);
 			}
             public void CopyTo(S[] array, int arrayIndex)
 			{
+			    foreach (S item in this)
+			        array[arrayIndex++] = item;
 			}
 
             public int Count
 			{
 				get
 				{
-					return 0;
+				    int count = 0;
+				    ElementContentSearch(c => ++count > 0, this);
+				    return count;
 				}
 			}
 
@@ -132,13 +174,25 @@ namespace FenreLor
 			{
 				get
 				{
-					return true;
+				    return false;
 				}
 			}
 
             public bool Remove(S item)
 			{
-				return true;
+			    // The removed container's children move up to its parent.
+			    foreach (GeometricContainerTreeNode<S> child in children)
+			    {
+			        if (ReferenceEquals(child.container, item))
+			        {
+			            children.Remove(child);
+			            children.AddRange(child.children);
+			            return true;
+			        }
+			        if (child.Remove(item))
+			            return true;
+			    }
+			    return false;
 			}
 
 
@@ -150,13 +204,15 @@ namespace FenreLor
         /// </summary>
         public void CopyTo(System.Array array, int index)
 		{
+		    foreach (T item in this)
+		        array.SetValue(item, index++);
 		}
 
         public bool IsSynchronized
 		{
 			get
 			{
-				return true;
+			    return false;
 			}
 		}
 
@@ -164,7 +220,7 @@ namespace FenreLor
 		{
 			get
 			{
-				return null;
+			    return internalRoot;
 			}
 		}
 
@@ -175,13 +231,26 @@ namespace FenreLor
         /// <param name="levelCount">Level to strip away</param>
         public GeometricContainerTree<T> StripLevels(int levelCount)
         {
-            return null;
+            List<GeometricContainerTreeNode<T>> level = internalRoot.children;
+            for (int i = 0; i < levelCount; i++)
+                level = level.SelectMany(node => node.children).ToList();
+            GeometricContainerTree<T> result = new GeometricContainerTree<T>();
+            result.internalRoot.children.AddRange(level);
+            return result;
         }
 
 
         public System.Collections.Generic.List<GeometricContainerTree<T>> Propagate()
         {
-            return null;
+            // One tree for each outermost container, holding it and what it contains.
+            List<GeometricContainerTree<T>> result = new List<GeometricContainerTree<T>>();
+            foreach (GeometricContainerTreeNode<T> node in internalRoot.children)
+            {
+                GeometricContainerTree<T> tree = new GeometricContainerTree<T>();
+                tree.internalRoot.children.Add(node);
+                result.Add(tree);
+            }
+            return result;
         }
     }
 

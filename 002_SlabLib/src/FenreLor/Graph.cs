@@ -13,9 +13,11 @@ namespace FenreLor
         // Constructors
         public Graph()
         {
+            nodeSet = new NodeList<T>();
         }
         public Graph(NodeList<T> nodeSet)
 		{
+		    this.nodeSet = nodeSet ?? new NodeList<T>();
 		}
 
 
@@ -26,6 +28,7 @@ namespace FenreLor
         /// </summary>
 		public void AddNode(GraphNode<T> node)
 		{
+		    nodeSet.Add(node);
 		}
 
         /// <summary>
@@ -33,12 +36,14 @@ namespace FenreLor
         /// </summary>
         public void AddNode(T value)
         {
+            nodeSet.Add(new GraphNode<T>(value));
         }
         /// <summary>
         /// Add a directed edge to the graph
         /// </summary>
         public void AddDirectedEdge(T from, T to)
         {
+            AddDirectedEdge(from, to, 0);
         }
 
         /// <summary>
@@ -46,6 +51,7 @@ namespace FenreLor
         /// </summary>
         public void AddDirectedEdge(GraphNode<T> from, GraphNode<T> to)
         {
+            AddDirectedEdge(from, to, 0);
         }
 
         /// <summary>
@@ -53,6 +59,8 @@ namespace FenreLor
         /// </summary>
         public void AddDirectedEdge(GraphNode<T> from, GraphNode<T> to, double cost)
         {
+            from.Neighbors.Add(to);
+            from.Costs.Add(cost);
         }
 
         /// <summary>
@@ -60,6 +68,7 @@ namespace FenreLor
         /// </summary>
         public void AddDirectedEdge(T from, T to, double cost)
         {
+            AddDirectedEdge(Find(from), Find(to), cost);
         }
 
         /// <summary>
@@ -67,6 +76,7 @@ namespace FenreLor
         /// </summary>
         public void AddUndirectedEdge(T from, T to)
 		{
+		    AddUndirectedEdge(from, to, 0);
 		}
 
         /// <summary>
@@ -74,6 +84,7 @@ namespace FenreLor
         /// </summary>
         public void AddUndirectedEdge(GraphNode<T> from, GraphNode<T> to)
         {
+            AddUndirectedEdge(from, to, 0);
         }
 
         /// <summary>
@@ -81,6 +92,8 @@ namespace FenreLor
         /// </summary>
         public void AddUndirectedEdge(GraphNode<T> from, GraphNode<T> to, double cost)
         {
+            AddDirectedEdge(from, to, cost);
+            AddDirectedEdge(to, from, cost);
         }
 
         /// <summary>
@@ -88,6 +101,7 @@ namespace FenreLor
         /// </summary>
         public void AddUndirectedEdge(T from, T to, double cost)
         {
+            AddUndirectedEdge(Find(from), Find(to), cost);
         }
 
         /// <summary>
@@ -96,7 +110,11 @@ namespace FenreLor
         /// </summary>
         public bool RemoveUndirectedEdge(T from, T to)
 		{
-			return true;
+		    GraphNode<T> a = Find(from), b = Find(to);
+		    if (a == null || b == null)
+		        return false;
+		    bool removed = Unlink(a, b);
+		    return Unlink(b, a) || removed;
 		}
 
         /// <summary>
@@ -104,23 +122,31 @@ namespace FenreLor
         /// </summary>
         public void Clear()
         {
+            nodeSet.Clear();
         }
 
         public bool Contains(T value)
         {
-			return true;
+            return nodeSet.FindByValue(value) != null;
         }
 
         public bool Remove(T value)
 		{
-			return true;
+		    // The node goes, and so does every edge that leads to it.
+		    GraphNode<T> node = Find(value);
+		    if (node == null)
+		        return false;
+		    nodeSet.Remove(node);
+		    foreach (GraphNode<T> other in nodeSet)
+		        Unlink(other, node);
+		    return true;
 		}
 
 		#region IEnumerable Members
 
 		public IEnumerator GetEnumerator()
 		{
-			return null;
+		    return nodeSet.GetEnumerator();
 		}
 
 		#endregion
@@ -134,7 +160,7 @@ namespace FenreLor
 		{
 			get
 			{
-				return null;
+			    return nodeSet;
 			}
 		}
 
@@ -142,9 +168,27 @@ namespace FenreLor
 		{
 			get
 			{
-				return 0;
+			    return nodeSet.Count;
 			}
 		}
 
+	
+		GraphNode<T> Find(T value)
+		{
+			return (GraphNode<T>)nodeSet.FindByValue(value);
+		}
+
+		/// <summary>
+		/// Removes the link from one node to another, with its cost; true if there was one.
+		/// </summary>
+		static bool Unlink(GraphNode<T> from, GraphNode<T> to)
+		{
+			int index = from.Neighbors.IndexOf(to);
+			if (index < 0)
+				return false;
+			from.Neighbors.RemoveAt(index);
+			from.Costs.RemoveAt(index);
+			return true;
+		}
 	}
 }

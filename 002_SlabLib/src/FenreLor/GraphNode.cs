@@ -9,14 +9,22 @@ namespace FenreLor
 
         public GraphNode()
         {
+            base.Neighbors = new NodeList<T>();
+            _costs = new List<double>();
         }
 
         public GraphNode(T value)
         {
+            Value = value;
+            base.Neighbors = new NodeList<T>();
+            _costs = new List<double>();
         }
 
         public GraphNode(T value, NodeList<T> neighbors)
         {
+            Value = value;
+            base.Neighbors = neighbors;
+            _costs = new List<double>();
         }
 
         public int Color

@@ -17,21 +17,23 @@ namespace FenreLor
 		}
         public Node(T data)
 		{
+		    this.data = data;
 		}
         public Node(T data, NodeList<T> neighbors)
 		{
+		    this.data = data;
+		    this.neighbors = neighbors;
 		}
 
 		public T Value
 		{
 			get
 			{
-				return default(T);
-				
+			    return data;
 			}
 			set
 			{
-				
+			    data = value;
 			}
 		}
 
@@ -39,11 +41,11 @@ namespace FenreLor
 		{
 			get
 			{
-				return null;
+			    return neighbors;
 			}
 			set
 			{
-				
+			    neighbors = value;
 			}
 		}
         

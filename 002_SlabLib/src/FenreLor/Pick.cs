@@ -138,20 +138,46 @@ namespace FenreLor
 
         public void BinarySerializeIn(System.IO.BinaryReader reader)
         {
+            // The entity and contour are references and are not captured.
+            string version = TestCaptureHelpers.ReadVersion(reader);
+            worldCoordinate = reader.ReadBoolean();
+            entityT = reader.ReadDouble();
+            view = reader.ReadInt32();
+            pickLine = null;
+            if (reader.ReadBoolean())
+            {
+                pickLine = new BasicInfiniteLine(new BasicPoint(reader.ReadDouble(), reader.ReadDouble(), reader.ReadDouble()),
+                    new BasicVector(reader.ReadDouble(), reader.ReadDouble(), reader.ReadDouble()));
+                pickLine.x = reader.ReadDouble();
+                pickLine.y = reader.ReadDouble();
+            }
         }
 
         public void BinarySerializeOut(System.IO.BinaryWriter writer)
         {
+            TestCaptureHelpers.WriteVersion(writer, GetType().Name);
+            writer.Write(worldCoordinate);
+            writer.Write((double)entityT);
+            writer.Write(view);
+            writer.Write(pickLine.Exists());
+            if (pickLine.Exists())
+            {
+                foreach (double value in new[] { pickLine.source.x, pickLine.source.y, pickLine.source.z, pickLine.ab.x, pickLine.ab.y, pickLine.ab.z, pickLine.x, pickLine.y })
+                    writer.Write(value);
+            }
         }
 
         public string BinarySerializeOut()
         {
-            return null;
+            return TestCaptureHelpers.CaptureCRC(this);
         }
 
         public static Pick BinarySerializeFrom(string sourceFilename)
         {
-            return new Pick();
+            Pick ret = new Pick();
+            using (System.IO.BinaryReader reader = new System.IO.BinaryReader(System.IO.File.OpenRead(sourceFilename)))
+                ret.BinarySerializeIn(reader);
+            return ret;
         }
     }
 }

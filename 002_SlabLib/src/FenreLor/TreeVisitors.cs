@@ -9,4 +9,5 @@ namespace FenreLor
     /// Visits each node in a depth-first walk of a <c>TreeNode</c>; false stops the walk.
     /// </summary>
     public delegate bool TreeNodeVisitor<T>(TreeNode<T> node) where T : System.IComparable;
+
 }
