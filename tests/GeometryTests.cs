@@ -217,7 +217,32 @@ namespace Tests
             Assert.DoesNotContain("Length", xml.ToString());
             var back = (BasicArcSerialized)new XmlSerializer(typeof(BasicArcSerialized)).Deserialize(new StringReader(xml.ToString()));
             Assert.Equal(arc, (BasicArc)back);
+            var surrogate = new StringWriter();
+            new XmlSerializer(typeof(BasicArcSerialized)).Serialize(surrogate, new BasicArcSerialized(arc));
+            Assert.Equal(xml.ToString().Replace("BasicArc", ""), surrogate.ToString().Replace("BasicArc", ""));
             Assert.Equal(arc, RoundTrip(arc));
+        }
+
+        [Fact]
+        public void LocationsAreZeroLengthGeometry()
+        {
+            IBasicGeometry location = new BasicLocation("1.5, 2, 3", ParseStyle.Standard);
+            Assert.Equal(new BasicPoint(1.5, 2, 3), location.StartPoint);
+            Assert.Equal(location.StartPoint, location.EndPoint);
+            Assert.Equal(0, location.Length);
+            BasicMatrix m = BasicMath.RotationTransform2D(new Degree(Math.PI));
+            location.Transform(ref m);
+            Near(new BasicPoint(-1.5, -2, 3), location.ParametricPoint(0.5));
+            var box = new BoundingBox();
+            location.AddToBounds(box);
+            Assert.Equal(box.Min, box.Max);
+            Assert.Single(location.Break(new List<TParameter> { 0.5 }));
+
+            var original = new BasicLocation(1.0, 2.0, 3.0);
+            var back = RoundTrip(original);
+            Assert.Equal((BasicPoint)original, (BasicPoint)back);
+            Assert.Equal("new BasicLocation(1, 2, 3)", original.AsTestConstructor());
+            Assert.False(new BasicLocation(double.NaN, 0).Valid);
         }
     }
 }

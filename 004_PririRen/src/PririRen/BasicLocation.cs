@@ -1,165 +1,182 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Xml.Serialization;
 using GarviZo;
 using GarviZo.Unit;
 using PelleVio;
+using PtToMove = PririRen.BasicLine.PtToMove;
 
 namespace PririRen
 {
     /// <summary>
-    /// A single point location exposed through the curve interface; most members return null, 0 or
-    /// true, so callers must handle null results.
+    /// A single point location exposed through the curve interface: a geometry of zero length
+    /// that starts and ends at its point.
     /// </summary>
     public class BasicLocation : IBasicGeometry,ITestCaptureSupport
     {
+        private BasicPoint point;
+
         public BasicLocation() { }
 
         public BasicLocation(BasicPoint p)
         {
+            point = p;
         }
 
         public BasicLocation(BasicLocation bl)
         {
+            point = bl.point;
         }
 
         public BasicLocation(double xval, double yval)
         {
+            point = new BasicPoint(xval, yval);
         }
 
         public BasicLocation(double xval, double yval, double zval)
         {
+            point = new BasicPoint(xval, yval, zval);
         }
 
         public BasicLocation(Millimeter xval, Millimeter yval, Millimeter zval)
         {
-        }
-
-        public BasicLocation(string s, ParseStyle parse)
-        {
+            point = new BasicPoint(xval, yval, zval);
         }
 
         /// <summary>
-        /// Every BuildWithLength overload returns null, whatever length is given.
+        /// Reads "x, y" or "x, y, z"; Standard parses with the invariant culture, Localized with the
+        /// current one (whose list separator then separates the numbers).
+        /// </summary>
+        public BasicLocation(string s, ParseStyle parse)
+        {
+            CultureInfo culture = parse == ParseStyle.Localized ? CultureInfo.CurrentCulture : CultureInfo.InvariantCulture;
+            string[] parts = s.Split(new[] { parse == ParseStyle.Localized ? culture.TextInfo.ListSeparator : "," }, System.StringSplitOptions.None);
+            point = new BasicPoint(double.Parse(parts[0], culture), double.Parse(parts[1], culture), parts.Length > 2 ? double.Parse(parts[2], culture) : 0);
+        }
+
+        /// <summary>
+        /// A location has no length to change, so every BuildWithLength overload gives a copy.
         /// </summary>
         public IBasicGeometry BuildWithLength(double finalLength, PtToMove ptToChange)
         {
-            return null;
+            return Clone();
         }
 
         public IBasicGeometry BuildWithLength(double finalLength, PtToMove ptToChange, TParameter growFrom)
         {
-            return null;
+            return Clone();
         }
 
         public IBasicGeometry BuildWithLength(double length)
         {
-            return null;
+            return Clone();
         }
 
-        /// <summary>
-        /// Both conversions between BasicPoint and BasicLocation return null, so converting a
-        /// non-null value yields null.
-        /// </summary>
         public static implicit operator BasicLocation(BasicPoint p)
         {
-            return null;
+            return new BasicLocation(p);
         }
 
-        /// <summary>
-        /// Returns null for every matrix, so transformed results must be null-checked.
-        /// </summary>
         public static BasicLocation operator *(BasicMatrix m, BasicLocation l)
         {
-            return null;
+            return new BasicLocation(m.Apply(l.point));
         }
 
         public static implicit operator BasicPoint(BasicLocation bl)
         {
-            return null;
+            return bl.point;
         }
 
         public void Tessellate(BasicTesselation target)
         {
+            target.AddToStrip(ref point, target.tolerance);
         }
 
         public IBasicGeometry GetOffset(double dist, ref BasicVector zView)
         {
-            return null;
+            return Clone();
         }
 
         public void AddToBounds(BoundingBox b)
+        {
+            b.Add(point);
+        }
+
+        public void Transform(ref BasicMatrix m)
+        {
+            point = m.Apply(point);
+        }
+
+        public void Reverse()
         {
         }
 
         public IBasicGeometry BuildTransformed(BasicMatrix m)
         {
-            return null;
+            return m * this;
         }
 
         public IBasicGeometry BuildReversed()
         {
-            return null;
+            return Clone();
         }
 
         public IBasicGeometry Clone()
         {
-            return null;
+            return new BasicLocation(this);
         }
 
-        /// <summary>
-        /// Parametric queries return null for any parameter.
-        /// </summary>
         public BasicPoint ParametricPoint(TParameter t)
         {
-            return null;
+            return point;
         }
 
         public BasicVector ParametricVector(TParameter t)
         {
-            return null;
+            return new BasicVector(point);
         }
 
         public TParameter GetParameter(BasicPoint p, bool clamped)
         {
-            return null;
+            return TParameter.Start;
         }
 
         public TParameter GetParameter(ref BasicPoint p, bool clamped)
         {
-            return null;
+            return TParameter.Start;
         }
 
         public BasicPoint StartPoint
         {
             get {
-                return null;
+                return point;
             }
         }
 
         public BasicPoint EndPoint 
         { 
             get {
-                return null;
+                return point;
             } 
         }
 
         public BasicVector StartVector
         {
             get {
-                return null;
+                return new BasicVector(point);
             }
         }
 
         public BasicVector EndVector
         {
             get {
-                return null;
+                return new BasicVector(point);
             }
         }
 
         /// <summary>
-        /// Getter always returns 0 and the setter discards the value.
+        /// Always 0; the setter discards the value.
         /// </summary>
         public double Length 
         { 
@@ -167,74 +184,85 @@ namespace PririRen
                 return 0; }
             set { }}
 
-        /// <summary>
-        /// Reports valid even though the other members return no geometry.
-        /// </summary>
         public bool Valid 
         { 
             get { 
-                return true; 
+                return point.Valid; 
             } 
         }
 
         /// <summary>
-        /// Breaking by parameters or by points returns null rather than an empty list.
+        /// Breaking a location gives the location itself.
         /// </summary>
         public List<IBasicGeometry> Break(List<TParameter> t)
         {
-            return null;
+            return GetSegments();
         }
 
         public List<IBasicGeometry> Break(List<BasicPoint> p)
         {
-            return null;
+            return GetSegments();
         }
 
         public void GetInfo(ref Dictionary<string, object> info)
         {
+            info["Location"] = point;
         }
 
+        /// <summary>
+        /// A location adds nothing to a geometry it is combined with.
+        /// </summary>
         public IBasicGeometry BuildCombined(IBasicGeometry extendWith)
         {
-            return null;
+            return extendWith == null ? Clone() : extendWith.Clone();
         }
 
         public BasicPoint GetExtentPoint(BasicVector direction)
         {
-            return null;
+            return point;
         }
 
-        private List<IBasicGeometry> GetSegments() => null;
+        private List<IBasicGeometry> GetSegments() => new List<IBasicGeometry> { Clone() };
 
 
-        /// <summary>
-        /// Does not read from reader and returns null.
-        /// </summary>
         public ITestCaptureSupport CreateFrom(BinaryReader reader)
         {
-            return null;
+            BasicLocation location = new BasicLocation();
+            location.BinarySerializeIn(reader);
+            return location;
+        }
+
+        public void BinarySerializeIn(BinaryReader reader)
+        {
+            string version = TestCaptureHelpers.ReadVersion(reader);
+            point = new BasicPoint(reader.ReadDouble(), reader.ReadDouble(), reader.ReadDouble());
         }
 
         public void BinarySerializeOut(BinaryWriter writer)
         {
+            TestCaptureHelpers.WriteVersion(writer, GetType().Name);
+            writer.Write(point.X);
+            writer.Write(point.Y);
+            writer.Write(point.Z);
         }
 
         public string BinarySerializeOut()
         {
-            return null;
+            return TestCaptureHelpers.CaptureCRC(this);
+        }
+
+        public static BasicLocation BinarySerializeFrom(string sourceFilename)
+        {
+            using (BinaryReader reader = new BinaryReader(File.OpenRead(sourceFilename)))
+                return (BasicLocation)new BasicLocation().CreateFrom(reader);
         }
 
         /// <summary>
-        /// Returns null for any file name.
+        /// C# that builds this location again.
         /// </summary>
-        public static BasicLocation BinarySerializeFrom(string sourceFilename)
-        {
-            return null;
-        }
-
         public string AsTestConstructor()
         {
-            return null;
+            return string.Format(CultureInfo.InvariantCulture, "new BasicLocation({0:R}, {1:R}, {2:R})", point.X, point.Y, point.Z);
         }
     }
 }
