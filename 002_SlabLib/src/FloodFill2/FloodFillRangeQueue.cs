@@ -50,6 +50,17 @@ namespace FloodFill2
         }
 
 		/// <summary>
+		/// Takes the oldest range into r; false, with r unchanged, when the queue is empty.
+		/// </summary>
+		public bool Pop(ref FloodFillRange r)
+		{
+			if (count == 0)
+				return false;
+			r = Dequeue();
+			return true;
+		}
+
+		/// <summary>
 		/// Call only when Count is above zero.
 		/// </summary>
 		public FloodFillRange Dequeue()

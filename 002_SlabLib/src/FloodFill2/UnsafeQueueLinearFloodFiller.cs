@@ -26,7 +26,9 @@ namespace FloodFill2
             {
                 ranges = new FloodFillRangeQueue(byteMap.Length);
 
-                FloodFillRange range = new FloodFillRange();
+                // The seed's own range starts the queue.
+                FloodFillRange range = new FloodFillRange(pt.X, pt.X, pt.Y);
+                ranges.Enqueue(ref range);
 
                 // Runs until Pop returns false, that is, until the queue is empty.
                 while (ranges.Pop(ref range))

@@ -12,6 +12,15 @@ namespace Imaging
     {
         private Color defaultBlendColor = Color.White;
 
+        /// <summary>
+        /// A binary bitmap of the given size, every pixel off.
+        /// </summary>
+        public EditableBinaryBitmap(int width, int height)
+            : base(width, height)
+        {
+            Fill(Color.White);
+        }
+
         #region Public methods
 
         /// Sets the value of the given pixel.
@@ -56,17 +65,14 @@ namespace Imaging
             {
                 // The target row is y * 4 + area.Y, four target rows per source row, with the
                 // area's Y offset added once.
-                var row1 = rowOffsets[y * 4 + area.Y].Item1;
-                var row2 = source.rowOffsets[y].Item1;
-
-                // x steps by four and each hit writes four neighbouring target slots, so only
+                // x steps by four and each hit writes four neighbouring target pixels, so only
                 // every fourth source column is tested.
                 for (int x = start.X; x < end.X; x += 4)
                 {
                     // A source pixel is treated as set when its RGB is zero, the same rule
                     // GetBinaryPixel uses.
-                    if ((source.argb[row2 + x] & 0x00FFFFFF) == 0)
-                        argb[row1 + x * 4 + area.X] = argb[row1 + x * 4 + area.X + 1] = argb[row1 + x * 4 + area.X + 2] = argb[row1 + x * 4 + area.X + 3] = 0x00000000;
+                    if ((source.GetPixel(x, y) & 0x00FFFFFF) == 0)
+                        SetFour(x * 4 + area.X, y * 4 + area.Y, 0x00000000);
                 }
             }
         }
@@ -89,15 +95,21 @@ namespace Imaging
 
             for (int y = start.Y; y < end.Y; y++)
             {
-                var row1 = rowOffsets[y * 4 + area.Y].Item1;
-                var row2 = blendTarget.rowOffsets[y].Item1;
-
                 for (int x = start.X; x < end.X; x += 4)
                 {
-                    if ((blendTarget.argb[row2 + x] & 0x00FFFFFF) == 0)
-                        argb[row1 + x * 4 + area.X] = argb[row1 + x * 4 + area.X + 1] = argb[row1 + x * 4 + area.X + 2] = argb[row1 + x * 4 + area.X + 3] = 0x00000000;
+                    if ((blendTarget.GetPixel(x, y) & 0x00FFFFFF) == 0)
+                        SetFour(x * 4 + area.X, y * 4 + area.Y, 0x00000000);
                 }
             }
+        }
+
+        /// <summary>
+        /// Sets four neighbouring pixels of a row, from (x, y) rightwards.
+        /// </summary>
+        private void SetFour(int x, int y, int value)
+        {
+            for (int i = 0; i < 4; i++)
+                SetPixel(x + i, y, value);
         }
 
         public Color DefaultBlendColor
@@ -121,13 +133,10 @@ namespace Imaging
 
             for (int y = start.Y; y < end.Y; y++)
             {
-                var row1 = rowOffsets[y * 4 + area.Y].Item1;
-                var row2 = blendTarget.rowOffsets[y].Item1;
-
                 for (int x = start.X; x < end.X; x += 4)
                 {
-                    if ((blendTarget.argb[row2 + x] & 0x00FFFFFF) == 0)
-                        argb[row1 + x * 4 + area.X] = argb[row1 + x * 4 + area.X + 1] = argb[row1 + x * 4 + area.X + 2] = argb[row1 + x * 4 + area.X + 3] = blendColor.ToArgb();
+                    if ((blendTarget.GetPixel(x, y) & 0x00FFFFFF) == 0)
+                        SetFour(x * 4 + area.X, y * 4 + area.Y, blendColor.ToArgb());
                 }
             }
         }

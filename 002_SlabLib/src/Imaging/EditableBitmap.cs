@@ -597,7 +597,7 @@ public partial class EditableBitmap : IDisposable, IComparable
 		Marshal.Copy(scan, data, 0, data.Length);
 		Marshal.Copy(data, 0, byteArray.Bits, data.Length);
 		bitmap.UnlockBits(bitmapData);
-		bitmap = new Bitmap(width, height, stride, pixelFormat, byteArray.Bits);
+		bitmap = new Bitmap(width, height, stride, BufferFormat(pixelFormat), byteArray.Bits);
 		// The resolution is fixed at 96 DPI, so GDI+ drawing maps one pixel to one unit.
 		bitmap.SetResolution(96f, 96f);
 	}
@@ -646,6 +646,7 @@ public partial class EditableBitmap : IDisposable, IComparable
 		if (disposing && owner == null)
 		{
 			bitmap.Dispose();
+			byteArray.Dispose();
 		}
 		width = 0;
 		height = 0;
@@ -1552,18 +1553,17 @@ public partial class EditableBitmap : IDisposable, IComparable
 		ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
 		{
 			int num = (int)GlobalState.ThreadId % ret.Length;
+			// Threads whose ids share a slot share its histogram, so the slot is claimed and
+			// counted atomically.
+			System.Threading.Interlocked.CompareExchange(ref ret[num], new Histogram(promotedHistogram: false), null);
 			Histogram histogram = ret[num];
-			if (histogram == null)
-			{
-				histogram = (ret[num] = new Histogram(promotedHistogram: false));
-			}
 			int num2 = y * stride;
 			for (int i = left; i < right; i++)
 			{
 				uint num3 = (uint)Marshal.ReadInt32(Bits + num2 + i * 4);
 				// The weights 151, 28 and 77 sum to 256, so index num4 stays within 0..255.
 				int num4 = (int)((float)((int)((65280 & num3) >> 8) * 151 + ((int)((16711680 & num3) >> 16) * 28 + (255 & num3) * 77)) / 256f);
-				histogram.Values[num4]++;
+				System.Threading.Interlocked.Increment(ref histogram.Values[num4]);
 			}
 		});
 		for (int i = 0; i < ret.Length; i++)

@@ -3,7 +3,6 @@ using System.Linq;
 using System.ComponentModel;
 using System.Xml;
 using System.Xml.Serialization;
-using Object = PelleVio.Object;
 
 namespace Imaging
 {
@@ -62,6 +61,14 @@ namespace Imaging
             {
                 Set(ref sharpness, value, "Sharpness");
             }
+        }
+
+        /// <summary>
+        /// A filter with no source, as XmlSerializer builds it before reading.
+        /// </summary>
+        public Filter()
+            : this(null)
+        {
         }
 
         /// <summary>

@@ -31,7 +31,7 @@ namespace Imaging
             rowCache = new int[kernelSize, 256];
 
             for (int i = 0, r = -radius; i < kernelSize; ++i, ++r)
-                kernel[i] = (int)(Math.Exp(-(r * r) / 5) * 7);
+                kernel[i] = (int)(Math.Exp(-(r * r) / 5.0) * 7);
             kernelSum = 0;
             for (int i = 0; i < kernelSize; ++i)
                 kernelSum += kernel[i];
@@ -82,29 +82,18 @@ namespace Imaging
 
                     for (int y = start; y < end; y++)
                     {
-                        // The outer loop runs over columns and the inner over rows, so the result
-                        // is written column-major (y * srcHeight). The copy back reads it
-                        // row-major.
-                        var wOffset = y * srcHeight;
+                        // The outer loop runs over columns (y) and the inner over rows (x); each
+                        // result is a weighted sum of the rows around x in column y, written
+                        // row-major like the planes.
                         for (int x = 0; x < srcHeight; x++)
                         {
-                            // The sample index is offset by the kernel half-width, so the taps
-                            // reach rows from 0 to kernelSize - 1 beyond the current pixel.
-                            var oX = x + (kernelSize >> 1);
-                            int rr, rg, rb, ra;
+                            int rr = 0, rg = 0, rb = 0, ra = 0;
 
                             {
-                                int oY = kernelSize >> 1;
-
-                                int x2 = 0;
-                                rb = rowCache[x2, b[(x2++ + oY) * srcWidth + oX]];
-                                rg = rowCache[x2, g[(x2++ + oY) * srcWidth + oX]];
-                                rr = rowCache[x2, r[(x2++ + oY) * srcWidth + oX]];
-                                ra = rowCache[x2, a[(x2++ + oY) * srcWidth + oX]];
-
                                 for (int k = -radius; k <= radius; ++k)
                                 {
-                                    var xOffset = (k + oY) * srcWidth + oX;
+                                    // Rows past the edges repeat the edge row.
+                                    var xOffset = Math.Min(Math.Max(x + k, 0), srcHeight - 1) * srcWidth + y;
                                     var kKz = k + radius;
 
                                     rb += rowCache[kKz, b[xOffset]];
@@ -116,10 +105,10 @@ namespace Imaging
 
                             // Integer division by the kernel sum brings the weighted sum back to
                             // the 0..255 range.
-                            b2[wOffset + x] = rb / kernelSum;
-                            g2[wOffset + x] = rg / kernelSum;
-                            r2[wOffset + x] = rr / kernelSum;
-                            a2[wOffset + x] = ra / kernelSum;
+                            b2[x * srcWidth + y] = rb / kernelSum;
+                            g2[x * srcWidth + y] = rg / kernelSum;
+                            r2[x * srcWidth + y] = rr / kernelSum;
+                            a2[x * srcWidth + y] = ra / kernelSum;
                         }
                     }
                 }
@@ -187,27 +176,21 @@ namespace Imaging
 
                     for (int y = start; y < end; y++)
                     {
-                        var wOffset = y * srcHeight;
                         for (int x = 0; x < srcHeight; x++)
                         {
-                            var oX = x + (kernelSize >> 1);
-                            int rg;
+                            int rg = 0;
 
                             {
-                                int oY = kernelSize >> 1;
-
-                                int x2 = 0;
-                                rg = rowCache[x2, g[(x2++ + oY) * srcWidth + oX]];
                                 for (int k = -radius; k <= radius; ++k)
                                 {
-                                    var xOffset = (k + oY) * srcWidth + oX;
+                                    var xOffset = Math.Min(Math.Max(x + k, 0), srcHeight - 1) * srcWidth + y;
                                     var kKz = k + radius;
 
                                     rg += rowCache[kKz, g[xOffset]];
                                 }
                             }
 
-                            g2[wOffset + x] = rg / kernelSum;
+                            g2[x * srcWidth + y] = rg / kernelSum;
                         }
                     }
                 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Drawing;
 
 namespace Imaging
@@ -270,6 +271,76 @@ namespace Imaging
                 Blue[i] = 0;
                 Gray[i] = 0;
             }
+        }
+
+        /// <summary>
+        /// A histogram for gathering gray values through Values.
+        /// </summary>
+        public Histogram(bool promotedHistogram)
+            : this()
+        {
+        }
+
+        /// <summary>
+        /// The gray counts, 256 bins.
+        /// </summary>
+        public int[] Values { get { return gray; } }
+
+        private int pixelArea = -1;
+
+        /// <summary>
+        /// The number of pixels the histogram stands for; the gray statistics use it in place of
+        /// the sum of the counts.
+        /// </summary>
+        public void SetPixelArea(int area)
+        {
+            pixelArea = area;
+        }
+
+        /// <summary>
+        /// The gray level at which half of the pixels are reached.
+        /// </summary>
+        public int Median
+        {
+            get
+            {
+                long total = pixelArea >= 0 ? pixelArea : gray.Sum(v => (long)v), count = 0;
+                for (int i = 0; i < 256; i++)
+                {
+                    count += gray[i];
+                    if (count * 2 >= total)
+                        return i;
+                }
+                return 255;
+            }
+        }
+
+        /// <summary>
+        /// The highest gray level present.
+        /// </summary>
+        public int Maximum { get { return MaxGray; } }
+
+        /// <summary>
+        /// The gray level with the highest count.
+        /// </summary>
+        public int HighestCount
+        {
+            get
+            {
+                int best = 0;
+                for (int i = 1; i < 256; i++)
+                    if (gray[i] > gray[best])
+                        best = i;
+                return best;
+            }
+        }
+
+        /// <summary>
+        /// A channel sharpened away from its blurred value by amount, limited to 0..255.
+        /// </summary>
+        public int ToRGBA(int original, int blurred, float amount)
+        {
+            return Math.Max(0, Math.Min(255, original + (int)((original - blurred) * amount)));
         }
     }
 }

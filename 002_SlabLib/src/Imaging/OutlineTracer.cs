@@ -125,7 +125,7 @@ namespace Imaging
         private bool isForeground(int x, int y)
         {
             if (x < 0 || y < 0 || x >= width || y >= height) return false;
-            return workingBitmap.GetPixel(x, y).ToArgb() != background.ToArgb();
+            return workingBitmap.GetPixelAsColor(x, y).ToArgb() != background.ToArgb();
         }
 
         // Rotates the heading clockwise by the given number of quarter turns (negative turns left)

@@ -112,7 +112,7 @@ namespace Imaging
                     for (int x = 0; x < source.Width; ++x)
                     {
                         // Only the red channel is used as the grey value.
-                        sum += source.GetPixel(x, y).R;
+                        sum += source.GetPixelAsColor(x, y).R;
                         this.sumTable[offset + x] = sum;
                     }
                     // Progress counts rows plus columns as units of work, so it reaches 1.0 only
@@ -146,7 +146,7 @@ namespace Imaging
                 for (var y = 0; y != source.Height; ++y)
                 {
                     int index = x + y*source.Width;
-                    var a = source.GetPixel(x, y);
+                    var a = source.GetPixelAsColor(x, y);
                     var p = a.R;
                     // At x==0 or y==0 the missing neighbour is replaced by index 0 instead of
                     // being skipped. This is exact only while cell 0 is still zero, that is when x

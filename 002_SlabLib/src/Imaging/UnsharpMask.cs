@@ -28,9 +28,9 @@ namespace Imaging
 
             var sharpened = source.Clone();
 
-            // Treats pixels as at least 3 bytes, so formats under 24 bits are still addressed as 3
-            // bytes per pixel.
-            var sourcePixelFormatSize = Math.Max(source.PixelFormatSize/8, 3);
+            // PixelFormatSize is in bytes; formats under 24 bits are still addressed as 3 bytes per
+            // pixel.
+            var sourcePixelFormatSize = Math.Max(source.PixelFormatSize, 3);
             var sourceWidth = source.Width;
             float amount = percent;
 

@@ -17,4 +17,15 @@ namespace PelleVio
 			}
 		}
 	}
+
+	/// <summary>
+	/// Records exceptions that were handled, in the trace output.
+	/// </summary>
+	public static class Logger
+	{
+		public static void LogException(System.Exception e)
+		{
+			Trace.WriteLine(e.ToString());
+		}
+	}
 }
