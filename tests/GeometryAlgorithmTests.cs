@@ -246,5 +246,57 @@ namespace Tests
             few.BuildDistortionCorrection(new Millimeter(100));
             Assert.Equal(0, few.XCount);
         }
+
+        static Contour SquareContour(string name, double x, double y, double size)
+        {
+            var corners = new[] { new BasicPoint(x, y), new BasicPoint(x + size, y), new BasicPoint(x + size, y + size), new BasicPoint(x, y + size) };
+            return new Contour(name, Enumerable.Range(0, 4).Select(i => (IBasicGeometry)new BasicLine(corners[i], corners[(i + 1) % 4])));
+        }
+
+        [Fact]
+        public void PicksAndTangents()
+        {
+            var picked = new List<Pick>();
+            var list = new PickList { PickHandler = p => picked.Add(p) };
+            Contour outline = SquareContour("outline", 0, 0, 10);
+            IBasicGeometry edge = outline.Entities[0];
+            Assert.True(list.AddPick(edge, 0.5, outline, Ray(5, 0, 5, 0, 0, -1), 1));
+            Assert.False(list.AddPick(edge, 0.5, outline, Ray(5, 0, 5, 0, 0, -1), 2));
+            Assert.False(list.AddPick(Pick.BadPick));
+            Assert.Single(picked);
+            Assert.Equal(new BasicVector(1, 0, 0), list.LastPick.MakeTransformedTangentVectorFromClosestEndpoint());
+            Assert.True(double.IsNaN(Pick.BadPick.MakeTransformedTangentVectorFromClosestEndpoint().x));
+
+            Assert.True(list.IsContourSelected(outline));
+            list.AddContour(outline);
+            Contour other = SquareContour("other", 20, 0, 5);
+            list.AddContour(other);
+            Assert.Equal(new[] { outline, other }, list.GetContours());
+            list.RemoveContour(outline);
+            Assert.Equal(1, list.Count);
+            list.RejectLastPick();
+            Assert.False(list.LastPick.Valid);
+        }
+
+        [Fact]
+        public void ContoursNestInAContainmentTree()
+        {
+            Contour big = SquareContour("big", 0, 0, 10), small = SquareContour("small", 2, 2, 3), apart = SquareContour("apart", 20, 0, 5), crossing = SquareContour("crossing", 8, 8, 5);
+            Assert.True(big.Contains(small));
+            Assert.False(small.Contains(big));
+            Assert.False(big.Contains(crossing));
+            Assert.True(big.Intersects(crossing));
+            Assert.False(big.Intersects(apart));
+            Assert.Equal(new BasicPoint(10, 10), big.Bounds.Max);
+
+            var tree = new GeometricContainerTree<Contour> { small, apart, big };
+            Assert.Equal(3, tree.Count);
+            Assert.Equal(new[] { apart, big, small }, tree.ToList());
+            Assert.Equal(new[] { small }, tree.StripLevels(1).ToList());
+            Assert.Equal(2, tree.Propagate().Count);
+            Assert.True(tree.Remove(big));
+            Assert.False(tree.Contains(big));
+            Assert.Equal(new[] { apart, small }, tree.ToList());
+        }
     }
 }

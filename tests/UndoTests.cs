@@ -156,5 +156,80 @@ namespace Tests
             Assert.Equal(new[] { "root", "child", "leaf" }, seen);
             Assert.False(root.Traverse((TreeNodeVisitor<string>)(node => node.Data != "child")));
         }
+
+        class Drawable : ValtaVel.IRenderableBasicGeometry
+        {
+            public int Renders;
+            PririRen.BasicLine line = new PririRen.BasicLine(new GarviZo.BasicPoint(0, 0), new GarviZo.BasicPoint(1, 0));
+            public bool Render(ValtaVel.IGeometryRenderer renderer) { Renders++; return true; }
+            public void Tessellate(PririRen.BasicTesselation target) { }
+            public PririRen.IBasicGeometry GetOffset(double dist, ref GarviZo.BasicVector zView) { return line.GetOffset(dist, ref zView); }
+            public void AddToBounds(PririRen.BoundingBox b) { }
+            public void Transform(ref GarviZo.BasicMatrix m) { }
+            public void Reverse() { }
+            public PririRen.IBasicGeometry Clone() { return this; }
+            public GarviZo.BasicPoint ParametricPoint(GarviZo.Unit.TParameter t) { return line.ParametricPoint(t); }
+            public GarviZo.BasicVector ParametricVector(GarviZo.Unit.TParameter t) { return line.ParametricVector(t); }
+            public GarviZo.Unit.TParameter GetParameter(ref GarviZo.BasicPoint p, bool clamped) { return 0.0; }
+            public GarviZo.BasicPoint StartPoint { get { return line.start; } }
+            public GarviZo.BasicPoint EndPoint { get { return line.end; } }
+            public GarviZo.BasicVector StartVector { get { return line.StartVector; } }
+            public GarviZo.BasicVector EndVector { get { return line.EndVector; } }
+            public double Length { get { return 1; } set { } }
+            public bool Valid { get { return true; } }
+            public List<PririRen.IBasicGeometry> Break(List<GarviZo.Unit.TParameter> t) { return null; }
+            public List<PririRen.IBasicGeometry> Break(List<GarviZo.BasicPoint> p) { return null; }
+            public void GetInfo(ref Dictionary<string, object> info) { }
+        }
+
+        [Fact]
+        public void LayersGroupDrawablesAndTrackVisibility()
+        {
+            var outlines = new SimpleVisibilityLayer("outlines", "slab outlines");
+            var notes = new SimpleVisibilityLayer("notes");
+            var drawable = new Drawable();
+            outlines.Add(drawable);
+            Assert.Equal(1, outlines.ContentCount);
+            int changes = 0;
+            outlines.OnVisibleChanged += (s, e) => changes++;
+            outlines.Render(null);
+            outlines.Visible = false;
+            outlines.Visible = false;
+            outlines.Render(null);
+            Assert.Equal((1, 1), (drawable.Renders, changes));
+
+            var manager = new LayerManager();
+            manager.AddLayer(outlines);
+            manager.AddLayer(notes, outlines);
+            Assert.Same(notes, manager.FindLayer("notes"));
+            Assert.Null(manager.FindLayer("missing"));
+            Assert.False(manager.IsVisible("notes"));
+            outlines.Visible = true;
+            Assert.True(manager.IsVisible("notes"));
+            notes.Visible = false;
+            Assert.False(manager.IsVisible("notes"));
+            Assert.True(manager.IsVisible("outlines"));
+            Assert.True(manager.IsVisible("unknown"));
+            Assert.True(new DefaultVisibilityManager().IsVisible("anything"));
+            Assert.True(notes.CompareTo(outlines) < 0);
+        }
+
+        [Fact]
+        public void ContourTransformationMergesIntoOneStep()
+        {
+            var contour = new Contour("c", new PririRen.IBasicGeometry[0]);
+            GarviZo.BasicMatrix start = contour.Transformation, first = new GarviZo.BasicMatrix(), last = new GarviZo.BasicMatrix();
+            var step = new CompositeStateChange();
+            contour.StartTransaction(step);
+            contour.Transformation = first;
+            contour.Transformation = last;
+            contour.EndTransaction();
+            Assert.Equal(1, step.Count);
+            Assert.StartsWith("BasicMatrix Change:Contour: c", step.ToString());
+            Assert.True(step.Revert());
+            Assert.Same(start, contour.Transformation);
+            Assert.True(step.Update());
+            Assert.Same(last, contour.Transformation);
+        }
     }
 }

@@ -44,8 +44,8 @@ public abstract class Layer : IComparable
     /// <summary>
     /// Implements IComparable, which List.Sort and Array.Sort use when ordering layers.
     /// </summary>
-    public int CompareTo(object obj){return 0;}
-    public override string ToString(){return null;}
+    public int CompareTo(object obj){return string.Compare(Name, (obj as Layer)?.Name, StringComparison.Ordinal);}
+    public override string ToString(){return Name;}
 }
 
 
@@ -60,12 +60,22 @@ public partial class SimpleVisibilityLayer : Layer
     ///<summary>Inicializa la descripción, y la ayuda</summary>
     public SimpleVisibilityLayer(string name, string description="", string quickHelp="")
     {
-        
+        Name = name;
+        ToolTip = description;
+        QuickHelp = quickHelp;
+        base.Visible = true;
     }
     public override bool Visible
     {
         get{return base.Visible;}
-        set{base.Visible = value;}
+        set
+        {
+            // The event is raised only when the visibility really changes.
+            if (base.Visible == value)
+                return;
+            base.Visible = value;
+            _OnVisibleChanged?.Invoke(this, EventArgs.Empty);
+        }
     }
     public override int ContentCount
     {
@@ -82,8 +92,8 @@ public partial class SimpleVisibilityLayer : Layer
         remove{_OnVisibleChanged -= value;}
     }
     ///<summary>Llama a object.RenderMembers de todos sus elementos en caso de visibilidad igual a true</summary>
-    protected virtual void RenderMembers(IGeometryRenderer renderer){}
+    protected virtual void RenderMembers(IGeometryRenderer renderer){members.ForEach(m => m.Render(renderer));}
     ///<summary>Pinta el commutador según el estado si es true llama a RenderMembers, que pintará los hijos</summary>
-    public override void Render(IGeometryRenderer renderer){}
+    public override void Render(IGeometryRenderer renderer){if (Visible) RenderMembers(renderer);}
 }
 }

@@ -66,6 +66,7 @@ namespace FenreLor
 			{
 				// Always merges, so consecutive transformation changes collapse into one undo step
 				// whose before state is the first matrix and whose after state is the last.
+				base.Combine(change);
 				return true;
 			}
 

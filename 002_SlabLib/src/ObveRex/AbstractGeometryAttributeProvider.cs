@@ -21,10 +21,11 @@ namespace ObveRex
         {
             get
             {
-                return null;
+                return attrib;
             }
             set
             {
+                attrib = value;
             }
         }
 
@@ -37,10 +38,17 @@ namespace ObveRex
         {
             get
             {
-                return null;
+                if (attrib == null)
+                    attrib = new AttributeDictionary();
+                return attrib;
             }
             set
             {
+                // A copy is kept, so the caller's dictionary is not shared.
+                attrib = new AttributeDictionary();
+                if (value != null)
+                    foreach (KeyValuePair<string, object> pair in value)
+                        attrib[pair.Key] = pair.Value;
             }
         }
 
@@ -48,10 +56,12 @@ namespace ObveRex
         {
             get
             {
-                return null;
+                object value;
+                return attrib != null && attrib.TryGetValue(key, out value) ? value : null;
             }
             set
             {
+                Attributes[key] = value;
             }
         }
 
@@ -61,12 +71,18 @@ namespace ObveRex
         /// </summary>
         public bool TryGetValue<T>(string key, ref T value)
         {
+            object found = this[key];
+            if (!(found is T))
+                return false;
+            value = (T)found;
             return true;
         }
 
         public T TryGetValue<T>(string key, T defaultValue)
         {
-            return default(T);
+            T value = defaultValue;
+            TryGetValue(key, ref value);
+            return value;
         }
     }
 }

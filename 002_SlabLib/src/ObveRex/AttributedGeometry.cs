@@ -34,9 +34,20 @@ namespace ObveRex
 
         public AttributedGeometry(GeometryType g)
         {
+            geometry = g;
         }
 
         public AttributedGeometry(GeometryType g , Dictionary<string, object> attributes)
+        {
+            geometry = g;
+            Attributes = attributes;
+        }
+
+        /// <summary>
+        /// A copy of another attributed geometry, with its own copy of the attributes.
+        /// </summary>
+        public AttributedGeometry(AttributedGeometry<GeometryType> g)
+            : this(g.geometry, new Dictionary<string, object>(g.Attributes))
         {
         }
 
@@ -45,6 +56,10 @@ namespace ObveRex
         /// </summary>
         public AttributedGeometry(GeometryType g, object[] attributes)
         {
+            // The array holds keys and values in turn: key, value, key, value.
+            geometry = g;
+            for (int i = 0; i + 1 < attributes.Length; i += 2)
+                this[(string)attributes[i]] = attributes[i + 1];
         }
 
         /// <summary>
@@ -53,14 +68,14 @@ namespace ObveRex
         /// </summary>
         public static explicit operator GeometryType(AttributedGeometry<GeometryType> g)
         {
-            return default(GeometryType);
+            return g.geometry;
         }
 
         public GeometryType Geometry
         {
             get
             {
-                return default(GeometryType);
+                return geometry;
             }
         }
 
@@ -70,12 +85,13 @@ namespace ObveRex
         {
             get
             {
-                return true;
+                return geometry != null && geometry.Valid;
             }
         }
 
         public void Tessellate(BasicTesselation target)
         {
+            geometry.Tessellate(target);
         }
 
         /// <summary>
@@ -83,12 +99,12 @@ namespace ObveRex
         /// </summary>
         public IBasicGeometry GetOffset(double dist, GarviZo.BasicVector zView)
         {
-            return null;
+            return GetOffset(dist, ref zView);
         }
 
         public IBasicGeometry GetOffset(double dist, ref GarviZo.BasicVector zView)
         {
-            return null;
+            return ApplyAttributes(new List<IBasicGeometry> { geometry.GetOffset(dist, ref zView) })[0];
         }
 
         #endregion
@@ -101,6 +117,7 @@ namespace ObveRex
         [DebuggerStepThrough()]
         public void AddToBounds(PririRen.BoundingBox b)
         {
+            geometry.AddToBounds(b);
         }
 
         #endregion
@@ -111,6 +128,7 @@ namespace ObveRex
         [DebuggerStepThrough()]
         public void Transform(ref BasicMatrix m)
         {
+            geometry.Transform(ref m);
         }
 
         #endregion
@@ -121,6 +139,7 @@ namespace ObveRex
         [DebuggerStepThrough()]
         public void Reverse()
         {
+            geometry.Reverse();
         }
 
         #endregion
@@ -131,13 +150,13 @@ namespace ObveRex
         [DebuggerStepThrough()]
         public BasicPoint ParametricPoint(Unit.TParameter t)
         {
-            return default(BasicPoint);
+            return geometry.ParametricPoint(t);
         }
 
         [DebuggerStepThrough()]
         public BasicVector ParametricVector(Unit.TParameter t)
         {
-            return default(BasicVector);
+            return geometry.ParametricVector(t);
         }
 
         #endregion
@@ -149,7 +168,7 @@ namespace ObveRex
         {
             get
             {
-                return default(BasicPoint);
+                return geometry.StartPoint;
             }
         }
 
@@ -157,7 +176,7 @@ namespace ObveRex
         {
             get
             {
-                return default(BasicPoint);
+                return geometry.EndPoint;
             }
         }
 
@@ -165,7 +184,7 @@ namespace ObveRex
         {
             get
             {
-                return default(BasicVector);
+                return geometry.StartVector;
             }
         }
 
@@ -173,7 +192,7 @@ namespace ObveRex
         {
             get
             {
-                return default(BasicVector);
+                return geometry.EndVector;
             }
         }
 
@@ -184,7 +203,8 @@ namespace ObveRex
         /// </summary>
         protected virtual List<IBasicGeometry> ApplyAttributes(List<IBasicGeometry> pureGeometry)
         {
-            return default(List<IBasicGeometry>);
+            // Each piece of this geometry's type gets a copy of the attributes; other pieces stay bare.
+            return pureGeometry.ConvertAll(g => g is GeometryType ? new AttributedGeometry<GeometryType>((GeometryType)g, GetClonedAttributes()) : g);
         }
 
         #region IBasicGeometry Member
@@ -195,12 +215,12 @@ namespace ObveRex
         /// </summary>
         public List<IBasicGeometry> Break(List<Unit.TParameter> t)
         {
-            return default(List<IBasicGeometry>);
+            return ApplyAttributes(geometry.Break(t));
         }
 
         public List<IBasicGeometry> Break(List<BasicPoint> p)
         {
-            return default(List<IBasicGeometry>);
+            return ApplyAttributes(geometry.Break(p));
         }
 
         #endregion
@@ -215,15 +235,19 @@ namespace ObveRex
         {
             set
             {
+                geometry.Length = value;
             }
             get
             {
-                return 0;
+                return geometry.Length;
             }
         }
 
         public void GetInfo(ref Dictionary<string, object> info)
         {
+            geometry.GetInfo(ref info);
+            foreach (KeyValuePair<string, object> attribute in Attributes)
+                info[attribute.Key] = attribute.Value;
         }
 
         #endregion
@@ -235,7 +259,7 @@ namespace ObveRex
         /// </summary>
         public virtual IBasicGeometry Clone()
         {
-            return null;
+            return CloneAttributed();
         }
 
         #endregion
@@ -244,7 +268,10 @@ namespace ObveRex
 
         public bool Render(IGeometryRenderer renderer)
         {
-            return true;
+            object color = this[StandardAttributes.Color];
+            if (color is System.Drawing.Color)
+                renderer.SetColor((System.Drawing.Color)color);
+            return renderer.Render(geometry);
         }
 
         #endregion
@@ -255,22 +282,30 @@ namespace ObveRex
         /// </summary>
         protected AttributedGeometry<GeometryType> CloneAttributed()
         {
-            return null;
+            return new AttributedGeometry<GeometryType>((GeometryType)geometry.Clone(), GetClonedAttributes());
         }
 
         protected Dictionary<string, object> GetClonedAttributes()
         {
-            return null;
+            return new Dictionary<string, object>(Attributes);
         }
 
         public bool isEqual(AttributedGeometry<GeometryType> g)
         {
+            if (g == null || !Equals(geometry, g.geometry) || Attributes.Count != g.Attributes.Count)
+                return false;
+            foreach (KeyValuePair<string, object> attribute in Attributes)
+            {
+                object other;
+                if (!g.Attributes.TryGetValue(attribute.Key, out other) || !Equals(attribute.Value, other))
+                    return false;
+            }
             return true;
         }
 
         public Unit.TParameter GetParameter(ref BasicPoint p, bool clamped)
         {
-            return default(Unit.TParameter);
+            return geometry.GetParameter(ref p, clamped);
         }
 
         /// <summary>
@@ -279,17 +314,17 @@ namespace ObveRex
         /// </summary>
         public override int GetHashCode()
         {
-            return 0;
+            return geometry == null ? 0 : geometry.GetHashCode();
         }
 
         public override bool Equals(object obj)
         {
-            return true;
+            return isEqual(obj as AttributedGeometry<GeometryType>);
         }
 
         public override string ToString()
         {
-            return null;
+            return string.Format("{0} {1}", geometry, SerializedAttributes);
         }
 
         /// <summary>
@@ -298,10 +333,13 @@ namespace ObveRex
         /// </summary>
         public void BinarySerializeIn(System.IO.BinaryReader reader)
         {
+            // The geometry is captured; the attributes are not.
+            geometry.BinarySerializeIn(reader);
         }
 
         public void BinarySerializeOut(System.IO.BinaryWriter writer)
         {
+            geometry.BinarySerializeOut(writer);
         }
 
         /// <summary>
@@ -309,7 +347,7 @@ namespace ObveRex
         /// </summary>
         public string BinarySerializeOut()
         {
-            return null;
+            return TestCaptureHelpers.CaptureCRC(this);
         }
     }
 }

@@ -38,7 +38,7 @@ namespace ObveRex
 		{
 			get
 			{
-				return true;
+			    return components.Count > 0 && components.TrueForAll(c => c.Valid);
 			}
 		}
 
@@ -46,51 +46,66 @@ namespace ObveRex
 		{
 			get
 			{
-				return 0;
+			    return components.Count;
 			}
 		}
 
 		public void ForEach(Action<IBasicGeometry> action)
 		{
+		    components.ForEach(action);
 		}
 
 		public IBasicGeometry this[int index]
 		{
 			get
 			{
-				return null;
+			    return components[index];
 			}
 		}
 
 		public bool Add(IBasicGeometry add)
 		{
-			return true;
+		    if (add == null)
+		        return false;
+		    components.Add(add);
+		    return true;
 		}
 
 		public void Tessellate(BasicTesselation target)
 		{
+		    components.ForEach(c => c.Tessellate(target));
 		}
 
 		public IBasicGeometry GetOffset(double dist, ref BasicVector zView)
 		{
-			return null;
+		    CompositeGeometry offset = new CompositeGeometry();
+		    foreach (IBasicGeometry c in components)
+		        offset.Add(c.GetOffset(dist, ref zView));
+		    return offset;
 		}
 
 		public void AddToBounds(BoundingBox b)
 		{
+		    components.ForEach(c => c.AddToBounds(b));
 		}
 
 		public void Transform(ref BasicMatrix m)
 		{
+		    foreach (IBasicGeometry c in components)
+		        c.Transform(ref m);
 		}
 
 		public void Reverse()
 		{
+		    components.Reverse();
+		    components.ForEach(c => c.Reverse());
 		}
 
 		public virtual IBasicGeometry Clone()
 		{
-			return null;
+		    CompositeGeometry copy = new CompositeGeometry();
+		    components.ForEach(c => copy.Add(c.Clone()));
+		    return copy;
 		}
 
 		#endregion
@@ -100,17 +115,29 @@ namespace ObveRex
 
 		public BasicPoint ParametricPoint(TParameter t)
 		{
-			return default(BasicPoint);
+		    BreakRecord at = GetBreakRecord(t);
+		    return components[at.GetIndex()].ParametricPoint(at.GetParameter2());
 		}
 
 		public BasicVector ParametricVector(TParameter t)
 		{
-			return default(BasicVector);
+		    BreakRecord at = GetBreakRecord(t);
+		    return components[at.GetIndex()].ParametricVector(at.GetParameter2());
 		}
 
 		private BreakRecord GetBreakRecord(TParameter t)
 		{
-			return default(BreakRecord);
+		    // The component holding the fraction t of the whole length, the parameter within it and the
+		    // length before it.
+		    double total = Length, target = t * total, before = 0;
+		    for (int i = 0; i < components.Count; i++)
+		    {
+		        double length = components[i].Length;
+		        if (target <= before + length || i == components.Count - 1)
+		            return new BreakRecord(i, length > 0 ? (target - before) / length : 0.0, before);
+		        before += length;
+		    }
+		    return new BreakRecord(0, 0.0, 0);
 		}
 
 		#endregion
@@ -120,7 +147,7 @@ namespace ObveRex
 		{
 			get
 			{
-				return default(BasicPoint);
+			    return components[0].StartPoint;
 			}
 		}
 
@@ -128,7 +155,7 @@ namespace ObveRex
 		{
 			get
 			{
-				return default(BasicPoint);
+			    return components[components.Count - 1].EndPoint;
 			}
 		}
 
@@ -136,7 +163,7 @@ namespace ObveRex
 		{
 			get
 			{
-				return default(BasicVector);
+			    return components[0].StartVector;
 			}
 		}
 
@@ -144,7 +171,7 @@ namespace ObveRex
 		{
 			get
 			{
-				return default(BasicVector);
+			    return components[components.Count - 1].EndVector;
 			}
 		}
 
@@ -152,10 +179,13 @@ namespace ObveRex
 		{
 			get
 			{
-				return 0;
+			    double total = 0;
+			    components.ForEach(c => total += c.Length);
+			    return total;
 			}
 			set
 			{
+			    ResizeUsingParameters(value / Length);
 			}
 		}
 		/// <summary>
@@ -209,15 +239,51 @@ namespace ObveRex
 
 		public void GetInfo(ref Dictionary<string, object> info)
 		{
+		    info["Count"] = Count;
+		    info["Length"] = Length;
 		}
 
 		public TParameter GetParameter(ref BasicPoint p, bool clamped)
 		{
-			return default(TParameter);
+		    // On the nearest component, measured as a fraction of the whole length.
+		    int best = 0;
+		    double bestDistance = double.MaxValue, before = 0, bestBefore = 0;
+		    TParameter bestT = 0.0;
+		    for (int i = 0; i < components.Count; i++)
+		    {
+		        TParameter local = components[i].GetParameter(ref p, true);
+		        double distance = components[i].ParametricPoint(local).Distance(p);
+		        if (distance < bestDistance)
+		        {
+		            best = i;
+		            bestDistance = distance;
+		            bestT = local;
+		            bestBefore = before;
+		        }
+		        before += components[i].Length;
+		    }
+		    TParameter result = (bestBefore + bestT * components[best].Length) / before;
+		    if (clamped)
+		        result.Clamp();
+		    return result;
 		}
 
 		private void ResizeUsingParameters(TParameter t)
 		{
+		    // Shorter: cut at t and drop what follows. Longer: the last component grows by the rest.
+		    if (t < 1.0)
+		    {
+		        BreakRecord at = GetBreakRecord(t);
+		        IBasicGeometry cut = components[at.GetIndex()];
+		        components.RemoveRange(at.GetIndex(), components.Count - at.GetIndex());
+		        if (at.GetParameter2() > 0.0)
+		            components.Add(cut.Break(new List<TParameter> { at.GetParameter2() })[0]);
+		    }
+		    else if (t > 1.0)
+		    {
+		        IBasicGeometry last = components[components.Count - 1];
+		        last.Length = last.Length + (t - 1.0) * Length;
+		    }
 		}
 
 		#endregion
@@ -226,12 +292,44 @@ namespace ObveRex
 
 		public List<IBasicGeometry> Break(List<TParameter> breakTs)
 		{
-			return default(List<IBasicGeometry>);
+		    // Pieces between the break parameters, each a composite of the parts of components it spans.
+		    List<IBasicGeometry> result = new List<IBasicGeometry>();
+		    CompositeGeometry piece = new CompositeGeometry();
+		    List<TParameter> ts = new List<TParameter>(breakTs);
+		    ts.Sort((a, b) => a.value.CompareTo(b.value));
+		    int next = 0;
+		    double before = 0, total = Length;
+		    foreach (IBasicGeometry c in components)
+		    {
+		        double length = c.Length;
+		        List<TParameter> local = new List<TParameter>();
+		        while (next < ts.Count && ts[next] * total < before + length)
+		            local.Add((ts[next++] * total - before) / length);
+		        List<IBasicGeometry> parts = local.Count > 0 ? c.Break(local) : new List<IBasicGeometry> { c };
+		        for (int i = 0; i < parts.Count; i++)
+		        {
+		            if (i > 0)
+		            {
+		                result.Add(piece);
+		                piece = new CompositeGeometry();
+		            }
+		            piece.Add(parts[i]);
+		        }
+		        before += length;
+		    }
+		    result.Add(piece);
+		    return result;
 		}
 
 		public List<IBasicGeometry> Break(List<BasicPoint> p)
 		{
-			return default(List<IBasicGeometry>);
+		    List<TParameter> ts = new List<TParameter>();
+		    foreach (BasicPoint point in p)
+		    {
+		        BasicPoint at = point;
+		        ts.Add(GetParameter(ref at, true));
+		    }
+		    return Break(ts);
 		}
 
 		#endregion
@@ -241,7 +339,7 @@ namespace ObveRex
 		/// <summary>
 		/// XmlSerializer needs a public parameterless constructor to rebuild this type from XML.
 		/// </summary>
-		public CompositeGeometry() { }
+		public CompositeGeometry() { components = new List<IBasicGeometry>(); }
 
 		#endregion
 	}

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using GarviZo;
 using System.Xml.Serialization;
 using System.Xml;
 using PririRen;
 using System.Xml.Schema;
 using ValtaVel;
-using FENDETOCore;
 using System.Diagnostics;
 using PelleVio;
 using Unit = GarviZo.Unit;
@@ -29,14 +29,20 @@ namespace ObveRex
 
         public Arc(BasicArc a)
         {
+            geometry = a;
         }
 
         public Arc(BasicArc a, Dictionary<string, object> attributes)
         {
+            geometry = a;
+            Attributes = attributes;
         }
 
         public Arc(BasicArc a, object[] attributes)
         {
+            geometry = a;
+            for (int i = 0; i + 1 < attributes.Length; i += 2)
+                this[(string)attributes[i]] = attributes[i + 1];
         }
 
         /// <summary>
@@ -44,16 +50,18 @@ namespace ObveRex
         /// </summary>
         public Arc(AttributedGeometry<BasicArc> g)
         {
+            geometry = g.Geometry;
+            Attributes = g.Attributes;
         }
 
         public override IBasicGeometry Clone()
         {
-            return null;
+            return new Arc(geometry, GetClonedAttributes());
         }
 
         protected override List<IBasicGeometry> ApplyAttributes(List<IBasicGeometry> pureGeometry)
         {
-            return null;
+            return pureGeometry.ConvertAll(g => g is BasicArc ? new Arc((BasicArc)g, GetClonedAttributes()) : g);
         }
 
         /// <summary>
@@ -61,7 +69,10 @@ namespace ObveRex
         /// </summary>
         public string WriteDXF()
         {
-            return null;
+            // An ARC entity: centre, radius and the angles in degrees, counterclockwise from start.
+            return string.Format(System.Globalization.CultureInfo.InvariantCulture,
+                "0\nARC\n8\n{0}\n10\n{1}\n20\n{2}\n30\n{3}\n40\n{4}\n50\n{5}\n51\n{6}\n",
+                this[StandardAttributes.Level] ?? 0, geometry.center.x, geometry.center.y, geometry.center.z, Radius, StartAngle().angle, EndAngle().angle);
         }
 
         #region IBasicArc Member
@@ -75,10 +86,11 @@ namespace ObveRex
         {
             get
             {
-                return default(BasicPoint);
+                return geometry.start;
             }
             set
             {
+                geometry.start = value;
             }
         }
 
@@ -87,10 +99,11 @@ namespace ObveRex
         {
             get
             {
-                return default(BasicPoint);
+                return geometry.end;
             }
             set
             {
+                geometry.end = value;
             }
         }
 
@@ -99,10 +112,11 @@ namespace ObveRex
         {
             get
             {
-                return default(BasicPoint);
+                return geometry.center;
             }
             set
             {
+                geometry.center = value;
             }
         }
 
@@ -111,10 +125,11 @@ namespace ObveRex
         {
             get
             {
-                return default(BasicVector);
+                return geometry.normal;
             }
             set
             {
+                geometry.normal = value;
             }
         }
 
@@ -126,13 +141,13 @@ namespace ObveRex
         {
             get
             {
-                return 0;
+                return geometry.Radius;
             }
         }
 
         public Unit.Degree Sweep()
         {
-            return default(Unit.Degree);
+            return geometry.Sweep();
         }
 
         /// <summary>
@@ -141,27 +156,27 @@ namespace ObveRex
         /// </summary>
         public bool PointInSweep(BasicPoint p)
         {
-            return true;
+            return geometry.PointInSweep(p);
         }
 
         public BasicPoint GetPoint(Unit.Degree angle, bool restrict)
         {
-            return default(BasicPoint);
+            return geometry.GetPoint(angle, restrict);
         }
 
         public Unit.Degree GetAngle(ref BasicPoint target)
         {
-            return default(Unit.Degree);
+            return geometry.GetAngle(ref target);
         }
 
         public Unit.Degree StartAngle()
         {
-            return default(Unit.Degree);
+            return geometry.StartAngle();
         }
 
         public Unit.Degree EndAngle()
         {
-            return default(Unit.Degree);
+            return geometry.EndAngle();
         }
 
         #endregion
@@ -209,23 +224,48 @@ namespace ObveRex
         /// </summary>
         private void processElement(XmlReader reader, string typename)
         {
+            switch (typename)
+            {
+                case "int":
+                case "color":
+                    processInteger(reader, typename);
+                    break;
+                case "double":
+                    processDouble(reader, typename);
+                    break;
+                case "bool":
+                    string key = reader.GetAttribute("key");
+                    this[key] = processBool(reader);
+                    break;
+                default:
+                    processString(reader, typename);
+                    break;
+            }
         }
 
         private void processInteger(XmlReader reader, string typename)
         {
+            // A colour is stored as its ARGB integer.
+            string key = reader.GetAttribute("key");
+            int value = XmlConvert.ToInt32(reader.ReadElementContentAsString());
+            this[key] = typename == "color" ? (object)System.Drawing.Color.FromArgb(value) : value;
         }
 
         private void processDouble(XmlReader reader, string typename)
         {
+            string key = reader.GetAttribute("key");
+            this[key] = XmlConvert.ToDouble(reader.ReadElementContentAsString());
         }
 
         private void processString(XmlReader reader, string typename)
         {
+            string key = reader.GetAttribute("key");
+            this[key] = reader.ReadElementContentAsString();
         }
 
         private bool processBool(XmlReader reader)
         {
-            return true;
+            return XmlConvert.ToBoolean(reader.ReadElementContentAsString());
         }
 
         /// <summary>
@@ -234,6 +274,18 @@ namespace ObveRex
         /// </summary>
         public void ReadXml(XmlReader reader)
         {
+            // Each attribute is an element "attribute" with its key and type name as attributes.
+            bool empty = reader.IsEmptyElement;
+            reader.ReadStartElement();
+            if (empty)
+                return;
+            reader.MoveToContent();
+            while (reader.NodeType == XmlNodeType.Element)
+            {
+                processElement(reader, reader.GetAttribute("type"));
+                reader.MoveToContent();
+            }
+            reader.ReadEndElement();
         }
 
         /// <summary>
@@ -242,18 +294,22 @@ namespace ObveRex
         /// </summary>
         private static void writeColor(XmlWriter writer, string key, System.Drawing.Color v)
         {
+            writeElement(writer, key, "color", XmlConvert.ToString(v.ToArgb()));
         }
 
         private static void writeDouble(XmlWriter writer, string key, double v)
         {
+            writeElement(writer, key, "double", XmlConvert.ToString(v));
         }
 
         private static void writeInteger(XmlWriter writer, string key, int v)
         {
+            writeElement(writer, key, "int", XmlConvert.ToString(v));
         }
 
         private static void writeString(XmlWriter writer, string key, string v)
         {
+            writeElement(writer, key, "string", v);
         }
 
         /// <summary>
@@ -261,16 +317,40 @@ namespace ObveRex
         /// </summary>
         private static bool writeTyped(XmlWriter writer, string key, object v)
         {
+            if (v is System.Drawing.Color)
+                writeColor(writer, key, (System.Drawing.Color)v);
+            else if (v is double)
+                writeDouble(writer, key, (double)v);
+            else if (v is int)
+                writeInteger(writer, key, (int)v);
+            else if (v is string)
+                writeString(writer, key, (string)v);
+            else if (v is bool)
+                writeElement(writer, key, "bool", XmlConvert.ToString((bool)v));
+            else
+                return false;
             return true;
+        }
+
+        private static void writeElement(XmlWriter writer, string key, string typename, string value)
+        {
+            writer.WriteStartElement("attribute");
+            writer.WriteAttributeString("key", key);
+            writer.WriteAttributeString("type", typename);
+            writer.WriteString(value);
+            writer.WriteEndElement();
         }
 
         public void WriteXml(XmlWriter writer)
         {
+            // Values of other types are left out.
+            foreach (KeyValuePair<string, object> pair in this)
+                writeTyped(writer, pair.Key, pair.Value);
         }
 
         public override string ToString()
         {
-            return null;
+            return string.Join("; ", this.Select(pair => pair.Key + "=" + pair.Value));
         }
     }
     #endregion

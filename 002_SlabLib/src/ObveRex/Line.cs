@@ -50,7 +50,7 @@ namespace ObveRex
 
 		public override IBasicGeometry Clone()
 		{
-			return default(IBasicGeometry);
+		    return new Line(this);
 		}
 
 		#endregion
@@ -59,7 +59,7 @@ namespace ObveRex
 
 		protected override List<IBasicGeometry> ApplyAttributes(List<IBasicGeometry> pureGeometry)
 		{
-			return default(List<IBasicGeometry>);
+		    return pureGeometry.ConvertAll(g => g is BasicLine ? new Line((BasicLine)g, GetClonedAttributes()) : g);
 		}
 
 		#endregion
@@ -68,7 +68,10 @@ namespace ObveRex
 
 		public string WriteDXF()
 		{
-			return default(string);
+		    // A LINE entity on the layer named by the level attribute (0 when none).
+		    return string.Format(System.Globalization.CultureInfo.InvariantCulture,
+		        "0\nLINE\n8\n{0}\n10\n{1}\n20\n{2}\n30\n{3}\n11\n{4}\n21\n{5}\n31\n{6}\n",
+		        this[StandardAttributes.Level] ?? 0, geometry.start.x, geometry.start.y, geometry.start.z, geometry.end.x, geometry.end.y, geometry.end.z);
 		}
 
 		#endregion
@@ -82,10 +85,11 @@ namespace ObveRex
 		{
 			get
 			{
-				return default(BasicPoint);
+			    return geometry.start;
 			}
 			set
 			{
+			    geometry.start = value;
 			}
 		}
 
@@ -94,10 +98,11 @@ namespace ObveRex
 		{
 			get
 			{
-				return default(BasicPoint);
+			    return geometry.end;
 			}
 			set
 			{
+			    geometry.end = value;
 			}
 		}
 
@@ -111,7 +116,7 @@ namespace ObveRex
 		[DebuggerStepThrough()]
 		public BasicPoint Project(ref BasicPoint p, bool restrictToSegment)
 		{
-			return default(BasicPoint);
+		    return geometry.Project(ref p, restrictToSegment);
 		}
 
 		#endregion

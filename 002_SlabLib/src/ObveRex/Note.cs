@@ -25,6 +25,18 @@ namespace ObveRex
 
 		public Note(Note note)
 		{
+		    importedNote = note.importedNote;
+		    LeaderAnchor = note.LeaderAnchor;
+		    TextAnchor = note.TextAnchor;
+		    Text = note.Text;
+		    Arrow = note.Arrow;
+		    Leader = note.Leader;
+		    Rotation = note.Rotation;
+		    Font = note.Font;
+		    Color = note.Color;
+		    XMLimportedNote = note.XMLimportedNote;
+		    XMLColor = note.XMLColor;
+		    XMLFont = note.XMLFont;
 		}
 
 		#endregion
@@ -74,6 +86,15 @@ namespace ObveRex
 			get { return this._Color; }
 			set { this._Color = value; }
 		}
+
+		/// <summary>
+		/// The text's lines, as the DXF export writes them.
+		/// </summary>
+		[XmlIgnore()]
+		public string[] Comment
+		{
+			get { return (Text ?? "").Split('\n'); }
+		}
 		#endregion
 		#region XML Serialization
 
@@ -89,7 +110,16 @@ namespace ObveRex
 
 		protected BoundingBox GetTextBox()
 		{
-			return default(BoundingBox);
+		    // The text's box from its anchor, measured with GDI+ in the note's font.
+		    BoundingBox box = new BoundingBox();
+		    box.Add(TextAnchor);
+		    using (Bitmap scratch = new Bitmap(1, 1))
+		    using (Graphics g = Graphics.FromImage(scratch))
+		    {
+		        SizeF size = g.MeasureString(Text ?? "", Font ?? SystemFonts.DefaultFont);
+		        box.Add(new BasicPoint(TextAnchor.X + size.Width, TextAnchor.Y + size.Height, TextAnchor.Z));
+		    }
+		    return box;
 		}
 
 		/// <summary>
@@ -99,7 +129,10 @@ namespace ObveRex
 		{
 			get
 			{
-                return default(BasicPoint);
+			    // The corner of the text box nearest the leader's anchor.
+			    BoundingBox box = GetTextBox();
+			    BasicPoint min = box.Min, max = box.Max;
+			    return new BasicPoint(LeaderAnchor.X < (min.X + max.X) / 2 ? min.X : max.X, LeaderAnchor.Y < (min.Y + max.Y) / 2 ? min.Y : max.Y, TextAnchor.Z);
 			}
 		}
 
@@ -108,10 +141,17 @@ namespace ObveRex
 
 		protected void DrawLeaderLine(IGeometryRenderer device, BasicLine leaderLine)
 		{
+		    device.Render(leaderLine);
+		    if (Arrow)
+		        device.Render(leaderLine.StartPoint, 4f, 1f, Styles.PointStyle.Diamond);
 		}
 
 		public virtual void Render(IGeometryRenderer device)
 		{
+		    device.SetColor(Color);
+		    if (Leader)
+		        DrawLeaderLine(device, new BasicLine(LeaderAnchor, TextLeaderPosition));
+		    device.Render(TextAnchor, Text, Font, Color, ValtaVel.TextAnchor.LowerLeft);
 		}
 
 		#endregion
@@ -119,7 +159,9 @@ namespace ObveRex
 
 		public virtual bool IsEqual(Note note)
 		{
-			return true;
+		    return note != null && note.LeaderAnchor == LeaderAnchor && note.TextAnchor == TextAnchor && note.Text == Text
+		        && note.Arrow == Arrow && note.Leader == Leader && note.Rotation.angle == Rotation.angle && note.Color == Color
+		        && Equals(note.Font, Font);
 		}
 
 		#endregion

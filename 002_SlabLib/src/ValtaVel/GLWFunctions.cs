@@ -1,6 +1,4 @@
-using OpenGL;
 using GarviZo;
-using SlimDX;
 using Imaging;
 
 namespace ValtaVel

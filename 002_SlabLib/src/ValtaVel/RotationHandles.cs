@@ -1,8 +1,6 @@
 using System;
 using System.Drawing;
 
-using SlimDX;
-using SlimDX.Direct3D9;
 
 using GarviZo;
 using PririRen;

@@ -1,7 +1,5 @@
 using System.Drawing.Imaging;
 
-using SlimDX;
-using SlimDX.Direct3D9;
 
 using GarviZo;
 using PririRen;
