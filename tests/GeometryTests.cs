@@ -114,6 +114,22 @@ namespace Tests
         }
 
         [Fact]
+        public void RotationThroughTheHandlesIsInDegrees()
+        {
+            var box = new BoundingBox(new List<BasicPoint> { new BasicPoint(0, 0), new BasicPoint(10, 10) });
+            using (var handles = new ValtaVel.RotationHandles(box))
+            {
+                var pick = new BasicInfiniteLine(new BasicPoint(6, 5), new BasicVector(0, 1, 0));
+                Assert.True(handles.HitTest(pick, 0.1));
+                handles.Move(pick);
+                double expected = Math.Atan2(100, 1) * 180 / Math.PI;
+                Assert.Equal(expected, handles.RotAmount.angle, 6);
+                Near(new BasicPoint(Math.Cos(expected * Math.PI / 180), Math.Sin(expected * Math.PI / 180)), new BasicPoint(1, 0).TransformMe(handles.Rotation));
+                Assert.False(handles.HitTest(new BasicInfiniteLine(new BasicPoint(20, 20), new BasicVector(0, 0, 1)), 0.1));
+            }
+        }
+
+        [Fact]
         public void TrianglesAndTessellation()
         {
             var t = new BasicTriangle(new BasicPoint(0, 0, 0), new BasicPoint(4, 0, 0), new BasicPoint(0, 3, 0));

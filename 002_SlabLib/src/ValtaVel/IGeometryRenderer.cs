@@ -105,6 +105,16 @@ namespace ValtaVel
 
 		void Render(BasicPoint location, string s, Font font, Color color, TextAnchor anchor);
 
+		/// <summary>
+		/// Fills the quadrilateral a-b-c-d with the ARGB colour.
+		/// </summary>
+		void RenderRectangle(BasicPoint a, BasicPoint b, BasicPoint c, BasicPoint d, int argb);
+
+		/// <summary>
+		/// Draws a line of the given width in pixels.
+		/// </summary>
+		void RenderLine(BasicPoint from, BasicPoint to, double width, Color color);
+
 		void Render(BoundingBox boundingBox);
 
 		/// <summary>
