@@ -26,16 +26,23 @@ namespace ServiceContracts
 		private global::System.ComponentModel.PropertyChangedEventHandler propertyChangedHandler;
 		public Reseller()
 		{
+			this._Jobs = new EntitySet<Job>();
 		}
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_ResellerID", DbType="UniqueIdentifier NOT NULL", IsPrimaryKey=true)]
 		public Guid ResellerID
 		{
 			get
 			{
-				return default(Guid);
+				return this._ResellerID;
 			}
 			set
 			{
+				if ((this._ResellerID != value))
+				{
+					this.SendPropertyChanging();
+					this._ResellerID = value;
+					this.SendPropertyChanged("ResellerID");
+				}
 			}
 		}
 		/// <summary>
@@ -47,10 +54,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(Guid);
+				return this._ContactInfoUID;
 			}
 			set
 			{
+				if ((this._ContactInfoUID != value))
+				{
+					this.SendPropertyChanging();
+					this._ContactInfoUID = value;
+					this.SendPropertyChanged("ContactInfoUID");
+				}
 			}
 		}
 		/// <summary>
@@ -62,10 +75,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return null;
+				return this._ID;
 			}
 			set
 			{
+				if ((this._ID != value))
+				{
+					this.SendPropertyChanging();
+					this._ID = value;
+					this.SendPropertyChanged("ID");
+				}
 			}
 		}
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_Type", DbType="NVarChar(32)")]
@@ -73,10 +92,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return null;
+				return this._Type;
 			}
 			set
 			{
+				if ((this._Type != value))
+				{
+					this.SendPropertyChanging();
+					this._Type = value;
+					this.SendPropertyChanged("Type");
+				}
 			}
 		}
 		/// <summary>
@@ -88,10 +113,11 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return null;
+				return this._Jobs;
 			}
 			set
 			{
+				this._Jobs.Assign(value);
 			}
 		}
 		/// <summary>
@@ -102,35 +128,38 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return null;
+				return this._ContactInfo.Entity;
 			}
 			set
 			{
+				this.SendPropertyChanging();
+				this._ContactInfo.Entity = value;
+				this.SendPropertyChanged("ContactInfo");
 			}
 		}
 		public event global::System.ComponentModel.PropertyChangingEventHandler PropertyChanging
 		{
 			add
-			{
-			}
+			{ propertyChangingHandler += value; }
 			remove
-			{
-			}
+			{ propertyChangingHandler -= value; }
 		}
 		public event global::System.ComponentModel.PropertyChangedEventHandler PropertyChanged
 		{
 			add
-			{
-			}
+			{ propertyChangedHandler += value; }
 			remove
-			{
-			}
+			{ propertyChangedHandler -= value; }
 		}
 		protected virtual void SendPropertyChanging()
 		{
+			if ((propertyChangingHandler != null))
+				propertyChangingHandler(this, emptyChangingEventArgs);
 		}
 		protected virtual void SendPropertyChanged(string propertyName)
 		{
+			if ((propertyChangedHandler != null))
+				propertyChangedHandler(this, new PropertyChangedEventArgs(propertyName));
 		}
 		/// <summary>
 		/// Callbacks that an EntitySet uses when a job is added to or removed from Jobs.

@@ -44,10 +44,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(System.Guid);
+				return this._LicenseID;
 			}
 			set
 			{
+				if ((this._LicenseID != value))
+				{
+					this.SendPropertyChanging();
+					this._LicenseID = value;
+					this.SendPropertyChanged("LicenseID");
+				}
 			}
 		}
 		
@@ -56,10 +62,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(string);
+				return this._HardwareID;
 			}
 			set
 			{
+				if ((this._HardwareID != value))
+				{
+					this.SendPropertyChanging();
+					this._HardwareID = value;
+					this.SendPropertyChanged("HardwareID");
+				}
 			}
 		}
 		
@@ -68,10 +80,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(string);
+				return this._Product;
 			}
 			set
 			{
+				if ((this._Product != value))
+				{
+					this.SendPropertyChanging();
+					this._Product = value;
+					this.SendPropertyChanged("Product");
+				}
 			}
 		}
 		
@@ -80,10 +98,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(string);
+				return this._Version;
 			}
 			set
 			{
+				if ((this._Version != value))
+				{
+					this.SendPropertyChanging();
+					this._Version = value;
+					this.SendPropertyChanged("Version");
+				}
 			}
 		}
 		
@@ -92,10 +116,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(System.Nullable<int>);
+				return this._Maintenance;
 			}
 			set
 			{
+				if ((this._Maintenance != value))
+				{
+					this.SendPropertyChanging();
+					this._Maintenance = value;
+					this.SendPropertyChanged("Maintenance");
+				}
 			}
 		}
 		
@@ -104,10 +134,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(System.Nullable<System.DateTime>);
+				return this._StartDate;
 			}
 			set
 			{
+				if ((this._StartDate != value))
+				{
+					this.SendPropertyChanging();
+					this._StartDate = value;
+					this.SendPropertyChanged("StartDate");
+				}
 			}
 		}
 		
@@ -116,10 +152,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(System.Nullable<System.DateTime>);
+				return this._EndDate;
 			}
 			set
 			{
+				if ((this._EndDate != value))
+				{
+					this.SendPropertyChanging();
+					this._EndDate = value;
+					this.SendPropertyChanged("EndDate");
+				}
 			}
 		}
 		
@@ -128,19 +170,29 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(string);
+				return this._Code;
 			}
 			set
 			{
+				if ((this._Code != value))
+				{
+					this.SendPropertyChanging();
+					this._Code = value;
+					this.SendPropertyChanged("Code");
+				}
 			}
 		}
 
 		protected virtual void SendPropertyChanging()
 		{
+			if ((this.PropertyChanging != null))
+				this.PropertyChanging(this, emptyChangingEventArgs);
 		}
 		
 		protected virtual void SendPropertyChanged(String propertyName)
 		{
+			if ((this.PropertyChanged != null))
+				this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
 		}
 	}
     
@@ -148,6 +200,10 @@ namespace ServiceContracts
 	{
 		
 		private object _Version;
+		
+		private int _DBVersion;
+		
+		private int _SASVersion;
 		
 		public GetDBVersionResult()
 		{
@@ -158,10 +214,40 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(object);
+				return this._Version;
 			}
 			set
 			{
+				if ((this._Version != value))
+				{
+					this._Version = value;
+				}
+			}
+		}
+		
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_DBVersion", DbType="Int NOT NULL")]
+		public int DBVersion
+		{
+			get
+			{
+				return this._DBVersion;
+			}
+			set
+			{
+				this._DBVersion = value;
+			}
+		}
+		
+		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_SASVersion", DbType="Int NOT NULL")]
+		public int SASVersion
+		{
+			get
+			{
+				return this._SASVersion;
+			}
+			set
+			{
+				this._SASVersion = value;
 			}
 		}
 	}
@@ -180,10 +266,14 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(string);
+				return this._DBRole;
 			}
 			set
 			{
+				if ((this._DBRole != value))
+				{
+					this._DBRole = value;
+				}
 			}
 		}
 	}
@@ -202,10 +292,14 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(string);
+				return this._Name;
 			}
 			set
 			{
+				if ((this._Name != value))
+				{
+					this._Name = value;
+				}
 			}
 		}
 	}
@@ -226,10 +320,14 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(string);
+				return this._Role;
 			}
 			set
 			{
+				if ((this._Role != value))
+				{
+					this._Role = value;
+				}
 			}
 		}
 		
@@ -238,10 +336,14 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(object);
+				return this._Description;
 			}
 			set
 			{
+				if ((this._Description != value))
+				{
+					this._Description = value;
+				}
 			}
 		}
 	}
@@ -260,10 +362,14 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(string);
+				return this._PermissionName;
 			}
 			set
 			{
+				if ((this._PermissionName != value))
+				{
+					this._PermissionName = value;
+				}
 			}
 		}
 	}
@@ -282,10 +388,14 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(string);
+				return this._Id;
 			}
 			set
 			{
+				if ((this._Id != value))
+				{
+					this._Id = value;
+				}
 			}
 		}
 	}

@@ -49,6 +49,11 @@ namespace ServiceContracts
 
 		public Slab()
 		{
+			this._SlabUsableAreas = new EntitySet<SlabUsableArea>();
+			this._SlabTemplates = new EntitySet<SlabTemplate>();
+			this._Slabs = new EntitySet<Slab>();
+			this._JobSlabs = new EntitySet<JobSlab>();
+			this._Slab1s = new EntitySet<AuditSlab>();
 			OnCreated();
 		}
 
@@ -57,10 +62,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(System.Guid);
+				return this._SlabID;
 			}
 			set
 			{
+				if ((this._SlabID != value))
+				{
+					this.SendPropertyChanging();
+					this._SlabID = value;
+					this.SendPropertyChanged("SlabID");
+				}
 			}
 		}
 
@@ -69,10 +80,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(System.Nullable<System.Guid>);
+				return this._ParentSlabUID;
 			}
 			set
 			{
+				if ((this._ParentSlabUID != value))
+				{
+					this.SendPropertyChanging();
+					this._ParentSlabUID = value;
+					this.SendPropertyChanged("ParentSlabUID");
+				}
 			}
 		}
 
@@ -81,10 +98,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(int);
+				return this._Template;
 			}
 			set
 			{
+				if ((this._Template != value))
+				{
+					this.SendPropertyChanging();
+					this._Template = value;
+					this.SendPropertyChanged("Template");
+				}
 			}
 		}
 
@@ -93,10 +116,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return true;
+				return this._UpdatePresentation;
 			}
 			set
 			{
+				if ((this._UpdatePresentation != value))
+				{
+					this.SendPropertyChanging();
+					this._UpdatePresentation = value;
+					this.SendPropertyChanged("UpdatePresentation");
+				}
 			}
 		}
 
@@ -105,10 +134,11 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(EntitySet<SlabUsableArea>);
+				return this._SlabUsableAreas;
 			}
 			set
 			{
+				this._SlabUsableAreas.Assign(value);
 			}
 		}
 
@@ -117,10 +147,11 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(EntitySet<SlabTemplate>);
+				return this._SlabTemplates;
 			}
 			set
 			{
+				this._SlabTemplates.Assign(value);
 			}
 		}
 
@@ -129,10 +160,13 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(Slabtribute);
+				return this._Slabtribute.Entity;
 			}
 			set
 			{
+				this.SendPropertyChanging();
+				this._Slabtribute.Entity = value;
+				this.SendPropertyChanged("Slabtribute");
 			}
 		}
 
@@ -141,10 +175,11 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(EntitySet<Slab>);
+				return this._Slabs;
 			}
 			set
 			{
+				this._Slabs.Assign(value);
 			}
 		}
 
@@ -153,10 +188,11 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(EntitySet<JobSlab>);
+				return this._JobSlabs;
 			}
 			set
 			{
+				this._JobSlabs.Assign(value);
 			}
 		}
 
@@ -165,10 +201,11 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(EntitySet<AuditSlab>);
+				return this._Slab1s;
 			}
 			set
 			{
+				this._Slab1s.Assign(value);
 			}
 		}
 
@@ -177,10 +214,13 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(Slab);
+				return this._Slab1.Entity;
 			}
 			set
 			{
+				this.SendPropertyChanging();
+				this._Slab1.Entity = value;
+				this.SendPropertyChanged("Slab1");
 			}
 		}
 
@@ -190,10 +230,14 @@ namespace ServiceContracts
 
 		protected virtual void SendPropertyChanging()
 		{
+			if ((this.PropertyChanging != null))
+				this.PropertyChanging(this, emptyChangingEventArgs);
 		}
 
 		protected virtual void SendPropertyChanged(String propertyName)
 		{
+			if ((this.PropertyChanged != null))
+				this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
 		}
 
 		private void attach_SlabUsableAreas(SlabUsableArea entity)
@@ -264,10 +308,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(System.Guid);
+				return this._LayoutStatusChangeID;
 			}
 			set
 			{
+				if ((this._LayoutStatusChangeID != value))
+				{
+					this.SendPropertyChanging();
+					this._LayoutStatusChangeID = value;
+					this.SendPropertyChanged("LayoutStatusChangeID");
+				}
 			}
 		}
 
@@ -276,10 +326,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(string);
+				return this._StateFrom;
 			}
 			set
 			{
+				if ((this._StateFrom != value))
+				{
+					this.SendPropertyChanging();
+					this._StateFrom = value;
+					this.SendPropertyChanged("StateFrom");
+				}
 			}
 		}
 
@@ -288,10 +344,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(string);
+				return this._StateTo;
 			}
 			set
 			{
+				if ((this._StateTo != value))
+				{
+					this.SendPropertyChanging();
+					this._StateTo = value;
+					this.SendPropertyChanged("StateTo");
+				}
 			}
 		}
 
@@ -300,10 +362,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(string);
+				return this._SlabStateResult;
 			}
 			set
 			{
+				if ((this._SlabStateResult != value))
+				{
+					this.SendPropertyChanging();
+					this._SlabStateResult = value;
+					this.SendPropertyChanged("SlabStateResult");
+				}
 			}
 		}
 
@@ -313,10 +381,14 @@ namespace ServiceContracts
 
 		protected virtual void SendPropertyChanging()
 		{
+			if ((this.PropertyChanging != null))
+				this.PropertyChanging(this, emptyChangingEventArgs);
 		}
 
 		protected virtual void SendPropertyChanged(String propertyName)
 		{
+			if ((this.PropertyChanged != null))
+				this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
 		}
 	}
 
@@ -347,6 +419,7 @@ namespace ServiceContracts
 
 		public AttachmentsJobItem()
 		{
+			this._AttachmentJobItems = new EntitySet<AuditAttachmentsJobItem>();
 			OnCreated();
 		}
 
@@ -355,10 +428,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(System.Guid);
+				return this._AttachmentID;
 			}
 			set
 			{
+				if ((this._AttachmentID != value))
+				{
+					this.SendPropertyChanging();
+					this._AttachmentID = value;
+					this.SendPropertyChanged("AttachmentID");
+				}
 			}
 		}
 
@@ -367,10 +446,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(System.Guid);
+				return this._JobItemUID;
 			}
 			set
 			{
+				if ((this._JobItemUID != value))
+				{
+					this.SendPropertyChanging();
+					this._JobItemUID = value;
+					this.SendPropertyChanged("JobItemUID");
+				}
 			}
 		}
 
@@ -379,10 +464,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(string);
+				return this._Name;
 			}
 			set
 			{
+				if ((this._Name != value))
+				{
+					this.SendPropertyChanging();
+					this._Name = value;
+					this.SendPropertyChanged("Name");
+				}
 			}
 		}
 
@@ -391,10 +482,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(string);
+				return this._Value;
 			}
 			set
 			{
+				if ((this._Value != value))
+				{
+					this.SendPropertyChanging();
+					this._Value = value;
+					this.SendPropertyChanged("Value");
+				}
 			}
 		}
 
@@ -403,10 +500,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return true;
+				return this._Link;
 			}
 			set
 			{
+				if ((this._Link != value))
+				{
+					this.SendPropertyChanging();
+					this._Link = value;
+					this.SendPropertyChanged("Link");
+				}
 			}
 		}
 
@@ -415,10 +518,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(System.DateTime);
+				return this._CreationDate;
 			}
 			set
 			{
+				if ((this._CreationDate != value))
+				{
+					this.SendPropertyChanging();
+					this._CreationDate = value;
+					this.SendPropertyChanged("CreationDate");
+				}
 			}
 		}
 
@@ -427,10 +536,11 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(EntitySet<AuditAttachmentsJobItem>);
+				return this._AttachmentJobItems;
 			}
 			set
 			{
+				this._AttachmentJobItems.Assign(value);
 			}
 		}
 
@@ -439,10 +549,13 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(JobItem);
+				return this._JobItem.Entity;
 			}
 			set
 			{
+				this.SendPropertyChanging();
+				this._JobItem.Entity = value;
+				this.SendPropertyChanged("JobItem");
 			}
 		}
 
@@ -452,10 +565,14 @@ namespace ServiceContracts
 
 		protected virtual void SendPropertyChanging()
 		{
+			if ((this.PropertyChanging != null))
+				this.PropertyChanging(this, emptyChangingEventArgs);
 		}
 
 		protected virtual void SendPropertyChanged(String propertyName)
 		{
+			if ((this.PropertyChanged != null))
+				this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
 		}
 
 		private void attach_AuditAttachmentsJobItems(AuditAttachmentsJobItem entity)
@@ -494,6 +611,7 @@ namespace ServiceContracts
 
 		public AttachmentsJob()
 		{
+			this._AuditAttachmentJobs = new EntitySet<AuditAttachmentJob>();
 			OnCreated();
 		}
 
@@ -502,10 +620,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(System.Guid);
+				return this._AttachmentID;
 			}
 			set
 			{
+				if ((this._AttachmentID != value))
+				{
+					this.SendPropertyChanging();
+					this._AttachmentID = value;
+					this.SendPropertyChanged("AttachmentID");
+				}
 			}
 		}
 
@@ -514,10 +638,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(System.Guid);
+				return this._JobUID;
 			}
 			set
 			{
+				if ((this._JobUID != value))
+				{
+					this.SendPropertyChanging();
+					this._JobUID = value;
+					this.SendPropertyChanged("JobUID");
+				}
 			}
 		}
 
@@ -526,10 +656,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(string);
+				return this._Name;
 			}
 			set
 			{
+				if ((this._Name != value))
+				{
+					this.SendPropertyChanging();
+					this._Name = value;
+					this.SendPropertyChanged("Name");
+				}
 			}
 		}
 
@@ -538,10 +674,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(string);
+				return this._Value;
 			}
 			set
 			{
+				if ((this._Value != value))
+				{
+					this.SendPropertyChanging();
+					this._Value = value;
+					this.SendPropertyChanged("Value");
+				}
 			}
 		}
 
@@ -550,10 +692,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return true;
+				return this._Link;
 			}
 			set
 			{
+				if ((this._Link != value))
+				{
+					this.SendPropertyChanging();
+					this._Link = value;
+					this.SendPropertyChanged("Link");
+				}
 			}
 		}
 
@@ -562,10 +710,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(System.DateTime);
+				return this._CreationDate;
 			}
 			set
 			{
+				if ((this._CreationDate != value))
+				{
+					this.SendPropertyChanging();
+					this._CreationDate = value;
+					this.SendPropertyChanged("CreationDate");
+				}
 			}
 		}
 
@@ -574,10 +728,11 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(EntitySet<AuditAttachmentJob>);
+				return this._AuditAttachmentJobs;
 			}
 			set
 			{
+				this._AuditAttachmentJobs.Assign(value);
 			}
 		}
 
@@ -586,10 +741,13 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(Job);
+				return this._Job.Entity;
 			}
 			set
 			{
+				this.SendPropertyChanging();
+				this._Job.Entity = value;
+				this.SendPropertyChanged("Job");
 			}
 		}
 
@@ -599,10 +757,14 @@ namespace ServiceContracts
 
 		protected virtual void SendPropertyChanging()
 		{
+			if ((this.PropertyChanging != null))
+				this.PropertyChanging(this, emptyChangingEventArgs);
 		}
 
 		protected virtual void SendPropertyChanged(String propertyName)
 		{
+			if ((this.PropertyChanged != null))
+				this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
 		}
 
 		private void attach_AuditAttachmentJobs(AuditAttachmentJob entity)

@@ -38,10 +38,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(Guid);
+				return this._SlabUsableAreaID;
 			}
 			set
 			{
+				if ((this._SlabUsableAreaID != value))
+				{
+					this.SendPropertyChanging();
+					this._SlabUsableAreaID = value;
+					this.SendPropertyChanged("SlabUsableAreaID");
+				}
 			}
 		}
 		/// <summary>
@@ -52,10 +58,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(Guid);
+				return this._SlabUID;
 			}
 			set
 			{
+				if ((this._SlabUID != value))
+				{
+					this.SendPropertyChanging();
+					this._SlabUID = value;
+					this.SendPropertyChanged("SlabUID");
+				}
 			}
 		}
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_X", DbType="float NOT NULL")]
@@ -63,10 +75,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(double);
+				return this._X;
 			}
 			set
 			{
+				if ((this._X != value))
+				{
+					this.SendPropertyChanging();
+					this._X = value;
+					this.SendPropertyChanged("X");
+				}
 			}
 		}
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_Y", DbType="float NOT NULL")]
@@ -74,10 +92,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(double);
+				return this._Y;
 			}
 			set
 			{
+				if ((this._Y != value))
+				{
+					this.SendPropertyChanging();
+					this._Y = value;
+					this.SendPropertyChanged("Y");
+				}
 			}
 		}
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_A", DbType="float NOT NULL")]
@@ -85,10 +109,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(double);
+				return this._A;
 			}
 			set
 			{
+				if ((this._A != value))
+				{
+					this.SendPropertyChanging();
+					this._A = value;
+					this.SendPropertyChanged("A");
+				}
 			}
 		}
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_B", DbType="float NOT NULL")]
@@ -96,10 +126,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(double);
+				return this._B;
 			}
 			set
 			{
+				if ((this._B != value))
+				{
+					this.SendPropertyChanging();
+					this._B = value;
+					this.SendPropertyChanged("B");
+				}
 			}
 		}
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_C", DbType="float NOT NULL")]
@@ -107,10 +143,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(double);
+				return this._C;
 			}
 			set
 			{
+				if ((this._C != value))
+				{
+					this.SendPropertyChanging();
+					this._C = value;
+					this.SendPropertyChanged("C");
+				}
 			}
 		}
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_D", DbType="float NOT NULL")]
@@ -118,10 +160,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(double);
+				return this._D;
 			}
 			set
 			{
+				if ((this._D != value))
+				{
+					this.SendPropertyChanging();
+					this._D = value;
+					this.SendPropertyChanged("D");
+				}
 			}
 		}
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_Rotation", DbType="float NOT NULL")]
@@ -129,10 +177,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(double);
+				return this._Rotation;
 			}
 			set
 			{
+				if ((this._Rotation != value))
+				{
+					this.SendPropertyChanging();
+					this._Rotation = value;
+					this.SendPropertyChanged("Rotation");
+				}
 			}
 		}
 		/// <summary>
@@ -144,35 +198,38 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return null;
+				return this._Slab.Entity;
 			}
 			set
 			{
+				this.SendPropertyChanging();
+				this._Slab.Entity = value;
+				this.SendPropertyChanged("Slab");
 			}
 		}
 		public event global::System.ComponentModel.PropertyChangingEventHandler PropertyChanging
 		{
 			add
-			{
-			}
+			{ propertyChangingHandler += value; }
 			remove
-			{
-			}
+			{ propertyChangingHandler -= value; }
 		}
 		public event global::System.ComponentModel.PropertyChangedEventHandler PropertyChanged
 		{
 			add
-			{
-			}
+			{ propertyChangedHandler += value; }
 			remove
-			{
-			}
+			{ propertyChangedHandler -= value; }
 		}
 		protected virtual void SendPropertyChanging()
 		{
+			if ((propertyChangingHandler != null))
+				propertyChangingHandler(this, emptyChangingEventArgs);
 		}
 		protected virtual void SendPropertyChanged(string propertyName)
 		{
+			if ((propertyChangedHandler != null))
+				propertyChangedHandler(this, new PropertyChangedEventArgs(propertyName));
 		}
 		/// <summary>
 		/// Builds the shared empty-name changing args once, when the type is first used.

@@ -12,6 +12,7 @@ using System.Xml.Serialization;
 
 using GarviZo.Unit;
 using PelleVio;
+using ServiceContracts.Properties;
 
 namespace ServiceContracts
 {
@@ -617,7 +618,7 @@ namespace ServiceContracts
         
         public IOrderedQueryable<State> GetJobLayoutStates()
         {
-            return States.Where(s => s.Table == "job_slab").OrderBy(r => r.DisplayOrder);
+            return States.Where(s => s.Target == "job_slab").OrderBy(r => r.Ordinal);
         }
 
         public string DefaultSlabState

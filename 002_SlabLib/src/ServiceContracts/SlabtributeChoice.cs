@@ -35,10 +35,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(Guid);
+				return this._SlabtributeChoiceID;
 			}
 			set
 			{
+				if ((this._SlabtributeChoiceID != value))
+				{
+					this.SendPropertyChanging();
+					this._SlabtributeChoiceID = value;
+					this.SendPropertyChanged("SlabtributeChoiceID");
+				}
 			}
 		}
 		/// <summary>
@@ -49,10 +55,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(Guid);
+				return this._SlabtributeDefinitionUID;
 			}
 			set
 			{
+				if ((this._SlabtributeDefinitionUID != value))
+				{
+					this.SendPropertyChanging();
+					this._SlabtributeDefinitionUID = value;
+					this.SendPropertyChanged("SlabtributeDefinitionUID");
+				}
 			}
 		}
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_Ordinal", DbType="Int")]
@@ -60,10 +72,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(global::System.Nullable<int>);
+				return this._Ordinal;
 			}
 			set
 			{
+				if ((this._Ordinal != value))
+				{
+					this.SendPropertyChanging();
+					this._Ordinal = value;
+					this.SendPropertyChanged("Ordinal");
+				}
 			}
 		}
 		/// <summary>
@@ -74,10 +92,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return null;
+				return this._Choice;
 			}
 			set
 			{
+				if ((this._Choice != value))
+				{
+					this.SendPropertyChanging();
+					this._Choice = value;
+					this.SendPropertyChanged("Choice");
+				}
 			}
 		}
 		/// <summary>
@@ -89,35 +113,38 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return null;
+				return this._SlabtributeDefinition.Entity;
 			}
 			set
 			{
+				this.SendPropertyChanging();
+				this._SlabtributeDefinition.Entity = value;
+				this.SendPropertyChanged("SlabtributeDefinition");
 			}
 		}
 		public event global::System.ComponentModel.PropertyChangingEventHandler PropertyChanging
 		{
 			add
-			{
-			}
+			{ propertyChangingHandler += value; }
 			remove
-			{
-			}
+			{ propertyChangingHandler -= value; }
 		}
 		public event global::System.ComponentModel.PropertyChangedEventHandler PropertyChanged
 		{
 			add
-			{
-			}
+			{ propertyChangedHandler += value; }
 			remove
-			{
-			}
+			{ propertyChangedHandler -= value; }
 		}
 		protected virtual void SendPropertyChanging()
 		{
+			if ((propertyChangingHandler != null))
+				propertyChangingHandler(this, emptyChangingEventArgs);
 		}
 		protected virtual void SendPropertyChanged(string propertyName)
 		{
+			if ((propertyChangedHandler != null))
+				propertyChangedHandler(this, new PropertyChangedEventArgs(propertyName));
 		}
 		static SlabtributeChoice()
 		{

@@ -34,10 +34,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(Guid);
+				return this._StateID;
 			}
 			set
 			{
+				if ((this._StateID != value))
+				{
+					this.SendPropertyChanging();
+					this._StateID = value;
+					this.SendPropertyChanged("StateID");
+				}
 			}
 		}
 		/// <summary>
@@ -49,10 +55,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return null;
+				return this._Target;
 			}
 			set
 			{
+				if ((this._Target != value))
+				{
+					this.SendPropertyChanging();
+					this._Target = value;
+					this.SendPropertyChanged("Target");
+				}
 			}
 		}
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_Ordinal", DbType="int NOT NULL")]
@@ -60,10 +72,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return default(int);
+				return this._Ordinal;
 			}
 			set
 			{
+				if ((this._Ordinal != value))
+				{
+					this.SendPropertyChanging();
+					this._Ordinal = value;
+					this.SendPropertyChanged("Ordinal");
+				}
 			}
 		}
 		/// <summary>
@@ -75,10 +93,16 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return null;
+				return this._State1;
 			}
 			set
 			{
+				if ((this._State1 != value))
+				{
+					this.SendPropertyChanging();
+					this._State1 = value;
+					this.SendPropertyChanged("State1");
+				}
 			}
 		}
 		/// <summary>
@@ -89,35 +113,41 @@ namespace ServiceContracts
 		{
 			get
 			{
-				return true;
+				return this._Lock;
 			}
 			set
 			{
+				if ((this._Lock != value))
+				{
+					this.SendPropertyChanging();
+					this._Lock = value;
+					this.SendPropertyChanged("Lock");
+				}
 			}
 		}
 		public event global::System.ComponentModel.PropertyChangingEventHandler PropertyChanging
 		{
 			add
-			{
-			}
+			{ propertyChangingHandler += value; }
 			remove
-			{
-			}
+			{ propertyChangingHandler -= value; }
 		}
 		public event global::System.ComponentModel.PropertyChangedEventHandler PropertyChanged
 		{
 			add
-			{
-			}
+			{ propertyChangedHandler += value; }
 			remove
-			{
-			}
+			{ propertyChangedHandler -= value; }
 		}
 		protected virtual void SendPropertyChanging()
 		{
+			if ((propertyChangingHandler != null))
+				propertyChangingHandler(this, emptyChangingEventArgs);
 		}
 		protected virtual void SendPropertyChanged(string propertyName)
 		{
+			if ((propertyChangedHandler != null))
+				propertyChangedHandler(this, new global::System.ComponentModel.PropertyChangedEventArgs(propertyName));
 		}
 		static State()
 		{

@@ -318,5 +318,50 @@ namespace ServiceContracts.Properties {
                 return ((byte[])(obj));
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string: the T-SQL that builds the schema.
+        /// </summary>
+        internal static string MDFConstructionScript {
+            get {
+                return ResourceManager.GetString("MDFConstructionScript", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string: the T-SQL that inserts the standard rows.
+        /// </summary>
+        internal static string MDFInsertionScript {
+            get {
+                return ResourceManager.GetString("MDFInsertionScript", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string: the obsolete dbo objects, name and type in turn.
+        /// </summary>
+        internal static string MDFCreateOld_Tables {
+            get {
+                return ResourceManager.GetString("MDFCreateOld_Tables", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string: the obsolete ssAdmin objects, name and type in turn.
+        /// </summary>
+        internal static string MDFCreateOldSSAdmin_Tables {
+            get {
+                return ResourceManager.GetString("MDFCreateOldSSAdmin_Tables", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string: the table named in the designator script.
+        /// </summary>
+        internal static string MDFNotUsed1Type {
+            get {
+                return ResourceManager.GetString("MDFNotUsed1Type", resourceCulture);
+            }
+        }
     }
 }
