@@ -16,6 +16,15 @@ fi
 dotnet build SlabLib.sln -nologo -v q
 export MONO_IOMAP=all
 
+# The SQL Server stand-in for the database tests, on a fresh data folder; stopped by its PID.
+sqldata=$(mktemp -d)
+port=${SQLSERVER_PORT:-14330}
+mono stubs/SqlServer/bin/Debug/net48/SqlServer.exe "$port" "$sqldata" >"$sqldata/server.log" 2>&1 &
+sqlpid=$!
+trap 'kill $sqlpid 2>/dev/null; rm -rf "$sqldata"' EXIT
+export SLABSMITH_SQL_SERVER="127.0.0.1,$port"
+for _ in $(seq 50); do (exec 3<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null && break; sleep 0.2; done
+
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 set +e
 xvfb-run -a mono "$runner" tests/bin/Debug/net48/Tests.dll -noshadow | tee /tmp/xunit-out.$$

@@ -32,6 +32,7 @@ namespace SqlServerStandIn
         {
             List<string> output = new List<string>();
             Dictionary<int, List<string>> inserts = new Dictionary<int, List<string>>();
+            bool selectList = false;
             for (int i = from; i < to; i++)
             {
                 if (inserts.ContainsKey(i)) { output.AddRange(inserts[i]); inserts.Remove(i); }
@@ -39,6 +40,24 @@ namespace SqlServerStandIn
                 Token next = i + 1 < to ? tokens[i + 1] : null;
                 string word = t.Kind == TokenKind.Word && !t.Text.StartsWith("[") ? t.Text.ToUpperInvariant() : null;
 
+                if (word == "SELECT") selectList = true;
+                else if (word == "FROM" || word == "WHERE" || word == "INTO") selectList = false;
+                if (selectList && t.Kind == TokenKind.Word && next != null && next.IsSymbol("=") && (tokens[i - 1].Is("SELECT") || tokens[i - 1].Is("DISTINCT") || tokens[i - 1].IsSymbol(",")))
+                {
+                    // SELECT alias = expression: the alias goes after the expression.
+                    int end = i + 2, depth = 0;
+                    for (; end < to; end++)
+                    {
+                        Token e = tokens[end];
+                        if (e.IsSymbol("(")) depth++;
+                        else if (e.IsSymbol(")")) depth--;
+                        if (depth < 0 || depth == 0 && (e.IsSymbol(",") || e.Is("FROM") || e.Is("WHERE") || e.Is("ORDER") || e.Is("GROUP") || e.Is("UNION") || e.Is("INTO"))) break;
+                    }
+                    if (!inserts.ContainsKey(end)) inserts[end] = new List<string>();
+                    inserts[end].Add("AS [" + t.Name + "]");
+                    i++;
+                    continue;
+                }
                 if (t.Kind == TokenKind.String) { output.Add("'" + t.StringValue.Replace("'", "''") + "'"); continue; }
                 if (t.Kind == TokenKind.Variable)
                 {

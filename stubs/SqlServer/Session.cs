@@ -65,6 +65,9 @@ namespace SqlServerStandIn
                 while ((message = tds.ReadMessage(out type)) != null)
                 {
                     TokenWriter reply = new TokenWriter();
+                    // A pooled connection handed out again starts in its login database.
+                    if ((tds.Status & 0x18) != 0 && type != 0x10 && !Database.Equals(loginDatabase, StringComparison.OrdinalIgnoreCase) && TranCount == 0)
+                        Use(loginDatabase, reply);
                     switch (type)
                     {
                         case 0x12: tds.WriteMessage(0x04, PreLogin()); continue;
@@ -437,7 +440,9 @@ namespace SqlServerStandIn
             {
                 Exec(c, "CREATE TEMP TABLE IF NOT EXISTS [INFORMATION_SCHEMA.SCHEMATA] (CATALOG_NAME TEXT COLLATE NOCASE, SCHEMA_NAME TEXT COLLATE NOCASE, SCHEMA_OWNER TEXT)");
                 Exec(c, "DELETE FROM temp.[INFORMATION_SCHEMA.SCHEMATA]");
-                foreach (string db in server.Databases())
+                // SQL Server lists the current database's schemas; from master the programs
+                // look up other databases by CATALOG_NAME, so master lists every database's.
+                foreach (string db in server.Databases().Where(d => string.Equals(Database, "master", StringComparison.OrdinalIgnoreCase) || string.Equals(d, Database, StringComparison.OrdinalIgnoreCase)))
                     foreach (string schema in BuiltInSchemas.Concat(Schemas(db)))
                         Insert(c, "INSERT INTO temp.[INFORMATION_SCHEMA.SCHEMATA] VALUES (@a, @b, 'dbo')", db, schema);
             }

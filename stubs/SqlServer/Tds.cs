@@ -24,6 +24,11 @@ namespace SqlServerStandIn
         /// <summary>
         /// The next message: its packet type and payload; null when the client has gone.
         /// </summary>
+        /// <summary>
+        /// The status byte of the last message's first packet (0x08/0x10: reset the connection).
+        /// </summary>
+        public byte Status;
+
         public byte[] ReadMessage(out byte type)
         {
             MemoryStream payload = new MemoryStream();
@@ -33,6 +38,7 @@ namespace SqlServerStandIn
             {
                 if (!ReadExactly(header, 8))
                     return null;
+                if (payload.Length == 0) Status = header[1];
                 type = header[0];
                 int length = (header[2] << 8) | header[3];
                 byte[] body = new byte[length - 8];

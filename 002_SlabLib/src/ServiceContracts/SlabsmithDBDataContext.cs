@@ -645,7 +645,7 @@ namespace ServiceContracts
 
         public string GetTableProperty(string table, string property)
         {
-            object tableIDWrapper = (from t in Tables where t.TableName == table select t.TableID).FirstOrDefault();
+            object tableIDWrapper = (from t in Tables where t.TableName == table select (int?)t.TableID).FirstOrDefault();
             if (tableIDWrapper == null)
                 return null;
             try
@@ -667,7 +667,7 @@ namespace ServiceContracts
         {
             if (Tables == null)
                 return false;
-            object tableIDWrapper = (from t in Tables where t.TableName == table select t.TableID).FirstOrDefault();
+            object tableIDWrapper = (from t in Tables where t.TableName == table select (int?)t.TableID).FirstOrDefault();
             if (tableIDWrapper == null)
                 return false;
             try
