@@ -1,4 +1,5 @@
 using System;
+using System.Data.Linq;
 using System.Data.Linq.Mapping;
 
 namespace ServiceContracts
@@ -248,5 +249,136 @@ namespace ServiceContracts
 
 		[Column(DbType="NVarChar(max)")]
 		public string Value { get; set; }
+	}
+
+	/// <summary>
+	/// A saved slab browser view: its name, the view of slabs it shows and its description.
+	/// </summary>
+	[Table(Name="dbo.SlabBrowserViews")]
+	public class SlabBrowserView
+	{
+		readonly EntitySet<SlabBrowserViewEnabledSlabtribute> enabledSlabtributes = new EntitySet<SlabBrowserViewEnabledSlabtribute>();
+
+		[Column(DbType="NVarChar(64) NOT NULL", CanBeNull=false, IsPrimaryKey=true)]
+		public string Name { get; set; }
+
+		[Column(DbType="NVarChar(64)")]
+		public string ViewTarget { get; set; }
+
+		[Column(DbType="NVarChar(256)")]
+		public string Description { get; set; }
+
+		[Association(Storage="enabledSlabtributes", ThisKey="Name", OtherKey="BrowserView")]
+		public EntitySet<SlabBrowserViewEnabledSlabtribute> SlabBrowserViewEnabledSlabtributes
+		{
+			get { return enabledSlabtributes; }
+			set { enabledSlabtributes.Assign(value); }
+		}
+	}
+
+	/// <summary>
+	/// A slabtribute a browser view shows, by definition name, at its place idx.
+	/// </summary>
+	[Table(Name="dbo.SlabBrowserViewEnabledSlabtributes")]
+	public class SlabBrowserViewEnabledSlabtribute
+	{
+		[Column(DbType="NVarChar(64) NOT NULL", CanBeNull=false, IsPrimaryKey=true)]
+		public string BrowserView { get; set; }
+
+		[Column(DbType="Int NOT NULL", IsPrimaryKey=true)]
+		public int idx { get; set; }
+
+		[Column(DbType="NVarChar(64) NOT NULL", CanBeNull=false)]
+		public string Definition { get; set; }
+	}
+
+	/// <summary>
+	/// A query saved with a browser view: the slabtribute it searches, whether that is a custom
+	/// one, and the text searched for.
+	/// </summary>
+	[Table(Name="dbo.SlabBrowserViewQueries")]
+	public class SlabBrowserViewQuery
+	{
+		[Column(DbType="Int NOT NULL", IsPrimaryKey=true)]
+		public int id { get; set; }
+
+		[Column(DbType="NVarChar(64) NOT NULL", CanBeNull=false)]
+		public string BrowserView { get; set; }
+
+		[Column(DbType="NVarChar(64)")]
+		public string QueryName { get; set; }
+
+		[Column(DbType="Bit NOT NULL")]
+		public bool DisplayName { get; set; }
+
+		[Column(DbType="NVarChar(max)")]
+		public string SlabQuery { get; set; }
+	}
+
+	public partial class SlabtributeDefinition
+	{
+		string _Applies;
+
+		/// <summary>
+		/// The view of slabs the definition belongs to.
+		/// </summary>
+		[Column(Storage="_Applies", DbType="NVarChar(64)")]
+		public string Applies
+		{
+			get { return _Applies; }
+			set
+			{
+				if (_Applies != value)
+				{
+					SendPropertyChanging();
+					_Applies = value;
+					SendPropertyChanged("Applies");
+				}
+			}
+		}
+	}
+
+	public partial class SlabtributeChoice
+	{
+		string _ToolTip;
+		string _SelectorDisplay;
+
+		public SlabtributeChoice(string choice, string toolTip, string selectorDisplay)
+			: this()
+		{
+			_Choice = choice;
+			_ToolTip = toolTip;
+			_SelectorDisplay = selectorDisplay;
+		}
+
+		[Column(Storage="_ToolTip", DbType="NVarChar(256)")]
+		public string ToolTip
+		{
+			get { return _ToolTip; }
+			set
+			{
+				if (_ToolTip != value)
+				{
+					SendPropertyChanging();
+					_ToolTip = value;
+					SendPropertyChanged("ToolTip");
+				}
+			}
+		}
+
+		[Column(Storage="_SelectorDisplay", DbType="NVarChar(64)")]
+		public string SelectorDisplay
+		{
+			get { return _SelectorDisplay; }
+			set
+			{
+				if (_SelectorDisplay != value)
+				{
+					SendPropertyChanging();
+					_SelectorDisplay = value;
+					SendPropertyChanged("SelectorDisplay");
+				}
+			}
+		}
 	}
 }

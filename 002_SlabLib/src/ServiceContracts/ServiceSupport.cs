@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Net;
 using PelleVio;
@@ -103,6 +104,23 @@ namespace ServiceContracts
 			: base(connection)
 		{
 		}
+
+		public GallevanDBDataContext(System.Data.IDbConnection connection)
+			: base(connection)
+		{
+		}
+	}
+
+	/// <summary>
+	/// The names of the five standard slab browser views.
+	/// </summary>
+	public static class SlabBrowserViewConstants
+	{
+		public const string job = "job";
+		public const string match = "match";
+		public const string sink = "sink";
+		public const string slab = "slab";
+		public const string sofsextrusion = "sofsextrusion";
 	}
 
 	/// <summary>
@@ -277,4 +295,20 @@ namespace ServiceContracts
 	}
 
 	public delegate void ReaderDelegate(System.Data.SqlClient.SqlDataReader reader);
+
+	namespace Content.Polish
+	{
+		/// <summary>
+		/// The built-in sink polish slabtributes: the polish of a sink cut-out's edge and its
+		/// finish, shown by the sink view.
+		/// </summary>
+		public static class SinkPolish
+		{
+			public static IEnumerable<SlabtributeDefinition> GetAllSinkPolishDefinitions()
+			{
+				yield return new SlabtributeDefinition { Name = "SINK_POLISH_EDGE", Type = "6", Applies = SlabBrowserViewConstants.sink };
+				yield return new SlabtributeDefinition { Name = "SINK_POLISH_FINISH", Type = "6", Applies = SlabBrowserViewConstants.sink };
+			}
+		}
+	}
 }

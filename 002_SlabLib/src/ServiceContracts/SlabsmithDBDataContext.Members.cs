@@ -17,6 +17,30 @@ namespace ServiceContracts
 			FileHelper = new FileHelper(connection, FaultHandler.DefaultFaultHandler);
 		}
 
+		public SlabsmithDBDataContext(System.Data.IDbConnection connection)
+			: base(connection, mappingSource)
+		{
+			FileHelper = new FileHelper(connection.ConnectionString, FaultHandler.DefaultFaultHandler);
+		}
+
+		public Table<SlabBrowserView> SlabBrowserViews
+		{
+			get { return GetTable<SlabBrowserView>(); }
+		}
+
+		public Table<SlabBrowserViewQuery> SlabBrowserViewQueries
+		{
+			get { return GetTable<SlabBrowserViewQuery>(); }
+		}
+
+		/// <summary>
+		/// The context's connection as the type asked for, or null.
+		/// </summary>
+		public T GetTableAs<T>() where T : class
+		{
+			return Connection as T;
+		}
+
 		/// <summary>
 		/// The default state of each kind of record (Slab, Layout), kept for this context.
 		/// </summary>

@@ -379,6 +379,13 @@ namespace ServiceContracts
 
             public FileHelper FileHelper;
 
+            // The parts a connection file gives, kept in Connection.
+            public string dbName { get { return Builder.InitialCatalog; } set { Builder.InitialCatalog = value; } }
+            public string dbServer { get { return Builder.DataSource; } set { Builder.DataSource = value; } }
+            public string dbUser { get { return Builder.UserID; } set { Builder.UserID = value; } }
+            public string dbPassword { get { return Builder.Password; } set { Builder.Password = value; } }
+            SqlConnectionStringBuilder Builder { get { return Connection ?? (Connection = new SqlConnectionStringBuilder()); } }
+
             public override string ToString()
             {
                 string result = string.Format("{0};{1}", Connection.ConnectionString, FileHelper.ConnectionParameters);

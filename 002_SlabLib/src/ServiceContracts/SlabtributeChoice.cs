@@ -13,7 +13,7 @@ namespace ServiceContracts
 	/// </summary>
 	[global::System.Data.Linq.Mapping.TableAttribute(Name="dbo.SlabtributeChoices")]
 	[global::System.Diagnostics.DebuggerDisplayAttribute("Def={SlabtributeDefinition._Name}, Choice={_Choice}, Ordinal={_Ordinal} ")]
-	public class SlabtributeChoice : global::System.ComponentModel.INotifyPropertyChanging, global::System.ComponentModel.INotifyPropertyChanged
+	public partial class SlabtributeChoice : global::System.ComponentModel.INotifyPropertyChanging, global::System.ComponentModel.INotifyPropertyChanged
 	{
 		private static global::System.ComponentModel.PropertyChangingEventArgs emptyChangingEventArgs;
 		private Guid _SlabtributeChoiceID;
@@ -29,6 +29,7 @@ namespace ServiceContracts
 		private global::System.ComponentModel.PropertyChangedEventHandler propertyChangedHandler;
 		public SlabtributeChoice()
 		{
+			this._SlabtributeChoiceID = Guid.NewGuid();
 		}
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_SlabtributeChoiceID", DbType="UniqueIdentifier NOT NULL", IsPrimaryKey=true)]
 		public Guid SlabtributeChoiceID

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
 
@@ -63,11 +64,35 @@ namespace ServiceContracts
         
         [MethodImpl(MethodImplOptions.NoInlining)]
         public SQLConnectionOpener(String connectionString, out SqlConnection sqlCon, out SqlCommand sqlCmd)
+            : this(new SqlConnection(connectionString), true)
         {
-            // A C# out parameter must be assigned before the constructor returns. Callers
-            // therefore receive null here unless a later step assigns these.
-            sqlCon = null;
-            sqlCmd = null;
+            _ownsConnection = true;
+            sqlCon = _sqlCon;
+            sqlCmd = _sqlCmd;
+        }
+
+        /// <summary>
+        /// Opens the database of the connection parameters, with a data context over it.
+        /// </summary>
+        public SQLConnectionOpener(SlabsmithDBDataContext.ConnectionParameters connection)
+            : this(new SqlConnection(connection.Connection.ConnectionString), true)
+        {
+            _ownsConnection = true;
+        }
+
+        /// <summary>
+        /// The data context over this connection.
+        /// </summary>
+        public GallevanDBDataContext db { get; private set; }
+
+        public IQueryable<SlabBrowserView> SlabBrowserViews
+        {
+            get { return db.SlabBrowserViews; }
+        }
+
+        public static implicit operator GallevanDBDataContext(SQLConnectionOpener opener)
+        {
+            return opener.db;
         }
         
         /// <summary>
@@ -76,46 +101,71 @@ namespace ServiceContracts
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public SQLConnectionOpener(SqlConnection sqlCon, ref SqlCommand sqlCmd)
+            : this(sqlCon, sqlCmd == null)
         {
+            if (sqlCmd == null)
+                sqlCmd = _sqlCmd;
+            else
+                _sqlCmd = sqlCmd;
         }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
         public SQLConnectionOpener(SqlConnection sqlCon, bool createCommand = false)
         {
+            _sqlCon = sqlCon;
+            if (sqlCon.State != System.Data.ConnectionState.Open)
+            {
+                sqlCon.Open();
+                _openedConnection = true;
+            }
+            if (createCommand)
+            {
+                _sqlCmd = sqlCon.CreateCommand();
+                _ownsCommand = true;
+            }
+            db = new GallevanDBDataContext(sqlCon);
         }
         
         public SqlConnection SqlCon {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get {
-                return null;
+                return _sqlCon;
             }
         }
 
         public SqlCommand SqlCmd {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get {
-                return null;
+                return _sqlCmd;
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
+                _sqlCmd = value;
+                _ownsCommand = false;
             }
         }
 
+        /// <summary>
+        /// Closes the connection if this opener opened it.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Close()
         {
+            if (_openedConnection || _ownsConnection)
+                _sqlCon.Close();
         }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Dispose()
         {
+            Dispose(true);
         }
         
         public bool Disposed {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get {
-                return true;
+                return _disposed;
             }
         }
         
@@ -126,6 +176,14 @@ namespace ServiceContracts
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected void Dispose(bool disposing)
         {
+            if (_disposed)
+                return;
+            _disposed = true;
+            if (_ownsCommand && _sqlCmd != null)
+                _sqlCmd.Dispose();
+            Close();
+            if (_ownsConnection)
+                _sqlCon.Dispose();
         }
     }
     

@@ -4,6 +4,7 @@ using System.Data.SqlClient;
 using System.Linq;
 using SlabLib.Slabtributes;
 using ServiceContracts;
+using Slabtribute = SlabLib.Slabtributes.Slabtribute;
 
 namespace SlabLib
 {
@@ -121,7 +122,7 @@ namespace SlabLib
             // The source set goes through the full default-plus-override merge, so custom
             // definitions include renamed legacy names before they are copied.
             SlabtributeDefinitionSet slabtributeDefinitionSet = new SlabtributeDefinitionSet(printDataContext);
-            List<SlabtributeDef> customDefinitions = slabtributeDefinitionSet.GetCustomSlabtributeList(Slabtributes.Slabtribute.FieldTypes.Any);
+            List<SlabtributeDef> customDefinitions = slabtributeDefinitionSet.GetCustomSlabtributeList(Slabtributes.Slabtribute.FieldTypes.All);
             List<SlabtributeData> initializedTributes = new List<SlabtributeData>();
 
             // Each definition becomes a data instance through its own initializer on a fresh
@@ -188,7 +189,7 @@ namespace SlabLib
             // SingleOrDefault throws when two definitions share a name, so names must stay unique
             // in the list; the merge keeps this by updating matches in place instead of adding
             // them again.
-            return SlabtributeDefinitionsWithChoices.Where(def => def.Slab == id).SingleOrDefault();
+            return SlabtributeDefinitionsWithChoices.Where(def => def.Name == id).SingleOrDefault();
         }
 
         public List<SlabtributeDef> GetSlabtributeList(bool isOIMInternal, Slabtribute.FieldTypes fType)
@@ -197,9 +198,9 @@ namespace SlabLib
             foreach (SlabtributeDef def in SlabtributeDefinitionsWithChoices)
             {
                 // Internal-only definitions are hidden unless the caller is internal.
-                // FieldTypes.Any disables the type filter.
-                if (!isOIMInternal && def.InternalOnly) continue;
-                if (fType != Slabtribute.FieldTypes.Any && def.FieldType != fType) continue;
+                // FieldTypes.All disables the type filter.
+                if (!isOIMInternal && def.OimInternal) continue;
+                if (fType != Slabtribute.FieldTypes.All && def.FieldType != fType) continue;
 
                 inType.Add(def);
             }
@@ -209,7 +210,7 @@ namespace SlabLib
 
         public List<SlabtributeDef> GetCustomSlabtributeList(Slabtribute.FieldTypes fType)
         {
-            return SlabtributeDefinitionsWithChoices.Where(def => def.Custom && (fType == Slabtribute.FieldTypes.Any || def.FieldType == fType)).ToList();
+            return SlabtributeDefinitionsWithChoices.Where(def => def.Custom && (fType == Slabtribute.FieldTypes.All || def.FieldType == fType)).ToList();
         }
 
         public List<SlabtributeDef> GetSlabtributeListNoReadOnly(bool isOIMInternal, Slabtribute.FieldTypes fType)
@@ -217,8 +218,8 @@ namespace SlabLib
             List<SlabtributeDef> inType = new List<SlabtributeDef>();
             foreach (SlabtributeDef def in SlabtributeDefinitionsWithChoices)
             {
-                if (!isOIMInternal && def.InternalOnly) continue;
-                if (fType != Slabtribute.FieldTypes.Any && def.FieldType != fType) continue;
+                if (!isOIMInternal && def.OimInternal) continue;
+                if (fType != Slabtribute.FieldTypes.All && def.FieldType != fType) continue;
                 if (def.ReadOnly) continue;
 
                 inType.Add(def);
@@ -270,9 +271,9 @@ namespace SlabLib
             {
                 // Names are upgraded before the lookup, so a legacy name updates the current
                 // definition instead of being added as a second entry.
-                mergeTo.Slab = UpgradeSlabtributeName(mergeTo.Slab);
+                mergeTo.Name = UpgradeSlabtributeName(mergeTo.Name);
 
-                var definitionToUpdate = GetSlabtributeDef(mergeTo.Slab);
+                var definitionToUpdate = GetSlabtributeDef(mergeTo.Name);
                 // An unknown name is added as it stands, which is how custom definitions from the
                 // database join the set.
                 if (definitionToUpdate == null)
@@ -286,7 +287,7 @@ namespace SlabLib
                 definitionToUpdate.UpdateIntializer(mergeTo.Intializer);
                 definitionToUpdate.IsCopy = false;
                 definitionToUpdate.DisplayName = mergeTo.DisplayName;
-                definitionToUpdate.InternalOnly = mergeTo.InternalOnly;
+                definitionToUpdate.OimInternal = mergeTo.OimInternal;
                 definitionToUpdate.ReadOnly = mergeTo.ReadOnly;
                 definitionToUpdate.CodeType = mergeTo.CodeType;
                 definitionToUpdate.StatusItem = mergeTo.StatusItem;
@@ -318,13 +319,13 @@ namespace SlabLib
             GallevanDBDataContext database = new GallevanDBDataContext(GetCurrentPrintConnectionString());
             // The definition is found by its exact stored name. First() below throws if no row
             // with that name exists.
-            IQueryable<SlabtributeDefinition> existingDefinitions = database.SlabtributeDefinitions.Where(d => d.Name.Equals(target.Slab));
+            IQueryable<SlabtributeDefinition> existingDefinitions = database.SlabtributeDefinitions.Where(d => d.Name.Equals(target.Name));
 
             foreach (SlabtributeChoice c in target.Choices)
             {
                 // Every choice row of the definition is picked here and not just one that matches
                 // c.
-                IQueryable<ServiceContracts.SlabtributeChoice> existingChoices = database.SlabtributeChoices.Where(choice => choice.SlabtributeDefinition.Id.Equals(existingDefinitions.First().Id));
+                IQueryable<ServiceContracts.SlabtributeChoice> existingChoices = database.SlabtributeChoices.Where(choice => choice.SlabtributeDefinition.DefinitionID.Equals(existingDefinitions.First().DefinitionID));
                 if (existingChoices.Count() > 0)
                 {
                     foreach (ServiceContracts.SlabtributeChoice existingChoice in existingChoices)
@@ -359,7 +360,7 @@ namespace SlabLib
             {
                 // Definitions match stored rows by name, so a renamed definition counts as absent
                 // and gets a new row.
-                IQueryable<SlabtributeDefinition> checkExistance = existingDefinitions.Where(e => e.Name.Equals(def.Slab));
+                IQueryable<SlabtributeDefinition> checkExistance = existingDefinitions.Where(e => e.Name.Equals(def.Name));
                 if (checkExistance.Count() > 0)
                 {
                     DatabaseConnectionChecker validityCheck = new DatabaseConnectionChecker(database.Connection.ConnectionString);
@@ -371,7 +372,7 @@ namespace SlabLib
                     // memory.
                     if (!isDataBaseManaged)
                     {
-                        checkExistance.First().InternalOnly = def.InternalOnly;
+                        checkExistance.First().Internal = def.OimInternal;
                         checkExistance.First().ReadOnly = def.ReadOnly;
                         database.SubmitChanges();
                     }
@@ -382,7 +383,7 @@ namespace SlabLib
 
                     if (isDataBaseManaged)
                     {
-                        def.InternalOnly = checkExistance.First().InternalOnly;
+                        def.OimInternal = checkExistance.First().Internal;
                         def.ReadOnly = checkExistance.First().ReadOnly;
                         database.SubmitChanges();
                     }
@@ -393,10 +394,10 @@ namespace SlabLib
                     // new row is never stored as internal-only.
                     ApplicationSettings settings = new ApplicationSettings();
                     settings.Load();
-                    if (settings.DoNotKeepTributeFieldsinOETributesTable) def.InternalOnly = false;
+                    if (settings.DoNotKeepTributeFieldsinOETributesTable) def.OimInternal = false;
                     // Rows are only queued here and are written by the next SubmitChanges on this
                     // context.
-                    database.SlabtributeDefinitions.InsertOnSubmit(SlabtributeDef.Create(def.Slab, def.InternalOnly, def.ReadOnly, def.Custom));
+                    database.SlabtributeDefinitions.InsertOnSubmit(SlabtributeDef.Create(def.Name, def.OimInternal, def.ReadOnly, def.Custom));
                 }
             }
         }
@@ -411,7 +412,7 @@ namespace SlabLib
         List<SlabtributeQuery> QueryPageSetupMachineDatabaseData(GallevanDBDataContext database, string view)
         {
             List<SlabtributeQuery> result = null;
-            IOrderedQueryable<ServiceContracts.SlabtributeDefinition> viewObject = database.SlabtributeDefinitions.Where(def => def.Name.Equals("View", StringComparison.OrdinalIgnoreCase)).OrderBy(def => def.Sequence);
+            IOrderedQueryable<ServiceContracts.SlabtributeDefinition> viewObject = database.SlabtributeDefinitions.Where(def => def.Name.Equals("View", StringComparison.OrdinalIgnoreCase)).OrderBy(def => def.Ordinal);
             if (viewObject.Count() == 1)
             {
                 IEnumerable<string> forView = viewObject.Single().SlabtributeChoices.Where(item => item.Choice.Equals(view, StringComparison.OrdinalIgnoreCase)).Select(item => item.ToolTip);
@@ -434,20 +435,20 @@ namespace SlabLib
         /// </summary>
         static Slabtribute.FieldTypes ConvertIntegerToFieldType(string input)
         {
-            // Unknown codes, null included, map to Any, which later acts as "no type filter" and
+            // Unknown codes, null included, map to All, which later acts as "no type filter" and
             // not as an error.
             switch (input)
             {
-                case "1": return Slabtribute.FieldTypes.Bool;
-                case "2": return Slabtribute.FieldTypes.String;
-                case "3": return Slabtribute.FieldTypes.Integer;
-                case "4": return Slabtribute.FieldTypes.Decimal;
-                case "5": return Slabtribute.FieldTypes.DateTime;
-                case "6": return Slabtribute.FieldTypes.StringCheckList;
+                case "1": return Slabtribute.FieldTypes.Boolean;
+                case "2": return Slabtribute.FieldTypes.Text32;
+                case "3": return Slabtribute.FieldTypes.Numeric;
+                case "4": return Slabtribute.FieldTypes.Numeric;
+                case "5": return Slabtribute.FieldTypes.Date;
+                case "6": return Slabtribute.FieldTypes.Choice;
                 default: break;
             }
 
-            return Slabtribute.FieldTypes.Any;
+            return Slabtribute.FieldTypes.All;
         }
         #endregion
     }

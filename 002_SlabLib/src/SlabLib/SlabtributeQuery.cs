@@ -68,6 +68,7 @@ namespace SlabLib
 
         private void AddText(string text)
         {
+            this.Texts.Add(text);
         }
 
         public SlabtributeQuery(string id, bool custom, string substringSearch)
@@ -78,6 +79,10 @@ namespace SlabLib
             this.BoolTrues = new List<bool>();
             this.NotQuerys = new List<bool>();
             this.L = null;
+            this.Name = id;
+            this.IsCustom = custom;
+            this.Type = QueryType.Text;
+            AddText(substringSearch);
         }
 
         private void AddNumberRange(NumericRange range)

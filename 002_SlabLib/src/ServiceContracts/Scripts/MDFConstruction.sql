@@ -199,6 +199,8 @@ CREATE TABLE [dbo].[SlabtributeChoices] (
 	[SlabtributeDefinitionUID] uniqueidentifier NOT NULL,
 	[Ordinal] int NULL,
 	[Choice] nvarchar(64) NULL,
+	[ToolTip] nvarchar(256) NULL,
+	[SelectorDisplay] nvarchar(64) NULL,
 	PRIMARY KEY ([SlabtributeChoiceID]))
 
 IF OBJECT_ID(N'dbo.SlabtributeDefinitions', N'U') IS NULL
@@ -288,23 +290,24 @@ IF OBJECT_ID(N'dbo.SlabBrowserViews', N'U') IS NULL
 CREATE TABLE [dbo].[SlabBrowserViews] (
 	[Name] nvarchar(64) NOT NULL,
 	[ViewTarget] nvarchar(64) NULL,
+	[Description] nvarchar(256) NULL,
 	PRIMARY KEY ([Name]))
 
 IF OBJECT_ID(N'dbo.SlabBrowserViewEnabledSlabtributes', N'U') IS NULL
 CREATE TABLE [dbo].[SlabBrowserViewEnabledSlabtributes] (
 	[BrowserView] nvarchar(64) NOT NULL,
 	[idx] int NOT NULL,
-	[Definition] uniqueidentifier NOT NULL,
+	[Definition] nvarchar(64) NOT NULL,
 	PRIMARY KEY ([BrowserView], [idx]))
 
 IF OBJECT_ID(N'dbo.SlabBrowserViewQueries', N'U') IS NULL
 CREATE TABLE [dbo].[SlabBrowserViewQueries] (
-	[id] uniqueidentifier NOT NULL,
+	[id] int NOT NULL,
 	[BrowserView] nvarchar(64) NOT NULL,
 	[QueryName] nvarchar(64) NULL,
-	[DisplayName] nvarchar(64) NULL,
+	[DisplayName] bit NOT NULL,
 	[SlabQuery] nvarchar(max) NULL,
-	PRIMARY KEY ([id]))
+	PRIMARY KEY ([BrowserView], [id]))
 
 -- Administration: the licence record with the versions, the schema versions applied, the
 -- administration lock and the cache state that clients compare.

@@ -44,8 +44,8 @@ namespace SlabLib.Slabtributes
         [XmlAttribute("ID")]
         public string Name
         {
-            get { return null; }
-            set { }
+            get { return name; }
+            set { name = value; }
         }
         /// <summary>
         /// Stored as the enum member name, so renaming a member invalidates existing XML.
@@ -53,27 +53,41 @@ namespace SlabLib.Slabtributes
         [XmlAttribute("Type")]
         public FieldTypes FieldType
         {
-            get { return FieldTypes.Unknown; }
-            set { }
+            get { return fieldType; }
+            set { fieldType = value; }
         }
         [XmlAttribute("Internal")]
         public bool OimInternal
         {
-            get { return true; }
-            set { }
+            get { return oimInternal; }
+            set { oimInternal = value; }
         }
         [XmlAttribute("ReadOnly")]
         public bool ReadOnly
         {
-            get { return true; }
-            set { }
+            get { return readOnlyFlag; }
+            set { readOnlyFlag = value; }
         }
         [XmlAttribute("Custom")]
         public bool Custom
         {
-            get { return true; }
-            set { }
+            get { return customFlag; }
+            set { customFlag = value; }
         }
+
+        // How the attribute is shown and filled, shared by definitions and their data.
+        [XmlIgnore]
+        public string DisplayName { get; set; }
+        [XmlIgnore]
+        public object DefaultValue { get; set; }
+        [XmlIgnore]
+        public object MapDataItem { get; set; }
+        [XmlIgnore]
+        public object Special { get; set; }
+        [XmlIgnore]
+        public object StatusItem { get; set; }
+        [XmlIgnore]
+        public object SpecMarker { get; set; }
 
         public Slabtribute()
         {
@@ -81,11 +95,15 @@ namespace SlabLib.Slabtributes
 
         public Slabtribute(string fieldName, bool oimUse, bool readOnly, bool custom)
         {
+            name = fieldName;
+            oimInternal = oimUse;
+            readOnlyFlag = readOnly;
+            customFlag = custom;
         }
 
         public override string ToString()
         {
-            return null;
+            return name;
         }
 
     } //Slabtribute

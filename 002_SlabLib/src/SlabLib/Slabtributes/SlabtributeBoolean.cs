@@ -32,7 +32,7 @@ namespace SlabLib.Slabtributes
         public SlabtributeBoolean(string fieldName, bool fieldValue, bool readOnly, bool custom) : this(fieldName, false, readOnly, custom, fieldValue) { }
         public SlabtributeBoolean(string fieldName, bool oimUse, bool readOnly, bool custom, bool value) : base(fieldName, oimUse, readOnly, custom) { Data = value; }
 
-        public override SlabtributeData Clone() { return new SlabtributeBoolean(Slab, DisplayInOIM, ReadOnly, Custom, Data); }
+        public override SlabtributeData Clone() { return new SlabtributeBoolean(Name, OimInternal, ReadOnly, Custom, Data); }
         /// <summary>
         /// The text form is "1" or "0", the same form the string SetData accepts, so text
         /// round-trips.
@@ -52,7 +52,7 @@ namespace SlabLib.Slabtributes
             // For names in that table, equal values give 0 and any difference gives 1, never -1,
             // so the order is not symmetric and is unsuitable for sorting. The cast throws if c
             // does not hold a bool.
-            if (MarkingPostProcessor.TablePopulationProcedures.Contains(Slab)) return Data == (bool)c.GetData() ? 0 : 1;
+            if (MarkingPostProcessor.TablePopulationProcedures.Contains(Name)) return Data == (bool)c.GetData() ? 0 : 1;
             return base.CompareTo(c);
         }
     }

@@ -12,15 +12,15 @@ namespace SlabLib.Slabtributes
         public abstract SlabtributeData Clone();
         public SlabtributeData() : this("Empty Slabtribute", false, false, false) { }
         public SlabtributeData(string fieldName, bool oimUse, bool readOnly, bool custom) : base(fieldName, oimUse, readOnly, custom) {}
+        public SlabtributeData(string fieldName, bool readOnly, bool custom) : this(fieldName, false, readOnly, custom) {}
 
         /// <summary>
-        /// The definition's InternalOnly flag is stored in DisplayInOIM, so both carry the same
-        /// meaning.
+        /// The definition's flags, name and display settings are copied onto this data.
         /// </summary>
         public void SetDefinitionByFieldType(SlabtributeDef newDef)
         {
-            Slab = newDef.Slab;
-            DisplayInOIM = newDef.InternalOnly;
+            Name = newDef.Name;
+            OimInternal = newDef.OimInternal;
             ReadOnly = newDef.ReadOnly;
             Custom = newDef.Custom;
             MapDataItem = newDef.MapDataItem;
@@ -50,7 +50,7 @@ namespace SlabLib.Slabtributes
         public override string ToString()
         {
             // The trailing comma lets derived types append their value, as in "COLOR,Red".
-            return Slab + ",";
+            return Name + ",";
         }
 
         public virtual object GetData()
@@ -65,8 +65,8 @@ namespace SlabLib.Slabtributes
         public virtual int CompareTo(SlabtributeData c)
         {
             // The base order is by name with the current culture's string comparison; it throws if
-            // this.Slab is null.
-            return this.Slab.CompareTo(c.Slab);
+            // this.Name is null.
+            return this.Name.CompareTo(c.Name);
         }
     }
 }

@@ -17,11 +17,13 @@ namespace SlabLib.Slabtributes
 
         public SlabtributeNumeric(string fieldName, bool oimUse, bool readOnly, bool custom, double number) : base(fieldName, oimUse, readOnly, custom)
         {
+            FieldType = FieldTypes.Numeric;
+            Data = number;
         }
 
         public override SlabtributeData Clone()
         {
-            return null;
+            return new SlabtributeNumeric(Name, OimInternal, ReadOnly, Custom, Data);
         }
 
         /// <summary>
@@ -30,30 +32,33 @@ namespace SlabLib.Slabtributes
         /// </summary>
         public override int CompareTo(SlabtributeData c)
         {
-            return 0;
+            SlabtributeNumeric other = c as SlabtributeNumeric;
+            return other == null ? base.CompareTo(c) : Data.CompareTo(other.Data);
         }
 
         public override string DataAsText()
         {
-            return null;
+            return Data.ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
 
         public override object GetData()
         {
-            return null;
+            return Data;
         }
 
         public override void SetData(string input)
         {
+            Data = double.Parse(input, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         public override void SetData(object input)
         {
+            Data = Convert.ToDouble(input, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         public override string ToString()
         {
-            return null;
+            return base.ToString() + DataAsText();
         }
 
         /// <summary>

@@ -21,6 +21,8 @@ namespace SlabLib.Slabtributes
         /// </summary>
         public SlabtributeText(string fieldName, string fieldValue, bool readOnly, bool custom) : base(fieldName, readOnly, custom)
         {
+            FieldType = FieldTypes.Text32;
+            Data = fieldValue;
         }
 
         /// <summary>
@@ -28,34 +30,38 @@ namespace SlabLib.Slabtributes
         /// </summary>
         public SlabtributeText(string fieldName, bool oimUse, bool readOnly, bool custom, Slabtribute.FieldTypes type, string text) : base(fieldName, oimUse, readOnly, custom)
         {
+            FieldType = type;
+            Data = text;
         }
 
         public override SlabtributeData Clone()
         {
-            return null;
+            return new SlabtributeText(Name, OimInternal, ReadOnly, Custom, FieldType, Data);
         }
 
         public override string DataAsText()
         {
-            return null;
+            return Data;
         }
 
         public override object GetData()
         {
-            return null;
+            return Data;
         }
 
         public override void SetData(string input)
         {
+            Data = input;
         }
 
         public override void SetData(object input)
         {
+            Data = Convert.ToString(input, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         public override string ToString()
         {
-            return null;
+            return base.ToString() + Data;
         }
 
         /// <summary>
