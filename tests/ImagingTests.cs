@@ -187,7 +187,7 @@ namespace Tests
             rgb.Add(Color.FromArgb(10, 20, 30));
             Assert.Equal(2, rgb.Red[10]);
             Assert.Equal(2, rgb.Blue[31]);
-            Assert.Equal(11, rgb.GetAverageRed());
+            Assert.Equal(10, rgb.GetAverageRed());
             Assert.Equal(250, rgb.ToRGBA(200, 150, 1f));
             Assert.Equal(255, rgb.ToRGBA(250, 0, 1f));
         }

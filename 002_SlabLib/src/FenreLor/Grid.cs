@@ -89,9 +89,8 @@ namespace FenreLor
         }
     }
 
-    public class Grid
+    public partial class Grid
     {
-        public enum GridStatus { InconsistentRowsAndColums = 0, Perfect }
 
         public enum ExposureStatus
         {
@@ -387,7 +386,11 @@ namespace FenreLor
 
         private GridProblems FindProblemsWithGrid()
         {
-            return GridProblems.None;
+            // A dot the board could not find is left as an empty point at the origin.
+            foreach (GridPoint point in finalGrid)
+                if (point.location.X == 0 && point.location.Y == 0)
+                    return GridProblems.InconsistentGrid;
+            return XCount < 2 || YCount < 2 ? GridProblems.InconsistentGrid : GridProblems.None;
         }
 
         /// <summary>

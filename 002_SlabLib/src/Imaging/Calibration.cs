@@ -302,6 +302,7 @@ namespace Imaging
             // ratio the four-to-one BlendWith indexing expects.
             ResizeBitmap(image, new Size((int)(image.Width * 0.25f), (int)(image.Height * 0.25f)), out large);
             large.BlendWith(lighting, lighting, new Rectangle(0, 0, image.Width, image.Height));
+            image = large;
         }
 
         private void CropToOutline(EditableBitmap bmp, Rectangle outline)
@@ -312,8 +313,9 @@ namespace Imaging
 
         private void FindOutline(EditableBitmap bmp, OutlineTracer.UpdateStatus outlineStatusFunc)
         {
-            OutlineTracer tracer = new OutlineTracer();
-            var traceBounds = tracer.FindTraces(bmp, outlineStatusFunc).Bounds;
+            OutlineTracer tracer = new OutlineTracer(bmp);
+            tracer.BuildContour(Color.Black, outlineStatusFunc);
+            var traceBounds = TraceBounds(tracer.Trace);
             UnCropOutline(bmp);
             bmp.Crop(traceBounds);
         }
@@ -372,7 +374,6 @@ namespace Imaging
             distortionImage.BlendFrom(distortionImage, new Rectangle(0, 0, distortionImage.Width, distortionImage.Height));
 
             calibratedImage = calibratedBitmap;
-            calibratedImage.BlendWith(calibratedImage, new Rectangle(0, 0, image.Width, image.Height));
         }
 
         /// <summary>
@@ -412,9 +413,9 @@ namespace Imaging
             {
                 for (int x = 0; x < source.Width; x++)
                 {
-                    if (source.GetPixel(x, y).R >= grayAverage + 48)
+                    if (source.GetPixelAsColor(x, y).R >= grayAverage + 48)
                         gridArea.SetPixel(x, y, Color.White);
-                    else if (lighting.GetPixel(x, y).R < grayAverage + 24)
+                    else if (lighting.GetPixelAsColor(x, y).R < grayAverage + 24)
                         gridArea.SetPixel(x, y, Color.White);
                     else
                         gridArea.SetPixel(x, y, Color.Black);
@@ -443,9 +444,9 @@ namespace Imaging
 
         private static List<List<Point>> TraceDots(OutlineTracer.UpdateStatus statusFunc, EditableBitmap source)
         {
-            OutlineTracer tracerHack = new OutlineTracer();
-            tracerHack.FindTraces(source, statusFunc);
-            return tracerHack.Traces;
+            OutlineTracer tracerHack = new OutlineTracer(source);
+            tracerHack.BuildContour(Color.Black, statusFunc);
+            return tracerHack.Trace;
         }
 
         /// <summary>
@@ -474,9 +475,9 @@ namespace Imaging
             {
                 for (int x = 0; x < source.Width; x++)
                 {
-                    if (source.GetPixel(x, y).R >= grayAverage + 40)
+                    if (source.GetPixelAsColor(x, y).R >= grayAverage + 40)
                         gridArea.SetPixel(x, y, Color.White);
-                    else if (lighting.GetPixel(x, y).R < grayAverage + 22)
+                    else if (lighting.GetPixelAsColor(x, y).R < grayAverage + 22)
                         gridArea.SetPixel(x, y, Color.White);
                     else
                         gridArea.SetPixel(x, y, Color.Black);
@@ -501,9 +502,9 @@ namespace Imaging
             source.Invert();
 
 
-            OutlineTracer tracerHack = new OutlineTracer();
-            tracerHack.FindTraces(source, utl);
-            return tracerHack.Traces;
+            OutlineTracer tracerHack = new OutlineTracer(source);
+            tracerHack.BuildContour(Color.Black, utl);
+            return tracerHack.Trace;
         }
 
         /// <summary>

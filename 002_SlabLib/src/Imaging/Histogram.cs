@@ -230,9 +230,8 @@ namespace Imaging
                 if (c[i] == 0)
                     continue;
 
-                // The bins are weighted by i + 1, so the average is one above the plain mean of
-                // the bin values. An all-empty histogram gives 0/0.
-                result += c[i] * (i + 1);
+                // Each bin is weighted by its value. An all-empty histogram gives 0/0.
+                result += c[i] * i;
                 pixels += c[i];
             }
             return result / pixels;
@@ -246,7 +245,7 @@ namespace Imaging
                 if (Gray[i] == 0)
                     continue;
 
-                result += Gray[i] * (i + 1);
+                result += Gray[i] * i;
                 pixels += Gray[i];
             }
             // With no pixels the division gives NaN, which casts to an unspecified int.

@@ -98,8 +98,8 @@ namespace Imaging
 				}
 				System.Threading.Interlocked.Add(ref complete, width);
                 // Runs on worker threads, so reports can arrive out of order. With height 200 and
-                // width 300, 50 finished rows give 15000 of 60000, reported as 25.
-                statusFunc((int)((((float)complete) / (height * width)) * 100));
+                // width 300, 50 finished rows give 15000 of 60000, reported as 25 of 100.
+                statusFunc("Correcting grid distortion...", 100, (int)((((float)complete) / (height * width)) * 100));
 			});
 			return corrected;
 		}
