@@ -66,27 +66,28 @@ namespace FenreLor
         /// </summary>
         public Grid(PointF[] corners)
         {
-            PointF lt = corners[0], rt = corners[1], lb = corners[2], rb = corners[3];
-            xSize = (int)Math.Round(Math.Max(Distance(lt, rt), Distance(lb, rb)));
-            ySize = (int)Math.Round(Math.Max(Distance(lt, lb), Distance(rt, rb)));
+            BasicPoint lt = new BasicPoint(corners[0].X, corners[0].Y), rt = new BasicPoint(corners[1].X, corners[1].Y);
+            BasicPoint lb = new BasicPoint(corners[2].X, corners[2].Y), rb = new BasicPoint(corners[3].X, corners[3].Y);
+            xSize = (int)Math.Round(Math.Max(lt.Distance(rt), lb.Distance(rb)));
+            ySize = (int)Math.Round(Math.Max(lt.Distance(lb), rt.Distance(rb)));
             Points = new V3D[ySize][];
             for (int y = 0; y < ySize; y++)
             {
                 Points[y] = new V3D[xSize];
-                double v = y / (double)ySize;
                 for (int x = 0; x < xSize; x++)
-                {
-                    double u = x / (double)xSize;
-                    Points[y][x] = new V3D(
-                        (1 - v) * ((1 - u) * lt.X + u * rt.X) + v * ((1 - u) * lb.X + u * rb.X),
-                        (1 - v) * ((1 - u) * lt.Y + u * rt.Y) + v * ((1 - u) * lb.Y + u * rb.Y));
-                }
+                    Points[y][x] = Bilinear(lt, rt, lb, rb, x / (double)xSize, y / (double)ySize);
             }
         }
 
-        static double Distance(PointF a, PointF b)
+        /// <summary>
+        /// The place at (u, v) of the quadrilateral a (left top), b (right top), c (left bottom),
+        /// d (right bottom), u and v running from 0 to 1.
+        /// </summary>
+        static V3D Bilinear(BasicPoint a, BasicPoint b, BasicPoint c, BasicPoint d, double u, double v)
         {
-            return Math.Sqrt((a.X - b.X) * (a.X - b.X) + (a.Y - b.Y) * (a.Y - b.Y));
+            return new V3D(
+                (1 - v) * ((1 - u) * a.X + u * b.X) + v * ((1 - u) * c.X + u * d.X),
+                (1 - v) * ((1 - u) * a.Y + u * b.Y) + v * ((1 - u) * c.Y + u * d.Y));
         }
 
         /// <summary>
@@ -111,11 +112,7 @@ namespace FenreLor
                     double gx = Math.Min(x / spacing, XCount - 1.000001);
                     int cx = (int)gx;
                     double u = gx - cx;
-                    BasicPoint a = finalGrid[cx, cy].location, b = finalGrid[cx + 1, cy].location;
-                    BasicPoint c = finalGrid[cx, cy + 1].location, d = finalGrid[cx + 1, cy + 1].location;
-                    Points[y][x] = new V3D(
-                        (1 - v) * ((1 - u) * a.X + u * b.X) + v * ((1 - u) * c.X + u * d.X),
-                        (1 - v) * ((1 - u) * a.Y + u * b.Y) + v * ((1 - u) * c.Y + u * d.Y));
+                    Points[y][x] = Bilinear(finalGrid[cx, cy].location, finalGrid[cx + 1, cy].location, finalGrid[cx, cy + 1].location, finalGrid[cx + 1, cy + 1].location, u, v);
                 }
             }
         }

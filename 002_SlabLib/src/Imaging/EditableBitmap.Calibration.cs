@@ -97,12 +97,7 @@ namespace Imaging
 
 		public void Invert()
 		{
-			for (int y = 0; y < height; y++)
-				for (int x = 0; x < width; x++)
-				{
-					int pixel = GetPixel(x, y);
-					SetPixel(x, y, (pixel & -16777216) | (~pixel & 0xFFFFFF));
-				}
+			Replace(c => Color.FromArgb(c.A, 255 - c.R, 255 - c.G, 255 - c.B));
 		}
 
 		/// <summary>

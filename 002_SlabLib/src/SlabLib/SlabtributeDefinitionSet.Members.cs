@@ -66,7 +66,7 @@ namespace SlabLib
 		/// The database the program works on: the one of its default setup parameters, else the
 		/// configured one.
 		/// </summary>
-		static string GetCurrentPrintConnectionString()
+		internal static string GetCurrentPrintConnectionString()
 		{
 			SlabsmithDBDataContext.DBSetupAndUpgradeParameters current = SlabsmithDBDataContext.DefaultDBSetupAndUpgradeParameters;
 			return current != null ? current.ConnectionString : ServiceContracts.Properties.Settings.Default.GallevanConnectionString;

@@ -121,7 +121,7 @@ namespace SlabLib
 		/// </summary>
 		public static IEnumerable<SlabtributeQuery> LoadQueryFromAdministrationSchema(string view)
 		{
-			using (GallevanDBDataContext database = new GallevanDBDataContext(SlabsmithDBDataContext.DefaultDBSetupAndUpgradeParameters.ConnectionString))
+			using (GallevanDBDataContext database = new GallevanDBDataContext(SlabtributeDefinitionSet.GetCurrentPrintConnectionString()))
 				return (from q in database.SlabBrowserViewQueries
 						where q.BrowserView == view
 						orderby q.id ascending
