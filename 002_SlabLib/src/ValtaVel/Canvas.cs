@@ -20,16 +20,17 @@ namespace ValtaVel
     {
 
         private SizeF naturalSize;
-        private List<CustomElementBase> elements;
+        private List<CustomElementBase> elements = new List<CustomElementBase>();
 
         public SizeF NaturalSize
         {
             get
             {
-                return new SizeF(0, 0);
+                return naturalSize;
             }
             set
             {
+                naturalSize = value;
             }
         }
 
@@ -37,19 +38,31 @@ namespace ValtaVel
         {
             get
             {
-                return null;
+                return elements;
             }
             set
             {
+                elements = value;
             }
         }
 
+        /// <summary>
+        /// Draws the elements in list order, so a later element lies over an earlier one.
+        /// </summary>
         public void Render(Graphics g)
         {
+            foreach (CustomElementBase element in elements)
+                element.Render(g);
         }
 
+        /// <summary>
+        /// Hands the value to every element with that ID.
+        /// </summary>
         public void SetElementData(string id, object value)
         {
+            foreach (CustomElementBase element in elements)
+                if (element.ID == id)
+                    element.SetContents(value);
         }
     }
 }

@@ -54,6 +54,17 @@ namespace ValtaVel
         }
 
 		/// <summary>
+		/// The graphics' transform turned by the angle (degrees) about the element's centre.
+		/// </summary>
+		protected System.Drawing.Drawing2D.Matrix RotatedTransform(Graphics g, GarviZo.Unit.Degree angle)
+		{
+			System.Drawing.Drawing2D.Matrix transform = g.Transform;
+			RectangleF bounds = Bounds;
+			transform.RotateAt((float)angle.angle, new PointF(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2));
+			return transform;
+		}
+
+		/// <summary>
 		/// Protected, so only derived element types can be created.
 		/// </summary>
 		protected CustomElementBase()

@@ -29,6 +29,11 @@ namespace ValtaVel
         }
         public ImageElement(string id, string filename, RectangleF bounds)
         {
+            ID = id;
+            Location = bounds.Location;
+            Size = bounds.Size;
+            sImageRef = filename;
+            LoadContents();
         }
         #endregion
         public string ImageRef
@@ -52,14 +57,54 @@ namespace ValtaVel
             }
         }
         #region Public_Function
+        /// <summary>
+        /// Draws the image stretched over the bounds, turned by Angle about their centre. An
+        /// element read back from XML loads its image from ImageRef on the first draw.
+        /// </summary>
         public override void Render(Graphics g)
         {
+            if (bmpContents == null)
+                LoadContents();
+            if (bmpContents == null)
+                return;
+            Matrix before = g.Transform;
+            g.Transform = RotatedTransform(g, angAngle);
+            g.DrawImage(bmpContents, Bounds);
+            g.Transform = before;
         }
+        /// <summary>
+        /// An image is drawn as given (a copy is kept); a string is taken as the image's file.
+        /// </summary>
         public override void SetContents(object data)
         {
+            Image image = data as Image;
+            if (image != null)
+            {
+                ReleaseContents();
+                bmpContents = new Bitmap(image);
+            }
+            else if (data is string)
+            {
+                sImageRef = (string)data;
+                LoadContents();
+            }
         }
+        /// <summary>
+        /// Loads the file ImageRef names; the file is not kept open.
+        /// </summary>
         private void LoadContents()
         {
+            ReleaseContents();
+            if (string.IsNullOrEmpty(sImageRef) || !System.IO.File.Exists(sImageRef))
+                return;
+            using (Image image = Image.FromFile(sImageRef))
+                bmpContents = new Bitmap(image);
+        }
+        private void ReleaseContents()
+        {
+            if (bmpContents != null)
+                bmpContents.Dispose();
+            bmpContents = null;
         }
         #endregion
         #region IDisposable Members
@@ -76,10 +121,17 @@ namespace ValtaVel
 
         public void Dispose()
         {
+            Dispose(true);
+            GC.SuppressFinalize(this);
         }
 
         protected void Dispose(bool disposing)
         {
+            if (disposed)
+                return;
+            if (disposing)
+                ReleaseContents();
+            disposed = true;
         }
         #endregion
     }

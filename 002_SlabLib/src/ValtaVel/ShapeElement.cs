@@ -37,36 +37,99 @@ namespace ValtaVel
         }
         public ShapeElement(string id, Shapes shape, Color penColor, Color fillColor, RectangleF bounds)
         {
+            ID = id;
+            Location = bounds.Location;
+            Size = bounds.Size;
+            shpShape = shape;
+            clPen = penColor;
+            clFill = fillColor;
+            spPen = 1f;
         }
+        /// <summary>
+        /// Draws the shape in its bounds, turned by Angle about their centre.
+        /// </summary>
         public override void Render(Graphics g)
         {
+            CreateDrawingTools();
+            Matrix before = g.Transform;
+            g.Transform = CreateTransform(g);
+            switch (shpShape)
+            {
+                case Shapes.Line: DrawLine(g); break;
+                case Shapes.Box: DrawBox(g); break;
+                case Shapes.Ellipse: DrawEllipse(g); break;
+            }
+            g.Transform = before;
         }
+        /// <summary>
+        /// The pen and brush follow the current colours and width; they are made again when one
+        /// of them has changed since the last draw.
+        /// </summary>
         private void CreateDrawingTools()
         {
+            if (cr_penLine != null && (cr_penLine.Color != clPen || cr_penLine.Width != spPen || ((SolidBrush)cr_brFill).Color != clFill))
+                ApplyDeserializedData();
+            if (cr_penLine == null)
+            {
+                cr_penLine = new Pen(clPen, spPen);
+                cr_brFill = new SolidBrush(clFill);
+            }
         }
         private Matrix CreateTransform(Graphics graphics)
         {
-            return default(Matrix);
+            return RotatedTransform(graphics, angAngle);
         }
+        /// <summary>
+        /// A line runs from the top left to the bottom right corner of the bounds.
+        /// </summary>
         private void DrawLine(Graphics graphics)
         {
+            RectangleF b = Bounds;
+            graphics.DrawLine(cr_penLine, b.Left, b.Top, b.Right, b.Bottom);
         }
         private void DrawBox(Graphics graphics)
         {
+            RectangleF b = Bounds;
+            graphics.FillRectangle(cr_brFill, b);
+            graphics.DrawRectangle(cr_penLine, b.X, b.Y, b.Width, b.Height);
         }
         private void DrawEllipse(Graphics graphics)
         {
+            graphics.FillEllipse(cr_brFill, Bounds);
+            graphics.DrawEllipse(cr_penLine, Bounds);
         }
         #endregion
         #region Serialization and Deserialization
+        /// <summary>
+        /// A colour given as data fills the shape.
+        /// </summary>
         public override void SetContents(object data)
         {
+            if (data is Color)
+                FillColor = (Color)data;
         }
-        private void PrepareSerialization()
+        /// <summary>
+        /// A colour as it is written to XML: its ARGB value in hexadecimal, so transparency stays.
+        /// </summary>
+        private static string PrepareSerialization(Color color)
         {
+            return color.ToArgb().ToString("X8");
         }
+        private static Color ReadSerialized(string value)
+        {
+            return Color.FromArgb(int.Parse(value, System.Globalization.NumberStyles.HexNumber));
+        }
+        /// <summary>
+        /// Drops the pen and brush, so the next draw makes them from the values read.
+        /// </summary>
         private void ApplyDeserializedData()
         {
+            if (cr_penLine != null)
+                cr_penLine.Dispose();
+            if (cr_brFill != null)
+                cr_brFill.Dispose();
+            cr_penLine = null;
+            cr_brFill = null;
         }
         #endregion
         public Shapes Shape
@@ -119,8 +182,9 @@ namespace ValtaVel
         {
             get
             {
-                return null;
+                return PrepareSerialization(clPen);
             }            set            {
+                clPen = ReadSerialized(value);
             }
         }
         public float PenWidth
@@ -137,8 +201,9 @@ namespace ValtaVel
         {
             get
             {
-                return null;
+                return PrepareSerialization(clFill);
             }            set            {
+                clFill = ReadSerialized(value);
             }
         }
         public Degree Angle
@@ -166,10 +231,17 @@ namespace ValtaVel
 
         public void Dispose()
         {
+            Dispose(true);
+            GC.SuppressFinalize(this);
         }
 
         protected void Dispose(bool disposing)
         {
+            if (disposed)
+                return;
+            if (disposing)
+                ApplyDeserializedData();
+            disposed = true;
         }
         #endregion
     }

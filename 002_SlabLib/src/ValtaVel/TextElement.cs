@@ -90,19 +90,44 @@ namespace ValtaVel
         }
         public TextElement(string id, string contents, Brush brush, Font font, RectangleF bounds)
         {
+            ID = id;
+            Location = bounds.Location;
+            Size = bounds.Size;
+            zstrContents = contents;
+            cr_text = brush;
+            zStrFontFamilyName = font.FontFamily.Name;
+            zfltFontEmSize = font.SizeInPoints;
+            zFontStyle = font.Style;
         }
         #endregion
         #region Rendering
+        /// <summary>
+        /// The font is built from the stored family, size (points) and style, as it is again when
+        /// the element is read back from XML.
+        /// </summary>
         private void CreateTextFont()
         {
+            if (zTextFont == null)
+                zTextFont = new Font(zStrFontFamilyName ?? FontFamily.GenericSansSerif.Name, zfltFontEmSize > 0 ? zfltFontEmSize : 10f, zFontStyle);
+            if (cr_text == null)
+                cr_text = new SolidBrush(Color.Black);
         }
+        /// <summary>
+        /// Draws the contents wrapped inside the bounds, turned by Angle about their centre.
+        /// </summary>
         public override void Render(Graphics g)
         {
+            CreateTextFont();
+            System.Drawing.Drawing2D.Matrix before = g.Transform;
+            g.Transform = RotatedTransform(g, zAng);
+            g.DrawString(zstrContents ?? "", zTextFont, cr_text, Bounds);
+            g.Transform = before;
         }
         #endregion
         #region Deserialization
         public override void SetContents(object data)
         {
+            zstrContents = data == null ? null : data.ToString();
         }
         #endregion
         #region IDisposable Members
@@ -119,10 +144,24 @@ namespace ValtaVel
 
         public void Dispose()
         {
+            Dispose(true);
+            GC.SuppressFinalize(this);
         }
 
         protected void Dispose(bool disposing)
         {
+            if (disposed)
+                return;
+            if (disposing)
+            {
+                if (zTextFont != null)
+                    zTextFont.Dispose();
+                if (cr_text != null)
+                    cr_text.Dispose();
+            }
+            zTextFont = null;
+            cr_text = null;
+            disposed = true;
         }
         #endregion
     }

@@ -1,0 +1,154 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml.Serialization;
+using GarviZo.Unit;
+using GenCode128;
+using SlabLib;
+using ValtaVel;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// The label canvas, SVG label templates, the label form, Code128 and the small dialogs.
+	/// </summary>
+	public class LabelTests
+	{
+		/// <summary>
+		/// Runs the action on the first open form of type T once it shows (a modal dialog), from
+		/// that dialog's own message loop.
+		/// </summary>
+		public static void WhenShown<T>(Action<T> action) where T : Form
+		{
+			var timer = new Timer { Interval = 50 };
+			timer.Tick += (s, e) =>
+			{
+				T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+				if (form == null)
+					return;
+				timer.Stop();
+				timer.Dispose();
+				action(form);
+			};
+			timer.Start();
+		}
+
+		public static T Find<T>(Control parent, string name) where T : Control
+		{
+			return (T)parent.Controls.Find(name, true).Single();
+		}
+
+		static Color At(Bitmap b, int x, int y) { return Color.FromArgb(b.GetPixel(x, y).ToArgb()); }
+
+		static Canvas LabelCanvas()
+		{
+			string picture = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
+			using (var b = new Bitmap(4, 4))
+			{
+				using (Graphics g = Graphics.FromImage(b))
+					g.Clear(Color.Blue);
+				b.Save(picture);
+			}
+			var canvas = new Canvas { NaturalSize = new SizeF(200, 100) };
+			canvas.Elements.Add(new ImageElement("photo", picture, new RectangleF(0, 0, 50, 50)));
+			canvas.Elements.Add(new TextElement("name", "", new SolidBrush(Color.Black), new Font(FontFamily.GenericSansSerif, 20), new RectangleF(60, 0, 140, 50)));
+			canvas.Elements.Add(new ShapeElement("frame", ShapeElement.Shapes.Box, Color.Red, Color.FromArgb(128, 0, 255, 0), new RectangleF(100, 60, 80, 30)) { PenWidth = 3 });
+			return canvas;
+		}
+
+		static Bitmap Draw(Canvas canvas)
+		{
+			var b = new Bitmap(200, 100);
+			using (Graphics g = Graphics.FromImage(b))
+			{
+				g.Clear(Color.White);
+				canvas.Render(g);
+			}
+			return b;
+		}
+
+		[Fact]
+		public void Canvas_DrawsItsElementsWithTheirData_AndReadsBackFromXml()
+		{
+			Canvas canvas = LabelCanvas();
+			canvas.SetElementData("name", "GRANITE");
+			var serializer = new XmlSerializer(typeof(Canvas));
+			var xml = new StringWriter();
+			serializer.Serialize(xml, canvas);
+			Canvas back = (Canvas)serializer.Deserialize(new StringReader(xml.ToString()));
+			Assert.Equal(new SizeF(200, 100), back.NaturalSize);
+			Assert.Equal(new[] { "photo", "name", "frame" }, back.Elements.Select(e => e.ID));
+			var frame = (ShapeElement)back.Elements[2];
+			Assert.Equal(Color.Red.ToArgb(), frame.PenColor.ToArgb());
+			Assert.Equal(128, frame.FillColor.A);
+			Assert.Equal("GRANITE", ((TextElement)back.Elements[1]).Contents);
+			foreach (Canvas c in new[] { canvas, back })
+				using (Bitmap b = Draw(c))
+				{
+					Assert.Equal(Color.Blue.ToArgb(), b.GetPixel(25, 25).ToArgb());
+					Assert.Equal(Color.Red.ToArgb(), b.GetPixel(100, 75).ToArgb());
+					Color fill = b.GetPixel(140, 75);
+					Assert.True(fill.G > 120 && fill.R > 120 && fill.B > 120, fill.ToString());
+					int dark = Enumerable.Range(60, 140).SelectMany(x => Enumerable.Range(0, 50).Select(y => b.GetPixel(x, y))).Count(p => p.R < 100);
+					Assert.True(dark > 50, "text drawn: " + dark);
+				}
+		}
+
+		[Fact]
+		public void Elements_TakeTheirData_TurnByTheirAngle_AndDispose()
+		{
+			Canvas canvas = LabelCanvas();
+			var frame = (ShapeElement)canvas.Elements[2];
+			canvas.SetElementData("frame", Color.Black);
+			canvas.SetElementData("photo", new Bitmap(2, 2));
+			frame.Angle = new Degree(Math.PI / 2);
+			using (Bitmap b = Draw(canvas))
+			{
+				Assert.Equal(Color.Black.ToArgb(), b.GetPixel(140, 75).ToArgb());
+				Assert.Equal(Color.White.ToArgb(), b.GetPixel(105, 75).ToArgb());
+				Assert.NotEqual(Color.Blue.ToArgb(), b.GetPixel(25, 25).ToArgb());
+			}
+			frame.Dispose();
+			Assert.True(frame.Disposed);
+		}
+
+		[Fact]
+		public void Code128_StartsInTheSetTheTextNeeds_ShiftsOrSwitches_AndChecks()
+		{
+			// "AB": set B (either set serves), A=33 B=34, check (104 + 33 + 2*34) % 103 = 102.
+			Assert.Equal(new[] { 104, 33, 34, 102, 106 }, new Code128Content("AB").Codes);
+			// A tab first needs set A (tab = 73).
+			Assert.Equal(new[] { 103, 73, 33, (103 + 73 + 2 * 33) % 103, 106 }, new Code128Content("\tA").Codes);
+			// One lower-case letter in set A is shifted, two switch to B.
+			Assert.Equal(new[] { 103, 73, 98, 65, 73, (103 + 73 + 2 * 98 + 3 * 65 + 4 * 73) % 103, 106 }, new Code128Content("\ta\t").Codes);
+			Assert.Equal(new[] { 103, 73, 100, 65, 66, (103 + 73 + 2 * 100 + 3 * 65 + 4 * 66) % 103, 106 }, new Code128Content("\tab").Codes);
+			Assert.Throws<ArgumentException>(() => new Code128Content("é"));
+		}
+
+		[Fact]
+		public void QuestionForm_ReturnsTheTypedAnswer_TheDefault_OrNullWhenCancelled()
+		{
+			WhenShown<QuestionForm>(f => { Find<TextBox>(f, "answer").Text = "Slab 7"; f.AcceptButton.PerformClick(); });
+			Assert.Equal("Slab 7", QuestionForm.GetAnswer("Name?"));
+			WhenShown<QuestionForm>(f => f.AcceptButton.PerformClick());
+			Assert.Equal("default", QuestionForm.GetAnswer("Name?", "default"));
+			WhenShown<QuestionForm>(f => f.CancelButton.PerformClick());
+			Assert.Null(QuestionForm.GetAnswer("Name?", "default"));
+		}
+
+		[Fact]
+		public void SetOriginForm_AnswersOkOrCancel()
+		{
+			foreach (bool ok in new[] { true, false })
+				using (var form = new SetOriginForm { AdjustOrigin = true })
+				{
+					WhenShown<SetOriginForm>(f => (ok ? f.AcceptButton : f.CancelButton).PerformClick());
+					Assert.Equal(ok ? DialogResult.OK : DialogResult.Cancel, form.ShowDialog());
+					Assert.True(form.AdjustOrigin);
+				}
+		}
+	}
+}
