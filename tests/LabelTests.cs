@@ -115,6 +115,48 @@ namespace Tests
 			Assert.True(frame.Disposed);
 		}
 
+		public const string Template = "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"200\" height=\"100\">"
+			+ "<rect width=\"200\" height=\"100\" fill=\"white\"/><text id=\"Name\" x=\"5\" y=\"40\" font-size=\"30\" fill=\"black\">NAME</text>"
+			+ "<rect id=\"Photo\" x=\"120\" y=\"10\" width=\"70\" height=\"70\" fill=\"none\"/></svg>";
+
+		/// <summary>
+		/// Dark pixels of the bitmap in the rectangle.
+		/// </summary>
+		public static int Dark(Bitmap b, Rectangle r)
+		{
+			return Enumerable.Range(r.X, r.Width).SelectMany(x => Enumerable.Range(r.Y, r.Height).Select(y => b.GetPixel(x, y))).Count(p => p.R < 100 && p.G < 100);
+		}
+
+		[Fact]
+		public void SvgTemplate_FilledByElementId_DrawnWithItsPicture_AndSaved()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(folder, "Labels"));
+			File.WriteAllText(Path.Combine(folder, "Labels", "small.label"), Template);
+			var photo = new Bitmap(10, 10);
+			using (Graphics g = Graphics.FromImage(photo))
+				g.Clear(Color.Blue);
+			using (var control = new CustomFormControl(false, new PelleVio.FileHelper { DataDirectory = folder }))
+			{
+				control.OpenFile("small.label");
+				Assert.Equal(200, control.NaturalWidth);
+				control.SetData(new System.Collections.Generic.Dictionary<string, object> { ["Name"] = "IIIIII", ["Photo"] = photo, ["Missing"] = 1 });
+				using (var b = new Bitmap(control.NaturalWidth, control.NaturalHeight))
+				{
+					using (Graphics g = Graphics.FromImage(b))
+						control.Render(g);
+					Assert.Equal(Color.Blue.ToArgb(), b.GetPixel(155, 45).ToArgb());
+					Assert.Equal(Color.White.ToArgb(), b.GetPixel(155, 5).ToArgb());
+					Assert.True(Dark(b, new Rectangle(0, 0, 115, 100)) > 50);
+				}
+				string saved = Path.Combine(folder, "filled.svg");
+				control.SaveAs(saved);
+				Assert.Contains(">IIIIII</text>", File.ReadAllText(saved));
+				control.Rotate = true;
+				Assert.Equal(new Size(100, 200), new Size(control.NaturalWidth, control.NaturalHeight));
+			}
+		}
+
 		[Fact]
 		public void Code128_StartsInTheSetTheTextNeeds_ShiftsOrSwitches_AndChecks()
 		{
