@@ -86,6 +86,8 @@ namespace SlabLib
 				result.PrivateData = pd;
 
 				result.Text = NoteText;
+				result.Angle = Angle;
+				result.Color = TextColor;
 				// PathGUID is carried over only from a note that was set earlier; before that the
 				// result keeps whatever SlablibNote's constructor gives it.
 				if (note != null)
@@ -103,6 +105,7 @@ namespace SlabLib
 				// overwriting the values just copied from PrivateData.
 				NoteText = temp.Text;
 				Angle = temp.Angle;
+				TextColor = temp.Color;
 				fontFamily = temp.PrivateData.FontFamily;
 				fontSize = temp.PrivateData.FontSize;
 				fontUnits = temp.PrivateData.FontUnits;
@@ -215,7 +218,7 @@ namespace SlabLib
 			zoomedFontUnit = GraphicsUnit.Pixel;
 			zoomedFontStyle = FontStyle.Regular;
 
-			Angle = SlablibAction.SlablibConstants.NotesAngle;
+			Angle = SlablibConstants.NotesAngle;
 			maxFontSize = SlablibConstants.MaxFontSize;
 			// The minimum is stored in inches (points / 72) while maxFontSize comes straight from
 			// SlablibConstants.
