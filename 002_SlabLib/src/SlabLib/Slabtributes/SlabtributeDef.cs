@@ -53,6 +53,10 @@ namespace SlabLib.Slabtributes
 				data = new SlabtributeNumeric();
 			else if (FieldType == FieldTypes.Boolean)
 				data = new SlabtributeBoolean();
+			else if (FieldType == FieldTypes.Date)
+				data = new SlabtributeDate();
+			else if (FieldType == FieldTypes.L)
+				data = new SlabtributeL();
 			else
 				data = new SlabtributeText();
 			data.SetDefinitionByFieldType(this);

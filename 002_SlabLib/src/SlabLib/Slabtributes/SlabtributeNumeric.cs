@@ -48,12 +48,27 @@ namespace SlabLib.Slabtributes
 
         public override void SetData(string input)
         {
-            Data = double.Parse(input, System.Globalization.CultureInfo.InvariantCulture);
+            double number;
+            if (!double.TryParse(input, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number))
+                throw new SlabtributeFormatException("Not a number: " + input);
+            Data = number;
         }
 
+        /// <summary>
+        /// A value with units is kept in its system units (lengths in millimetres).
+        /// </summary>
         public override void SetData(object input)
         {
-            Data = Convert.ToDouble(input, System.Globalization.CultureInfo.InvariantCulture);
+            if (input is string)
+                SetData((string)input);
+            else if (input is GarviZo.Unit.UnitOfMeasurement)
+                Data = ((GarviZo.Unit.UnitOfMeasurement)input).ToSystemUnits().value;
+            else if (input is GarviZo.Measurement)
+                Data = ((GarviZo.Measurement)input).Value;
+            else if (input is IConvertible)
+                Data = Convert.ToDouble(input, System.Globalization.CultureInfo.InvariantCulture);
+            else
+                throw new SlabtributeFormatException("Not a number: " + input);
         }
 
         public override string ToString()
