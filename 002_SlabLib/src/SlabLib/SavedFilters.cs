@@ -21,21 +21,25 @@ namespace SlabLib
 		{
 			get
 			{
-				return null;
+				return filterList;
 			}
 			set
 			{
+				filterList = value;
 			}
 		}
 
 		public IEnumerator<SavedFilters.SavedFilterSet> GetEnumerator()
 		{
-			return null;
+			return filterList.GetEnumerator();
 		}
 
+		/// <summary>
+		/// The user data property that holds the filter sets.
+		/// </summary>
 		private static string GetFilterFileName()
 		{
-			return null;
+			return "Saved Filters";
 		}
 
 		private UserData GetUserData()
@@ -48,14 +52,37 @@ namespace SlabLib
 		/// </summary>
 		public SavedFilters(ServiceContracts.SlabsmithDBDataContext database, FileHelper helper = null)
 		{
+			fileHelper = helper;
+			userDataStorage = new UserDataStorage(database, helper);
+			if (!userDataStorage.GetUserDataValue(GetFilterFileName(), out filterList))
+				filterList = new List<SavedFilterSet>();
 		}
 
+		/// <summary>
+		/// Stores the filter sets as the user's data.
+		/// </summary>
 		public void Save()
 		{
+			userDataStorage.SetUserDataValue(GetFilterFileName(), filterList, false, true);
 		}
 
+		/// <summary>
+		/// Adds a set under a new name (false when the name is taken); the "Last filter" set
+		/// replaces the one before it and stands first.
+		/// </summary>
 		public bool AddFilterSet(SavedFilters.SavedFilterSet filter)
 		{
+			int taken = filterList.FindIndex(f => f.Name == filter.Name);
+			if (filter.Name != strLastFilter)
+			{
+				if (taken >= 0)
+					return false;
+				filterList.Add(filter);
+				return true;
+			}
+			if (taken >= 0)
+				filterList.RemoveAt(taken);
+			filterList.Insert(0, filter);
 			return true;
 		}
 
@@ -70,7 +97,7 @@ namespace SlabLib
 
 			public override string ToString()
 			{
-				return null;
+				return Name;
 			}
 		}
 	}
