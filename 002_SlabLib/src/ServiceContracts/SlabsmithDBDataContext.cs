@@ -384,6 +384,10 @@ namespace ServiceContracts
             public string dbServer { get { return Builder.DataSource; } set { Builder.DataSource = value; } }
             public string dbUser { get { return Builder.UserID; } set { Builder.UserID = value; } }
             public string dbPassword { get { return Builder.Password; } set { Builder.Password = value; } }
+            [XmlIgnore]
+            public string Username { get { return dbUser; } set { dbUser = value; } }
+            [XmlIgnore]
+            public string Password { get { return dbPassword; } set { dbPassword = value; } }
             SqlConnectionStringBuilder Builder { get { return Connection ?? (Connection = new SqlConnectionStringBuilder()); } }
 
             public override string ToString()

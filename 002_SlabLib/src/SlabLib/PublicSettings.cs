@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Xml.Serialization;
 using Assistants;
 using ServiceContracts;
 using Xceed.Zip;
@@ -20,9 +22,49 @@ namespace SlabLib
 		static string zipLicenseKey;
 		static string fileSystemLicenseKey;
 
+		/// <summary>
+		/// Writes the connections, which of them is current and the pick tolerance to the
+		/// user's settings file, where the next process reads them.
+		/// </summary>
 		public static void Save ()
 		{
-			
+			Directory.CreateDirectory (Path.GetDirectoryName (SettingsFile));
+			using (StreamWriter writer = new StreamWriter (SettingsFile))
+				new XmlSerializer (typeof (StoredSettings)).Serialize (writer, new StoredSettings {
+					Connections = savedConnections,
+					HasCurrentConnection = currentConnection != null,
+					PickToleranceMultiplier = pickToleranceMultiplier
+				});
+		}
+
+		static string SettingsFile {
+			get { return Path.Combine (Environment.GetFolderPath (Environment.SpecialFolder.ApplicationData), PelleVio.Program.ApplicationName, "PublicSettings.xml"); }
+		}
+
+		/// <summary>
+		/// Reads what Save wrote; without a file there are no connections and the multiplier is
+		/// 100.
+		/// </summary>
+		static void Load ()
+		{
+			StoredSettings stored = new StoredSettings { Connections = new List<GallevanDBDataContext.ConnectionParameters> (), PickToleranceMultiplier = 100 };
+			if (File.Exists (SettingsFile))
+				using (StreamReader reader = new StreamReader (SettingsFile))
+					stored = (StoredSettings)new XmlSerializer (typeof (StoredSettings)).Deserialize (reader);
+			SavedConnections = stored.Connections;
+			if (stored.HasCurrentConnection)
+				CurrentConnection = savedConnections [0];
+			PickToleranceMultiplier = stored.PickToleranceMultiplier;
+		}
+
+		/// <summary>
+		/// The settings file's content.
+		/// </summary>
+		public class StoredSettings
+		{
+			public List<GallevanDBDataContext.ConnectionParameters> Connections;
+			public bool HasCurrentConnection;
+			public double PickToleranceMultiplier;
 		}
 		/// <summary>
 		/// Gets or sets the live (primary) database connection as a connection parameters object (GallevanDBDataContext)
@@ -95,13 +137,14 @@ namespace SlabLib
 				value = Math.Min (800, Math.Max (1, value));
 				if (value!= pickToleranceMultiplier) {
 					pickToleranceMultiplier = value;
+					pickToleranceScale = value / 100;
 				}
 			}
 		}
 
 		public static double CurrentPickTolerance {
 			get {
-				// PickToleranceMultiplier does not take part in this product.
+				// One point, scaled by PickToleranceMultiplier percent and by the display.
 				return pixelsPerPoint * pickToleranceScale * displayScale;
 			}
 		}
@@ -117,9 +160,15 @@ namespace SlabLib
 			string fileSystemLicense = "XCEED-FILESYSTEM-LICENSE-KEY";
 			Xceed.FileSystem.Licenser.LicenseKey = fileSystemLicense;
 			fileSystemLicenseKey = fileSystemLicense;
+			pixelsPerPoint = 96.0 / 72;
+			Load ();
 		}
 		public static System.Drawing.PointF zero;
 		internal static double pixelsPerPoint;
 		static double pickToleranceScale;
+		/// <summary>
+		/// The display's scale from the standard 96 dots per inch.
+		/// </summary>
+		static double displayScale = 1;
 	}
 }

@@ -1,0 +1,4 @@
+// Namespace that PublicSettings imports and nothing in these sources fills.
+namespace Assistants
+{
+}
