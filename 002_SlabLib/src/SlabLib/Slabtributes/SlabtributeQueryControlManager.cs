@@ -56,62 +56,138 @@ namespace SlabLib.Slabtributes
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void OnSlabtributeChanged_Click()
         {
+			if (this.onFilterChanged != null)
+				this.onFilterChanged(this.GetQuery());
         }
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public SlabtributeQueryControlManager()
 		{
+			this._queryControls = new List<SlabtributeQueryControl>();
+			this.InitializeComponent();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public SlabtributeQueryControlManager(List<SlabtributeDef> defs, bool visibilityCheck)
+		public SlabtributeQueryControlManager(List<SlabtributeDef> defs, bool visibilityCheck) : this()
 		{
+			this.SetQueryControls(defs, visibilityCheck);
 		}
 
 		/// <summary>
-		/// badQueries receives the queries that could not be applied, and is null when this
-		/// returns.
+		/// Shows the queries, several on one slabtribute combined; badQueries receives those
+		/// with no filter of their slabtribute and kind.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void SetQueries(List<SlabtributeQuery> queries, out List<SlabtributeQuery> badQueries)
 		{
-			badQueries = null;
+			badQueries = new List<SlabtributeQuery>();
+			this._globalLockout = true;
+			foreach (SlabtributeQueryControl control in this._queryControls)
+				control.Reset();
+			HashSet<SlabtributeQueryControl> set = new HashSet<SlabtributeQueryControl>();
+			foreach (SlabtributeQuery query in queries)
+			{
+				SlabtributeQueryControl control = this._queryControls.FirstOrDefault(c => c.Definition.Name == query.Name);
+				SlabtributeQuery combined = control != null && set.Contains(control) ? new SlabtributeQuery(control.Query) : null;
+				bool applied = control != null && (combined == null ? control.SetQuery(query) : combined.Combine(query) && control.SetQuery(combined));
+				if (applied)
+					set.Add(control);
+				else
+					badQueries.Add(query);
+			}
+			this._globalLockout = false;
+			this.OnSlabtributeChanged_Click();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void _setUpControls(List<SlabtributeDef> defs)
 		{
+			int index = 0;
+			foreach (SlabtributeDef def in defs)
+				this._bin_add_control(this._visibilityCheck, ref index, def);
+			this._vc_BinSlabCategories(this._queryControls);
+			this.SetIdealWidth();
 		}
 
+		/// <summary>
+		/// While a label is dragged, a line shows where it lands.
+		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void flowLayoutPanel1_Paint(object sender, PaintEventArgs e)
 		{
+			if (this._startDragItem == null || this._lastHoverItem == null || this._lastHoverItem == this._startDragItem)
+				return;
+			int y = this._lastHoverItem.Top - 1;
+			e.Graphics.DrawLine(SystemPens.Highlight, 0, y, this.flowLayoutPanel1.Width, y);
 		}
 
+		/// <summary>
+		/// Dragging a label with the left button marks the filter it is over as the place to
+		/// move to.
+		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void _addControl_MouseMove(SlabtributeQueryControl sender, Point pt)
 		{
+			if (this._startDragItem == null || (Control.MouseButtons & MouseButtons.Left) == 0)
+				return;
+			Point inPanel = this.flowLayoutPanel1.PointToClient(sender.PointToScreen(pt));
+			SlabtributeQueryControl over = this._queryControls.FirstOrDefault(c => c.QueryEnabled && c.Bounds.Contains(inPanel));
+			if (over != null && over != this._lastHoverItem)
+			{
+				this._lastHoverItem = over;
+				this._insertIndex = this._queryControls.IndexOf(over);
+				this.flowLayoutPanel1.Invalidate();
+			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void _addControl_MouseDown(SlabtributeQueryControl sender, Point pt)
 		{
+			this._startDragItem = sender;
+			this._lastHoverItem = sender;
+			this._insertIndex = this._queryControls.IndexOf(sender);
 		}
 
+		/// <summary>
+		/// Releasing a dragged label moves its filter to the marked place.
+		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void _addControl_LabelClick(SlabtributeQueryControl sender, Point pt)
 		{
+			SlabtributeQueryControl moved = this._startDragItem;
+			this._startDragItem = null;
+			this._lastHoverItem = null;
+			if (moved == null || this._queryControls.IndexOf(moved) == this._insertIndex)
+				return;
+			this._queryControls.Remove(moved);
+			this._queryControls.Insert(this._insertIndex, moved);
+			this._vc_BinSlabCategories(this._queryControls);
 		}
 
+		/// <summary>
+		/// Adds the filter of a definition at index; with visibilityCheck an internal-only
+		/// definition gets none (null).
+		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private SlabtributeQueryControl _bin_add_control(bool visibilityCheck, ref int index, SlabtributeDef def)
 		{
-			return null;
+			if (visibilityCheck && def.OimInternal)
+				return null;
+			SlabtributeQueryControl control = new SlabtributeQueryControl(def);
+			control.LabelMouseMove += this._addControl_MouseMove;
+			control.LabelMouseDown += this._addControl_MouseDown;
+			control.LabelClick += this._addControl_LabelClick;
+			control.Changed += this._queryControl_Changed;
+			this._queryControls.Insert(index++, control);
+			return control;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void SetQueryControls(List<SlabtributeDef> defs, bool visibilityCheck)
 		{
+			this.ClearControls();
+			this._visibilityCheck = visibilityCheck;
+			this._setUpControls(defs);
 		}
 
 		public int MaxLabelWidth
@@ -153,11 +229,22 @@ namespace SlabLib.Slabtributes
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void _vc_BinSlabCategories(List<SlabtributeQueryControl> controls)
 		{
+			this.flowLayoutPanel1.SuspendLayout();
+			this.flowLayoutPanel1.Controls.Clear();
+			this.flowLayoutPanel1.Controls.AddRange(controls.ToArray());
+			this.flowLayoutPanel1.ResumeLayout();
 		}
 
+		/// <summary>
+		/// Labels as wide as the widest one, every filter as wide as the widest needs.
+		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void SetIdealWidth()
 		{
+			this.MaxLabelWidth = this._queryControls.Select(c => c.LabelWidthRequested).DefaultIfEmpty(0).Max();
+			foreach (SlabtributeQueryControl control in this._queryControls)
+				control.Width = this.OverallWidth;
+			this.Width = this.OverallWidth + SystemInformation.VerticalScrollBarWidth;
 		}
 
 		/// <summary>
@@ -167,19 +254,22 @@ namespace SlabLib.Slabtributes
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public List<SlabtributeQuery> GetQuery()
 		{
-			return null;
+			return (from c in this._queryControls
+					where c.QueryEnabled && !c.Query.AllMatch()
+					select new SlabtributeQuery(c.Query)).ToList();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public SlabtributeQuery GetQuery(string singleID)
 		{
-			return null;
+			SlabtributeQueryControl control = this._queryControls.FirstOrDefault(c => c.Definition.Name == singleID);
+			return control == null ? null : new SlabtributeQuery(control.Query);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public List<SlabtributeDef> GetEnabledQueries()
 		{
-			return null;
+			return (from c in this._queryControls where c.QueryEnabled select c.Definition).ToList();
 		}
 
 		/// <summary>
@@ -188,41 +278,97 @@ namespace SlabLib.Slabtributes
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void SetQueryOrder(List<SlabtributeDef> queryList, List<SlabtributeDef> disabledList)
 		{
+			List<SlabtributeQueryControl> ordered = new List<SlabtributeQueryControl>();
+			foreach (SlabtributeDef def in queryList.Concat(disabledList))
+			{
+				SlabtributeQueryControl control = this._queryControls.FirstOrDefault(c => c.Definition.Name == def.Name);
+				if (control != null && !ordered.Contains(control))
+				{
+					control.QueryEnabled = !disabledList.Any(d => d.Name == def.Name);
+					ordered.Add(control);
+				}
+			}
+			this._queryControls = ordered.Concat(this._queryControls.Except(ordered)).ToList();
+			this._vc_BinSlabCategories(this._queryControls);
+			this.OnSlabtributeChanged_Click();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void SetEnabledQueries(List<SlabtributeDef> enableList)
 		{
+			foreach (SlabtributeQueryControl control in this._queryControls)
+				control.QueryEnabled = enableList.Any(d => d.Name == control.Definition.Name);
+			this.OnSlabtributeChanged_Click();
 		}
 
+		/// <summary>
+		/// Every filter shown again, matching everything.
+		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Reset()
 		{
+			this._globalLockout = true;
+			foreach (SlabtributeQueryControl control in this._queryControls)
+			{
+				control.Reset();
+				control.QueryEnabled = true;
+			}
+			this._globalLockout = false;
+			this.OnSlabtributeChanged_Click();
 		}
 
+		/// <summary>
+		/// Every filter emptied; which are shown stays.
+		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Clear()
 		{
+			this._globalLockout = true;
+			foreach (SlabtributeQueryControl control in this._queryControls)
+				control.Reset();
+			this._globalLockout = false;
+			this.OnSlabtributeChanged_Click();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void ClearControls()
 		{
+			this.flowLayoutPanel1.Controls.Clear();
+			foreach (SlabtributeQueryControl control in this._queryControls)
+				control.Dispose();
+			this._queryControls.Clear();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing && this.components != null)
+				this.components.Dispose();
+			base.Dispose(disposing);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void InitializeComponent()
 		{
+			this.flowLayoutPanel1 = new FlowLayoutPanel();
+			this.SuspendLayout();
+			this.flowLayoutPanel1.AutoScroll = true;
+			this.flowLayoutPanel1.Dock = DockStyle.Fill;
+			this.flowLayoutPanel1.FlowDirection = FlowDirection.TopDown;
+			this.flowLayoutPanel1.WrapContents = false;
+			this.flowLayoutPanel1.Name = "flowLayoutPanel1";
+			this.flowLayoutPanel1.Paint += this.flowLayoutPanel1_Paint;
+			this.Controls.Add(this.flowLayoutPanel1);
+			this.Name = "SlabtributeQueryControlManager";
+			this.Size = new Size(300, 400);
+			this.ResumeLayout(false);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void _queryControl_Changed(SlabtributeQueryControl control)
 		{
+			if (!this._globalLockout)
+				this.OnSlabtributeChanged_Click();
 		}
 	}
 }
