@@ -8,5 +8,9 @@ namespace SlabLib
 		public const string DataDirectoryLocation = "Data Directory";
 		public const string DataDirectoryUsername = "Data Directory Username";
 		public const string DataDirectoryPassword = "Data Directory Password";
+		/// <summary>
+		/// The label the label form chooses for a slab that has none.
+		/// </summary>
+		public const string DefaultLabel = "Default Label";
 	}
 }
