@@ -124,6 +124,8 @@ namespace SqlServerStandIn
         {
             Token first = t[0];
             string second = t.Count > 1 ? t[1].Text.ToUpperInvariant() : "";
+            if (TriggerStatement(t, reply, done))
+                return false;
             if (first.Is("USE"))
             {
                 Use(t[1].Name, reply);

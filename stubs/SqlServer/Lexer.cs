@@ -183,7 +183,7 @@ namespace SqlServerStandIn
         {
             "SELECT", "INSERT", "UPDATE", "DELETE", "CREATE", "DROP", "ALTER", "IF", "ELSE", "BEGIN", "END",
             "DECLARE", "SET", "EXEC", "EXECUTE", "USE", "RETURN", "RAISERROR", "PRINT", "COMMIT", "ROLLBACK",
-            "WHILE", "TRUNCATE", "GRANT", "DENY", "REVOKE", "THROW", "SAVE"
+            "WHILE", "TRUNCATE", "GRANT", "DENY", "REVOKE", "THROW", "SAVE", "ENABLE", "DISABLE"
         };
 
         readonly List<Token> tokens;
@@ -254,6 +254,8 @@ namespace SqlServerStandIn
                 return proc;
             }
             int from = pos;
+            if (first.Is("CREATE") && pos + 1 < tokens.Count && tokens[pos + 1].Is("TRIGGER"))
+                pos = tokens.Count - 1;
             pos++;
             SkipUntilStarter(from, false);
             return new SimpleStatement { Tokens = tokens.GetRange(from, pos - from) };

@@ -287,6 +287,7 @@ namespace SqlServerStandIn
             if (type == null || type == "U") queries.Add("SELECT 1 FROM sqlite_master WHERE type = 'table' AND name = " + Quote(table) + " COLLATE NOCASE");
             if (type == null || type == "V") queries.Add("SELECT 1 FROM sqlite_master WHERE type = 'view' AND name = " + Quote(table) + " COLLATE NOCASE");
             if (type == null || type == "P") queries.Add("SELECT 1 FROM [__procedures] WHERE name = " + Quote(procedure));
+            if (type == null || type == "TR") queries.Add("SELECT 1 FROM [__triggers] WHERE name = " + Quote(procedure));
             if (queries.Count == 0) return "NULL";
             return "(SELECT 1 WHERE EXISTS (" + string.Join(" UNION ALL ", queries) + "))";
         }

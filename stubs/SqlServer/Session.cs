@@ -386,6 +386,8 @@ namespace SqlServerStandIn
             Exec(c, "CREATE TABLE IF NOT EXISTS [__schemas] (name TEXT PRIMARY KEY COLLATE NOCASE)");
             Exec(c, "CREATE TABLE IF NOT EXISTS [__procedures] (name TEXT PRIMARY KEY COLLATE NOCASE, parameters TEXT, body TEXT)");
             Exec(c, "CREATE TABLE IF NOT EXISTS [__extended_properties] (name TEXT COLLATE NOCASE, objname TEXT COLLATE NOCASE, value TEXT, PRIMARY KEY (name, objname))");
+            Exec(c, "CREATE TABLE IF NOT EXISTS [__triggers] (name TEXT PRIMARY KEY COLLATE NOCASE, tbl TEXT, events TEXT, body TEXT, enabled INTEGER)");
+            TriggerLoginFunction.Login = Login;
             return c;
         }
 

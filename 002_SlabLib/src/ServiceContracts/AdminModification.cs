@@ -2,6 +2,9 @@ namespace ServiceContracts
 {
     using System;
     using System.Data.Linq;
+    using System.IO;
+    using System.Linq;
+    using System.Net.NetworkInformation;
     using System.Runtime.CompilerServices;
     using System.Xml.Serialization;
 
@@ -16,9 +19,25 @@ namespace ServiceContracts
         private string _UserName;
         private string _ComputerName;
 
+        /// <summary>
+        /// Where the record is kept: a property of the System table.
+        /// </summary>
+        internal const string PropertyTable = "System";
+        internal const string PropertyName = "LastAdminModification";
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public AdminModification()
         {
+        }
+
+        /// <summary>
+        /// A modification made now, by the login of db, from this machine.
+        /// </summary>
+        internal AdminModification(GallevanDBDataContext db)
+        {
+            _LastModified = DateTime.Now;
+            _UserName = db.ExecuteQuery<string>("SELECT SUSER_NAME()").Single();
+            _ComputerName = GetMacAddress(db);
         }
 
         /// <summary>
@@ -27,19 +46,30 @@ namespace ServiceContracts
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static AdminModification GetLastModification(GallevanDBDataContext db)
         {
-            return null;
+            string record = db.GetTableProperty(PropertyTable, PropertyName);
+            if (string.IsNullOrEmpty(record))
+                return null;
+            using (StringReader reader = new StringReader(record))
+                return (AdminModification)new XmlSerializer(typeof(AdminModification)).Deserialize(reader);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static string GetMacAddress(GallevanDBDataContext db)
         {
-            return null;
+            NetworkInterface nic = NetworkInterface.GetAllNetworkInterfaces()
+                .Where(n => n.OperationalStatus == OperationalStatus.Up && n.NetworkInterfaceType != NetworkInterfaceType.Loopback)
+                .FirstOrDefault(n => n.GetPhysicalAddress().GetAddressBytes().Length > 0);
+            return nic == null ? Environment.MachineName : nic.GetPhysicalAddress().ToString();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string Serialize()
         {
-            return null;
+            using (StringWriter writer = new StringWriter())
+            {
+                new XmlSerializer(typeof(AdminModification)).Serialize(writer, this);
+                return writer.ToString();
+            }
         }
 
         /// <summary>
@@ -51,11 +81,12 @@ namespace ServiceContracts
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(DateTime);
+                return _LastModified;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _LastModified = value;
             }
         }
 
@@ -65,11 +96,12 @@ namespace ServiceContracts
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _UserName;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _UserName = value;
             }
         }
 
@@ -79,11 +111,12 @@ namespace ServiceContracts
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _ComputerName;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _ComputerName = value;
             }
         }
     }

@@ -1,5 +1,6 @@
 namespace ServiceContracts
 {
+    using System.Linq;
     using System.Runtime.CompilerServices;
 
     /// <summary>
@@ -10,6 +11,7 @@ namespace ServiceContracts
     {
         private bool _valid;
         private AdminModification _LastModification;
+        private GallevanDBDataContext _db;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public AdminMutex()
@@ -23,19 +25,27 @@ namespace ServiceContracts
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static AdminMutex Create(GallevanDBDataContext db)
         {
-            return null;
+            if (!CanAttain(db))
+                return null;
+            AdminModification mod = new AdminModification(db);
+            if (!Set(db, mod))
+                return null;
+            return new AdminMutex { _valid = true, _LastModification = mod, _db = db };
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool CanAttain(GallevanDBDataContext db)
         {
-            return true;
+            return db.ExecuteQuery<int>("SELECT COUNT(*) FROM ssAdmin.globalMutex WHERE holder <> SUSER_NAME()").Single() == 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool Set(GallevanDBDataContext db, AdminModification mod)
         {
-            return true;
+            if (!db.CreateMutex())
+                return false;
+            db.LastAdminModification = mod.Serialize();
+            return db.SetTableProperty(AdminModification.PropertyTable, AdminModification.PropertyName, db.LastAdminModification);
         }
 
         /// <summary>
@@ -44,12 +54,21 @@ namespace ServiceContracts
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Validate()
         {
-            return true;
+            if (_valid)
+            {
+                AdminModification last = AdminModification.GetLastModification(_db);
+                _valid = _db.ValidateMutex() && last != null && last.Serialize() == _LastModification.Serialize();
+            }
+            return _valid;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Release()
         {
+            if (!_valid)
+                return;
+            _db.ReleaseMutex();
+            _valid = false;
         }
     }
 }

@@ -1,6 +1,7 @@
 namespace ServiceContracts
 {
     using System.Runtime.CompilerServices;
+    using System.Data;
     using System.Data.SqlClient;
 
     /// <summary>
@@ -14,11 +15,18 @@ namespace ServiceContracts
         /// These fixed SQL scripts are shared by every instance; they are readonly, so they can be
         /// set only in a static initializer.
         /// </summary>
-        private static readonly string DisableScript;
-        private static readonly string EnableScript;
-        private static readonly string DropScript;
-        private static readonly string CreateScript;
-        private static readonly string TablesToAuditScript;
+        private static readonly string DisableScript = "DISABLE TRIGGER {0} ON {1}";
+        private static readonly string EnableScript = "ENABLE TRIGGER {0} ON {1}";
+        private static readonly string DropScript = "IF OBJECT_ID(N'{0}', N'TR') IS NOT NULL DROP TRIGGER {0}";
+        private static readonly string CreateScript = "CREATE TRIGGER {0} ON {1} AFTER INSERT, UPDATE AS INSERT INTO Audit.Slab (SlabUID, Activity, Username) SELECT SlabUID, N'Slabtributes changed', SUSER_NAME() FROM inserted";
+
+        /// <summary>
+        /// The tables that hold slabtribute values, whose changes the slab audit records.
+        /// </summary>
+        private static readonly string TablesToAuditScript = "dbo.Slabtributes";
+
+        private const string JobItemTrigger = "dbo.Audit_JobItems";
+        private const string JobItemTable = "dbo.JobItems";
 
         /// <summary>
         /// Builds one enable or disable statement covering the given users and tables.
@@ -26,28 +34,69 @@ namespace ServiceContracts
         [MethodImpl(MethodImplOptions.NoInlining)]
         private string CreateSQLStatment(bool isEnabling, string userNames, string tblNames)
         {
-            return null;
+            return string.Format(isEnabling ? EnableScript : DisableScript, userNames, tblNames);
         }
 
+        /// <summary>
+        /// Runs one trigger statement; false when the server refuses it.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool SqlTrigger(string sql)
         {
-            return true;
+            bool opened = _sqlConnection.State != ConnectionState.Open;
+            try
+            {
+                if (opened)
+                    _sqlConnection.Open();
+                using (SqlCommand sqlCommand = new SqlCommand(sql, _sqlConnection))
+                    sqlCommand.ExecuteNonQuery();
+                return true;
+            }
+            catch (SqlException exception)
+            {
+                DebugAssert.Show(DebugAssert.eIgnorable.IgnoreAllSimilar, "AuditManagment", exception.Message);
+                return false;
+            }
+            finally
+            {
+                if (opened)
+                    _sqlConnection.Close();
+            }
+        }
+
+        private static string TriggerName(string table)
+        {
+            return "dbo.Audit_" + table.Substring(table.LastIndexOf('.') + 1);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void EnableSlabtributeAudit()
         {
+            UpdateSlabtributeScripts();
+            foreach (string table in TablesToAuditScript.Split(','))
+                SqlTrigger(CreateSQLStatment(true, TriggerName(table), table));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void DisableSlabtributeAudit()
         {
+            UpdateSlabtributeScripts();
+            foreach (string table in TablesToAuditScript.Split(','))
+                SqlTrigger(CreateSQLStatment(false, TriggerName(table), table));
         }
 
+        /// <summary>
+        /// Creates the slab audit trigger of each slabtribute table anew, so that it covers the
+        /// table's present columns.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void UpdateSlabtributeScripts()
         {
+            foreach (string table in TablesToAuditScript.Split(','))
+            {
+                SqlTrigger(string.Format(DropScript, TriggerName(table)));
+                SqlTrigger(string.Format(CreateScript, TriggerName(table), table));
+            }
         }
 
         /// <summary>
@@ -56,16 +105,22 @@ namespace ServiceContracts
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void UpdateSlabtributeAudting(bool enable)
         {
+            if (enable)
+                EnableSlabtributeAudit();
+            else
+                DisableSlabtributeAudit();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void UpdateJobItemAudting(bool enable)
         {
+            SqlTrigger(CreateSQLStatment(enable, JobItemTrigger, JobItemTable));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public AuditManagment(SqlConnection sqlConnection)
         {
+            _sqlConnection = sqlConnection;
         }
     }
 }

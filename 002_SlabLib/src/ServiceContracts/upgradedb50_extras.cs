@@ -21,6 +21,15 @@ namespace ServiceContracts
         }
         
         /// <summary>
+        /// The type code of a definition whose values are chosen from its choices.
+        /// </summary>
+        const String ChoiceType = "6";
+
+        private SlabsmithDBDataContext _dataContext;
+
+        private List<String> _slabtributeColumns;
+
+        /// <summary>
         /// NoInlining keeps this member as its own stack frame, so stack traces and
         /// caller-sensitive APIs see it as the caller. Removing the attribute lets the JIT merge it
         /// into its callers.
@@ -28,23 +37,80 @@ namespace ServiceContracts
         [MethodImpl(MethodImplOptions.NoInlining)]
         public SlabtributeChoiceManagement(SlabsmithDBDataContext dataContext)
         {
+            _dataContext = dataContext;
         }
-        
+
+        /// <summary>
+        /// The values the slabs hold for the definition: the distinct values of its column in
+        /// dbo.Slabtributes (none while no slab has the column).
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private List<String> GetSkuantitySelectedItems(SlabtributeDefinition slabtributeDefinition)
         {
-            return null;
+            if (_slabtributeColumns == null)
+            {
+                _slabtributeColumns = new List<String>();
+                System.Data.Common.DbConnection sqlCon = _dataContext.Connection;
+                bool wasOpen = sqlCon.State == System.Data.ConnectionState.Open;
+                if (!wasOpen)
+                    sqlCon.Open();
+                try
+                {
+                    using (System.Data.Common.DbCommand sqlCmd = sqlCon.CreateCommand())
+                    {
+                        sqlCmd.CommandText = "SELECT TOP 0 * FROM dbo.Slabtributes";
+                        using (System.Data.Common.DbDataReader reader = sqlCmd.ExecuteReader())
+                            for (int i = 0; i < reader.FieldCount; i++)
+                                _slabtributeColumns.Add(reader.GetName(i));
+                    }
+                }
+                finally
+                {
+                    if (!wasOpen)
+                        sqlCon.Close();
+                }
+            }
+            String column = _slabtributeColumns.FirstOrDefault(c => String.Equals(c, slabtributeDefinition.Name, StringComparison.OrdinalIgnoreCase));
+            if (column == null)
+                return new List<String>();
+            String quoted = "[" + column.Replace("]", "]]") + "]";
+            return _dataContext.ExecuteQuery<String>("SELECT DISTINCT " + quoted + " FROM dbo.Slabtributes WHERE " + quoted + " IS NOT NULL").ToList();
         }
-        
+
+        /// <summary>
+        /// For each choice definition, the values slabs hold that are none of its choices; only
+        /// definitions with such values are listed.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public List<ChoiceListItem> ScanForUnknownSlabtributeChoices()
         {
-            return null;
+            List<ChoiceListItem> unknown = new List<ChoiceListItem>();
+            foreach (SlabtributeDefinition definition in _dataContext.SlabtributeDefinitions.Where(d => d.Type == ChoiceType).OrderBy(d => d.Ordinal).ToList())
+            {
+                HashSet<String> known = new HashSet<String>(definition.SlabtributeChoices.Select(c => c.Choice), StringComparer.OrdinalIgnoreCase);
+                List<String> values = GetSkuantitySelectedItems(definition).Where(v => v.Length > 0 && !known.Contains(v)).ToList();
+                if (values.Count > 0)
+                    unknown.Add(new ChoiceListItem { name = definition.Name, choices = values });
+            }
+            return unknown;
         }
-        
+
+        /// <summary>
+        /// Adds the listed values as choices of the named definitions, after their last choice.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void AddChoices(List<ChoiceListItem> choices)
         {
+            foreach (ChoiceListItem item in choices)
+            {
+                SlabtributeDefinition definition = _dataContext.SlabtributeDefinitions.FirstOrDefault(d => d.Name == item.name);
+                if (definition == null || item.choices == null)
+                    continue;
+                int ordinal = definition.SlabtributeChoices.Select(c => c.Ordinal ?? 0).DefaultIfEmpty(-1).Max();
+                foreach (String choice in item.choices)
+                    definition.SlabtributeChoices.Add(new SlabtributeChoice { Choice = choice, Ordinal = ++ordinal });
+            }
+            _dataContext.SubmitChanges();
         }
     }
     

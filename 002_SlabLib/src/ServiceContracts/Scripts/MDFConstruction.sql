@@ -56,6 +56,7 @@ IF OBJECT_ID(N'Audit.JobItem', N'U') IS NULL
 CREATE TABLE [Audit].[JobItem] (
 	[JobItemTransactionID] uniqueidentifier NOT NULL,
 	[JobItemUID] uniqueidentifier NOT NULL,
+	[User] nvarchar(256) NOT NULL,
 	[Action] nvarchar(64) NOT NULL,
 	PRIMARY KEY ([JobItemTransactionID]))
 
@@ -63,8 +64,11 @@ IF OBJECT_ID(N'Audit.Slab', N'U') IS NULL
 CREATE TABLE [Audit].[Slab] (
 	[SlabTransactionID] uniqueidentifier NOT NULL DEFAULT (NEWID()),
 	[SlabUID] uniqueidentifier NOT NULL,
+	[Timestamp] datetime NOT NULL DEFAULT (GETDATE()),
 	[Activity] nvarchar(256) NOT NULL,
 	[Username] nvarchar(64) NOT NULL,
+	[Before] nvarchar(max) NULL,
+	[After] nvarchar(max) NULL,
 	PRIMARY KEY ([SlabTransactionID]))
 
 IF OBJECT_ID(N'NWD.Licenses', N'U') IS NULL
@@ -125,6 +129,14 @@ CREATE TABLE [dbo].[Jobs] (
 	[Name] nvarchar(64) NULL,
 	[ResellerUID] uniqueidentifier NULL,
 	PRIMARY KEY ([JobID]))
+
+-- The audit of job item changes, switched on by AuditManagment.UpdateJobItemAudting.
+IF OBJECT_ID(N'dbo.Audit_JobItems', N'TR') IS NULL
+BEGIN
+EXEC sp_executesql N'CREATE TRIGGER dbo.Audit_JobItems ON dbo.JobItems AFTER INSERT, UPDATE AS
+INSERT INTO Audit.JobItem (JobItemTransactionID, JobItemUID, [User], Action) SELECT NEWID(), JobItemID, SUSER_NAME(), N''Changed'' FROM inserted'
+DISABLE TRIGGER dbo.Audit_JobItems ON dbo.JobItems
+END
 
 IF OBJECT_ID(N'dbo.LayoutStatusChange', N'U') IS NULL
 CREATE TABLE [dbo].[LayoutStatusChange] (
