@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Windows.Forms;
 using ServiceContracts;
@@ -11,8 +13,10 @@ namespace Tests
 {
 	/// <summary>
 	/// Database administration against the SQL Server stand-in: unknown slabtribute choices, the
-	/// administrator lock, auditing and the upgrade of stored jobs.
+	/// administrator lock, auditing and the upgrade of stored jobs. The job upgrade reads the
+	/// current database, which SlabtributeDefinitionTests sets too: one runs after the other.
 	/// </summary>
+	[Collection("Current database")]
 	public class AdminTests
 	{
 		static void Execute(string connection, string sql)
@@ -169,6 +173,60 @@ namespace Tests
 				Assert.Equal(1, Count(connection, "SELECT COUNT(*) FROM Audit.Slab"));
 				Assert.Equal(1, Count(connection, "SELECT COUNT(*) FROM Audit.JobItem"));
 			}
+		}
+
+		/// <summary>
+		/// Upgrades the jobs of a new database holding one job item named title, whose archive
+		/// holds contour.xml with the given text; the item's folder and the result.
+		/// </summary>
+		static bool UpgradeJobItem(string title, string contour, out string connection, out string folder)
+		{
+			connection = DatabaseTests.CreateDatabase(out string data);
+			var item = new JobItem { JobItemID = Guid.NewGuid(), JobUID = Guid.NewGuid(), Name = title };
+			using (var db = new SlabsmithDBDataContext(connection))
+			{
+				db.JobItems.InsertOnSubmit(item);
+				db.SubmitChanges();
+				folder = db.GetJobItemDirectory(item);
+			}
+			Directory.CreateDirectory(folder);
+			using (var zip = new ZipArchive(File.Create(Path.Combine(folder, title + ".zip")), ZipArchiveMode.Create))
+			using (var writer = new StreamWriter(zip.CreateEntry("contour.xml").Open()))
+				writer.Write(contour);
+			SlabsmithDBDataContext.DefaultDBSetupAndUpgradeParameters = new SlabsmithDBDataContext.DBSetupAndUpgradeParameters(0, connection, null, null, null, null, null, data);
+			try
+			{
+				return SSAdmin.UpgradeDatabaseJobs.UpgradeJobs(false);
+			}
+			finally
+			{
+				SlabsmithDBDataContext.DefaultDBSetupAndUpgradeParameters = null;
+			}
+		}
+
+		static string StoredTitle(string connection)
+		{
+			using (var db = new SlabsmithDBDataContext(connection))
+				return db.JobItems.Single().Name;
+		}
+
+		[Fact]
+		public void UpgradeJobs_SavesTheArchiveUnderTheItemsSQLTitle_AndDeletesTheBackup()
+		{
+			Assert.True(UpgradeJobItem("Smith's Kitchen", "<Job><Contour/></Job>", out string connection, out string folder));
+			Assert.Equal(new[] { "Smith_s Kitchen.zip" }, Directory.GetFiles(folder).Select(Path.GetFileName));
+			using (var zip = new ZipArchive(File.OpenRead(Path.Combine(folder, "Smith_s Kitchen.zip"))))
+			using (var reader = new StreamReader(zip.Entries.Single(e => e.FullName == "contour.xml").Open()))
+				Assert.Equal("<Job><Contour/></Job>", reader.ReadToEnd());
+			Assert.Equal("Smith_s Kitchen", StoredTitle(connection));
+		}
+
+		[Fact]
+		public void UpgradeJobs_KeepsTheBackupAndTitleOfAnArchiveWhoseContourIsNoXml()
+		{
+			Assert.False(UpgradeJobItem("Top's", "<Job>", out string connection, out string folder));
+			Assert.Equal(new[] { "Top's.zip", "Top's.zip.bak" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(n => n));
+			Assert.Equal("Top's", StoredTitle(connection));
 		}
 	}
 }

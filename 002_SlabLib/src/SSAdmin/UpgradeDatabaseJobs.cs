@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml;
 using System.Xml.XPath;
 using System.Xml.Linq;
@@ -13,72 +14,161 @@ using WW;
 namespace SSAdmin
 {
     /// <summary>
-    /// Job upgrade helpers: each method here has an empty body and every value-returning one
-    /// returns a constant, so none reads or writes jobs or archives.
+    /// Upgrades the stored jobs of the current database: each job item's archive (the zip named
+    /// after the item in its folder) is backed up, upgraded and saved under the item's SQL title;
+    /// the backup is deleted once the archive is upgraded.
     /// </summary>
     public class UpgradeDatabaseJobs
     {
-        private static void SaveAsSQLFilename(ServiceContracts.JobItem item)
+        /// <summary>
+        /// The characters a title may not keep in SQL and in a file name.
+        /// </summary>
+        static readonly char[] NotInSQLTitle = "'\\/:*?\"<>|".ToCharArray();
+
+        const string ArchiveExtension = ".zip";
+        const string BackupExtension = ".bak";
+
+        static string ArchivePath(ServiceContracts.JobItem item)
         {
+            string directory = new PelleVio.FileHelper(SlabLib.SlabtributeDefinitionSet.GetCurrentPrintConnectionString(), null).GetJobItemDirectory(item);
+            return System.IO.Path.Combine(directory, item.Name + ArchiveExtension);
         }
 
+        /// <summary>
+        /// Gives the item its SQL title and moves its archive to the file of that title.
+        /// </summary>
+        private static void SaveAsSQLFilename(ServiceContracts.JobItem item)
+        {
+            string archive = ArchivePath(item);
+            item.Name = GetSQLTitle(item.Name);
+            string sqlArchive = ArchivePath(item);
+            if (archive != sqlArchive && System.IO.File.Exists(archive))
+                System.IO.File.Move(archive, sqlArchive);
+        }
+
+        /// <summary>
+        /// No file of the project defines how a job slab or its local contour is kept in a job
+        /// archive, so there is nothing here to update or regenerate.
+        /// </summary>
         static void UpdateJobSlabsAndRegenLocalContour(Xceed.Zip.ZipArchive archive, System.Data.Linq.EntitySet<JobSlab> jobSlabs)
         {
         }
 
+        /// <summary>
+        /// No file of the project defines the additional content file of a job archive.
+        /// </summary>
         static void UpdateAdditionalContentFile(Xceed.Zip.ZipArchive archive)
         {
         }
 
+        /// <summary>
+        /// No file of the project defines the additional content file's data.
+        /// </summary>
         static void UpdateAdditionalContentFileData(Xceed.Zip.ZipArchive archive)
         {
         }
 
         static void SaveJobItem(ServiceContracts.SlabsmithDBDataContext db, ServiceContracts.JobItem item, bool ModifyOpenDate)
         {
+            db.SubmitChanges();
         }
 
         /// <summary>
-        /// Returns null for any title.
+        /// The title with each character that SQL or a file name cannot keep as an underscore.
         /// </summary>
         static string GetSQLTitle(string title)
         {
-            return null;
+            return string.Join("_", title.Split(NotInSQLTitle));
         }
 
+        /// <summary>
+        /// No file of the project defines the X-minus-Y contour points of a job.
+        /// </summary>
         static void ReplaceXMinusYContourPoints(System.Xml.Linq.XElement root, string direction)
         {
         }
 
+        /// <summary>
+        /// No file of the project defines the edge grinding contours of a job.
+        /// </summary>
         static void UpdateEdgeGrindingContours(System.Collections.Generic.IEnumerable<System.Xml.Linq.XElement> points)
         {
         }
 
+        /// <summary>
+        /// No file of the project defines the natural counter heights of a job.
+        /// </summary>
         static void UpdateNaturalCounterHeights(System.Collections.Generic.IEnumerable<System.Xml.Linq.XElement> naturalCounterHeight)
         {
         }
 
+        /// <summary>
+        /// No file of the project defines the split lines of a job's center contour.
+        /// </summary>
         static void ReplaceCenterContourSplitLines(System.Xml.Linq.XElement root, int index)
         {
         }
 
+        /// <summary>
+        /// No file of the project defines a job's transforms or their tools.
+        /// </summary>
         static void AddToolToTransform(System.Collections.Generic.IEnumerable<System.Xml.Linq.XElement> transform)
         {
         }
 
         static void DeleteBackedUpJobData(Xceed.FileSystem.AbstractFile file)
         {
-        }
-
-        public static void ProcessContours(ZipArchive archive)
-        {
+            if (file.Exists)
+                file.Delete();
         }
 
         /// <summary>
-        /// Returns true whatever convertUnits is.
+        /// Reads each contour XML of the archive; one that is not well-formed stops the upgrade.
+        /// The rewrites that name contour elements have nothing to select, as no file of the
+        /// project defines those elements.
+        /// </summary>
+        public static void ProcessContours(ZipArchive archive)
+        {
+            foreach (Xceed.FileSystem.AbstractFile contour in archive.GetFiles("*.xml"))
+                using (System.IO.Stream stream = contour.OpenRead())
+                    XDocument.Load(stream);
+        }
+
+        /// <summary>
+        /// Upgrades every job item's archive; false when one could not be upgraded (its backup is
+        /// kept beside it, and it keeps its name).
         /// </summary>
         public static bool UpgradeJobs(bool convertUnits)
         {
+            using (SlabsmithDBDataContext db = new SlabsmithDBDataContext(SlabLib.SlabtributeDefinitionSet.GetCurrentPrintConnectionString()))
+            {
+                foreach (JobItem item in db.JobItems.ToList())
+                {
+                    Xceed.FileSystem.DiskFile zipFile = new Xceed.FileSystem.DiskFile(ArchivePath(item));
+                    if (zipFile.Exists)
+                    {
+                        Xceed.FileSystem.AbstractFile backup = zipFile.CopyTo(new Xceed.FileSystem.DiskFile(zipFile.FullName + BackupExtension), true);
+                        ZipArchive archive = new ZipArchive(zipFile);
+                        try
+                        {
+                            EntitySet<JobSlab> jobSlabs = new EntitySet<JobSlab>();
+                            jobSlabs.AddRange(db.JobSlabs.Where(s => s.JobUID == item.JobUID));
+                            UpdateJobSlabsAndRegenLocalContour(archive, jobSlabs);
+                            UpdateAdditionalContentFile(archive);
+                            UpdateAdditionalContentFileData(archive);
+                            ProcessContours(archive);
+                        }
+                        catch (XmlException exception)
+                        {
+                            DebugAssert.Show(DebugAssert.eIgnorable.IgnoreAllSimilar, "UpgradeJobs", item.Name + ": " + exception.Message);
+                            return false;
+                        }
+                        DeleteBackedUpJobData(backup);
+                    }
+                    SaveAsSQLFilename(item);
+                    SaveJobItem(db, item, false);
+                }
+            }
             return true;
         }
     }

@@ -1,0 +1,8 @@
+// Namespaces the job upgrade imports that no type of the build fills (yet).
+namespace Xceed.Compression
+{
+}
+
+namespace WW
+{
+}
