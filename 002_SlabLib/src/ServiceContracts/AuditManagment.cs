@@ -87,7 +87,7 @@ namespace ServiceContracts
 
         /// <summary>
         /// Creates the slab audit trigger of each slabtribute table anew, so that it covers the
-        /// table's present columns.
+        /// table's present columns; as T-SQL creates a trigger, it comes back switched on.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void UpdateSlabtributeScripts()
