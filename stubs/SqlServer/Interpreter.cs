@@ -110,7 +110,7 @@ namespace SqlServerStandIn
                 reply.Done(done, 1, 0, 0);
                 return false;
             }
-            return ExecuteSimple(((SimpleStatement)statement).Tokens, scope, reply, done);
+            return ExecuteSimple(((SimpleStatement)statement).Tokens, scope, reply, done, ((SimpleStatement)statement).Text);
         }
 
         static string ProcedureKey(string name)
@@ -120,7 +120,7 @@ namespace SqlServerStandIn
             return (schema + "." + parts[parts.Length - 1]).ToLowerInvariant();
         }
 
-        bool ExecuteSimple(List<Token> t, Scope scope, TokenWriter reply, byte done)
+        bool ExecuteSimple(List<Token> t, Scope scope, TokenWriter reply, byte done, string text = null)
         {
             Token first = t[0];
             string second = t.Count > 1 ? t[1].Text.ToUpperInvariant() : "";
@@ -145,11 +145,8 @@ namespace SqlServerStandIn
                 reply.Done(done, 1, 0, 0);
                 return false;
             }
-            if (first.Is("ALTER") && second == "DATABASE" || first.Is("GRANT") || first.Is("DENY") || first.Is("REVOKE"))
-            {
-                reply.Done(done, 1, 0, 0);
+            if (Administer(t, scope, reply, done, text))
                 return false;
-            }
             if (first.Is("DROP") && (second == "PROCEDURE" || second == "PROC"))
             {
                 using (SqliteCommand cmd = new SqliteCommand("DELETE FROM [__procedures] WHERE name = @name", Connection))
@@ -169,6 +166,13 @@ namespace SqlServerStandIn
             {
                 if (t.Count > 2 && t[1].Kind == TokenKind.Variable && t[2].IsSymbol("="))
                     scope.Set(t[1].Text, Evaluate(t.GetRange(3, t.Count - 3), scope));
+                if (t.Count > 2 && t[1].Is("FMTONLY"))
+                {
+                    // A statement after ON stays joined to the SET (as after a join's ON).
+                    formatOnly = t[2].Is("ON");
+                    if (t.Count > 3)
+                        return ExecuteSimple(t.GetRange(3, t.Count - 3), scope, reply, done);
+                }
                 return false;
             }
             if (first.Is("SELECT") && t.Count > 2 && t[1].Kind == TokenKind.Variable && t[2].IsSymbol("="))
@@ -341,10 +345,18 @@ namespace SqlServerStandIn
                 using (SqliteCommand cmd = new SqliteCommand("INSERT OR REPLACE INTO [__extended_properties] VALUES (@name, @objname, @value)", Connection))
                 {
                     cmd.Parameters.AddWithValue("@name", Convert.ToString(arg("@name", 0)));
-                    cmd.Parameters.AddWithValue("@objname", Convert.ToString(arg("@level0name", 3) ?? ""));
+                    cmd.Parameters.AddWithValue("@objname", string.Join(".", Enumerable.Range(0, 4).Select(k => arg("@level" + k / 2 + (k % 2 == 0 ? "type" : "name"), k + 2)).Where(v => v != null).Select((v, k) => k % 2 == 0 ? Convert.ToString(v).ToUpperInvariant() : Convert.ToString(v))));
                     cmd.Parameters.AddWithValue("@value", Convert.ToString(arg("@value", 1), CultureInfo.InvariantCulture));
                     cmd.ExecuteNonQuery();
                 }
+                return 0;
+            }
+            if (bare.EndsWith("sp_tablecollations_100", StringComparison.OrdinalIgnoreCase))
+            {
+                // The columns of a table, for a bulk copy; the stand-in has no collations.
+                int at = 0;
+                Run("SELECT cid + 1 AS colid, name, NULL AS tds_collation_100, NULL AS collation_name FROM pragma_table_info(@table)",
+                    Bind(new Scope(), "@table", SqliteName(ObjectName(Lexer.Tokenize(Convert.ToString(parameters[0].Value)), ref at))), reply, 0xFF);
                 return 0;
             }
             string key = ProcedureKey(bare);
@@ -540,11 +552,12 @@ namespace SqlServerStandIn
                 for (int i = 0; i < count; i++)
                 {
                     names[i] = r.GetName(i);
+                    if (names[i].Length > 128) names[i] = "";  // an unnamed expression, named by its text
                     types[i] = ColumnType.FromDeclared(Declared(r, i));
                 }
                 bool[] inferred = types.Select(x => x == null).ToArray();
                 List<object[]> rows = new List<object[]>();
-                while (r.Read())
+                while (!formatOnly && r.Read())
                 {
                     object[] row = new object[count];
                     for (int i = 0; i < count; i++)

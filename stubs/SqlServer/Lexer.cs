@@ -152,6 +152,7 @@ namespace SqlServerStandIn
     class SimpleStatement : Statement
     {
         public List<Token> Tokens;
+        public string Text;
         public override string ToString() { return Lexer.Join(Tokens, 0, Tokens.Count); }
     }
 
@@ -256,7 +257,7 @@ namespace SqlServerStandIn
             int from = pos;
             pos++;
             SkipUntilStarter(from, false);
-            return new SimpleStatement { Tokens = tokens.GetRange(from, pos - from) };
+            return new SimpleStatement { Tokens = tokens.GetRange(from, pos - from), Text = sql.Substring(tokens[from].Start, tokens[pos - 1].End - tokens[from].Start) };
         }
 
         /// <summary>
@@ -266,7 +267,7 @@ namespace SqlServerStandIn
         {
             int depth = 0, caseDepth = 0;
             Token head = condition ? null : tokens[from];
-            bool sawSet = false, sawValues = false;
+            bool sawSet = false, sawValues = false, sawTo = false;
             for (; pos < tokens.Count; pos++)
             {
                 Token t = tokens[pos];
@@ -281,6 +282,7 @@ namespace SqlServerStandIn
                     continue;
                 }
                 if (t.Is("VALUES")) sawValues = true;
+                if (t.Is("TO") || t.Is("FROM")) sawTo = true;
                 if (t.Kind != TokenKind.Word || !Starters.Contains(t.Text) || t.Text.StartsWith("[") || pos == from) continue;
                 Token before = tokens[pos - 1];
                 if (before.Is("ON") || before.Is("FOR") || before.Is("UNION") || before.Is("ALL") || before.Is("EXCEPT") || before.Is("INTERSECT") || before.IsSymbol("."))
@@ -288,9 +290,10 @@ namespace SqlServerStandIn
                 if (head != null)
                 {
                     if (t.Is("SELECT") && head.Is("INSERT") && !sawValues) continue;
-                    if (t.Is("SELECT") && head.Is("CREATE") && tokens.Skip(from).Take(pos - from).Any(x => x.Is("VIEW"))) continue;
+                    if (t.Is("SELECT") && (head.Is("CREATE") || head.Is("ALTER")) && tokens.Skip(from).Take(pos - from).Any(x => x.Is("VIEW"))) continue;
                     if (t.Is("SET") && head.Is("UPDATE") && !sawSet) { sawSet = true; continue; }
-                    if (t.Is("SET") && head.Is("ALTER")) continue;
+                    if ((t.Is("SET") || t.Is("ROLLBACK")) && head.Is("ALTER")) continue;
+                    if ((head.Is("GRANT") || head.Is("DENY") || head.Is("REVOKE")) && (!sawTo || before.Is("TO") || before.Is("FROM") || before.IsSymbol(","))) continue;
                 }
                 return;
             }

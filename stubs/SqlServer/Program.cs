@@ -15,6 +15,7 @@ namespace SqlServerStandIn
     class Server
     {
         readonly string folder;
+        readonly List<Session> sessions = new List<Session>();
 
         public Server(string folder)
         {
@@ -33,6 +34,21 @@ namespace SqlServerStandIn
         public IEnumerable<string> Databases()
         {
             return new[] { "master" }.Concat(Directory.GetFiles(folder, "*.sqlite").Select(Path.GetFileNameWithoutExtension).Where(n => n != "master"));
+        }
+
+        public void Add(Session session, bool connected)
+        {
+            lock (sessions)
+                if (connected) sessions.Add(session); else sessions.Remove(session);
+        }
+
+        /// <summary>
+        /// The connections whose current database this is.
+        /// </summary>
+        public List<Session> SessionsUsing(string database)
+        {
+            lock (sessions)
+                return sessions.Where(s => s.Database.Equals(database, StringComparison.OrdinalIgnoreCase)).ToList();
         }
 
         static int Main(string[] args)

@@ -264,31 +264,52 @@ namespace SqlServerStandIn
                     return ObjectId(args);
                 case "FN_LISTEXTENDEDPROPERTY":
                     {
+                        // The property's object is its level types and names joined by dots.
                         string property = Arg(args[0]);
-                        return "(SELECT 'DATABASE' AS objtype, objname, name, value FROM [__extended_properties] WHERE " + property + " IS NULL OR name = " + property + ")";
+                        string level = "substr(" + string.Join(" || ", Enumerable.Range(1, 4).Select(k => "ifnull('.' || " + (k % 2 == 1 ? "upper(" + Arg(args[k]) + ")" : Arg(args[k])) + ", '')")) + ", 2)";
+                        return "(SELECT 'DATABASE' AS objtype, objname, name, value FROM [__extended_properties] WHERE (" + property + " IS NULL OR name = " + property + ") AND objname = " + level + ")";
+                    }
+                case "CONCAT":
+                    return "(" + string.Join(" || ", args.Select(a => "ifnull(" + Arg(a) + ", '')")) + ")";
+                case "QUOTENAME":
+                    return "('[' || replace(" + Arg(args[0]) + ", ']', ']]') || ']')";
+                case "OBJECT_DEFINITION":
+                    return "(SELECT m.definition FROM [__modules] m JOIN sqlite_master s ON s.name = m.name WHERE s.rowid = " + Arg(args[0]) + ")";
+                case "HAS_PERMS_BY_NAME":
+                    {
+                        // NULL for a missing object; else held unless denied to the login or public.
+                        string securableClass = "upper(" + Arg(args[1]) + ")";
+                        string securable = "CASE WHEN " + securableClass + " = 'OBJECT' THEN " + Canonical(Arg(args[0])) + " ELSE '' END";
+                        return "(SELECT CASE WHEN " + securableClass + " = 'OBJECT' AND " + ObjectId(args.Take(1).ToList()) + " IS NULL THEN NULL WHEN EXISTS (SELECT 1 FROM [__permissions] WHERE state = 'D' AND permission = " + Arg(args[2])
+                            + " AND object = " + securable + " AND principal IN (" + Quote(session.Login) + ", 'public')) THEN 0 ELSE 1 END)";
                     }
             }
             return null;
         }
 
+        /// <summary>
+        /// schema.name of a name expression with or without brackets and schema (dbo).
+        /// </summary>
+        static string Canonical(string expression)
+        {
+            string bare = "replace(replace(" + expression + ", '[', ''), ']', '')";
+            return "(CASE WHEN instr(" + bare + ", '.') = 0 THEN 'dbo.' ELSE '' END || " + bare + ")";
+        }
+
+        /// <summary>
+        /// The object's id: the SQLite rowid of a table or view, the negated one of a procedure.
+        /// </summary>
         string ObjectId(List<List<Token>> args)
         {
-            List<Token> nameArg = args[0];
-            string full = nameArg.Count == 1 && nameArg[0].Kind == TokenKind.String ? nameArg[0].StringValue : null;
             string type = args.Count > 1 && args[1].Count == 1 && args[1][0].Kind == TokenKind.String ? args[1][0].StringValue.Trim().ToUpperInvariant() : null;
-            if (full == null)
-                return "NULL";
-            string[] parts = full.Split('.').Select(p => p.Trim('[', ']')).ToArray();
-            string schema = parts.Length > 1 ? parts[parts.Length - 2] : "dbo";
-            string name = parts[parts.Length - 1];
-            string table = TableName(schema, name).Trim('[', ']');
-            string procedure = (schema + "." + name).ToLowerInvariant();
+            string name = Canonical(Arg(args[0]));
+            string table = "CASE WHEN lower(substr(" + name + ", 1, 4)) = 'dbo.' THEN substr(" + name + ", 5) ELSE " + name + " END";
             List<string> queries = new List<string>();
-            if (type == null || type == "U") queries.Add("SELECT 1 FROM sqlite_master WHERE type = 'table' AND name = " + Quote(table) + " COLLATE NOCASE");
-            if (type == null || type == "V") queries.Add("SELECT 1 FROM sqlite_master WHERE type = 'view' AND name = " + Quote(table) + " COLLATE NOCASE");
-            if (type == null || type == "P") queries.Add("SELECT 1 FROM [__procedures] WHERE name = " + Quote(procedure));
+            if (type == null || type == "U") queries.Add("SELECT rowid FROM sqlite_master WHERE type = 'table' AND name = " + table + " COLLATE NOCASE");
+            if (type == null || type == "V") queries.Add("SELECT rowid FROM sqlite_master WHERE type = 'view' AND name = " + table + " COLLATE NOCASE");
+            if (type == null || type == "P") queries.Add("SELECT -rowid FROM [__procedures] WHERE name = lower(" + name + ")");
             if (queries.Count == 0) return "NULL";
-            return "(SELECT 1 WHERE EXISTS (" + string.Join(" UNION ALL ", queries) + "))";
+            return "(" + string.Join(" UNION ALL ", queries) + ")";
         }
     }
 }

@@ -48,10 +48,13 @@ namespace SqlServerStandIn
         public readonly HashSet<string> TableVariables = new HashSet<string>();
         SqliteConnection connection;
         readonly Rewriter rewriter;
+        readonly TcpClient client;
 
         public Session(Server server, TcpClient client)
         {
             this.server = server;
+            this.client = client;
+            server.Add(this, true);
             tds = new TdsStream(client.GetStream());
             rewriter = new Rewriter(this);
         }
@@ -75,6 +78,7 @@ namespace SqlServerStandIn
                         case 0x01: Batch(message, reply); break;
                         case 0x03: Rpc(message, reply); break;
                         case 0x0E: TransactionManager(message, reply); break;
+                        case 0x07: BulkLoad(message, reply); break;
                         case 0x06: reply.Done(0xFD, 0x20, 0, 0); break;
                         default: reply.Message(true, 50000, 1, 16, "Unsupported request " + type, null, 1); reply.Done(0xFD, 2, 0, 0); break;
                     }
@@ -84,6 +88,7 @@ namespace SqlServerStandIn
             catch (IOException) { }
             finally
             {
+                server.Add(this, false);
                 connection?.Dispose();
             }
         }
@@ -386,6 +391,8 @@ namespace SqlServerStandIn
             Exec(c, "CREATE TABLE IF NOT EXISTS [__schemas] (name TEXT PRIMARY KEY COLLATE NOCASE)");
             Exec(c, "CREATE TABLE IF NOT EXISTS [__procedures] (name TEXT PRIMARY KEY COLLATE NOCASE, parameters TEXT, body TEXT)");
             Exec(c, "CREATE TABLE IF NOT EXISTS [__extended_properties] (name TEXT COLLATE NOCASE, objname TEXT COLLATE NOCASE, value TEXT, PRIMARY KEY (name, objname))");
+            Exec(c, "CREATE TABLE IF NOT EXISTS [__modules] (name TEXT PRIMARY KEY COLLATE NOCASE, definition TEXT)");
+            Exec(c, "CREATE TABLE IF NOT EXISTS [__permissions] (state TEXT, permission TEXT COLLATE NOCASE, object TEXT COLLATE NOCASE, principal TEXT COLLATE NOCASE, PRIMARY KEY (permission, object, principal))");
             return c;
         }
 
@@ -446,6 +453,7 @@ namespace SqlServerStandIn
                     foreach (string schema in BuiltInSchemas.Concat(Schemas(db)))
                         Insert(c, "INSERT INTO temp.[INFORMATION_SCHEMA.SCHEMATA] VALUES (@a, @b, 'dbo')", db, schema);
             }
+            PrepareObjectCatalog(sqliteSql);
         }
 
         static void Insert(SqliteConnection c, string sql, object a, object b)

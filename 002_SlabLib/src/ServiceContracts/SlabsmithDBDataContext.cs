@@ -786,7 +786,7 @@ namespace ServiceContracts
 
         #region Checks
 
-        private static string QuoteIdentifier(string name)
+        internal static string QuoteIdentifier(string name)
         {
             return "[" + (name ?? string.Empty).Replace("]", "]]") + "]";
         }
