@@ -21,49 +21,49 @@ namespace CalendarEditing
 		private bool valueChanged;
 		private int rowIndex;
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 public CalendarEditingControl()
 		{
+			this.Format = DateTimePickerFormat.Short;
 		}
 
         #region IDataGridViewEditingControl Members
 		public object EditingControlFormattedValue
 	{
-[MethodImpl(MethodImplOptions.NoInlining)]
 get
 		{
-			return null;
+			return this.Value.ToShortDateString();
 		}
-[MethodImpl(MethodImplOptions.NoInlining)]
 set
 		{
+			if (value is string)
+				this.Value = DateTime.Parse((string)value);
 		}
 	}
 
 /// <summary>
 /// The context tells whether the grid is formatting, parsing or committing the value.
 /// </summary>
-[MethodImpl(MethodImplOptions.NoInlining)]
 public object GetEditingControlFormattedValue(DataGridViewDataErrorContexts context)
 	{
-		return null;
+		return EditingControlFormattedValue;
 	}
 
-[MethodImpl(MethodImplOptions.NoInlining)]
 public void ApplyCellStyleToEditingControl(DataGridViewCellStyle dataGridViewCellStyle)
 	{
+		this.Font = dataGridViewCellStyle.Font;
+		this.CalendarForeColor = dataGridViewCellStyle.ForeColor;
+		this.CalendarMonthBackground = dataGridViewCellStyle.BackColor;
 	}
 
 public int EditingControlRowIndex
 	{
-	[MethodImpl(MethodImplOptions.NoInlining)]
 get
 		{
-			return 0;
+			return rowIndex;
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
 set
 		{
+			rowIndex = value;
 		}
 	}
 
@@ -71,13 +71,18 @@ set
 		/// Returning true keeps the key in the picker; returning false lets the grid handle it, for
 		/// example for cell navigation.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 public bool EditingControlWantsInputKey(Keys keyData, bool dataGridViewWantsInputKey)
 		{
-		return true;
+		switch (keyData & Keys.KeyCode)
+		{
+			case Keys.Left: case Keys.Up: case Keys.Down: case Keys.Right:
+			case Keys.Home: case Keys.End: case Keys.PageDown: case Keys.PageUp:
+				return true;
+			default:
+				return !dataGridViewWantsInputKey;
+		}
 	}
 
-[MethodImpl(MethodImplOptions.NoInlining)]
 public void PrepareEditingControlForEdit(bool selectAll)
 	{
 	}
@@ -87,7 +92,6 @@ public void PrepareEditingControlForEdit(bool selectAll)
 /// </summary>
 public bool RepositionEditingControlOnValueChange
 	{
-[MethodImpl(MethodImplOptions.NoInlining)]
 get
 		{
 			return true;
@@ -96,36 +100,33 @@ get
 
 public DataGridView EditingControlDataGridView
 	{
-	[MethodImpl(MethodImplOptions.NoInlining)]
 get
 		{
-			return null;
+			return dataGridView;
 		}
-	[MethodImpl(MethodImplOptions.NoInlining)]
 set
 		{
+			dataGridView = value;
 		}
 	}
 
 public bool EditingControlValueChanged
 	{
-	[MethodImpl(MethodImplOptions.NoInlining)]
 get
 		{
-			return true;
+			return valueChanged;
 		}
-	[MethodImpl(MethodImplOptions.NoInlining)]
 set
 		{
+			valueChanged = value;
 		}
 	}
 
 public Cursor EditingPanelCursor
 	{
-[MethodImpl(MethodImplOptions.NoInlining)]
 get
 		{
-			return null;
+			return base.Cursor;
 		}
 	}
 
@@ -133,9 +134,12 @@ get
 		/// Value changes must be reported to the grid, or it treats the cell as unchanged and drops
 		/// the edit.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 protected override void OnValueChanged(EventArgs eventargs)
 		{
+			valueChanged = true;
+			if (dataGridView != null)
+				dataGridView.NotifyCurrentCellDirty(true);
+			base.OnValueChanged(eventargs);
 		}
                 #endregion
 	}

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Runtime.CompilerServices;
+using CalendarEditing;
 
 namespace RenveNex
 {
@@ -9,20 +10,27 @@ namespace RenveNex
 /// </summary>
 public class CalendarCell : DataGridViewTextBoxCell
 {
-[MethodImpl(MethodImplOptions.NoInlining)]
 public CalendarCell()
 			: base()
 	{
+		// Short date format.
+		this.Style.Format = "d";
 	}
 
 /// <summary>
 /// The grid calls this each time editing starts on a cell, passing the cell's formatted value and
-/// style.
+/// style. The text box cell's base would put its own text box editor in place of the date picker,
+/// so the picker is joined to the grid here.
 /// </summary>
-[MethodImpl(MethodImplOptions.NoInlining)]
 public override void InitializeEditingControl(int rowIndex,
 			object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
 	{
+		CalendarEditingControl ctl = DataGridView.EditingControl as CalendarEditingControl;
+		if (ctl == null)
+			return;
+		ctl.EditingControlDataGridView = DataGridView;
+		ctl.ApplyCellStyleToEditingControl(dataGridViewCellStyle);
+		ctl.Value = this.Value is DateTime ? (DateTime)this.Value : (DateTime)this.DefaultNewRowValue;
 	}
 
 /// <summary>
@@ -30,28 +38,25 @@ public override void InitializeEditingControl(int rowIndex,
 /// </summary>
 public override Type EditType
 	{
-[MethodImpl(MethodImplOptions.NoInlining)]
 get
 		{
-			return null;
+			return typeof(CalendarEditingControl);
 		}
 	}
 
 public override Type ValueType
 	{
-[MethodImpl(MethodImplOptions.NoInlining)]
 get
 		{
-			return null;
+			return typeof(DateTime);
 		}
 	}
 
 public override object DefaultNewRowValue
 	{
-[MethodImpl(MethodImplOptions.NoInlining)]
 get
 		{
-			return null;
+			return DateTime.Now;
 		}
 	}
 }

@@ -7,13 +7,17 @@ namespace RenveNex
 /// Grid column whose cells are date cells; CellTemplate is what the grid clones for each new row.
 /// </summary>
 public class CalendarColumn : DataGridViewColumn {
+public CalendarColumn() : base(new CalendarCell()) {
+	}
+
 public override DataGridViewCell CellTemplate {
-[MethodImpl(MethodImplOptions.NoInlining)]
 get {
-			return null;
+			return base.CellTemplate;
 			}
-			[MethodImpl(MethodImplOptions.NoInlining)]
 set {
+			if (value != null && !(value is CalendarCell))
+				throw new System.InvalidCastException("Must be a CalendarCell");
+			base.CellTemplate = value;
 			}
 	}
 }

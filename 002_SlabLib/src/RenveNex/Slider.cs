@@ -471,21 +471,21 @@ namespace RenveNex
     }
 
     /// <summary>
-    /// The mirror of XlateSliderValue. With maxValue 100 and width 119, a = 50 gives 100 - 42 - 50
-    /// = 8.
+    /// The inverse of XlateSliderValue, in pictureBox pixels: the value's place in the range
+    /// [minValue, maxValue] across the pictureBox width.
     /// </summary>
     private double InvXlateSliderValue(int a)
     {
-      return (double)this.maxValue - a * this.maxValue / this.pictureBox.Width - (double)(this.maxValue / 2);
+      return this.maxValue == this.minValue ? 0.0 : (double)(a - this.minValue) * this.pictureBox.Width / (this.maxValue - this.minValue);
     }
 
     /// <summary>
-    /// Maps a pixel position to a value offset by half of maxValue, using integer arithmetic. With
-    /// maxValue 100 and width 119, a = 60 gives 60 * 100 / 119 = 50, plus 50, which is 100.
+    /// Maps a panel pixel position to a value in the range [minValue, maxValue]. With the defaults
+    /// and a panel 170 wide, a = 85 gives 50.
     /// </summary>
     private double XlateSliderValue(int a)
     {
-      return a * this.maxValue / this.pictureBox.Width + (double)(this.maxValue / 2);
+      return this.minValue + (double)a * (this.maxValue - this.minValue) / this._panel1.Width;
     }
 
     [Category("Custom")]
@@ -549,7 +549,8 @@ namespace RenveNex
 
     /// <summary>
     /// The background is painted first, so the outline, thumb and text are drawn over it. While the
-    /// mouse is down, the thumb is drawn at xl only when xl lies inside the half-thumb margins.
+    /// mouse is down, the thumb is drawn at xl only when xl lies inside the half-thumb margins;
+    /// otherwise at xl held inside those margins.
     /// </summary>
     private void slider_Paint(object sender, PaintEventArgs e)
     {
@@ -565,12 +566,8 @@ namespace RenveNex
         if (this.xl > (double)(this.ThumbWidth / 2) && this.xl < (double)(this.SliderPanelWidth - this.ThumbWidth / 2))
           this.DrawThumb(e.Graphics, this.xl);
       }
-      else if (this.xl > (double)(this.ThumbWidth / 2))
-        this.DrawThumb(e.Graphics, (double)(this.ThumbWidth / 2));
-      else if (this.xl < (double)(this.SliderPanelWidth - this.ThumbWidth / 2))
-        this.DrawThumb(e.Graphics, (double)(this.SliderPanelWidth - this.ThumbWidth / 2));
       else
-        this.DrawThumb(e.Graphics, (double)(this.SliderPanelWidth / 2));
+        this.DrawThumb(e.Graphics, System.Math.Min(System.Math.Max(this.xl, (double)(this.ThumbWidth / 2)), (double)(this.SliderPanelWidth - this.ThumbWidth / 2)));
       this.DrawSliderText(e.Graphics, this.sliderTextValue);
     }
 
@@ -586,16 +583,22 @@ namespace RenveNex
       Rectangle rectangle2 = new Rectangle(0, 0, image.Width, image.Height);
       LinearGradientBrush linearGradientBrush = new LinearGradientBrush(rectangle2, this.backColor, this.backColor2, this.gradMode);
       int num = 0;
-      // A 111-stop blend. Stops in the ranges 24-37, 63-68 and 81-95 are overridden. num always
-      // equals index, because both start at 0 and advance together.
+      // A 111-stop blend from the start to the end colour. Stops in the ranges 24-37, 63-68 and
+      // 81-95 are overridden. num always equals index, because both start at 0 and advance
+      // together.
       ColorBlend colorBlend = new ColorBlend(111);
-      Color[] colors = linearGradientBrush.InterpolationColors.Colors;
+      Color[] colors = new Color[111];
+      for (int index = 0; index < 111; ++index)
+      {
+        colorBlend.Positions[index] = index / 110f;
+        colors[index] = Color.FromArgb((this.backColor.R * (110 - index) + this.backColor2.R * index) / 110, (this.backColor.G * (110 - index) + this.backColor2.G * index) / 110, (this.backColor.B * (110 - index) + this.backColor2.B * index) / 110);
+      }
       for (int index = 0; index < 111; ++index)
       {
         if (index > 23 && index < 38)
           colors[index] = Color.FromArgb(53 - index + num, 100 - index * 3 + num, 230 - index + num);
         if (index > 62 && index < 69)
-          colors[index] = Color.FromArgb(22 + index * num, 220 - index * num, 33 - num % 255);
+          colors[index] = Color.FromArgb(Channel(22 + index * num), Channel(220 - index * num), Channel(33 - num % 255));
         if (index > 80 && index < 96)
           colors[index] = Color.FromArgb(10 + (index - num), 32 - (index - num), 120 - (index - num));
         ++num;
@@ -907,9 +910,9 @@ namespace RenveNex
       this.tbSliderLabel.MouseDown += new MouseEventHandler(this.tbSliderLabel_MouseDown);
 
       //tableLayoutPanel
-      this.tableLayoutPanel1.ColumnCount = 1;
+      this.tableLayoutPanel1.ColumnCount = 3;
       this.tableLayoutPanel1.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
-      this.tableLayoutPanel1.Dock = DockStyle.Fill;
+      this.tableLayoutPanel1.Dock = DockStyle.Left;
       this.tableLayoutPanel1.Location = new Point(0, 0);
       this.tableLayoutPanel1.Margin = new Padding(0);
       this.tableLayoutPanel1.Name = "tableLayoutPanel1";
@@ -929,6 +932,8 @@ namespace RenveNex
       this.tableLayoutPanel1.Controls.Add((Control) leftImageBox, 0, 0);
       this.tableLayoutPanel1.Controls.Add((Control) tbSliderLabel, 1, 0);
       this.tableLayoutPanel1.Controls.Add((Control) rightImageBox, 2, 0);
+      this.Controls.Add((Control) this.valueTextBox);
+      this.Controls.Add((Control) this._panel1);
       ((ISupportInitialize) this.leftImageBox).EndInit();
       ((ISupportInitialize) this.rightImageBox).EndInit();
       ((ISupportInitialize) this.pictureBox).EndInit();

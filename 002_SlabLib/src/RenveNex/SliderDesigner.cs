@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.IO.Compression;
 using System.Windows.Forms;
 using System.ComponentModel.Design;
+using System.Windows.Forms.Design;
 using RenveNex;
 
 namespace RenveNex

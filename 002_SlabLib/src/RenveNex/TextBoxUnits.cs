@@ -89,8 +89,8 @@ namespace RenveNex
             get
             {
                 // Text is always rebuilt from Value, so it includes the unit name rather than
-                // echoing what was typed.
-                return unitsMixin.MakeDisplayString(Value, Format);
+                // echoing what was typed. The base constructor reads it before the mixin exists.
+                return unitsMixin == null ? "" : unitsMixin.MakeDisplayString(Value, Format);
             }
             set
             {
@@ -143,6 +143,15 @@ namespace RenveNex
             set { unitsMixin.Name = value; }
         }
 
+        /// <summary>
+        /// The text as typed or shown, beside the Text that is rebuilt from Value.
+        /// </summary>
+        internal string RawText
+        {
+            get { return base.Text; }
+            set { base.Text = value; }
+        }
+
         public string MakeDisplayString(Measurement m, string format)
         {
             return unitsMixin.MakeDisplayString(m, format);
@@ -193,11 +202,12 @@ namespace RenveNex
 
         void InitializeIUnitsMixinCore()
         {
-            // ChangeEventSuspender is created before the mixin exists and its reference is not
-            // kept afterwards.
-            EventSuspender suspender = new ChangeEventSuspender(this);
-            unitsMixin = new UnitsMixin(this);
-            unitsMixin.ValueChanged += new ValueChangedHandler(unitsMixin_ValueChanged);
+            // Change events are suspended while the mixin is created.
+            using (EventSuspender suspender = new ChangeEventSuspender(this))
+            {
+                unitsMixin = new UnitsMixin(this);
+                unitsMixin.ValueChanged += new ValueChangedHandler(unitsMixin_ValueChanged);
+            }
         }
 
         void TextBoxUnits_GotFocus(object sender, EventArgs e)

@@ -37,12 +37,13 @@ namespace RenveNex
 
         public override void InitializeEditingControl(int rowIndex, object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
         {
-            base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
-            // Only the units editor gets configured; any other editing control is left as the base
-            // set it.
+            // The text box cell's base would put its own text box editor in place of this one, so
+            // the editor is joined to the grid here.
             TextBoxUnitsEditingControl control = DataGridView.EditingControl as TextBoxUnitsEditingControl;
             if (control != null)
             {
+                control.EditingControlDataGridView = DataGridView;
+                control.ApplyCellStyleToEditingControl(dataGridViewCellStyle);
                 control.MeasurementType = measurementtype;
                 control.InternalUnits = internalunits;
                 control.DisplayUnits = displayunits;
@@ -55,7 +56,26 @@ namespace RenveNex
 
         protected override object GetFormattedValue(object value, int rowIndex, ref DataGridViewCellStyle cellStyle, TypeConverter valueTypeConverter, TypeConverter formattedValueTypeConverter, DataGridViewDataErrorContexts context)
         {
+            Measurement m = value as Measurement;
+            if (m != null) return UnitsMixin.Display(m, displayunits, null);
             return base.GetFormattedValue(value, rowIndex, ref cellStyle, valueTypeConverter, formattedValueTypeConverter, context);
+        }
+
+        /// <summary>
+        /// The editor's text back to a measurement in the cell's internal units.
+        /// </summary>
+        public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, TypeConverter formattedValueTypeConverter, TypeConverter valueTypeConverter)
+        {
+            return UnitsMixin.Parse(formattedValue as string, displayunits, internalunits, measurementtype);
+        }
+
+        public override object Clone()
+        {
+            TextBoxUnitsCell cell = (TextBoxUnitsCell)base.Clone();
+            cell.measurementtype = measurementtype;
+            cell.internalunits = internalunits;
+            cell.displayunits = displayunits;
+            return cell;
         }
 
         public override Type EditType

@@ -8,10 +8,20 @@ namespace RenveNex
     /// </summary>
     public class TextBoxUnitsColumn : DataGridViewColumn
     {
+        public TextBoxUnitsColumn()
+            : base(new RenveNex.TextBoxUnitsCell())
+        {
+        }
+
         public override DataGridViewCell CellTemplate
         {
             get { return base.CellTemplate; }
-            set { base.CellTemplate = value; }
+            set
+            {
+                if (value != null && !(value is RenveNex.TextBoxUnitsCell))
+                    throw new System.InvalidCastException("Must be a TextBoxUnitsCell");
+                base.CellTemplate = value;
+            }
         }
     }
 }

@@ -7,7 +7,7 @@ namespace TelbeRo.Properties {
 
 		public static Settings Default {
 			get {
-				return null;
+				return defaultInstance;
 			}
 		}
 
@@ -16,9 +16,10 @@ namespace TelbeRo.Properties {
         [global::System.Configuration.DefaultSettingValueAttribute("True")]
         public bool FENDETO {
             get {
-                return true;
+                return ((bool)(this["FENDETO"]));
             }
             set {
+                this["FENDETO"] = value;
             }
         }
         
@@ -27,9 +28,10 @@ namespace TelbeRo.Properties {
         [global::System.Configuration.UserScopedSettingAttribute()]
         public string ForcedUnits {
             get {
-                return null;
+                return ((string)(this["ForcedUnits"]));
             }
             set {
+                this["ForcedUnits"] = value;
             }
         }
         
@@ -38,9 +40,10 @@ namespace TelbeRo.Properties {
         [global::System.Configuration.DefaultSettingValueAttribute("True")]
         public bool ShouldUpdateSettings {
             get {
-                return true;
+                return ((bool)(this["ShouldUpdateSettings"]));
             }
             set {
+                this["ShouldUpdateSettings"] = value;
             }
         }
 
