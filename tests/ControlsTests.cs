@@ -139,6 +139,122 @@ namespace Tests
 			});
 		}
 
+		[Fact]
+		public void TextBoxUnitsColumn_EditingACellCommitsTheMeasurement_InTheCellsUnits()
+		{
+			var grid = new DataGridView { Dock = DockStyle.Fill };
+			var column = new TextBoxUnitsColumn();
+			var template = (TextBoxUnitsCell)column.CellTemplate;
+			template.InternalUnits = UnitSelection.Millimeters;
+			template.DisplayUnits = UnitSelection.EnglishArchitectural;
+			grid.Columns.Add(column);
+			OnForm(grid, () =>
+			{
+				grid.Rows.Add();
+				var cell = (TextBoxUnitsCell)grid[0, 0];
+				Assert.Equal(UnitSelection.EnglishArchitectural, cell.DisplayUnits);
+				Assert.Equal(UnitSelection.Millimeters, ((TextBoxUnitsCell)((DataGridViewColumn)column.Clone()).CellTemplate).InternalUnits);
+
+				grid.CurrentCell = cell;
+				Assert.True(grid.BeginEdit(true));
+				var editor = Assert.IsAssignableFrom<TextBoxUnits>(grid.EditingControl);
+				editor.SelectAll();
+				editor.Paste("2' 6\"");
+				Assert.True(grid.EndEdit());
+				var m = Assert.IsType<Measurement>(cell.Value);
+				Assert.Equal(762, m.Value, 6);
+				Assert.Equal(UnitSelection.Millimeters, m.Units);
+				Assert.Equal("2' 6\"", cell.FormattedValue);
+			});
+		}
+
+		[Fact]
+		public void ComboBoxUnits_PickAUnitAndAValue()
+		{
+			var combo = new ComboBoxUnits { InternalUnits = UnitSelection.Millimeters };
+			OnForm(combo, () =>
+			{
+				combo.Items.Add(new Measurement(20, UnitSelection.Millimeters, MeasurementType.Length));
+				combo.Items.Add(new Measurement(30, UnitSelection.Millimeters, MeasurementType.Length));
+				combo.DisplayUnits = UnitSelection.InchesDecimal;
+				Assert.Equal("1.181 in", combo.GetItemText(combo.Items[1]));
+				combo.SelectedIndex = 1;
+				Assert.Equal(30, combo.Value.Value);
+				Assert.Equal("1.181 in", combo.Text);
+				combo.DisplayUnits = UnitSelection.Millimeters;
+				Assert.Equal("30 mm", combo.Text);
+				combo.Text = "1 m";
+				Assert.Equal(1000, combo.Value.Value, 9);
+			});
+		}
+
+		[Fact]
+		public void CalendarColumn_EditingADateCommitsIt()
+		{
+			var grid = new DataGridView { Dock = DockStyle.Fill };
+			grid.Columns.Add(new CalendarColumn());
+			OnForm(grid, () =>
+			{
+				grid.Rows.Add(new DateTime(2020, 1, 2));
+				grid.CurrentCell = grid[0, 0];
+				Assert.True(grid.BeginEdit(true));
+				var picker = Assert.IsAssignableFrom<DateTimePicker>(grid.EditingControl);
+				Assert.Equal(new DateTime(2020, 1, 2), picker.Value);
+				picker.Value = new DateTime(2021, 3, 4);
+				Assert.True(grid.EndEdit());
+				Assert.Equal(new DateTime(2021, 3, 4), grid[0, 0].Value);
+			});
+		}
+
+		[Fact]
+		public void UnitSettings_KeepTheForcedUnitsOfEachNamedBox()
+		{
+			var first = Box();
+			first.Name = "thickness";
+			OnForm(first, () =>
+			{
+				first.Focus();
+				first.DisplayUnits = UnitSelection.Millimeters;
+				first.Parent.Focus();
+			});
+			Assert.Contains("thickness.Length=Millimeters", TelbeRo.Properties.Settings.Default.ForcedUnits);
+			var second = Box();
+			second.Name = "thickness";
+			OnForm(second, () =>
+			{
+				second.Focus();
+				Assert.Equal(UnitSelection.Millimeters, second.DisplayUnits);
+			});
+		}
+
+		[Fact]
+		public void ColorPickerForm_ChangesTheColourThroughRgbAlphaHexAndTheHueSlider()
+		{
+			using (var picker = new ColorPickerForm())
+			{
+				picker.Show();
+				Application.DoEvents();
+				picker.SelectedColor = Color.FromArgb(255, 0, 0, 255);
+				Assert.Equal("0000FF", Field<TextBox>(picker, "hexTextBox").Text);
+				Field<TextBox>(picker, "redTextBox").Text = "255";
+				Assert.Equal(Color.FromArgb(255, 255, 0, 255).ToArgb(), picker.SelectedColor.ToArgb());
+				Field<TextBox>(picker, "alphaTextBox").Text = "128";
+				Assert.Equal(128, picker.SelectedColor.A);
+				Assert.Equal("80FF00FF", Field<TextBox>(picker, "hexPreviewTextBox").Text);
+				Field<TextBox>(picker, "hexTextBox").Text = "00FF00";
+				Assert.Equal(Color.FromArgb(128, 0, 255, 0).ToArgb(), picker.SelectedColor.ToArgb());
+				Field<TextBox>(picker, "greenTextBox").Text = "300";
+				Assert.Equal(255, picker.SelectedColor.G);
+
+				var hue = Field<Panel>(picker, "hueSliderPanel");
+				Raise(hue, "OnMouseDown", Mouse(5, (hue.Height - 1) * 2 / 3));
+				Assert.Equal(Color.FromArgb(128, 0, 0, 255).ToArgb(), picker.SelectedColor.ToArgb());
+				Assert.Equal("255", Field<TextBox>(picker, "blueTextBox").Text);
+				Application.DoEvents();
+				picker.Close();
+			}
+		}
+
 		[Theory]
 		[InlineData("2' 6\"", 30)]
 		[InlineData("2'6", 30)]
