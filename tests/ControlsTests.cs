@@ -37,7 +37,7 @@ namespace Tests
 		/// </summary>
 		static void Raise(Control control, string on, EventArgs e)
 		{
-			typeof(Control).GetMethod(on, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null)
+			control.GetType().GetMethod(on, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null)
 				.Invoke(control, new object[] { e });
 		}
 
@@ -253,6 +253,191 @@ namespace Tests
 				Application.DoEvents();
 				picker.Close();
 			}
+		}
+
+		[Fact]
+		public void ImageComboBox_ItemsWithImagesIndentsAndHeaders_AndTheSelectionReadBack()
+		{
+			var combo = new ImageComboBox();
+			combo.Images.Images.Add(new Bitmap(16, 16));
+			combo.AddItem(0, 0, "Slabs", "slabs");
+			combo.AddHeader(1, "Granite", "granite");
+			combo.AddItem(2, -1, "Black", "black");
+			int changes = 0;
+			combo.SelectedIndexChanged += (s, e) => changes++;
+			OnForm(combo, () =>
+			{
+				Assert.Equal(2, combo.Images.Images.Count);
+				Assert.Equal(1, combo.Items[1].imageIndex);
+				combo.SelectedIndex = 2;
+				Assert.Equal("black", combo.SelectedValue);
+				Assert.Equal(2, combo.SelectedItem.indent);
+				Assert.Equal(1, changes);
+				combo.ItemFormat = 1;
+				var box = Field<ComboBox>(combo, "comboBox");
+				using (var bitmap = new Bitmap(200, 20))
+				using (var g = Graphics.FromImage(bitmap))
+				{
+					foreach (var state in new[] { DrawItemState.None, DrawItemState.Selected })
+						for (int i = 0; i < 3; i++)
+							Raise(box, "OnDrawItem", new DrawItemEventArgs(g, box.Font, new Rectangle(0, 0, 200, 17), i, state));
+				}
+			});
+		}
+
+		[Fact]
+		public void HoverButton_DrawsIconAndText_HighlightsOnHover_AndRaisesClick()
+		{
+			var button = new HoverButton { BtnText = "Save", IconImage = new Bitmap(16, 16), FromColor = Color.Yellow, ToColor = Color.Yellow, BackColor = Color.White };
+			int clicks = 0, hovers = 0;
+			button.Click += (s, e) => clicks++;
+			button.Hover += (s, e) => hovers++;
+			OnForm(button, () =>
+			{
+				var text = Field<Label>(button, "TextLabel");
+				Assert.Equal("Save", text.Text);
+				Assert.NotNull(Field<Label>(button, "IconLabel").Image);
+				Func<Color> corner = () =>
+				{
+					using (var bitmap = new Bitmap(button.Width, button.Height))
+					{
+						button.DrawToBitmap(bitmap, new Rectangle(0, 0, button.Width, button.Height));
+						return bitmap.GetPixel(1, 1);
+					}
+				};
+				Assert.Equal(Color.White.ToArgb(), corner().ToArgb());
+				Raise(text, "OnMouseEnter", EventArgs.Empty);
+				Assert.Equal(HoverButton.Type_btnState.BTN_HOVER, button.BtnState);
+				Assert.Equal(1, hovers);
+				for (int i = 0; i < 50 && Field<double>(button, "mFadeLevel") < 1; i++)
+				{
+					System.Threading.Thread.Sleep(20);
+					Application.DoEvents();
+				}
+				Assert.Equal(Color.Yellow.ToArgb(), corner().ToArgb());
+				Raise(text, "OnMouseDown", Mouse(5));
+				Assert.Equal(HoverButton.Type_btnState.BTN_PRESSED, button.BtnState);
+				Raise(text, "OnMouseUp", Mouse(5));
+				Raise(text, "OnMouseClick", Mouse(5));
+				Assert.Equal(1, clicks);
+				Raise(text, "OnMouseLeave", EventArgs.Empty);
+				Assert.Equal(HoverButton.Type_btnState.BTN_NORMAL, button.BtnState);
+			});
+		}
+
+		[Fact]
+		public void CollapsePanel_CollapsesExpandsAndCloses()
+		{
+			var panel = new CollapsePanel { Title = "Filters", Size = new Size(200, 150) };
+			var inner = new Button { Text = "inside" };
+			panel.ControlPanel.Controls.Add(inner);
+			int exits = 0;
+			panel.Exit += (s, e) => exits++;
+			OnForm(panel, () =>
+			{
+				Assert.Equal("Filters", Field<Label>(panel, "ldTitle").Text);
+				Assert.True(inner.Visible);
+				var minMax = Field<Button>(panel, "btnMinMax");
+				minMax.PerformClick();
+				Assert.True(panel.Collapsed);
+				Assert.False(inner.Visible);
+				Assert.True(panel.Height < 40);
+				minMax.PerformClick();
+				Assert.False(panel.Collapsed);
+				Assert.Equal(150, panel.Height);
+				Assert.True(inner.Visible);
+				Field<Button>(panel, "ibClose").PerformClick();
+				Assert.Equal(1, exits);
+			});
+		}
+
+		static string Order(DataGridView grid)
+		{
+			var names = new System.Collections.Generic.List<string>();
+			foreach (DataGridViewRow row in grid.Rows)
+				names.Add((string)row.Cells[0].Value);
+			return string.Join(" ", names);
+		}
+
+		/// <summary>
+		/// Presses on a row, then drops what the grid drags (the row's values) on another row.
+		/// </summary>
+		static void Drag(DragGrid grid, int from, int to)
+		{
+			Rectangle source = grid.GetRowDisplayRectangle(from, false), target = grid.GetRowDisplayRectangle(to, false);
+			Raise(grid, "OnMouseDown", Mouse(source.X + 20, source.Y + 3));
+			var values = new object[] { grid[0, from].Value, grid[1, from].Value };
+			Point screen = grid.PointToScreen(new Point(target.X + 20, target.Y + 3));
+			var e = new DragEventArgs(new DataObject(values), 1, screen.X, screen.Y, DragDropEffects.Move, DragDropEffects.None);
+			Raise(grid, "OnDragOver", e);
+			Assert.Equal(DragDropEffects.Move, e.Effect);
+			Raise(grid, "OnDragDrop", e);
+		}
+
+		[Fact]
+		public void DragGrid_MovesRowsUpAndDown_AndSortsByHeader()
+		{
+			var grid = new DragGrid { Dock = DockStyle.Fill, AllowUserToAddRows = false };
+			grid.Columns.Add("name", "Name");
+			grid.Columns.Add("size", "Size");
+			OnForm(grid, () =>
+			{
+				for (int i = 0; i < 5; i++)
+					grid.Rows.Add("r" + i, (5 - i).ToString());
+				Assert.True(grid.AllowDrop);
+				Drag(grid, 0, 3);
+				Assert.Equal("r1 r2 r0 r3 r4", Order(grid));
+				Drag(grid, 3, 0);
+				Assert.Equal("r3 r1 r2 r0 r4", Order(grid));
+				Drag(grid, 2, 2);
+				Assert.Equal("r3 r1 r2 r0 r4", Order(grid));
+				Drag(grid, 1, 4);
+				Assert.Equal("r3 r2 r0 r4 r1", Order(grid));
+
+				var header = new DataGridViewCellMouseEventArgs(1, -1, 5, 5, Mouse(5));
+				typeof(DataGridView).GetMethod("OnColumnHeaderMouseClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { header });
+				Assert.Equal("r0 r1 r2 r3 r4", Order(grid));
+				typeof(DataGridView).GetMethod("OnColumnHeaderMouseClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { header });
+				Assert.Equal("r4 r3 r2 r1 r0", Order(grid));
+			});
+		}
+
+		[Fact]
+		public void RichTextBoxPrintable_HasItsMenuAndButton_AndPrintsAMultiPageTextToTheEnd()
+		{
+			var box = new RichTextBoxPrintable { Dock = DockStyle.Fill, PrintButtonMode = RichTextBoxPrintable.PrintButtonModes.AlwaysOn };
+			OnForm(box, () =>
+			{
+				var items = box.ContextMenuStrip.Items;
+				Assert.Equal(new[] { "Print", "Page Setup", "Print Preview", "Select All", "Select None" }, new[] { items[0].Text, items[1].Text, items[2].Text, items[3].Text, items[4].Text });
+				Assert.Equal(Keys.Shift | Keys.F8, ((ToolStripMenuItem)items[2]).ShortcutKeys);
+				Assert.True(box.Controls.Contains(Field<Button>(box, "btnPrintRtf")));
+				Assert.True(Field<Button>(box, "btnPrintRtf").Visible);
+
+				var document = Field<System.Drawing.Printing.PrintDocument>(box, "printDocument1");
+				Func<string, int> pages = text =>
+				{
+					box.Text = text;
+					var preview = new System.Drawing.Printing.PreviewPrintController();
+					document.PrintController = preview;
+					document.Print();
+					Assert.Equal(0, Field<int>(box, "m_PrintStartChar"));
+					return preview.GetPreviewPageInfo().Length;
+				};
+				Assert.Equal(1, pages("one short line"));
+				var lines = new System.Text.StringBuilder();
+				for (int i = 0; i < 300; i++)
+					lines.AppendLine("Line " + i);
+				int many = pages(lines.ToString());
+				Assert.InRange(many, 3, 12);
+				Assert.InRange(pages(lines.ToString() + lines.ToString()), 2 * many - 1, 2 * many);
+
+				box.Text = "select me";
+				items[3].PerformClick();
+				Assert.Equal(9, box.SelectionLength);
+				items[4].PerformClick();
+				Assert.Equal(0, box.SelectionLength);
+			});
 		}
 
 		[Theory]

@@ -21,24 +21,26 @@ namespace RenveNex
 		/// <summary>
 		/// Base Initialize must still run so the designer is attached to the component.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 public override void Initialize(System.ComponentModel.IComponent component) {
+			base.Initialize(component);
+			collapsePanel = (CollapsePanel)component;
+			EnableDesignMode(collapsePanel.ControlPanel, "ControlPanel");
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 protected override void OnDragEnter(DragEventArgs de) {
+			base.OnDragEnter(de);
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 protected override void OnDragLeave(EventArgs e) {
+			base.OnDragLeave(e);
 		}
 
 		/// <summary>
 		/// Drag overrides should still call the base handler or dropping controls onto the panel
 		/// stops working.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 protected override void OnDragComplete(DragEventArgs de) {
+			base.OnDragComplete(de);
 		}
 	}
 }

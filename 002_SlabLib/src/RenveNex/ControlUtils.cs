@@ -49,5 +49,22 @@ namespace RenveNex
             // numbers.
             return TextRenderer.MeasureText(control.CreateGraphics(), text, control.Font, proposedSize);
         }
+
+        /// <summary>
+        /// Fills the bounds with the background colour.
+        /// </summary>
+        static public void CanvasClear(Graphics g, Rectangle bounds, Color back)
+        {
+            using (Brush brush = new SolidBrush(back))
+                g.FillRectangle(brush, bounds);
+        }
+
+        /// <summary>
+        /// The size of a string in pixels when laid out in the given width and height.
+        /// </summary>
+        static public Size CalculateStringSizeByPixel(string text, Font font, int width, int height)
+        {
+            return TextRenderer.MeasureText(text, font, new Size(width, height), TextFormatFlags.WordBreak);
+        }
     }
 }

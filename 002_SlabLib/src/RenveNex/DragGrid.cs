@@ -38,6 +38,7 @@ namespace RenveNex
 			//the box for edit text in a cell - hide it and use
 			//the grid's row highlighting instead.
 			this.EditMode = DataGridViewEditMode.EditProgrammatically;
+			this.AllowDrop = true;
 		}
 
         /// <summary>
@@ -114,9 +115,10 @@ namespace RenveNex
             base.OnMouseMove(e);
             if((e.Button & MouseButtons.Left) == MouseButtons.Left)
 			{
-                // Moves the current cell to the top-left cell on every left-button move; this
-                // throws if the grid has no rows or columns.
-                CurrentCell = this[0, 0];
+                // Moves the current cell to the top-left cell on every left-button move, when there
+                // is one.
+                if (RowCount > 0 && ColumnCount > 0)
+                    CurrentCell = this[0, 0];
 				// If the mouse moves outside the rectangle, start the drag.
 				if (dragRowRect != Rectangle.Empty && 
 					!dragRowRect.Contains(e.X, e.Y))
@@ -162,6 +164,7 @@ namespace RenveNex
 
                 //Get the index of the item the mouse is currently over.
                 int currRowIndex = HitTest(p.X, p.Y).RowIndex;
+                endDragRowIdx = currRowIndex;
 
                 //If the mouse position has not changed, do not bother painting the
                 //drag arrow.
@@ -198,8 +201,13 @@ namespace RenveNex
                 Rows.Add(dragObject as object[]);
                 Rows.RemoveAt(beginDragRowIdx);
             }
-            else
+            else if (endDragRowIdx != beginDragRowIdx)
             {
+                //If the item is being moved DOWN in the order, remove the old copy first, so the
+                //rows below it move up by one.
+                if (beginDragRowIdx < endDragRowIdx)
+                    Rows.RemoveAt(beginDragRowIdx);
+
                 // Worked example: moving row 2 down to row 5 inserts at 4; moving row 5 up to 2
                 // inserts at 2 and the original shifts to 6.
                 Rows.Insert(
@@ -211,9 +219,7 @@ namespace RenveNex
                     //insert the object
                     dragObject as object[]);
 				
-                //If the item is being move DOWN in the order, remove the old copy
-                //if the item is moved up, don't worry about it. The old item will get
-                //pushed down two
+                //If the item is moved up, the old copy got pushed down one: remove it there.
                 if (beginDragRowIdx > endDragRowIdx )
                     Rows.RemoveAt(beginDragRowIdx + 1);
             }

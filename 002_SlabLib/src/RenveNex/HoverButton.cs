@@ -23,7 +23,7 @@ namespace RenveNex
         [Description("Click event when mouse button pressed")]
         public new event OnClick Click;
         /// <summary>
-        /// Declared but never raised in the code shown.
+        /// Raised when the mouse comes over the button.
         /// </summary>
         [Description("hover event")]
         [Category("Custom")]
@@ -82,7 +82,7 @@ namespace RenveNex
         public string BtnText
         {
             get { return _buttonText; }
-            set { _buttonText = value;  }
+            set { _buttonText = value; TextLabel.Text = value; mToolTip.SetToolTip(TextLabel, value); }
         }
         /// <summary>
         /// the custom property 
@@ -92,9 +92,8 @@ namespace RenveNex
         [Description("The border between the image and button edge.")]
         public int IconBorder
         {
-            // Always 0 and ignores writes, so auto sizing adds no border.
-            get { return 0; }
-            set { }
+            get { return mIconBorder; }
+            set { mIconBorder = value; IconLabel.Padding = new Padding(value); }
         }
         /// <summary>
         /// the custom property 
@@ -105,7 +104,7 @@ namespace RenveNex
         public Image IconImage
         {
             get { return mIconImage; }
-            set { mIconImage = value; }
+            set { mIconImage = value; IconLabel.Image = value; if (value != null) IconLabel.Width = value.Width + 2 * mIconBorder; }
         }
         /// <summary>
         /// the custom property 
@@ -138,10 +137,9 @@ namespace RenveNex
         [Description("Customize the font used for the button label.")]
         new public Font Font
         {
-            // Hides Control.Font; the value is stored only here and does not change the base font
-            // the child labels inherit.
+            // Hides Control.Font; the value is the text label's font.
             get { return mFontType ; }
-            set { mFontType  = value;  }
+            set { mFontType  = value; TextLabel.Font = value ?? base.Font; }
         }
         /// <summary>
         /// the custom property 
@@ -152,7 +150,7 @@ namespace RenveNex
         public Color TextColor
         {
             get { return _TextColor; }
-            set { _TextColor = value;  }
+            set { _TextColor = value; Invalidate(false); }
         }
         /// <summary>
         /// the custom property 
@@ -239,11 +237,15 @@ namespace RenveNex
         private int GetTextTop()
         {
 
-            return 0;
+            return (Height - TextLabel.PreferredHeight) / 2;
         }
 
         private void HoverButton_MouseMove(object sender, MouseEventArgs e)
         {
+            // A move over the button without an enter (e.g. after a release elsewhere) still
+            // highlights it.
+            if (BtnState == Type_btnState.BTN_NORMAL && e.Button == MouseButtons.None)
+                BtnState = Type_btnState.BTN_HOVER;
         }
 
         private void BringLabelsToFront()

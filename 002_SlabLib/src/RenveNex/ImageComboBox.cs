@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Windows;
 
-using GarviZo.Measurement;
+using static GarviZo.Measurement;
 using FENDETOHelperLib;
 
 namespace RenveNex
@@ -43,9 +43,13 @@ namespace RenveNex
         #region Private functions
         public ImageComboBox()
         {
+            InitializeComponent();
+            InitializeItems();
         }
         void InitializeItems()
         {
+            mItems.Clear();
+            comboBox.Items.Clear();
         }
 
         /// <summary>
@@ -80,10 +84,10 @@ namespace RenveNex
                 // image at least 13 pixels tall.
                 mAimColor = ((Bitmap)imageList.Images[0]).GetPixel(0, 12);
 				
-                // A channel below the shade goes negative, and Color.FromArgb throws for that.
-                mColorRed = mAimColor.R - shade;
-                mColorGreen = mAimColor.G - shade;
-                mColorBlue = mAimColor.B - shade;
+                // A channel below the shade stays at 0.
+                mColorRed = System.Math.Max(0, mAimColor.R - shade);
+                mColorGreen = System.Math.Max(0, mAimColor.G - shade);
+                mColorBlue = System.Math.Max(0, mAimColor.B - shade);
                 mColorAlpha = mAimColor.A;
 
                 mShiftColor = mNewImage.GetPixel(0, Y_Axis);
@@ -106,6 +110,7 @@ namespace RenveNex
         #region Events
         private void comboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
+            if (SelectedIndexChanged != null) SelectedIndexChanged(this, e);
         }
         private void comboBox_DrawItem(object sender, DrawItemEventArgs e)
         {

@@ -42,7 +42,9 @@ namespace RenveNex
 
     public RichTextBoxPrintable()
     {
+      CreateMenu();
       InitializeComponent();
+      SetPrintButtonMode();
     }
 
     /// <summary>
@@ -141,6 +143,8 @@ namespace RenveNex
     /// </summary>
     public int Print(int charFrom, int charTo, PrintPageEventArgs e)//Part performing the print
     {
+      if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+        return PrintMeasured(charFrom, charTo, e);
       RECT rectToPrint = default(RECT);
       rectToPrint.Left = HundredthInchToTwips(e.PageBounds.Left - (int)e.PageSettings.PrintableArea.Left - 100.0);
       rectToPrint.Top = HundredthInchToTwips(e.PageBounds.Top - (int)e.PageSettings.PrintableArea.Top - 100.0);
@@ -165,7 +169,9 @@ namespace RenveNex
       // 1081 is EM_FORMATRANGE (WM_USER + 57). Its result is the next character position.
       IntPtr num2 = SendMessage(base.Handle, 1081, wparam, lparam);
 
-      SendMessage(base.Handle, 1024, new IntPtr(0), new IntPtr(0));
+      // A null lParam frees the control's cached formatting information.
+      SendMessage(base.Handle, 1081, new IntPtr(0), new IntPtr(0));
+      Marshal.FreeCoTaskMem(lparam);
       e.Graphics.ReleaseHdc(num);
 
       return num2.ToInt32();
