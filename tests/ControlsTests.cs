@@ -440,6 +440,81 @@ namespace Tests
 			});
 		}
 
+		[Fact]
+		public void Splash_ShowsOnItsOwnThreadWithItsTexts_ThenShutsDown()
+		{
+			Splash.Title = "Slabs";
+			Splash.SplashMessage = "Loading slabs";
+			Splash.Version = "5.0";
+			Splash.Copyright = "(c) 2026";
+			Splash.Product = "Slab library";
+			Splash.parent = null;
+			Splash.parentShow = Splash.ShowMainWindow.DisplayForever;
+			Splash.CreateSplash();
+			Splash splash = null;
+			for (int i = 0; i < 500 && (splash == null || !splash.Visible || Field<Label>(splash, "messageLabel").Text == ""); i++)
+			{
+				System.Threading.Thread.Sleep(10);
+				splash = Splash.SplashSingleton;
+			}
+			Assert.True(splash.Visible, "visible");
+			Assert.Equal("Loading slabs", Field<Label>(splash, "messageLabel").Text);
+			Assert.Equal("5.0", Field<Label>(splash, "versionBox").Text);
+			Assert.Equal("Slab library", Field<Label>(splash, "ProductBox").Text);
+			Splash.Shutdown();
+			Assert.True(splash.IsDisposed, "disposed");
+			Assert.Null(Splash.SplashSingleton);
+		}
+
+		[Fact]
+		public void TabsOnLeft_DrawsItsTabTextsReadably()
+		{
+			var tabs = new TelbeRo.RenveNex.TabsOnLeft { Dock = DockStyle.Fill, DividerForeColor = Color.Gray, DividerBackColor = Color.Gray };
+			tabs.TabPages.Add(new TabPage("Alpha") { BackColor = Color.White, ForeColor = Color.Black });
+			tabs.TabPages.Add(new TabPage("Beta") { BackColor = Color.White, ForeColor = Color.Black });
+			OnForm(tabs, () =>
+			{
+				Assert.Equal(TabAlignment.Left, tabs.Alignment);
+				Assert.Equal(TabDrawMode.OwnerDrawFixed, tabs.DrawMode);
+				using (var bitmap = new Bitmap(tabs.Width, tabs.Height))
+				using (var g = Graphics.FromImage(bitmap))
+					for (int i = 0; i < 2; i++)
+					{
+						Rectangle r = tabs.GetTabRect(i);
+						Raise(tabs, "OnDrawItem", new DrawItemEventArgs(g, tabs.Font, r, i, DrawItemState.None));
+						int dark = 0;
+						for (int x = r.Left; x < r.Right; x++)
+							for (int y = r.Top + 2; y < r.Bottom - 2; y++)
+								if (bitmap.GetPixel(x, y).GetBrightness() < 0.3f)
+									dark++;
+						Assert.True(dark > 20, "tab " + i + " text");
+					}
+			});
+		}
+
+		[Fact]
+		public void FormRestoreState_ReopensAFormAtItsLastBounds()
+		{
+			var first = new Form { StartPosition = FormStartPosition.Manual };
+			var state = new TelbeRo.RenveNex.FormRestoreState(first, new Size(300, 200), new Point(10, 10), FormWindowState.Normal);
+			first.Show();
+			Application.DoEvents();
+			Assert.Equal(new Size(300, 200), first.Size);
+			first.Bounds = new Rectangle(120, 80, 420, 260);
+			Application.DoEvents();
+			first.Close();
+			state.Dispose();
+
+			using (var second = new Form { StartPosition = FormStartPosition.Manual })
+			{
+				new TelbeRo.RenveNex.FormRestoreState(second, state.Size, state.Location, state.WindowState);
+				second.Show();
+				Application.DoEvents();
+				Assert.Equal(new Rectangle(120, 80, 420, 260), second.Bounds);
+				second.Close();
+			}
+		}
+
 		[Theory]
 		[InlineData("2' 6\"", 30)]
 		[InlineData("2'6", 30)]

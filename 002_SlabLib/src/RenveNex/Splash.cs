@@ -60,20 +60,48 @@ namespace RenveNex
         private Label messageLabel;
 
         public static Splash SplashSingleton
-        { get; private set; }
+        { get { return _splashSingleton; } }
+
+        private int flashes;
+        private DateTime shownAt;
 
         #region Public functions
 
+        /// <summary>
+        /// Closes the splash on its own thread and waits for that thread to end.
+        /// </summary>
         public static void Shutdown()
         {
+            if (thread1 == null)
+                return;
+            for (int i = 0; i < 500 && thread1.IsAlive && (_splashSingleton == null || !_splashSingleton.IsHandleCreated); i++)
+                Thread.Sleep(10);
+            Splash splash = _splashSingleton;
+            if (splash != null && splash.IsHandleCreated)
+            {
+                try { splash.Invoke(new MethodInvoker(splash.Close)); }
+                catch (ObjectDisposedException) { }
+                catch (InvalidOperationException) { }
+            }
+            thread1.Join();
+            thread1 = null;
         }
 
         private static void ExecuteStartProgram()
         {
         }
 
+        /// <summary>
+        /// Shows the splash on its own UI thread, raising the parent first when there is one.
+        /// </summary>
         public static void CreateSplash()
         {
+            if (thread1 != null)
+                return;
+            thread1 = new Thread(parent != null ? new ThreadStart(ThreadProcCurve) : new ThreadStart(ThreadProc));
+            thread1.IsBackground = true;
+            thread1.SetApartmentState(ApartmentState.STA);
+            thread1.Start();
         }
 
         Splash()
@@ -209,10 +237,40 @@ namespace RenveNex
 
         private void Form_Load(object sender, EventArgs e)
         {
+            this.Text = strTitle;
+            this.ProductBox.Text = strProduct;
+            this.versionBox.Text = strVersion;
+            this.CopyrightBox.Text = strCopyright;
+            this.messageLabel.Text = strMessage;
+            this.panel1.Visible = boolShowAdmin || boolShowSS;
+            opacityValue = 0;
+            opacityStep = 0.1;
+            this.Opacity = opacityValue;
+            shownAt = DateTime.Now;
+            this.flasher.Start();
         }
 
+        /// <summary>
+        /// Fades the splash in; then, by the display mode, keeps it, closes it after two seconds or
+        /// flashes it (fade out and in) once or five times before closing.
+        /// </summary>
         private void Flasher_Tick(object sender, EventArgs e)
         {
+            opacityValue = System.Math.Max(0, System.Math.Min(1, opacityValue + opacityStep));
+            this.Opacity = opacityValue;
+            this.progressBar.Width = (int)(this.ClientSize.Width * System.Math.Min(1, (DateTime.Now - shownAt).TotalSeconds / 2));
+            bool flashing = parentShow == ShowMainWindow.FlashOnce || parentShow == ShowMainWindow.Flash5;
+            if (opacityValue >= 1 && flashing)
+                opacityStep = -opacityStep;
+            else if (opacityValue <= 0 && opacityStep < 0)
+            {
+                flashes++;
+                opacityStep = -opacityStep;
+                if (parentShow == ShowMainWindow.FlashOnce || flashes >= 5)
+                    Close();
+            }
+            else if (parentShow == ShowMainWindow.DisplayTwoSeconds && (DateTime.Now - shownAt).TotalSeconds >= 2)
+                Close();
         }
 
         private void OnMouseDown(object sender, MouseEventArgs e)
@@ -221,17 +279,26 @@ namespace RenveNex
             // Records screen mouse position and the parent's location as the origin for a later
             // drag.
             initialMouseLocation = MousePosition;
-            parentOriginalLocation = parent.Location;
+            if (parent != null)
+                parentOriginalLocation = parent.Location;
         }
 
+        /// <summary>
+        /// Dragging the splash drags the parent window with it.
+        /// </summary>
         private void OnMouseMove(object sender, MouseEventArgs e)
         {
+            if (parent == null || e.Button != MouseButtons.Left)
+                return;
+            Point mouse = MousePosition;
+            parent.Location = new Point(parentOriginalLocation.X + mouse.X - initialMouseLocation.X, parentOriginalLocation.Y + mouse.Y - initialMouseLocation.Y);
         }
 
         private void Form_Closing(object sender, FormClosedEventArgs e)
         {
             // Brings the main window forward once the splash is gone.
-            parent.BringToFront();
+            if (parent != null)
+                parent.BringToFront();
         }
 
         protected override void Dispose(bool disposing)
@@ -262,7 +329,25 @@ namespace RenveNex
             this.progressBar = new Panel();
             this.messageLabel = new Label();
             this.SuspendLayout();
+            this.flasher.Interval = 50;
             this.flasher.Tick += new EventHandler(this.Flasher_Tick);
+            this.ProductBox.SetBounds(240, 12, 228, 24);
+            this.ProductBox.TextAlign = ContentAlignment.TopRight;
+            this.ProductBox.Font = new Font(this.Font.FontFamily, 12, FontStyle.Bold);
+            this.image_panel.SetBounds(12, 48, 456, 170);
+            this.swLogoWhite.SetBounds(12, 12, 120, 30);
+            this.messageLabel.SetBounds(12, 226, 456, 20);
+            this.progressBar.SetBounds(0, 250, 0, 4);
+            this.progressBar.BackColor = Color.SteelBlue;
+            this.panel1.SetBounds(12, 256, 200, 14);
+            this.CopyrightBox.SetBounds(12, 272, 300, 16);
+            this.versionBox.SetBounds(320, 272, 148, 16);
+            this.versionBox.TextAlign = ContentAlignment.TopRight;
+            this.BackColor = Color.White;
+            this.ForeColor = Color.Black;
+            this.ClientSize = new Size(480, 300);
+            this.FormBorderStyle = FormBorderStyle.None;
+            this.ShowInTaskbar = false;
             this.Controls.Add(this.CopyrightBox);
             this.Controls.Add(this.ProductBox);
             this.Controls.Add(this.panel1);

@@ -43,22 +43,25 @@ namespace TelbeRo.RenveNex
             Size = size;
             Location = location;
 
-            // Subscribed for the object's lifetime; Dispose does not unhook them, so the form
-            // keeps this object alive.
+            // Subscribed until Dispose.
             form.Load += Form_Load;
             form.Closing += Form_Closing;
         }
 
         public void Dispose()
         {
+            mForm.Load -= Form_Load;
+            mForm.Closing -= Form_Closing;
         }
 
         void Form_Closing(object sender, EventArgs e)
         {
-            // Read at closing, while the form's values are still available.
+            // Read at closing, while the form's values are still available; a maximised or
+            // minimised form keeps its normal bounds.
             WindowState = mForm.WindowState;
-            Size = mForm.Size;
-            Location = mForm.Location;
+            Rectangle bounds = mForm.WindowState == FormWindowState.Normal ? mForm.Bounds : mForm.RestoreBounds;
+            Size = bounds.Size;
+            Location = bounds.Location;
         }
 
         void Form_Load(object sender, EventArgs e)

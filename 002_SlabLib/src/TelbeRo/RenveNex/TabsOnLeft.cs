@@ -51,11 +51,14 @@ namespace TelbeRo.RenveNex
             else
                 e.Graphics.FillRectangle(dividerBackBrush, 0, e.Bounds.Y + 1, e.Bounds.X, e.Bounds.Height - 2);
 
-            // A new 10-point font and brush are created on every paint and not disposed.
+            // Paints a band in the page's back colour (the active tab's colour for the selected tab
+            // when set) from x 0 to two pixels past the page's display area, inset one pixel top
+            // and bottom, so the divider colours show as lines between the tabs.
+            Color band = e.Index == this.SelectedIndex && !this.activeTabBackColor.IsEmpty ? this.activeTabBackColor : this.TabPages[e.Index].BackColor;
+            e.Graphics.FillRectangle(new SolidBrush(band), 0, e.Bounds.Y + 1, this.DisplayRectangle.X + 2, e.Bounds.Height - 2);
+            // The text goes over the band. A new 10-point font and brush are created on every
+            // paint and not disposed.
             e.Graphics.DrawString(this.TabPages[e.Index].Text, new Font(this.Font.Name, 10), new SolidBrush(this.TabPages[e.Index].ForeColor), e.Bounds.X + 2, e.Bounds.Y + 3);
-            // Paints a band in the page's back colour from x 0 to two pixels past the page's
-            // display area, inset one pixel top and bottom.
-            e.Graphics.FillRectangle(new SolidBrush(this.TabPages[e.Index].BackColor), 0, e.Bounds.Y + 1, this.DisplayRectangle.X + 2, e.Bounds.Height - 2);
         }
 
         protected override void Dispose(bool disposing)
@@ -75,6 +78,10 @@ namespace TelbeRo.RenveNex
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
+            this.Alignment = TabAlignment.Left;
+            this.SizeMode = TabSizeMode.Fixed;
+            this.ItemSize = new Size(25, 120);
+            this.DrawMode = TabDrawMode.OwnerDrawFixed;
             this.DrawItem += new DrawItemEventHandler(this.TabControl1_DrawItem);
         }
     }
