@@ -111,12 +111,15 @@ namespace Tests
 					Assert.Equal(762, box.Value.Value, 6);
 				}
 				Assert.True(changes >= 3);
+				Assert.Equal("762 mm", box.Lines[0]);
+				box.Parent.Focus();
+				Assert.Equal("2' 6\"", box.Lines[0]);
 
 				box.Value = new Measurement(914.4, UnitSelection.Millimeters, MeasurementType.Length);
 				Assert.Equal("3' 0\"", box.Text);
-				Assert.Equal("3' 0\"", ((Control)box).Text);
+				Assert.Equal("3' 0\"", box.Lines[0]);
 				box.DisplayUnits = UnitSelection.Millimeters;
-				Assert.Equal("914.4 mm", box.Text);
+				Assert.Equal("914.4 mm", box.Lines[0]);
 			});
 		}
 

@@ -99,7 +99,7 @@ namespace RenveNex
         [Description("Default value")]
         public override string Text
         {
-            get { return unitsMixin == null ? "" : unitsMixin.MakeDisplayString(Value, Format); }
+            get { return unitsMixin == null ? "" : (EventSuspender.IsSuspended(this) ? base.Text : unitsMixin.MakeDisplayString(Value, Format)); }
             set { if (unitsMixin != null) Value = unitsMixin.ParseMeasurement(value); }
         }
         [Description("Default value")]

@@ -89,8 +89,11 @@ namespace RenveNex
             get
             {
                 // Text is always rebuilt from Value, so it includes the unit name rather than
-                // echoing what was typed. The base constructor reads it before the mixin exists.
-                return unitsMixin == null ? "" : unitsMixin.MakeDisplayString(Value, Format);
+                // echoing what was typed. The base constructor reads it before the mixin exists,
+                // and the base setter reads it while the mixin writes the shown text.
+                if (unitsMixin == null) return "";
+                if (EventSuspender.IsSuspended(this)) return base.Text;
+                return unitsMixin.MakeDisplayString(Value, Format);
             }
             set
             {

@@ -128,10 +128,12 @@ namespace RenveNex
 		}
 
 		/// <summary>
-		/// Keeps the display units in use for this name in the unit settings.
+		/// Shows the value in the display units again and keeps those units for this name in the
+		/// unit settings.
 		/// </summary>
 		public void releaseUnitsForce(string name)
 		{
+			ShowValue();
 			if (name == null)
 				return;
 			string key = name + "." + measurementType;
