@@ -36,6 +36,9 @@ namespace RenveNex
 
         public void ApplyCellStyleToEditingControl(DataGridViewCellStyle cellStyle)
         {
+            Font = cellStyle.Font;
+            ForeColor = cellStyle.ForeColor;
+            BackColor = cellStyle.BackColor;
         }
 
         public int EditingControlRowIndex
@@ -52,7 +55,9 @@ namespace RenveNex
         }
 
         public void PrepareEditingControlForEdit(bool selectAll)
-        { }
+        {
+            if (selectAll) SelectAll();
+        }
 
         public bool RepositionEditingControlOnValueChange { get { return true; } }
 

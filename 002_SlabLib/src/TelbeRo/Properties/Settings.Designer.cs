@@ -57,7 +57,18 @@ namespace TelbeRo.Properties {
 		{
    		}
  
+		/// <summary>
+		/// Adds a user setting beside the generated ones; false when the name is taken.
+		/// </summary>
 		public bool AddSetting(string name, global::System.Type type, object defaultValue){
+			if (this.Properties[name] != null)
+				return false;
+			var property = new global::System.Configuration.SettingsProperty(name);
+			property.PropertyType = type;
+			property.DefaultValue = defaultValue;
+			property.Provider = this.Properties["ForcedUnits"].Provider;
+			property.Attributes.Add(typeof(global::System.Configuration.UserScopedSettingAttribute), new global::System.Configuration.UserScopedSettingAttribute());
+			this.Properties.Add(property);
 			return true;
 		}
 
