@@ -97,6 +97,13 @@ namespace RenveNex
             base.OnPaint(e);
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && components != null)
+                components.Dispose();
+            base.Dispose(disposing);
+        }
+
         private void InitializeComponent()
         {
             this.components = new Container();
