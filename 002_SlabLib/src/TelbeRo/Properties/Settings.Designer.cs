@@ -7,7 +7,7 @@ namespace TelbeRo.Properties {
 
 		public static Settings Default {
 			get {
-				return null;
+				return defaultInstance;
 			}
 		}
 
@@ -16,9 +16,10 @@ namespace TelbeRo.Properties {
         [global::System.Configuration.DefaultSettingValueAttribute("True")]
         public bool FENDETO {
             get {
-                return true;
+                return ((bool)(this["FENDETO"]));
             }
             set {
+                this["FENDETO"] = value;
             }
         }
         
@@ -27,9 +28,10 @@ namespace TelbeRo.Properties {
         [global::System.Configuration.UserScopedSettingAttribute()]
         public string ForcedUnits {
             get {
-                return null;
+                return ((string)(this["ForcedUnits"]));
             }
             set {
+                this["ForcedUnits"] = value;
             }
         }
         
@@ -38,9 +40,10 @@ namespace TelbeRo.Properties {
         [global::System.Configuration.DefaultSettingValueAttribute("True")]
         public bool ShouldUpdateSettings {
             get {
-                return true;
+                return ((bool)(this["ShouldUpdateSettings"]));
             }
             set {
+                this["ShouldUpdateSettings"] = value;
             }
         }
 
@@ -54,7 +57,18 @@ namespace TelbeRo.Properties {
 		{
    		}
  
+		/// <summary>
+		/// Adds a user setting beside the generated ones; false when the name is taken.
+		/// </summary>
 		public bool AddSetting(string name, global::System.Type type, object defaultValue){
+			if (this.Properties[name] != null)
+				return false;
+			var property = new global::System.Configuration.SettingsProperty(name);
+			property.PropertyType = type;
+			property.DefaultValue = defaultValue;
+			property.Provider = this.Properties["ForcedUnits"].Provider;
+			property.Attributes.Add(typeof(global::System.Configuration.UserScopedSettingAttribute), new global::System.Configuration.UserScopedSettingAttribute());
+			this.Properties.Add(property);
 			return true;
 		}
 
