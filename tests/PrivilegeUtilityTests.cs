@@ -66,7 +66,8 @@ namespace Tests
             {
                 try
                 {
-                    Thread.Sleep(300);
+                    for (int i = 0; i < 100 && !File.ReadAllText($"/proc/{sqlservr.Id}/cmdline").StartsWith(server); i++)
+                        Thread.Sleep(100);
                     // An unknown profile ("Private") is asked again; "private" is taken.
                     var (code, output) = Run("Private\nprivate\n\n", "0", "SQLEXPRESS");
                     Assert.Contains("found sqlservr at: " + server, output);
