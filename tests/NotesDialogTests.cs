@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using CalvoTia;
 using GarviZo;
@@ -129,6 +130,53 @@ namespace Tests
 			Assert.Equal(0, distance);
 			Assert.Equal(SlablibNote.LastPickedType.Text, note.LastPicked);
 			Assert.False(note.Pick(ref distance, new BasicInfiniteLine(new BasicPoint(500, 500, 0), new BasicVector(0, 0, 1))));
+		}
+
+		[Fact]
+		public void NotesControl_EditsANote_RaisesItsEvents_AndHandsBackTheEdits()
+		{
+			using (var control = new NotesControl())
+			{
+				SlablibNote original = Note("first");
+				original.PathGUID = Guid.NewGuid();
+				original.PrivateData.UpsideDownType = PrivateData.ReRotate270;
+				control.Note = original;
+				Assert.True(LabelTests.Find<CheckBox>(control, "Rotate270").Checked);
+				control.EditNote();
+				var events = new List<string>();
+				SlablibNote exited = null;
+				control.Change += n => events.Add("change " + n.Text);
+				control.ParameterChange += n => events.Add("parameter");
+				control.Remove += n => events.Add("remove " + n.Text);
+				control.ExitNotes += (n, keep) => { exited = n; events.Add("exit " + keep); };
+
+				LabelTests.Find<TextBox>(control, "TextArea").Text = "second";
+				LabelTests.Find<CheckBox>(control, "BoldButton").Checked = true;
+				LabelTests.Find<ComboBox>(control, "TextColorDrop").SelectedItem = "Blue";
+				LabelTests.Find<CheckBox>(control, "UpsideDown").Checked = true;
+				var rotate = LabelTests.Find<RenveNex.TextBoxUnits>(control, "RotateCombo");
+				rotate.Value = new Measurement(45, rotate.InternalUnits, rotate.MeasurementType);
+				LabelTests.Find<Button>(control, "DoneButton").PerformClick();
+				Assert.Equal("change second", events[0]);
+				Assert.Equal("exit True", events[events.Count - 1]);
+				Assert.Equal(5, events.Count(e => e == "parameter")); // bold, colour, upside down (and the 270 box it clears), rotation
+				Assert.Equal("second", exited.Text);
+				Assert.Equal(original.PathGUID, exited.PathGUID);
+				Assert.Equal(Color.Blue.ToArgb(), exited.Color.ToArgb());
+				Assert.True(exited.PrivateData.CurrentFont.Bold);
+				Assert.True(exited.PrivateData.FlipText);
+				Assert.Equal(0, exited.PrivateData.UpsideDownType);
+				Assert.Equal(45, exited.Rotation.angle);
+
+				// A quarter turn replaces the flip.
+				LabelTests.Find<CheckBox>(control, "Rotate90").Checked = true;
+				Assert.False(control.Note.PrivateData.FlipText);
+				Assert.Equal(PrivateData.ReRotate90, control.Note.PrivateData.UpsideDownType);
+				LabelTests.Find<Button>(control, "CancelButton").PerformClick();
+				Assert.Same(original, exited);
+				LabelTests.Find<Button>(control, "RemoveButton").PerformClick();
+				Assert.Equal("remove second", events[events.Count - 1]);
+			}
 		}
 	}
 }
