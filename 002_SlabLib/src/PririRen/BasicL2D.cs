@@ -16,5 +16,33 @@ namespace PririRen
 		public BasicL2D()
 		{
 		}
+
+		/// <summary>
+		/// An L around its centre: legs A and C long, B and D wide, turned by rotation degrees.
+		/// </summary>
+		public BasicL2D(GarviZo.BasicPoint center, double a, double b, double c, double d, double rotation)
+		{
+			Center = center;
+			A = a;
+			B = b;
+			C = c;
+			D = d;
+			Rotation = rotation;
+		}
+
+		public GarviZo.BasicPoint Center { get; set; }
+
+		public double A { get; set; }
+
+		public double B { get; set; }
+
+		public double C { get; set; }
+
+		public double D { get; set; }
+
+		/// <summary>
+		/// Degrees.
+		/// </summary>
+		public double Rotation { get; set; }
 	}
 }
