@@ -46,7 +46,7 @@ namespace SlabLib
 
         public string DataView { get { return dataViewName; } set { dataViewName = value; } }
 
-        internal void SetDbSlab(ServiceContracts.SlabsmithDBDataContext database) { dbSlab = new ServiceContracts.Slab(); }
+        internal void SetDbSlab(ServiceContracts.SlabsmithDBDataContext database) { this.database = database; dbSlab = new ServiceContracts.Slab(); }
 
         #region Slabtribute Methods
         public SlabtributeStates SlabtributeState { get { return slabtributeState; } set { slabtributeState = value; } }
@@ -98,7 +98,7 @@ namespace SlabLib
 
         public DatabaseSlab(ServiceContracts.SlabsmithDBDataContext database, SlabtributeDefinitionSet allSlabtributes, Slab slab) : base(allSlabtributes)
         {
-            CheckStatus();
+            SetDbSlab(database); CheckStatus();
             if (!Valid()) return;
 
             if (slab == null)
@@ -116,7 +116,7 @@ namespace SlabLib
             List<SlabtributeDef> customSlabtributes, List<SlabtributeData> slabtributes, bool createIfMissing) :
             base(allSlabtributes)
         {
-            CheckStatus();
+            SetDbSlab(database); CheckStatus();
             if (!Valid()) return;
 
             this.dataViewName = dataView;
@@ -136,7 +136,7 @@ namespace SlabLib
 
                 // Create a new basic slab in the database
                 dbSlab = new ServiceContracts.Slab();
-                dbSlab.Uid = Guid.NewGuid().ToString();
+                dbSlab.Uid = uid.ToString();
                 dbSlab.LocalID = ID;
 
                 if (!dataViewName.StartsWith("_"))
@@ -286,7 +286,10 @@ namespace SlabLib
                 return false;
 
             if (justSlabtributes)
+            {
+                AuthenticateSlabtributes();
                 return SaveSlabtributes();
+            }
 
             // Create resources
             if (!CreateStorage())
@@ -346,6 +349,7 @@ namespace SlabLib
                     // if any slabtributes change due to saving the above, we will want to resave since those are not notorious
                     // resLastAccessed/ResScheduledPictureLoad Saved a little later...
 
+                    Authenticate();
                     if (SaveSlabtributes())
                     {
                         logger.Log("SaveSlabtributes: saved (" + dbSlab.SlabView + ")");
@@ -422,10 +426,7 @@ namespace SlabLib
             DataTable dt = database.slabService.GetOpaqueSlabData(dbSlab.Uid, new string[] { target });
 
             byte[] checksumContent = ((byte[])dt.Rows[0][target]);
-            for (int i = 0; i < checksumContent.Length; i++)
-            {
-                checksum += (ulong)checksumContent[i];
-            }
+            checksum = GetChecksum(new MemoryStream(checksumContent));
         }
 
         /// <summary>
@@ -476,31 +477,31 @@ namespace SlabLib
         #region Protected - Security Intended
         protected internal override bool SaveImage()
         {
-            if (image == null)
+            if (trimmedBitmap == null)
                 return false;
 
-            bool flagReturn = SaveImageJpgPng(dbSlab.ImgTable, image, out imgChecksum);
-            imgBitDepth = image.BitDepth;
-            image.SetImageType(db: true);
+            bool flagReturn = SaveImageJpgPng(dbSlab.ImgTable, trimmedBitmap, out imageChecksum);
+            imgBitDepth = trimmedBitmap.BitDepth;
+            trimmedBitmap.SetImageType(db: true);
             return flagReturn;
         }
 
         protected internal override bool SaveMarkupImage()
         {
-            if (imgMarkup == null)
+            if (markupBitmap == null)
                 return false;
 
-            bool flagReturn = SaveImageJpgPng(dbSlab.ImgAuxMarkupTable, imgMarkup, out imgMarkupChecksum);
-            imgMarkup.SetImageType(db: true);
+            bool flagReturn = SaveImageJpgPng(dbSlab.ImgAuxMarkupTable, markupBitmap, out imgMarkupChecksum);
+            markupBitmap.SetImageType(db: true);
             return flagReturn;
         }
 
         protected internal override bool SavePartialRes()
         {
-            if (partialRes == null)
+            if (partialResBitmap == null)
                 return false;
 
-            resPartialChecksum = 0;
+            partialResChecksum = 0;
             return true;
         }
 
@@ -573,7 +574,7 @@ namespace SlabLib
         
         protected internal override bool SaveSlabtributes()
         {
-            return SaveSlabtributes(new List<SlabtributeDef>(from sav in defs where sav.Callable select sav));
+            return SaveSlabtributes(new List<SlabtributeDef>(from sav in AllDefs() where sav.Callable select sav));
         }
 
         private void Attach(DataRow dr, SlabtributeDef def)
@@ -610,6 +611,7 @@ namespace SlabLib
             KeyValuePair<string, string[]> attributes = FENDETOSlabtributes.SlabtributeTableNamesAndKeys;
 
             List<SlabtributeData> duplicatedSlabtributes = new List<SlabtributeData>();
+            foreach (SlabtributeDef def in slabtributeSaveList) def.Value = changedSlabtributes.Contains(def.Key) ? GetSlabtributeAsText(def.Key) : null;
             string command = null;
             foreach (SlabtributeDef save in slabtributeSaveList)
             {
@@ -675,6 +677,7 @@ namespace SlabLib
                 }
             }
 
+            changedSlabtributes.Clear();
             return true;
         }
 
@@ -683,20 +686,20 @@ namespace SlabLib
             if (thumb == null)
                 return false;
 
-            return SaveImageJpgPng(dbSlab.ImgPreviewTable, thumb, out thumbChecksum);
+            return SaveImageJpgPng(dbSlab.ImgPreviewTable, thumb, out thumbnailChecksum);
         }
         #endregion
 
         #region Public - Read Only
-        public override bool MarkupAvailable { get { return image == null; } }
+        public override bool MarkupAvailable { get { return trimmedBitmap == null; } }
 
         protected override bool RestoreMarkupImage()
         {
             Bitmap bmp = ResourceBitmapLoad(dbSlab.ImgAuxMarkupTable);
             if (bmp == null) return false;
 
-            imgMarkup = new EditableBitmap(bmp);
-            return imgMarkup != null;
+            markupBitmap = new EditableBitmap(bmp);
+            return markupBitmap != null;
         }
 
         protected override bool RestoreImage()
@@ -704,9 +707,9 @@ namespace SlabLib
             Bitmap bmp = ResourceBitmapLoad(dbSlab.ImgTable);
             if (bmp == null) return false;
 
-            image = new EditableBitmap(bmp);
-            image.SetImageType(db: true);
-            return image != null;
+            trimmedBitmap = new EditableBitmap(bmp);
+            trimmedBitmap.SetImageType(db: true);
+            return trimmedBitmap != null;
         }
 
         protected override bool RestorePartialRes()
@@ -714,7 +717,7 @@ namespace SlabLib
             byte[] image = GetFieldData(dbSlab.ResPartialTable);
             MemoryStream ms = new MemoryStream(image);
 
-            partialRes = (FileResPartial)resPartialSerializer.Deserialize(ms);
+            partialResBitmap = new EditableBitmap(ms);
             return true;
         }
 
@@ -732,7 +735,7 @@ namespace SlabLib
             if (!Valid() || defs == null)
                 return false;
 
-            List<string> columnNames = (from def in defs where def.Callable select def.Key.ToString()).ToList();
+            List<string> columnNames = (from def in AllDefs() where def.Callable select def.Key.ToString()).ToList();
             if (!columnNames.Contains(Slab.SlabtributeUid))
                 columnNames.Add(Slab.SlabtributeUid);
 
@@ -790,6 +793,9 @@ namespace SlabLib
 
         protected override bool RestoreUsableArea()
         {
+            byte[] data = GetFieldData(dbSlab.ModelStateTable);
+            if (data != null)
+                usableArea = (UsableAreas)gpSerializer.Deserialize(new MemoryStream(data));
             return true;
         }
 

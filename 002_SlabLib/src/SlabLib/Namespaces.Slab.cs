@@ -2,3 +2,7 @@
 namespace SlabLib.Exceptions { }
 namespace SlabLib.SystemUtilities { }
 namespace ValtaVelFilters { }
+namespace Util.Data { }
+namespace Util.IO { }
+namespace SlabLib.Database { }
+namespace SlabsmithSecure { }

@@ -29,7 +29,7 @@ namespace SlabLib {
 	/// and slabtributes in memory, and leaves every read and write to derived classes through the
 	/// abstract Save and Restore hooks below.
 	/// </summary>
-	public abstract class Slab: IDisposable, IImageInfo {
+	public abstract partial class Slab: IDisposable, IImageInfo {
 
 		//=========================================================================================
 		// 
@@ -547,6 +547,7 @@ namespace SlabLib {
 			}
 			set {
 				FindAuthenticDigitalSlabSlabtribute();
+				OnSlabtributeChanging(authenticDigitalSlab);
 				authenticDigitalSlab.Data = value.ToString(CultureInfo.InvariantCulture);
 			}
 		}
@@ -790,8 +791,8 @@ namespace SlabLib {
 			FindLengthSlabtribute();
 			FindThicknessSlabtribute();
 			FindOriginSlabtribute();
-			imageChecksum = (ulong)GetSlabtributeAsDouble(ImgTable);
-			thumbnailChecksum = (ulong)GetSlabtributeAsDouble(ImgPreviewTable);
+			imageChecksum = GetChecksumSlabtribute(ImgTable);
+			thumbnailChecksum = GetChecksumSlabtribute(ImgPreviewTable);
 			setupComplete = true;
 		}
 		
@@ -1051,8 +1052,10 @@ namespace SlabLib {
 		/// </summary>
 		public virtual SlabtributeData FindSlabtribute(string name, bool allowLoad) {
 
-			if (allowLoad && !slabtributesLoaded)
+			if (allowLoad && !slabtributesLoaded) {
+				slabtributesLoaded = true;
 				slabtributesLoaded = RestoreSlabtributes();
+			}
 			return slabtributeList.FirstOrDefault(x => x.Name == name);
 		}
 
@@ -1129,8 +1132,10 @@ namespace SlabLib {
 			List<SlabtributeData> list = sds.BuildSlabtributeList();
 			foreach (SlabtributeData slabtribute in list) {
 				object value;
-				if (slabtributes != null && slabtributes.TryGetValue(slabtribute.Name, out value) && value != null && !(value is DBNull))
+				if (slabtributes != null && slabtributes.TryGetValue(slabtribute.Name, out value) && value != null && !(value is DBNull)) {
 					slabtribute.SetData(value);
+					changedSlabtributes.Add(slabtribute.Name);
+				}
 			}
 			// The slab's own slabtributes and values without a definition stay as they are.
 			foreach (SlabtributeData slabtribute in slabtributeList)
@@ -1138,8 +1143,10 @@ namespace SlabLib {
 					list.Add(slabtribute);
 			if (slabtributes != null)
 				foreach (KeyValuePair<string, object> pair in slabtributes)
-					if (pair.Value != null && !(pair.Value is DBNull) && !list.Any(x => x.Name == pair.Key))
+					if (pair.Value != null && !(pair.Value is DBNull) && !list.Any(x => x.Name == pair.Key)) {
 						list.Add(new SlabtributeText(pair.Key, Convert.ToString(pair.Value, CultureInfo.InvariantCulture), false, true));
+						changedSlabtributes.Add(pair.Key);
+					}
 			SlabtributeList = list;
 			Valid();
 		}
@@ -1239,8 +1246,7 @@ namespace SlabLib {
 		/// </returns>
 		public virtual bool Restore() {
 			slabtributesLoaded = RestoreSlabtributes();
-			setupComplete = false;
-			Valid();
+			FindImportantSlabtributes();
 			LoadDeferredData();
 			return slabtributesLoaded;
 		}
@@ -1280,7 +1286,8 @@ namespace SlabLib {
 		/// </summary>
 		public virtual void LoadDeferredData() {
 			TryRestore(RestoreImage);
-			TryRestore(RestorePartialRes);
+			if (!TryRestore(RestorePartialRes) && trimmedBitmap != null)
+				partialResBitmap = trimmedBitmap.Clone();
 			TryRestore(RestoreMarkupImage);
 			TryRestore(RestoreThumbnail);
 			TryRestore(RestoreTrace);
@@ -1947,8 +1954,8 @@ namespace SlabLib {
 		/// slabtribute list.
 		/// </summary>
 		public void Authenticate() {
-			SetSlabtributeAsDouble(ImgTable, imageChecksum, true, false);
-			SetSlabtributeAsDouble(ImgPreviewTable, thumbnailChecksum, true, false);
+			SetSlabtributeAsText(ImgTable, imageChecksum.ToString(CultureInfo.InvariantCulture), false);
+			SetSlabtributeAsText(ImgPreviewTable, thumbnailChecksum.ToString(CultureInfo.InvariantCulture), false);
 			AuthenticateSlabtributes();
 		}
 
@@ -1981,7 +1988,7 @@ namespace SlabLib {
 		/// A <see cref="System.UInt64"/>
 		/// </returns>
 		protected ulong GetImageAuthentication() {
-			return (ulong)GetSlabtributeAsDouble(ImgTable) + (ulong)GetSlabtributeAsDouble(ImgPreviewTable);
+			return GetChecksumSlabtribute(ImgTable) + GetChecksumSlabtribute(ImgPreviewTable);
 		}
 
 		/// <summary>
@@ -1991,10 +1998,10 @@ namespace SlabLib {
 		/// A <see cref="System.UInt64"/>
 		/// </returns>
 		protected ulong GetSlabtributeAuthentication() {
-			// FNV-1a over each slabtribute's name and value in name order, leaving out the
-			// authentication itself.
+			// FNV-1a over each slabtribute's name and value in name order, leaving out empty ones
+			// and those the store writes itself.
 			ulong hash = 14695981039346656037;
-			foreach (SlabtributeData slabtribute in slabtributeList.Where(x => x.Name != AuthenticDigitalSlabName).OrderBy(x => x.Name, StringComparer.Ordinal))
+			foreach (SlabtributeData slabtribute in slabtributeList.Where(x => !StorageSlabtributes.Contains(x.Name) && !string.IsNullOrEmpty(x.DataAsText())).OrderBy(x => x.Name, StringComparer.Ordinal))
 				foreach (char c in slabtribute.Name + "=" + slabtribute.DataAsText() + "\n")
 					hash = (hash ^ c) * 1099511628211;
 			return hash;
@@ -2058,7 +2065,7 @@ namespace SlabLib {
 		/// </returns>
 		public bool IsImagesAuthentic() {
 			foreach (KeyValuePair<string, string> image in new Dictionary<string, string> { { ImageTarget, ImgTable }, { ThumbnailTarget, ImgPreviewTable } }) {
-				ulong stored = (ulong)GetSlabtributeAsDouble(image.Value), checksum;
+				ulong stored = GetChecksumSlabtribute(image.Value), checksum;
 				if (stored == 0)
 					continue;
 				try {
@@ -2081,6 +2088,7 @@ namespace SlabLib {
 		/// </param>
 		private void OnSlabtributeChanging(SlabtributeData slabtribute) {
 			lastSlabtributeDataGuid = Guid.NewGuid();
+			changedSlabtributes.Add(slabtribute.Name);
 			changed = true;
 		}
 	

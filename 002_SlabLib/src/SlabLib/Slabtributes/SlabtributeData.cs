@@ -7,7 +7,7 @@ namespace SlabLib.Slabtributes
     /// type of slabtribute that can be stored.
     /// </summary>
     [Serializable()]
-    public abstract class SlabtributeData : Slabtribute, IComparable<SlabtributeData>
+    public abstract partial class SlabtributeData : Slabtribute, IComparable<SlabtributeData>
     {
         public abstract SlabtributeData Clone();
         public SlabtributeData() : this("Empty Slabtribute", false, false, false) { }

@@ -8,7 +8,7 @@ namespace SlabLib.Slabtributes
 	/// The definition of a slab attribute: the attribute itself (name, field type, flags and
 	/// display settings of Slabtribute), its choices, and how a new value of it is made.
 	/// </summary>
-	public class SlabtributeDef : Slabtribute
+	public partial class SlabtributeDef : Slabtribute
 	{
 		Func<SlabData, SlabtributeData> intializer;
 
