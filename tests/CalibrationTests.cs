@@ -18,7 +18,7 @@ namespace Tests
 		/// A white card with a 5 x 5 grid of black dots 40 pixels apart, its columns spreading
 		/// towards the bottom (a slight perspective); the dots at the places skipped are left out.
 		/// </summary>
-		static EditableBitmap DotGrid(params Point[] skipped)
+		internal static EditableBitmap DotGrid(params Point[] skipped)
 		{
 			var card = new EditableBitmap(260, 260);
 			card.WithGraphics(g =>
@@ -35,7 +35,7 @@ namespace Tests
 			return card;
 		}
 
-		static Calibration Calibrate(EditableBitmap card)
+		internal static Calibration Calibrate(EditableBitmap card)
 		{
 			var calibration = new Calibration(new Millimeter(20), (message, max, current) => { }, (done, total) => { }) { ThresholdOverride = 100 };
 			Assert.True(calibration.DoCalibration(new Point(10, 10), new Point(250, 10), new Point(10, 250), new Point(250, 250), card));
