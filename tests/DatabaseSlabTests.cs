@@ -108,7 +108,7 @@ namespace Tests
 				Assert.Equal(new Point(119, 79), slab.GetBitmapTrace()[0][2]);
 				UsableAreas.MeasuredArea area = Assert.Single(slab.UsableArea);
 				Assert.Equal(new[] { 100.0, -80, 50, 20, 40, 10, 90 }, new double[] { area.Center.X, area.Center.Y, area.A, area.B, area.C, area.D, area.Rotation.angle });
-				Assert.True(slab.IsSlabtributesAuthentic(), "slabtributes"); Assert.True(slab.IsImagesAuthentic(), "images");
+				Assert.True(slab.IsAuthentic());
 
 				slab.SetSlabtributeAsText("COLOR", "Red", false);
 				Assert.True(slab.Save(true, null));

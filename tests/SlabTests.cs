@@ -18,6 +18,7 @@ namespace Tests
 	/// <summary>
 	/// The slab model: calibrated photos, usable areas, authenticity, slabtributes by name.
 	/// </summary>
+	[Collection("CurrentDatabase")]
 	public class SlabTests
 	{
 		[Fact]
@@ -120,6 +121,134 @@ namespace Tests
 			Assert.True(changed.IsSlabtributesAuthentic());
 			Assert.False(changed.IsImagesAuthentic());
 			Assert.False(changed.IsAuthentic());
+		}
+	
+		[Fact]
+		public void Slabtributes_ByName_AsTextNumberBooleanAndDate()
+		{
+			string connection = DatabaseTests.CreateDatabase(out _);
+			using (var db = new GallevanDBDataContext(connection))
+			{
+				var definitions = new SlabtributeDefinitionSet(db);
+				DatabaseSlab slab = DatabaseSlabTests.NewSlab(db, definitions, Guid.NewGuid());
+				Assert.True(slab.SetSlabtributeAsDouble("PRODUCT_WIDTH", 1200.5, false));
+				Assert.Equal("1200.5", slab.GetSlabtributeAsText("PRODUCT_WIDTH"));
+				Assert.True(slab.SetSlabtributeAsText("PRODUCT_WIDTH", "3.25", false));
+				Assert.Equal(3.25, slab.GetSlabtributeAsDouble("PRODUCT_WIDTH"));
+				Assert.True(slab.SetSlabtributeAsBoolean("COAT_BAKING", true, false));
+				Assert.True(slab.GetSlabtributeAsBoolean("COAT_BAKING"));
+
+				Assert.False(slab.SetSlabtributeAsText("GRAIN", "fine", false, true));
+				Assert.Null(slab.GetSlabtributeAsText("GRAIN"));
+				Assert.True(slab.SetSlabtributeAsText("GRAIN", "fine", true));
+				Assert.True(slab.FindSlabtribute("GRAIN", false).Custom);
+				var when = new DateTime(2024, 3, 9, 17, 5, 30, DateTimeKind.Utc);
+				Assert.True(slab.SetSlabtributeAsDate("CUT_ON", when, true));
+				Assert.Equal("03/09/2024 17:05:30 gmt", slab.GetSlabtributeAsText("CUT_ON"));
+				Assert.Equal(when, slab.GetSlabtributeAsDate("CUT_ON"));
+				Assert.Equal(new DateTime(), slab.GetSlabtributeAsDate("GRAIN"));
+				Assert.Equal(0, slab.GetSlabtributeAsDouble("GRAIN"));
+
+				Assert.Equal("fine", slab.SlabtributesDictionary["GRAIN"]);
+				Assert.Contains(slab.SlabtributeList, s => s.Name == "COLOR");
+				slab.SetSlabtributeList(definitions, new Dictionary<string, object> { { "COLOR", "Grey" }, { "QUARRY", "North" } });
+				Assert.Equal("Grey", slab.GetSlabtributeAsText("COLOR"));
+				Assert.Equal("North", slab.GetSlabtributeAsText("QUARRY"));
+				Assert.Equal("fine", slab.GetSlabtributeAsText("GRAIN"));
+				Assert.True(slab.Valid());
+			}
+		}
+
+		static DatabaseSlab Stored(SlabsmithDBDataContext db, SlabtributeDefinitionSet definitions, string color, double width)
+		{
+			DatabaseSlab slab = DatabaseSlabTests.NewSlab(db, definitions, Guid.NewGuid());
+			slab.SetSlabtributeAsText("COLOR", color, false);
+			slab.SetSlabtributeAsDouble("PRODUCT_WIDTH", width, false);
+			return slab;
+		}
+
+		[Fact]
+		public void DBSlabDirectory_SavesFindsFiltersCountsAndDeletes_RaisingItsEvents()
+		{
+			string connection = DatabaseTests.CreateDatabase(out _);
+			using (var db = new GallevanDBDataContext(connection))
+			{
+				var definitions = new SlabtributeDefinitionSet(db);
+				ISlabDirectory directory = new DBSlabDirectory(db, definitions);
+				var events = new List<string>();
+				directory.Added += (d, s) => events.Add("added " + s.GetSlabtributeAsText("COLOR"));
+				directory.Changed += (d, s) => events.Add("changed " + s.GetSlabtributeAsText("COLOR"));
+				directory.Removed += (d, id) => events.Add("removed");
+				directory.DirectoryInitialize += d => events.Add("loaded " + d.Slabs.Count);
+
+				Assert.True(directory.SaveSlab(Stored(db, definitions, "Blue", 3000), false));
+				Assert.True(directory.SaveSlab(Stored(db, definitions, "Red", 1000), false));
+				DatabaseSlab blue2 = Stored(db, definitions, "Blue", 2000);
+				Assert.True(directory.SaveSlab(blue2, false));
+				blue2.SetSlabtributeAsText("COLOR", "Navy Blue", false);
+				Assert.True(directory.SaveSlab(blue2, false));
+				Assert.Equal(3, directory.GetSlabCount());
+
+				directory.ClearSlabList();
+				directory.LoadSlabs();
+				Assert.Equal("Navy Blue", directory.FindSlab(blue2.UniqueID).GetSlabtributeAsText("COLOR"));
+				Assert.Null(directory.FindSlab(Guid.NewGuid()));
+
+				var blue = new List<SlabtributeQuery> { new SlabtributeQuery("COLOR", false, "blue") };
+				Assert.Equal(new[] { 2000.0, 3000 }, directory.GetFilteredSlabs(blue, "PRODUCT_WIDTH", true).Select(s => s.GetSlabtributeAsDouble("PRODUCT_WIDTH")));
+				Assert.Equal(new[] { "Red", "Navy Blue", "Blue" }, directory.GetFilteredSlabs(null, "COLOR", false).Select(s => s.GetSlabtributeAsText("COLOR")));
+				Assert.Equal(6000, directory.GetTotal("PRODUCT_WIDTH"));
+				Assert.Equal(5000, directory.GetTotal("PRODUCT_WIDTH", blue));
+				Assert.Equal(2500, directory.GetAverage("PRODUCT_WIDTH", blue));
+				Assert.Equal(0, directory.GetAverage("PRODUCT_WIDTH", new List<SlabtributeQuery> { new SlabtributeQuery("COLOR", false, "green") }));
+				Assert.Equal(3, directory.GetDistinctCounts("COLOR").Count);
+				Assert.Equal(new Dictionary<string, int> { { "Blue", 1 }, { "Navy Blue", 1 } }, directory.GetDistinctCounts("COLOR", blue));
+
+				Assert.True(directory.DeleteSlab(blue2.UniqueID));
+				Assert.Equal(2, directory.GetSlabCount());
+				Assert.False(directory.GetSlabInLayout(blue2.UniqueID));
+				Assert.False(directory.ReadOnly());
+				Assert.Equal(new[] { "added Blue", "added Red", "added Blue", "changed Navy Blue", "loaded 3", "removed" }, events);
+			}
+		}
+
+		[Fact]
+		public void UpgradeSlabsTo21_ConvertsPixelMeasuresOnce()
+		{
+			string connection = DatabaseTests.CreateDatabase(out string data);
+			Guid id = Guid.NewGuid();
+			using (var db = new GallevanDBDataContext(connection))
+			{
+				DatabaseSlab slab = DatabaseSlabTests.NewSlab(db, new SlabtributeDefinitionSet(db), id);
+				slab.SetBitmapAndTrace(DatabaseSlabTests.Photo(), Color.White, new MillimetersPerPixel(new Millimeter(2), 1), DatabaseSlabTests.Outline, new PointF(40, 100));
+				slab.Trace = new List<List<BasicPoint>> { new List<BasicPoint> { new BasicPoint(0, 0), new BasicPoint(120, 0), new BasicPoint(120, -80) } };
+				slab.SetSlabtributeAsDouble("WIDTH", 120, true);
+				slab.SetSlabtributeAsDouble("STD_ANGLE_H", 10, false);
+				slab.SetSlabtributeAsText(SlabLib.Slab.SlabtributeStoragePath, "slabs", false);
+				Assert.True(slab.Save(false, null), "save");
+			}
+			SlabsmithDBDataContext.DefaultDBSetupAndUpgradeParameters = new SlabsmithDBDataContext.DBSetupAndUpgradeParameters(0, connection, null, null, null, null, null, data);
+			try
+			{
+				Assert.True(UpgradeSlab.UpgradeSlabsTo21(true, 7), "first");
+				Assert.True(UpgradeSlab.UpgradeSlabsTo21(true, 7), "second");
+			}
+			finally
+			{
+				SlabsmithDBDataContext.DefaultDBSetupAndUpgradeParameters = null;
+			}
+			using (var db = new GallevanDBDataContext(connection))
+			{
+				var slab = new DatabaseSlab(db, "SlabView", id, new SlabtributeDefinitionSet(db), true);
+				Assert.True(slab.Restore(), "restore");
+				Assert.Equal("2.1", slab.GetSlabtributeAsText(UpgradeSlab.FormatVersion));
+				Assert.Equal(240, slab.GetSlabtributeAsDouble("PRODUCT_WIDTH"));
+				Assert.Equal(20, slab.GetSlabtributeAsDouble("STD_ANGLE_H"));
+				Assert.Equal(new BasicPoint(240, -160).X, slab.Trace[0][2].X);
+				Assert.Equal(-160, slab.Trace[0][2].Y);
+				Assert.Equal(7, slab.GetSlabtributeAsDouble(UpgradeSlab.Brand));
+				Assert.True(slab.IsAuthentic());
+			}
 		}
 	}
 }

@@ -11,6 +11,7 @@ namespace Tests
 	/// <summary>
 	/// Slabtribute definitions: the built-in ones merged with a database's, against the stand-in.
 	/// </summary>
+	[Collection("CurrentDatabase")]
 	public class SlabtributeDefinitionTests
 	{
 		[Fact]

@@ -6,3 +6,5 @@ namespace Util.Data { }
 namespace Util.IO { }
 namespace SlabLib.Database { }
 namespace SlabsmithSecure { }
+namespace FENDETOMessageBox { }
+namespace FENDETOStats { }

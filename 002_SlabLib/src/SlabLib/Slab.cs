@@ -1028,8 +1028,18 @@ namespace SlabLib {
 		/// Upgrades a data member from its legacy name to its new.
 		/// </summary>
 		protected void UpgradeSlabtributeNames() {
-			foreach (SlabtributeData slabtribute in slabtributeList)
-				slabtribute.Name = SlabtributeDefinitionSet.UpgradeSlabtributeName(slabtribute.Name);
+			foreach (SlabtributeData slabtribute in slabtributeList.ToList()) {
+				string name = SlabtributeDefinitionSet.UpgradeSlabtributeName(slabtribute.Name);
+				SlabtributeData current = FindSlabtribute(name, false);
+				if (current == null)
+					slabtribute.Name = name;
+				else if (current != slabtribute) {
+					// The value under the legacy name is the one the slab was stored with.
+					if (!string.IsNullOrEmpty(slabtribute.DataAsText()))
+						current.SetData((object)slabtribute.DataAsText());
+					slabtributeList.Remove(slabtribute);
+				}
+			}
 		}
 
 		/// <summary>
@@ -1095,21 +1105,24 @@ namespace SlabLib {
 		/// Evaluates the filter and returns true or false.
 		/// </summary>
 		private bool EvaluateTextFilter(SlabtributeQuery query) {
-			return true;
+			string text = GetSlabtributeAsText(query.Name);
+			return text != null && query.Texts.Any(x => text.IndexOf(x ?? "", StringComparison.OrdinalIgnoreCase) >= 0);
 		}
 
 		/// <summary>
 		/// Evaluates the filter and returns true or false.
 		/// </summary>
 		private bool EvaluateNumericFilter(SlabtributeQuery query) {
-			return true;
+			double value = GetSlabtributeAsDouble(query.Name);
+			return FindSlabtribute(query.Name, true) != null && query.NumberRanges.Any(x => value >= x.min && value <= x.max);
 		}
 
 		/// <summary>
 		/// Evaluates the filter and returns true or false.
 		/// </summary>
 		private bool EvaluateDateFilter(SlabtributeQuery query) {
-			return true;
+			DateTime value = GetSlabtributeAsDate(query.Name);
+			return value != new DateTime() && query.DateRanges.Any(x => value >= x.start && value <= x.end);
 		}
 
 
@@ -1119,6 +1132,29 @@ namespace SlabLib {
 		/// if it matches or false if not.
 		/// </summary>
 		public bool Match(List<SlabtributeQuery> filters) {
+			foreach (SlabtributeQuery query in filters) {
+				bool match;
+				switch (query.Type) {
+					case SlabtributeQuery.QueryType.Text:
+						match = query.Texts.Count == 0 || EvaluateTextFilter(query);
+						break;
+					case SlabtributeQuery.QueryType.Numeric:
+						match = query.NumberRanges.Count == 0 || EvaluateNumericFilter(query);
+						break;
+					case SlabtributeQuery.QueryType.Date:
+						match = query.DateRanges.Count == 0 || EvaluateDateFilter(query);
+						break;
+					case SlabtributeQuery.QueryType.Boolean:
+						match = query.BoolTrues.Count == 0 || query.BoolTrues.Contains(GetSlabtributeAsBoolean(query.Name));
+						break;
+					default:
+						// L and explicit queries are answered by the store that reads them.
+						match = true;
+						break;
+				}
+				if (match == query.NotQuery)
+					return false;
+			}
 			return true;
 		}
 
