@@ -158,6 +158,48 @@ namespace Tests
 		}
 
 		[Fact]
+		public void SlabLabelForm_ListsTheLabels_FillsTheChosenOneFromTheSlab_PrintsIt_AndKeepsTheDefault()
+		{
+			string connection = DatabaseTests.CreateDatabase(out string dataDirectory);
+			string labels = Path.Combine(dataDirectory, "Labels");
+			Directory.CreateDirectory(labels);
+			File.WriteAllText(Path.Combine(labels, "small.label"), Template.Replace("\"Name\"", "\"COLOR\"").Replace("\"Photo\"", "\"Image\""));
+			File.WriteAllText(Path.Combine(labels, "other.label"), Template);
+			string pdfs = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "PDF");
+			int printed = Directory.Exists(pdfs) ? Directory.GetFiles(pdfs).Length : 0;
+			using (var db = new ServiceContracts.GallevanDBDataContext(connection))
+			{
+				DatabaseSlab slab = DatabaseSlabTests.NewSlab(db, new SlabtributeDefinitionSet(db), Guid.NewGuid());
+				slab.SetBitmapAndTrace(DatabaseSlabTests.Photo(), Color.White, new MillimetersPerPixel(new Millimeter(2), 1), DatabaseSlabTests.Outline, new PointF(40, 100));
+				slab.SetSlabtributeAsText("COLOR", "IIIIII", false);
+				using (var form = new SlabLabelForm(db.GetConnectionParameters(), slab))
+				{
+					Assert.Equal(new[] { "other", "small" }, Find<ComboBox>(form, "cboLabel").Items.Cast<object>().Select(i => i.ToString()));
+					Assert.Equal("other", form.SelectedLabel);
+					form.SelectedLabel = "small";
+					var label = Find<CustomFormControl>(form, "customFormControl");
+					foreach (bool withPicture in new[] { false, true })
+						using (var b = new Bitmap(label.NaturalWidth, label.NaturalHeight))
+						{
+							Find<CheckBox>(form, "chkIncludeImage").Checked = withPicture;
+							using (Graphics g = Graphics.FromImage(b))
+								label.Render(g);
+							Assert.True(Dark(b, new Rectangle(0, 0, 115, 100)) > 50);
+							Assert.Equal(!withPicture, b.GetPixel(155, 45).ToArgb() == Color.White.ToArgb());
+						}
+					Find<CheckBox>(form, "chkUseAsDefault").Checked = true;
+					WhenShown<SlabLabelForm>(f => Find<Button>(f, "btnOK").PerformClick());
+					Assert.Equal(DialogResult.OK, form.ShowDialog());
+				}
+				using (var form = new SlabLabelForm(db.GetConnectionParameters(), slab, true))
+					Assert.Equal("small", form.SelectedLabel);
+			}
+			for (int i = 0; i < 100 && (!Directory.Exists(pdfs) || Directory.GetFiles(pdfs).Length == printed); i++)
+				System.Threading.Thread.Sleep(200);
+			Assert.True(Directory.GetFiles(pdfs).Length > printed, "a PDF printed");
+		}
+
+		[Fact]
 		public void Code128_StartsInTheSetTheTextNeeds_ShiftsOrSwitches_AndChecks()
 		{
 			// "AB": set B (either set serves), A=33 B=34, check (104 + 33 + 2*34) % 103 = 102.

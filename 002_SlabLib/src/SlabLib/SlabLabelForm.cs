@@ -111,7 +111,7 @@ namespace SlabLib
 		/// </summary>
 		SlabtributeData LabelSlabtribute
 		{
-			get { return SlabEntity.SlabtributeList.FirstOrDefault(s => s.FieldType == Slabtribute.FieldTypes.Label); }
+			get { return SlabEntity.SlabtributeList.FirstOrDefault(s => s.FieldType == SlabLib.Slabtributes.Slabtribute.FieldTypes.Label); }
 		}
 
 		/// <summary>
