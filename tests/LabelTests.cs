@@ -157,14 +157,23 @@ namespace Tests
 			}
 		}
 
-		[Fact]
-		public void SlabLabelForm_ListsTheLabels_FillsTheChosenOneFromTheSlab_PrintsIt_AndKeepsTheDefault()
+		/// <summary>
+		/// A new database with the labels small (fields COLOR and Image) and other.
+		/// </summary>
+		static string LabelDatabase()
 		{
 			string connection = DatabaseTests.CreateDatabase(out string dataDirectory);
 			string labels = Path.Combine(dataDirectory, "Labels");
 			Directory.CreateDirectory(labels);
 			File.WriteAllText(Path.Combine(labels, "small.label"), Template.Replace("\"Name\"", "\"COLOR\"").Replace("\"Photo\"", "\"Image\""));
 			File.WriteAllText(Path.Combine(labels, "other.label"), Template);
+			return connection;
+		}
+
+		[Fact]
+		public void SlabLabelForm_ListsTheLabels_FillsTheChosenOneFromTheSlab_PrintsIt_AndKeepsTheDefault()
+		{
+			string connection = LabelDatabase();
 			string pdfs = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "PDF");
 			int printed = Directory.Exists(pdfs) ? Directory.GetFiles(pdfs).Length : 0;
 			using (var db = new ServiceContracts.GallevanDBDataContext(connection))
@@ -197,6 +206,27 @@ namespace Tests
 			for (int i = 0; i < 100 && (!Directory.Exists(pdfs) || Directory.GetFiles(pdfs).Length == printed); i++)
 				System.Threading.Thread.Sleep(200);
 			Assert.True(Directory.GetFiles(pdfs).Length > printed, "a PDF printed");
+		}
+
+		[Fact]
+		public void SlabLabelForm_ChoosesAndKeepsTheSlabsOwnLabel_OrTheDefaultWhenChangingIt()
+		{
+			using (var db = new ServiceContracts.GallevanDBDataContext(LabelDatabase()))
+			{
+				DatabaseSlab slab = DatabaseSlabTests.NewSlab(db, new SlabtributeDefinitionSet(db), Guid.NewGuid());
+				slab.SetCustomSlabtribute(new SlabLib.Slabtributes.SlabtributeText("SLAB_LABEL", false, false, true, SlabLib.Slabtributes.Slabtribute.FieldTypes.Label, "small"));
+				new UserDataStorage(db, db.FileHelper).SetUserDataString(UserDataID.DefaultLabel, "other");
+				using (var form = new SlabLabelForm(db.GetConnectionParameters(), slab, true))
+					Assert.Equal("other", form.SelectedLabel);
+				using (var form = new SlabLabelForm(db.GetConnectionParameters(), slab))
+				{
+					Assert.Equal("small", form.SelectedLabel);
+					form.SelectedLabel = "other";
+					WhenShown<SlabLabelForm>(f => Find<Button>(f, "btnOK").PerformClick());
+					form.ShowDialog();
+				}
+				Assert.Equal("other", slab.GetSlabtributeAsText("SLAB_LABEL"));
+			}
 		}
 
 		[Fact]
