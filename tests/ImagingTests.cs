@@ -12,7 +12,7 @@ namespace Tests
     {
         static readonly int Red = Color.Red.ToArgb(), Blue = Color.Blue.ToArgb(), White = Color.White.ToArgb();
 
-        static EditableBitmap Filled(int width, int height, Color color)
+        internal static EditableBitmap Filled(int width, int height, Color color)
         {
             var bmp = new EditableBitmap(width, height);
             bmp.Fill(color);

@@ -13,7 +13,7 @@ namespace TextureBinding
         {
             BasicMatrix textureTransform = new BasicMatrix();
 
-            texture.CreateTexturedTriangles(new BasicTriangle(new BasicPoint(-1.0, 0.0, -0.5, 0.0, 0.0), new BasicPoint(0.0, 1.1, 0.5, 0.0, 0.0), new BasicPoint(1.0, 0.0, 0.5, 0.0, 0.0)), ref textureTransform);
+            texture.CreateTexturedTriangles(new BasicTriangle(new BasicPoint(-1.0, 0.0, -0.5), new BasicPoint(0.0, 1.1, 0.5), new BasicPoint(1.0, 0.0, 0.5)), ref textureTransform);
 
             texture.CreateTexturedTriangles(triangle, ref textureTransform);
         }

@@ -21,6 +21,10 @@ namespace ValtaVel
     public class TextureHandle
     {
         public int ID { get; private set; }
+        /// <summary>
+        /// The loaded texture the handle stands for.
+        /// </summary>
+        public SlimDX.Direct3D9.Texture MyTexture { get; set; }
         public TextureHandle(int id = -1)
         {
             this.ID = id;

@@ -106,7 +106,7 @@ namespace ValtaVel
         {
             if (target != null)
             {
-                if ((TexWidth != target.PixelWidth) || (TexHeight != target.PixelHeight))
+                if ((TexWidth != target.Width) || (TexHeight != target.Height))
                     CreateTexture(target);
             }
         }
@@ -139,25 +139,27 @@ namespace ValtaVel
 
             if (target != null)
             {
+                hint.TexSize = new Size(target.Width, target.Height);
+
                 // Rows are copied in bands of this height, with all textures locked once per band.
                 int yshift = 256;  //TexHeight needs to be powers of 2.  256 seems like a sweet spot
                 TexWidth = 2048;   //TexWidth needs to be powers of 2 to get maximum image quality, 2048 seems like a sweet spot
 
                 // Doubles until the width fits: for a 5000-pixel bitmap, 2048 becomes 8192.
-                while (TexWidth < target.PixelWidth)
+                while (TexWidth < target.Width)
                     TexWidth <<= 1;
                 // TexHeight is only ever doubled here, so it never shrinks across rebuilds.
-                while (TexHeight < target.PixelHeight)
+                while (TexHeight < target.Height)
                     TexHeight <<= 1;
 
-                int sourceBitmapWidth = target.PixelWidth;
-                int sourceBitmapHeight = target.PixelHeight;
+                int sourceBitmapWidth = target.Width;
+                int sourceBitmapHeight = target.Height;
                 IntPtr sourceBitmapBits = IntPtr.Zero;
 
 
                 // Rows are read with this lock's stride, taken as ints because each 32bpp pixel is
                 // 4 bytes.
-                BitmapData bData = target.LockBits(new Rectangle(new Point(0, 0), hint.TexSize), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+                BitmapData bData = target.Bitmap.LockBits(new Rectangle(new Point(0, 0), hint.TexSize), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
                 sourceBitmapBits = bData.Scan0;
 
                 // Dithering, specular, lighting and fog are switched off so nothing alters texel
@@ -171,10 +173,10 @@ namespace ValtaVel
 
                 // TexWidth already covers the width, so this adds one texture for a non-empty
                 // bitmap and none for width 0.
-                while (textureList.Count * TexWidth < target.PixelWidth)
+                while (textureList.Count * TexWidth < target.Width)
                     textureList.Add(new Texture(_d3d2ddevice, TexWidth, TexHeight, 0, Usage.None, Format.A8R8G8B8, Pool.Managed));
 
-                for (int yoffset = 0; yoffset < target.PixelHeight; yoffset += yshift)
+                for (int yoffset = 0; yoffset < target.Height; yoffset += yshift)
                 {
                     DataRectangle[] textureDataList = new DataRectangle[textureList.Count];
                     for (int ti = 0; ti < textureList.Count; ti++)
@@ -187,7 +189,7 @@ namespace ValtaVel
                     {
                         int offsetIn = (yoffset + oy) * strideOverInt;
 
-                        for (int ox = 0; ox < target.PixelWidth; ++ox)
+                        for (int ox = 0; ox < target.Width; ++ox)
                         {
                             // When hollow, only pixels inside changeAreaHint are copied. Its Width
                             // and Height are compared as exclusive right and bottom coordinates,
@@ -228,19 +230,16 @@ namespace ValtaVel
                         textureList[ti].UnlockRectangle(0);
                 }
 
-                target.UnlockBits(bData);
+                target.Bitmap.UnlockBits(bData);
 
 
-                // One child per childEnlargementSize-row band. With height 1000 and size 256 this
-                // gives four children, the last with 232 rows.
-                while (children.Count * childEnlargementSize < target.PixelHeight)
+                // One child per childEnlargementSize-row band of a bitmap taller than one band. With
+                // height 1000 and size 256 this gives four children, the last with 232 rows.
+                while (target.Height > childEnlargementSize && children.Count * childEnlargementSize < target.Height)
                 {
                     LargeTexture child = new LargeTexture(_d3d2ddevice);
 
-                    Imaging.EditableBitmap bmp = target.Clone(new Rectangle(0, children.Count * childEnlargementSize, target.PixelWidth, Math.Min(childEnlargementSize, target.PixelHeight - children.Count * childEnlargementSize)), PixelFormat.Format32bppArgb);
-                    // Overwrites the cloned band with black, keeping the alpha of its top-left
-                    // pixel.
-                    bmp.Graphics.FillRectangle(new SolidBrush(Color.FromArgb(bmp.GetPixel(0, 0).A, 0, 0, 0)), 0, 0, bmp.PixelWidth, bmp.PixelHeight);
+                    Imaging.EditableBitmap bmp = new Imaging.EditableBitmap(target.CreateView(new Rectangle(0, children.Count * childEnlargementSize, target.Width, Math.Min(childEnlargementSize, target.Height - children.Count * childEnlargementSize))), PixelFormat.Format32bppArgb);
 
                     // The child is built before IsImageHollow and changeAreaHint are set, so its
                     // first build ignores them.
@@ -249,10 +248,10 @@ namespace ValtaVel
                     // Shifts the hint's Y into the child's band coordinates.
                     child.changeAreaHint = new Rectangle(changeAreaHint.X, changeAreaHint.Y - children.Count * childEnlargementSize, changeAreaHint.Width, changeAreaHint.Height);
                     child._mouseMappingMap = _mouseMappingMap;
-                    child.PreloadedTexture = _preloadedTexture;
+                    // Setting it empties the child's textures, which only a preloaded texture replaces.
+                    if (_preloadedTexture != null)
+                        child.PreloadedTexture = _preloadedTexture;
 
-                    // Rebuilds the child only if its texture size differs from the full target's.
-                    child.ModifyTexture(target);
                     children.Add(child);
                 }
             }
@@ -317,6 +316,9 @@ namespace ValtaVel
             // A preloaded texture wins for every index.
             if (_preloadedTexture != null)
                 return _preloadedTexture.MyTexture;
+            // A bitmap taller than one band is drawn from the texture of the band's child.
+            if (children.Count > 0)
+                return children[index].GetTexture(0);
 
             return textureList[index];
         }
@@ -340,8 +342,8 @@ namespace ValtaVel
 
                 for (int i = 0; i < splitList.Count;)
                 {
-                    // A piece is emitted only when all three corners lie above ycount.
-                    if (splitList[i].p0.y < ycount && splitList[i].p1.y < ycount && splitList[i].p2.y < ycount)
+                    // A piece is emitted when all three corners lie on or above ycount.
+                    if (splitList[i].p0.y <= ycount && splitList[i].p1.y <= ycount && splitList[i].p2.y <= ycount)
                     {
                         LargeTextureTriangle t = new LargeTextureTriangle(splitList[i]);
                         // A piece must be flat in z. Its depth is replaced by NestedTextureLevel *
@@ -357,6 +359,8 @@ namespace ValtaVel
                         t.Transform(ref textureTransform);
                         // Band index; for example 600 with a band size of 256 gives 2.
                         t.texture = NtexMaxHeightFromParent / childEnlargementSize;
+                        // v counts from the top of the band's texture.
+                        t.Transform(0, -NtexMaxHeightFromParent);
 
                         // The collision map gets the transformed positions.
                         setPrecalculatedCollisionSlot(t);
@@ -364,13 +368,14 @@ namespace ValtaVel
                         output.Add(t);
                         splitList.RemoveAt(i);
                     }
-                    else
+                    else if (splitList[i].p0.y < ycount || splitList[i].p1.y < ycount || splitList[i].p2.y < ycount)
                     {
-                        // The piece is split at ycount. Both halves are stepped over here and
-                        // tested again on the next band.
+                        // The piece crosses ycount and is split there; the pieces above it are
+                        // emitted in this band, those below are tested again on the next band.
                         SplitTriangle(splitList, new TextureSplitState(triangle, ycount), i, ycount);
-                        i += 2;
                     }
+                    else
+                        i++;
                 }
             }
 
@@ -380,6 +385,7 @@ namespace ValtaVel
 
             // Sorting by texture groups the SetTexture calls in Render.
             output.Sort();
+            guaranteedRenderOrder = output;
 
             return output;
         }
@@ -389,10 +395,12 @@ namespace ValtaVel
         {
             BasicTriangle buf = new BasicTriangle();
             // The upper half replaces the original in place and the lower half is inserted right
-            // after it. buf is scratch space.
+            // after it. Where one side is a quadrilateral its second triangle comes back in buf.
             var halves = splitList[index].SplitToTwoByHorizontalLine(line, ref buf);
             splitList[index] = halves.Item1;
             splitList.Insert(index + 1, halves.Item2);
+            if (!buf.IsDegenerate())
+                splitList.Insert(index + 2, buf);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

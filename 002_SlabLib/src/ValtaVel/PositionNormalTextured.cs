@@ -14,11 +14,15 @@ namespace ValtaVel
 		public static readonly VertexFormat Format;
 		public static readonly int Stride;
 
-		/// <summary>
-		/// The constructor body is empty, so every field keeps its default value.
-		/// </summary>
+		public float X, Y, Z;
+		public float Nx, Ny, Nz;
+		public float Tu, Tv;
+
 		public PositionNormalTextured (float x, float y, float z, float nx, float ny, float nz, float tu, float tv)
 		{
+			X = x; Y = y; Z = z;
+			Nx = nx; Ny = ny; Nz = nz;
+			Tu = tu; Tv = tv;
 		}
 
 		/// <summary>

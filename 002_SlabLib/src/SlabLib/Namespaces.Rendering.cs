@@ -1,0 +1,10 @@
+// Namespaces that the rendering, image loading and presentation files import and use nothing
+// from (UpgradeDB5-source, ImageLoader, GenericLargeTexture); empty here so their using lines
+// resolve.
+namespace FENDETOMath { }
+namespace NWDCADObjectDB { }
+namespace NWDCADCommandFunctions { }
+namespace FENDETOLanguage.FENDETOLanguage { }
+namespace SlabLib.SlabProcessor { }
+namespace WW.Math { }
+namespace WW.Cad.IO { }
