@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Windows.Forms;
 using GarviZo;
 using Imaging;
 using PririRen;
@@ -51,6 +53,48 @@ namespace Tests
                 Assert.Same(texture.GetTexture(pieces[i].texture), device.DrawCalls[i].Texture);
                 Assert.Equal(pieces[i].p2.p, (BasicPoint)device.DrawCalls[i].Vertices[2]);
             }
+        }
+
+        [Fact]
+        public void OverlayLayersFollowTheMouseAndShowOnTheTarget()
+        {
+            var lines = new L2DLayer();
+            lines.AddL2D(new BasicL2D(new BasicPoint(20, 80), new BasicPoint(60, 80), new BasicPoint(20, 40)));
+            lines.ExclusionAreas = new List<List<Point>> { new List<Point> { new Point(70, 5), new Point(95, 5), new Point(95, 30), new Point(70, 30) } };
+            var rects = new RectangleLayer();
+            rects.AddRectangle(new BasicRectangle2D(10, 10, 20, 10));
+
+            // The horizontal arm's end is dragged right; a press away from every shape is not taken.
+            Assert.False(lines.MouseButtonDown(MouseButtons.Left, new PointF(50, 10)));
+            Assert.True(lines.MouseButtonDown(MouseButtons.Left, new PointF(60, 80)));
+            bool cursorChanged;
+            Assert.True(lines.MouseMove(new PointF(60, 80), new PointF(65, 80), out cursorChanged));
+            Assert.True(lines.MouseButtonUp(MouseButtons.Left, new PointF(65, 80)));
+            Assert.Equal(new BasicPoint(65, 80), lines.GetL2DAtIndex(0).HorizontalEnd);
+            Assert.Equal(new BasicPoint(20, 80), lines.GetL2DAtIndex(0).Corner);
+
+            // The rectangle is moved by its inside, then its corner P2 dragged out.
+            Assert.True(rects.MouseButtonDown(MouseButtons.Left, new PointF(20, 15)));
+            rects.MouseMove(new PointF(20, 15), new PointF(25, 35), out cursorChanged);
+            rects.MouseButtonUp(MouseButtons.Left, new PointF(25, 35));
+            Assert.Equal(new BasicPoint(25, 35), rects.GetRectangleAtIndex(0).Center);
+            Assert.True(rects.MouseButtonDown(MouseButtons.Left, new PointF(35, 40)));
+            rects.MouseMove(new PointF(35, 40), new PointF(45, 50), out cursorChanged);
+            Assert.Equal((30.0, 20.0), (rects.GetRectangleAtIndex(0).Width, rects.GetRectangleAtIndex(0).Height));
+
+            var target = new RenderLayerTarget(ImagingTests.Filled(100, 100, Color.Black));
+            lines.Composite(target, true);
+            rects.Composite(target, true);
+            Assert.Equal(Color.Yellow.ToArgb(), target.Bitmap.GetPixel(40, 80));
+            Assert.Equal(Color.Yellow.ToArgb(), target.Bitmap.GetPixel(20, 60));
+            Assert.Equal(Color.Cyan.ToArgb(), target.Bitmap.GetPixel(15, 45));
+            Assert.Equal(Color.FromArgb(255, 128, 0, 0).ToArgb(), target.Bitmap.GetPixel(80, 20));
+            Assert.Equal(Color.Black.ToArgb(), target.Bitmap.GetPixel(50, 50));
+
+            lines.RemoveL2D(0);
+            rects.ClearRectangles();
+            Assert.Equal((0, 0), (lines.L2DCount, rects.RectangleCount));
+            Assert.False(rects.MouseButtonDown(MouseButtons.Left, new PointF(35, 40)));
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
 
@@ -45,6 +46,12 @@ namespace ValtaVel
 
         public L2DLayer()
         {
+            fHistory = new CommandHistory();
+            l2ds = new StateTrackingList<SimpleStateChangeOriginator<BasicL2D>>(fHistory);
+            l2dIndex = -1;
+            handleSize = 5;
+            exclusionAreas_Basic = new List<List<BasicPoint>>();
+            exclusionContour_Basic = new List<List<BasicPoint>>();
         }
         #endregion
 
@@ -54,10 +61,11 @@ namespace ValtaVel
         {
             get
             {
-                return true;
+                return disableRotation;
             }
             set
             {
+                disableRotation = value;
             }
         }
 
@@ -65,7 +73,7 @@ namespace ValtaVel
         {
             set
             {
-
+                handleSize = value;
             }
         }
 
@@ -73,11 +81,11 @@ namespace ValtaVel
         {
             get
             {
-                return true;
+                return renderAsCrop;
             }
             set
             {
-
+                renderAsCrop = value;
             }
         }
 
@@ -86,9 +94,11 @@ namespace ValtaVel
         {
             add
             {
+                l2dChanged += value;
             }
             remove
             {
+                l2dChanged -= value;
             }
         }
 
@@ -96,9 +106,11 @@ namespace ValtaVel
         {
             add
             {
+                l2dSelected += value;
             }
             remove
             {
+                l2dSelected -= value;
             }
         }
 
@@ -106,7 +118,8 @@ namespace ValtaVel
         {
             set
             {
-
+                exclusionAreas_Basic = value.ConvertAll(area => area.ConvertAll(point => new BasicPoint(point.X, point.Y)));
+                generatedExclusionAreas = false;
             }
         }
 
@@ -114,7 +127,7 @@ namespace ValtaVel
         {
             set
             {
-
+                exclusionContour_Basic = value.ConvertAll(area => area.ConvertAll(point => new BasicPoint(point.X, point.Y)));
             }
         }
 
@@ -122,11 +135,11 @@ namespace ValtaVel
         {
             get
             {
-                return true;
+                return dragNewRect;
             }
             set
             {
-                
+                dragNewRect = value;
             }
         }
         #endregion
@@ -135,36 +148,56 @@ namespace ValtaVel
 
         public List<BasicL2D> GetL2DList()
         {
-            return null;
+            return new List<SimpleStateChangeOriginator<BasicL2D>>(l2ds.ToArray()).ConvertAll(l2d => (BasicL2D)l2d);
         }
 
         public void AddL2D(BasicL2D l2d)
         {
+            l2ds.StartTransaction();
+            l2ds.Add(l2d);
+            l2ds.EndTransaction();
+            l2dIndex = l2ds.Count - 1;
         }
 
         public void RemoveL2D(int index)
         {
+            l2ds.StartTransaction();
+            l2ds.RemoveAt(index);
+            l2ds.EndTransaction();
+            if (l2dIndex >= l2ds.Count)
+                l2dIndex = l2ds.Count - 1;
         }
 
         public BasicL2D GetL2DAtIndex(int index)
         {
-            return null;
+            return (BasicL2D)l2ds[index];
         }
 
         public int L2DCount
         {
             get
             {
-                return 0;
+                return l2ds.Count;
             }
         }
 
         public void ClearL2Ds(bool clearHistory)
         {
+            l2ds.StartTransaction();
+            l2ds.Clear();
+            l2ds.EndTransaction();
+            l2dIndex = -1;
+            if (clearHistory)
+                fHistory.Clear();
         }
 
         public bool SetCurrentL2D(int currentL2D, bool checkCollision)
         {
+            if (currentL2D < -1 || currentL2D >= l2ds.Count)
+                return false;
+            l2dIndex = currentL2D;
+            if (l2dSelected != null && currentL2D >= 0)
+                l2dSelected(currentL2D, GetL2DAtIndex(currentL2D));
             return true;
         }
 
@@ -182,11 +215,14 @@ namespace ValtaVel
 
         private PointF convertBasicPointToPointF(BasicPoint point)
         {
-            return default(PointF);
+            return new PointF((float)point.x, (float)point.y);
         }
 
         private void drawHandle(Graphics g, Pen edgePen, Brush fill, Brush fill2, BasicL2D l2d)
         {
+            foreach (BasicPoint handle in new[] { l2d.HorizontalEnd, l2d.VerticalEnd })
+                g.FillRectangle(fill, (float)(handle.x - handleSize / 2), (float)(handle.y - handleSize / 2), handleSize, handleSize);
+            g.FillRectangle(fill2, (float)(l2d.Corner.x - handleSize / 2), (float)(l2d.Corner.y - handleSize / 2), handleSize, handleSize);
         }
 
         void drawText(Graphics graphics, Font font, string text, BasicPoint point1)
@@ -212,37 +248,74 @@ namespace ValtaVel
 
         private void drawGraphics(Graphics graphics)
         {
+            using (Brush exclusion = new SolidBrush(Color.FromArgb(128, Color.Red)))
+            {
+                foreach (List<BasicPoint> area in exclusionAreas_Basic)
+                    if (area.Count > 2)
+                        graphics.FillPolygon(exclusion, area.ConvertAll(convertBasicPointToPointF).ToArray());
+            }
+            using (Pen edgePen = new Pen(Color.Yellow))
+            {
+                for (int i = 0; i < l2ds.Count; i++)
+                {
+                    BasicL2D l2d = GetL2DAtIndex(i);
+                    graphics.DrawLines(edgePen, new[] { convertBasicPointToPointF(l2d.HorizontalEnd), convertBasicPointToPointF(l2d.Corner), convertBasicPointToPointF(l2d.VerticalEnd) });
+                    if (i == l2dIndex)
+                        drawHandle(graphics, edgePen, Brushes.Yellow, Brushes.Red, l2d);
+                }
+            }
         }
 
         public override void Composite(RenderLayerTarget target, bool allowImmediate)
         {
+            target.Bitmap.WithGraphics(drawGraphics);
         }
 
         private BasicL2D.L2DHit partialHitTest(int l2dIndex, BasicPoint targetPoint, double handleSize)
         {
-            return default(BasicL2D.L2DHit);
+            return GetL2DAtIndex(l2dIndex).HitTest(targetPoint, handleSize);
         }
 
         public override bool MouseButtonDown(MouseButtons buttons, PointF cursorBitmapLocation)
         {
-            return true;
+            if (buttons != MouseButtons.Left)
+                return false;
+            bool cursorChanged = false;
+            oldHoldHandle = currentHandle;
+            currentHandle = hitTestList(cursorBitmapLocation, cursorBitmapLocation, ref cursorChanged);
+            return currentHandle != BasicL2D.L2DHit.NONE;
         }
 
         public override bool MouseButtonUp(MouseButtons buttons, PointF cursorBitmapLocation)
         {
-            return true;
+            bool held = currentHandle != BasicL2D.L2DHit.NONE;
+            currentHandle = BasicL2D.L2DHit.NONE;
+            return held;
         }
 
         public override bool MouseMove(PointF cursorBitmapLocation, PointF newBitmapLocation, out bool cursorChanged)
         {
             // C# requires the out parameter to be assigned on every return path.
             cursorChanged = false;
+            if (currentHandle == BasicL2D.L2DHit.NONE || l2dIndex < 0)
+                return false;
+            SetL2D(l2dIndex, GetL2DAtIndex(l2dIndex).Moved(currentHandle, newBitmapLocation.X - cursorBitmapLocation.X, newBitmapLocation.Y - cursorBitmapLocation.Y));
             return true;
         }
 
         private BasicL2D.L2DHit hitTestList(PointF cursorBitmapLocation, PointF newBitmapLocation, ref bool cursorChanged)
         {
-            return default(BasicL2D.L2DHit);
+            // The topmost (last added) L2D under the cursor is selected.
+            for (int i = l2ds.Count - 1; i >= 0; i--)
+            {
+                BasicL2D.L2DHit hit = partialHitTest(i, new BasicPoint(newBitmapLocation.X, newBitmapLocation.Y), handleSize);
+                if (hit != BasicL2D.L2DHit.NONE)
+                {
+                    SetCurrentL2D(i, false);
+                    return hit;
+                }
+            }
+            return BasicL2D.L2DHit.NONE;
         }
 
         private void updateHandleSize(PointF newBitmapLocation, ref bool cursorChanged)
@@ -264,6 +337,11 @@ namespace ValtaVel
 
         public void SetL2D(int l2dIndex, BasicL2D curL2d)
         {
+            l2ds.StartTransaction();
+            l2ds.ModifyItem(l2dIndex, curL2d);
+            l2ds.EndTransaction();
+            if (l2dChanged != null)
+                l2dChanged(l2dIndex, curL2d);
         }
 
         private void moveHandle(ref BasicPoint point, Degree degree)
@@ -321,6 +399,10 @@ namespace ValtaVel
 
         public RectangleLayer()
         {
+            rectangles = new List<BasicRectangle2D>();
+            rectangleIndex = -1;
+            handleSize = 5;
+            _exclusionAreasBasic = new List<List<BasicPoint>>();
         }
         #endregion
 
@@ -330,7 +412,7 @@ namespace ValtaVel
         {
             set
             {
-
+                handleSize = value;
             }
         }
 
@@ -338,9 +420,11 @@ namespace ValtaVel
         {
             add
             {
+                rectangleChanged += value;
             }
             remove
             {
+                rectangleChanged -= value;
             }
         }
 
@@ -348,9 +432,11 @@ namespace ValtaVel
         {
             add
             {
+                rectangleSelected += value;
             }
             remove
             {
+                rectangleSelected -= value;
             }
         }
 
@@ -358,11 +444,11 @@ namespace ValtaVel
         {
             get
             {
-                return RenderStyles.Normal;
+                return renderStyle;
             }
             set
             {
-
+                renderStyle = value;
             }
         }
 
@@ -370,7 +456,8 @@ namespace ValtaVel
         {
             set
             {
-
+                _exclusionAreasBasic = value.ConvertAll(area => area.ConvertAll(point => new BasicPoint(point.X, point.Y)));
+                generatedExclusionAreas = false;
             }
         }
 
@@ -380,36 +467,48 @@ namespace ValtaVel
 
         public List<BasicRectangle2D> GetRectangleList()
         {
-            return null;
+            return new List<BasicRectangle2D>(rectangles);
         }
 
         public void AddRectangle(BasicRectangle2D rect)
         {
+            rectangles.Add(rect);
+            rectangleIndex = rectangles.Count - 1;
         }
 
         public void RemoveRectangle(int index)
         {
+            rectangles.RemoveAt(index);
+            if (rectangleIndex >= rectangles.Count)
+                rectangleIndex = rectangles.Count - 1;
         }
 
         public BasicRectangle2D GetRectangleAtIndex(int index)
         {
-            return default(BasicRectangle2D);
+            return rectangles[index];
         }
 
         public int RectangleCount
         {
             get
             {
-                return 0;
+                return rectangles.Count;
             }
         }
 
         public void ClearRectangles()
         {
+            rectangles.Clear();
+            rectangleIndex = -1;
         }
 
         public bool SetCurrentRectangle(int currentRectangle)
         {
+            if (currentRectangle < -1 || currentRectangle >= rectangles.Count)
+                return false;
+            rectangleIndex = currentRectangle;
+            if (currentRectangle >= 0)
+                NotifyRectangleSelection(currentRectangle, rectangles[currentRectangle]);
             return true;
         }
 
@@ -425,36 +524,93 @@ namespace ValtaVel
 
         private void drawHandle(Graphics g, Pen edgePen, Brush fill, BasicRectangle2D rect)
         {
+            for (int i = 0; i < 4; i++)
+                g.FillRectangle(fill, (float)(rect[i].x - handleSize / 2), (float)(rect[i].y - handleSize / 2), handleSize, handleSize);
         }
 
         public override void Composite(RenderLayerTarget target, bool allowImmediate)
         {
+            target.Bitmap.WithGraphics(g =>
+            {
+                using (Brush exclusion = new SolidBrush(Color.FromArgb(128, Color.Red)))
+                {
+                    foreach (List<BasicPoint> area in _exclusionAreasBasic)
+                        if (area.Count > 2)
+                            g.FillPolygon(exclusion, area.ConvertAll(p => new PointF((float)p.x, (float)p.y)).ToArray());
+                }
+                using (Pen edgePen = new Pen(Color.Cyan))
+                {
+                    if (renderStyle == RenderStyles.DashedOutline)
+                        edgePen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;
+                    for (int i = 0; i < rectangles.Count; i++)
+                    {
+                        BasicRectangle2D rect = rectangles[i];
+                        g.DrawPolygon(edgePen, new[] { 0, 1, 2, 3 }.Select(c => new PointF((float)rect[c].x, (float)rect[c].y)).ToArray());
+                        if (i == rectangleIndex)
+                            drawHandle(g, edgePen, Brushes.Cyan, rect);
+                    }
+                }
+            });
         }
 
         public override bool MouseButtonDown(MouseButtons buttons, PointF cursorBitmapLocation)
         {
-            return true;
+            if (buttons != MouseButtons.Left)
+                return false;
+            bool rectChanged = false;
+            currentHandle = hitTestList(cursorBitmapLocation, cursorBitmapLocation, ref rectChanged);
+            return currentHandle != BasicRectangle2D.RectangleHit.NONE;
         }
 
         public override bool MouseButtonUp(MouseButtons buttons, PointF cursorBitmapLocation)
         {
-            return true;
+            bool held = currentHandle != BasicRectangle2D.RectangleHit.NONE;
+            currentHandle = BasicRectangle2D.RectangleHit.NONE;
+            return held;
         }
 
         public override bool MouseMove(PointF cursorBitmapLocation, PointF newBitmapLocation, out bool cursorChanged)
         {
             // C# requires the out parameter to be assigned on every return path.
             cursorChanged = false;
+            if (currentHandle == BasicRectangle2D.RectangleHit.NONE || rectangleIndex < 0)
+                return false;
+            moveRect(cursorBitmapLocation, newBitmapLocation, ref cursorChanged);
             return true;
         }
 
         private BasicRectangle2D.RectangleHit hitTestList(PointF cursorLocation, PointF first, ref bool rectChanged)
         {
-            return default(BasicRectangle2D.RectangleHit);
+            // The topmost (last added) rectangle under the cursor is selected.
+            for (int i = rectangles.Count - 1; i >= 0; i--)
+            {
+                BasicRectangle2D.RectangleHit hit = rectangles[i].HitTest(new BasicPoint(cursorLocation.X, cursorLocation.Y), handleSize);
+                if (hit != BasicRectangle2D.RectangleHit.NONE)
+                {
+                    SetCurrentRectangle(i);
+                    return hit;
+                }
+            }
+            return BasicRectangle2D.RectangleHit.NONE;
         }
 
         private void moveRect(PointF cursorLocation, PointF first, ref bool cursorChanged)
         {
+            // A corner is dragged with the opposite corner kept in place; an edge or the inside moves the
+            // whole rectangle.
+            BasicRectangle2D rect = rectangles[rectangleIndex];
+            BasicPoint delta = new BasicPoint(first.X - cursorLocation.X, first.Y - cursorLocation.Y);
+            int corner = currentHandle == BasicRectangle2D.RectangleHit.P0 ? 0 : currentHandle == BasicRectangle2D.RectangleHit.P1 ? 1 : currentHandle == BasicRectangle2D.RectangleHit.P2 ? 2 : currentHandle == BasicRectangle2D.RectangleHit.P3 ? 3 : -1;
+            if (corner < 0)
+                rect.Center = rect.Center + delta;
+            else
+            {
+                BasicPoint moved = rect[corner] + delta, opposite = rect[(corner + 2) % 4];
+                rect = new BasicRectangle2D(System.Math.Min(moved.x, opposite.x), System.Math.Min(moved.y, opposite.y), System.Math.Abs(moved.x - opposite.x), System.Math.Abs(moved.y - opposite.y), rect.Rotation);
+            }
+            rectangles[rectangleIndex] = rect;
+            if (rectangleChanged != null)
+                rectangleChanged(rectangleIndex, rect);
         }
 
         private int highestCountOutside(PointF cursor)
@@ -472,6 +628,8 @@ namespace ValtaVel
 
         private void NotifyRectangleSelection(int cursor, BasicRectangle2D rect)
         {
+            if (rectangleSelected != null)
+                rectangleSelected(cursor, rect);
         }
 
         private void moveHandle(ref BasicPoint point, Degree degree)
