@@ -96,5 +96,50 @@ namespace Tests
             Assert.Equal((0, 0), (lines.L2DCount, rects.RectangleCount));
             Assert.False(rects.MouseButtonDown(MouseButtons.Left, new PointF(35, 40)));
         }
+
+        [Fact]
+        public void ThresholdEffectThresholdsTheComposite()
+        {
+            var rects = new RectangleLayer();
+            rects.AddRectangle(new BasicRectangle2D(10, 10, 20, 20));
+            var target = new Thresholding.ThresholdTarget(ImagingTests.Filled(40, 40, Color.FromArgb(90, 90, 90)));
+            target.Bitmap.SetPixel(2, 2, Color.FromArgb(200, 200, 200));
+            rects.Composite(target, true);
+
+            var effect = (SYyKcgJdMwoPFIGJ8q.LayerEffect)Activator.CreateInstance(typeof(Thresholding.ThresholdTarget).Assembly.GetType("Thresholding.ThresholdEffect"), 128);
+            effect.Composite(target, false);
+            Assert.Equal(128, target.Threshold);
+            Assert.Equal(Color.Black.ToArgb(), target.Bitmap.GetPixel(20, 20));
+            Assert.Equal(Color.White.ToArgb(), target.Bitmap.GetPixel(2, 2));
+            // The cyan outline is brighter than the threshold.
+            Assert.Equal(Color.White.ToArgb(), target.Bitmap.GetPixel(10, 20));
+
+            // A plain target is left as it is.
+            var plain = new RenderLayerTarget(ImagingTests.Filled(4, 4, Color.FromArgb(90, 90, 90)));
+            effect.Composite(plain, false);
+            Assert.Equal(Color.FromArgb(90, 90, 90).ToArgb(), plain.Bitmap.GetPixel(1, 1));
+        }
+
+        [Fact]
+        public void MapIndicatorsDrawTheGridDotsAndDistortion()
+        {
+            var grid = new FenreLor.Grid { XCount = 3, YCount = 2, FinalGrid = new FenreLor.GridPoint[3, 2] };
+            for (int x = 0; x < 3; x++)
+                for (int y = 0; y < 2; y++)
+                    grid.FinalGrid[x, y] = new FenreLor.GridPoint(new BasicPoint(20 + 30 * x, 40 + 30 * y)) { correctedLocation = new BasicPoint(20 + 30 * x, 40 + 30 * y + 10) };
+            var indicators = new SlabLib.MapIndicators();
+            var target = new RenderLayerTarget(ImagingTests.Filled(100, 100, Color.Black));
+            indicators.Composite(target, true);
+            Assert.Equal(Color.Black.ToArgb(), target.Bitmap.GetPixel(50, 40));
+
+            indicators.SetGrid(grid, 200, true, new MillimetersPerPixel(60.0, 60));
+            indicators.Composite(target, true);
+            Assert.Equal(Color.Lime.ToArgb(), target.Bitmap.GetPixel(50, 70));
+            Assert.Equal(Color.Red.ToArgb(), target.Bitmap.GetPixel(50, 77));
+            Assert.Equal(Color.Black.ToArgb(), target.Bitmap.GetPixel(35, 77));
+            // The width line along the first row, with its length above it.
+            Assert.Equal(Color.Red.ToArgb(), target.Bitmap.GetPixel(35, 40));
+            Assert.Contains(Enumerable.Range(0, 100 * 30).Select(i => target.Bitmap.GetPixel(i % 100, i / 100)), p => p == Color.Yellow.ToArgb());
+        }
     }
 }

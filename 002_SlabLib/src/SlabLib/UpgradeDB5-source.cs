@@ -60,20 +60,69 @@ namespace SlabLib
         #region Dimension drawing
         public void SetGrid(Grid grid, int properLevel, bool forDistortion, MillimetersPerPixel mpp)
         {
+            this.grid = grid;
+            gridProperLevel = properLevel;
+            gridForDistortion = forDistortion;
+            gridMillimetersPerPixel = mpp;
+            gridExists = grid != null && grid.FinalGrid != null && grid.FinalGrid.Length > 0;
         }
 
+        /// <summary>
+        /// Draws the span of len pixels to the right of (x, y) with its length in millimetres
+        /// above it; returns the height of the text.
+        /// </summary>
         private int DrawDimensionX(Graphics g, Font font, Pen pen, Pen axisPen, int x, int y, float len, BasicPoint startLocation)
         {
-            return 0;
+            g.DrawLine(axisPen, x, y, x + len, y);
+            g.DrawLine(pen, x, y - 4, x, y + 4);
+            g.DrawLine(pen, x + len, y - 4, x + len, y + 4);
+            string text = string.Format("{0:0.#} mm", (double)gridMillimetersPerPixel.GetMM(len));
+            SizeF size = g.MeasureString(text, font);
+            DrawText(g, font, text, new BasicPoint(x + (len - size.Width) / 2, y - size.Height - 4), Brushes.Yellow);
+            return (int)size.Height;
         }
 
+        /// <summary>
+        /// Writes the text in len at the left of (x, y); returns the width of the text.
+        /// </summary>
         private int DrawDimensionY(Graphics g, Font font, int x, int y, ref string len, BasicPoint startLocation)
         {
-            return 0;
+            SizeF size = g.MeasureString(len, font);
+            DrawText(g, font, len, new BasicPoint(x - size.Width - 4, y), Brushes.Yellow);
+            return (int)size.Width;
         }
 
+        /// <summary>
+        /// Draws each grid dot where it was found and, for distortion, a line to where it is
+        /// corrected to; with a millimetre scale, the grid's width and height along its first row
+        /// and column.
+        /// </summary>
         public override void Composite(RenderLayerTarget target, bool allowImmediate)
         {
+            if (!gridExists)
+                return;
+            target.Bitmap.WithGraphics(g =>
+            {
+                using (Pen pen = new Pen(Color.Lime), axisPen = new Pen(Color.Red))
+                using (Font font = new Font(FontFamily.GenericSansSerif, 8))
+                {
+                    foreach (GridPoint point in grid.FinalGrid)
+                    {
+                        PointF at = ToPointF(point.location);
+                        if (gridForDistortion)
+                            g.DrawLine(axisPen, at, ToPointF(point.correctedLocation));
+                        g.FillEllipse(Brushes.Lime, at.X - 2, at.Y - 2, 4, 4);
+                    }
+                    if (gridMillimetersPerPixel == null)
+                        return;
+                    BasicPoint first = grid.FinalGrid[0, 0].location;
+                    BasicPoint lastX = grid.FinalGrid[grid.FinalGrid.GetLength(0) - 1, 0].location;
+                    BasicPoint lastY = grid.FinalGrid[0, grid.FinalGrid.GetLength(1) - 1].location;
+                    DrawDimensionX(g, font, pen, axisPen, (int)first.x, (int)first.y, (float)(lastX.x - first.x), first);
+                    string height = string.Format("{0:0.#} mm", (double)gridMillimetersPerPixel.GetMM(System.Math.Abs(lastY.y - first.y)));
+                    DrawDimensionY(g, font, (int)first.x, (int)((first.y + lastY.y) / 2), ref height, first);
+                }
+            });
         }
 
 
@@ -83,7 +132,7 @@ namespace SlabLib
 
         private PointF ToPointF(BasicPoint source)
         {
-            return new PointF();
+            return new PointF((float)source.x, (float)source.y);
         }
 
         /// <summary>
@@ -97,6 +146,7 @@ namespace SlabLib
 
         private void DrawText(Graphics g, Font font, string s, BasicPoint location, Brush brush)
         {
+            g.DrawString(s, font, brush, ToPointF(location));
         }
         #endregion
 
