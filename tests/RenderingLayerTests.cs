@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using GarviZo;
@@ -140,6 +141,71 @@ namespace Tests
             // The width line along the first row, with its length above it.
             Assert.Equal(Color.Red.ToArgb(), target.Bitmap.GetPixel(35, 40));
             Assert.Contains(Enumerable.Range(0, 100 * 30).Select(i => target.Bitmap.GetPixel(i % 100, i / 100)), p => p == Color.Yellow.ToArgb());
+        }
+
+        static IEnumerable<Control> AllControls(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+                foreach (Control c in new[] { child }.Concat(AllControls(child)))
+                    yield return c;
+        }
+
+        /// <summary>
+        /// Runs open while answering its file dialog with the file name, then with Cancel; counts
+        /// the message boxes shown (and closes them).
+        /// </summary>
+        static T AnswerFileDialog<T>(string fileName, Func<T> open, out int messages)
+        {
+            bool answered = false;
+            int shown = 0;
+            EventHandler idle = (s, e) =>
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList())
+                {
+                    if (form.GetType().Name != "DialogForm")
+                    {
+                        shown++;
+                        form.Close();
+                        continue;
+                    }
+                    var buttons = AllControls(form).OfType<Button>().ToList();
+                    Control label = AllControls(form).First(c => c.Text == "File name:");
+                    if (!answered)
+                        AllControls(form).OfType<ComboBox>().First(c => System.Math.Abs(c.Top - label.Top) < label.Height).Text = fileName;
+                    buttons.First(b => b.Text == (answered ? "Cancel" : "Open")).PerformClick();
+                    answered = true;
+                }
+            };
+            Application.Idle += idle;
+            try { return open(); }
+            finally { Application.Idle -= idle; messages = shown; }
+        }
+
+        [Fact]
+        public void ImageLoaderLoadsTheChosenGridImage()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "imageloader-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string file = Path.Combine(folder, "grid.MDIF");
+            using (var picture = new Bitmap(6, 4))
+            {
+                picture.SetPixel(5, 3, Color.Red);
+                picture.Save(file, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            string last = "", workingFolder = Environment.CurrentDirectory;
+            int messages;
+            var image = AnswerFileDialog(file, () => ImageLoader.LoadImage(ref last), out messages);
+            Assert.Equal((6, 4, 0), (image.Width, image.Height, messages));
+            Assert.Equal(Color.Red.ToArgb(), image.GetPixel(5, 3));
+            Assert.Equal(file, last);
+            Assert.Equal(folder, Environment.CurrentDirectory);
+            Environment.CurrentDirectory = workingFolder;
+            using (var bitmap = AnswerFileDialog(file, ImageLoader.LoadBitmap, out messages))
+                Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(5, 3).ToArgb());
+
+            // A file that is not there is refused by the dialog, which is then cancelled.
+            Assert.Null(AnswerFileDialog(Path.Combine(folder, "missing.MDIF"), ImageLoader.LoadImage, out messages));
+            Assert.Equal(1, messages);
         }
     }
 }

@@ -58,11 +58,10 @@ namespace ValtaVel
             OpenFileDialog dialog = new OpenFileDialog();
             dialog.Filter = "FENDETO Grid Images|*.MDL;*.FENDETO;*.MDIF";
             dialog.Title = "Open an MDIF...";
-            // This returns null whether or not a file is chosen.
             if (dialog.ShowDialog() != DialogResult.OK)
                 return null;
 
-            return null;
+            return new Bitmap(dialog.FileName);
         }
 
         /// <summary>
