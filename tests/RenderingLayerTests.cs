@@ -207,5 +207,51 @@ namespace Tests
             Assert.Null(AnswerFileDialog(Path.Combine(folder, "missing.MDIF"), ImageLoader.LoadImage, out messages));
             Assert.Equal(1, messages);
         }
+
+        static SlabLib.PresentationDirectory.PresentationOptions Options()
+        {
+            var overlay = new EditableBitmap(200, 150);
+            overlay.WithGraphics(g => g.FillRectangle(Brushes.Red, 0, 140, 10, 10));
+            return new SlabLib.PresentationDirectory.PresentationOptions
+            {
+                Name = "web", Width = 200, Height = 150, MarginLeft = 20, MarginRight = 20, MarginTop = 10, MarginBottom = 10,
+                BackgroundColor = Color.Blue, Opacity = 100, Offset = 10, EnhanceEnabled = false, OverlayImage = overlay,
+            };
+        }
+
+        [Fact]
+        public void PresentationPreviewAndSettings()
+        {
+            var options = Options();
+            var directory = new SlabLib.PresentationDirectory();
+            using (var preview = directory.MakePreview(null, options))
+            {
+                Assert.Equal((200, 150), (preview.Width, preview.Height));
+                // Background in the margins, the (test pattern) slab fitted inside them, its shadow
+                // below right, the overlay on top.
+                Assert.Equal(Color.Blue.ToArgb(), preview.GetPixel(10, 75));
+                Assert.Equal(Color.LightGray.ToArgb(), preview.GetPixel(100, 70));
+                Assert.Equal(Color.LightGray.ToArgb(), preview.GetPixel(175, 80));
+                Assert.Equal(Color.Blue.ToArgb(), preview.GetPixel(175, 18));
+                Assert.Equal(Color.Red.ToArgb(), preview.GetPixel(5, 145));
+            }
+            options.DropShadow = false;
+            options.OverlayEnabled = false;
+            using (var preview = directory.MakePreview(null, options))
+                Assert.Equal((Color.LightGray.ToArgb(), Color.Blue.ToArgb(), Color.Blue.ToArgb()), (preview.GetPixel(170, 130), preview.GetPixel(178, 137), preview.GetPixel(5, 145)));
+
+            using (var db = new ServiceContracts.SlabsmithDBDataContext(DatabaseTests.CreateDatabase(out _)))
+            {
+                var saved = new SlabLib.PresentationDirectory(db) { TargetDirectory = "/tmp/presentations", View = SlabLib.PresentationDirectory.MasterSlabViewSynonym };
+                saved.Presentations.Add(options);
+                saved.SaveSettings();
+                var read = new SlabLib.PresentationDirectory(db);
+                Assert.Equal("/tmp/presentations", read.TargetDirectory);
+                Assert.Equal("dbo.MasterSlabView", read.GetImageView());
+                var readOptions = read.Presentations.Single();
+                Assert.Equal(("web", 200, 20, 10, false), (readOptions.Name, readOptions.Width, readOptions.MarginRight, readOptions.Offset, readOptions.DropShadow));
+                Assert.Equal(Color.Blue.ToArgb(), readOptions.BackgroundColor.ToArgb());
+            }
+        }
     }
 }

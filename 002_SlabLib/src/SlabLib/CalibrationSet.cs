@@ -1,19 +1,13 @@
 using System.Collections.Generic;
-using System.Linq;
 using ServiceContracts;
 
 namespace SlabLib
 {
     /// <summary>
-    /// The calibrations a database holds, by name.
+    /// Calibrations by name.
     /// </summary>
     public class CalibrationSet : Dictionary<string, Calibration>
     {
-        public CalibrationSet(SlabsmithDBDataContext database)
-        {
-            foreach (Calibration calibration in database.Calibrations.ToList())
-                this[calibration.Name ?? ""] = calibration;
-        }
     }
 
     /// <summary>

@@ -292,9 +292,9 @@ namespace SlabLib
 
             public int Offset { get { return offset; } set { offset = value; } }
             /// <summary>
-            /// Opacity, declared next, must stay within 0 to 100. CurrentColor multiplies it by
-            /// 2.55 to get the alpha for Color.FromArgb, which throws if alpha falls outside 0 to
-            /// 255. For example, 100 gives 255, and 50 gives 127 because 127.5 is truncated.
+            /// Opacity, declared next, must stay within 0 to 100. CurrentColor scales it by 255/100
+            /// to get the alpha for Color.FromArgb, which throws if alpha falls outside 0 to 255.
+            /// For example, 100 gives 255, and 50 gives 127 because 127.5 is truncated.
             /// </summary>
             public int Blur { get { return blur; } set { blur = value; } }
             /// <summary>
@@ -313,7 +313,7 @@ namespace SlabLib
             public int Sharpness { get { return sharpness; } set { sharpness = value; } }
 
             // Background color with the opacity applied as alpha
-            public Color CurrentColor { get { return Color.FromArgb((int)(1.0 * opacity * 2.55), background); } }
+            public Color CurrentColor { get { return Color.FromArgb(opacity * 255 / 100, background); } }
 
             /// <summary>
             /// The bitmap is kept out of the XML, so a saved and reloaded options object has no
@@ -342,17 +342,18 @@ namespace SlabLib
             {
                 get
                 {
-                    string result = null;
+                    string result = background.ToArgb().ToString("X8");
                     return result;
                 }
                 set
                 {
+                    background = Color.FromArgb(int.Parse(value, System.Globalization.NumberStyles.HexNumber));
                 }
             }
 
             public override string ToString()
             {
-                return null;
+                return name ?? "";
             }
         }
 
@@ -398,6 +399,9 @@ namespace SlabLib
             /// </summary>
             public PresentationSlab(Guid uniqueID, string source, Commands command = Commands.Update)
             {
+                this.uniqueID = uniqueID;
+                this.source = source;
+                this.command = command;
             }
 
             /// <summary>
@@ -445,22 +449,29 @@ namespace SlabLib
         }
         private void NotifyPropertyChanged(string name)
         {
+            if (propertyChanged != null)
+                propertyChanged(this, new PropertyChangedEventArgs(name));
         }
 
         private void NotifySettingChanged(string name)
         {
+            NotifyPropertyChanged(name);
         }
 
         #region Preview support
 
+        /// <summary>
+        /// The view the slab files are made from; the master slab view stands for its synonym
+        /// and for no view.
+        /// </summary>
         public string GetSlabFileView(bool includeSchema = true)
         {
-            return null;
+            return ViewName(slabFileView, includeSchema);
         }
 
         public string GetImageView(bool includeSchema = true)
         {
-            return null;
+            return ViewName(view, includeSchema);
         }
 
         #endregion
@@ -468,27 +479,56 @@ namespace SlabLib
 
         private void CopyFrom(PresentationDirectory pd)
         {
+            targetDir = pd.targetDir;
+            slabDir = pd.slabDir;
+            view = pd.view;
+            slabFileView = pd.slabFileView;
+            enabled = pd.enabled;
+            filename = pd.filename;
+            saveSlabFile = pd.saveSlabFile;
+            presentations = pd.presentations;
         }
 
         private void InitObject()
         {
+            presentations = new List<PresentationOptions>();
+            serializer = new XmlSerializer(typeof(PresentationDirectory));
         }
         #endregion
 
         public PresentationDirectory()
         {
+            InitObject();
         }
 
         public PresentationDirectory(SlabsmithDBDataContext database)
         {
+            InitObject();
+            this.database = database;
+            GallevanDBDataContext definitionsDatabase = database as GallevanDBDataContext;
+            if (definitionsDatabase != null)
+                slabtributeDefinitions = new SlabtributeDefinitionSet(definitionsDatabase);
+            InitFromCollection();
         }
 
+        /// <summary>
+        /// Reads the settings saved in the database, if any.
+        /// </summary>
         private void InitFromCollection()
         {
+            string settings = database.PresentationOptions;
+            if (!string.IsNullOrEmpty(settings))
+                using (var reader = new System.IO.StringReader(settings))
+                    CopyFrom((PresentationDirectory)serializer.Deserialize(reader));
         }
 
         public void SaveSettings()
         {
+            using (var writer = new System.IO.StringWriter())
+            {
+                serializer.Serialize(writer, this);
+                database.PresentationOptions = writer.ToString();
+            }
         }
 
         #region Update
@@ -498,9 +538,14 @@ namespace SlabLib
             return null;
         }
 
+        /// <summary>
+        /// Stands in for a slab whose image is not at hand: a plain light grey slab.
+        /// </summary>
         private EditableBitmap LoadTestPattern(PresentationSlab slab)
         {
-            return null;
+            EditableBitmap pattern = new EditableBitmap(400, 300);
+            pattern.Fill(Color.LightGray);
+            return pattern;
         }
 
         private EditableBitmap LoadFromStorage(PresentationSlab slab, PresentationOptions po)
@@ -508,9 +553,14 @@ namespace SlabLib
             return null;
         }
 
+        /// <summary>
+        /// The presentation image of the slab (or, without one, of a test pattern) made with the
+        /// options.
+        /// </summary>
         public EditableBitmap MakePreview(PresentationSlab element, PresentationOptions options)
         {
-            return null;
+            EditableBitmap slabImage = element == null ? null : LoadFromStorage(element, options);
+            return Present(slabImage ?? LoadTestPattern(element), options);
         }
 
         /// <summary>
@@ -519,7 +569,39 @@ namespace SlabLib
         /// </summary>
         public bool PerformUpdates(List<PresentationSlab> targets, ShowStatus statusReporter = null)
         {
-            return true;
+            bool allDone = true;
+            for (int i = 0; i < targets.Count; i++)
+            {
+                PresentationSlab target = targets[i];
+                if (statusReporter != null)
+                    statusReporter(target.Source, targets.Count, i);
+                foreach (PresentationOptions po in presentations)
+                {
+                    string file = GetPresentationFileName(target, po);
+                    if (target.Command == PresentationSlab.Commands.Delete)
+                    {
+                        if (System.IO.File.Exists(file))
+                            System.IO.File.Delete(file);
+                    }
+                    else if (target.Command == PresentationSlab.Commands.Update)
+                    {
+                        EditableBitmap slabImage = LoadFromStorage(target, po);
+                        if (slabImage == null)
+                        {
+                            allDone = false;
+                            continue;
+                        }
+                        System.IO.Directory.CreateDirectory(GetWorkingFileName(po));
+                        using (EditableBitmap presentation = Present(slabImage, po))
+                            presentation.Save(file);
+                    }
+                }
+            }
+            if (statusReporter != null)
+                statusReporter("", targets.Count, targets.Count);
+            if (saveSlabFile)
+                UpdateSlabFiles(targets);
+            return allDone;
         }
 
         private void AlterTextLayer(PresentationSlab element, PresentationOptions po)
@@ -530,9 +612,12 @@ namespace SlabLib
         {
         }
 
+        /// <summary>
+        /// The folder of the target directory that holds the images of one presentation.
+        /// </summary>
         private string GetWorkingFileName(PresentationOptions PO)
         {
-            return null;
+            return System.IO.Path.Combine(targetDir, PO.Name ?? "");
         }
 
         private  void AssignBackgroundOnly(PresentationSlab element, PresentationOptions options)
