@@ -60,19 +60,26 @@ namespace Tests
         public void OverlayLayersFollowTheMouseAndShowOnTheTarget()
         {
             var lines = new L2DLayer();
-            lines.AddL2D(new BasicL2D(new BasicPoint(20, 80), new BasicPoint(60, 80), new BasicPoint(20, 40)));
+            // An L in the box from (10, 50) to (50, 90): its A leg 10 wide along the bottom, its
+            // C leg 10 wide up the left side.
+            lines.AddL2D(new BasicL2D(new BasicPoint(30, 70), 40, 10, 40, 10, 0));
             lines.ExclusionAreas = new List<List<Point>> { new List<Point> { new Point(70, 5), new Point(95, 5), new Point(95, 30), new Point(70, 30) } };
             var rects = new RectangleLayer();
             rects.AddRectangle(new BasicRectangle2D(10, 10, 20, 10));
 
-            // The horizontal arm's end is dragged right; a press away from every shape is not taken.
-            Assert.False(lines.MouseButtonDown(MouseButtons.Left, new PointF(50, 10)));
-            Assert.True(lines.MouseButtonDown(MouseButtons.Left, new PointF(60, 80)));
+            // The end of the A leg is dragged right; a press away from every shape (in the L's
+            // notch) is not taken.
+            Assert.False(lines.MouseButtonDown(MouseButtons.Left, new PointF(40, 60)));
+            Assert.True(lines.MouseButtonDown(MouseButtons.Left, new PointF(50, 85)));
             bool cursorChanged;
-            Assert.True(lines.MouseMove(new PointF(60, 80), new PointF(65, 80), out cursorChanged));
-            Assert.True(lines.MouseButtonUp(MouseButtons.Left, new PointF(65, 80)));
-            Assert.Equal(new BasicPoint(65, 80), lines.GetL2DAtIndex(0).HorizontalEnd);
-            Assert.Equal(new BasicPoint(20, 80), lines.GetL2DAtIndex(0).Corner);
+            Assert.True(lines.MouseMove(new PointF(50, 85), new PointF(60, 85), out cursorChanged));
+            Assert.True(lines.MouseButtonUp(MouseButtons.Left, new PointF(60, 85)));
+            var l2d = lines.GetL2DAtIndex(0);
+            Assert.Equal((50.0, 35.0, 70.0), (l2d.A, l2d.Center.x, l2d.Center.y));
+            // Dragged by its inside, the whole L moves.
+            Assert.True(lines.MouseButtonDown(MouseButtons.Left, new PointF(15, 70)));
+            lines.MouseMove(new PointF(15, 70), new PointF(15, 65), out cursorChanged);
+            Assert.Equal((50.0, 35.0, 65.0), (lines.GetL2DAtIndex(0).A, lines.GetL2DAtIndex(0).Center.x, lines.GetL2DAtIndex(0).Center.y));
 
             // The rectangle is moved by its inside, then its corner P2 dragged out.
             Assert.True(rects.MouseButtonDown(MouseButtons.Left, new PointF(20, 15)));
@@ -86,8 +93,10 @@ namespace Tests
             var target = new RenderLayerTarget(ImagingTests.Filled(100, 100, Color.Black));
             lines.Composite(target, true);
             rects.Composite(target, true);
-            Assert.Equal(Color.Yellow.ToArgb(), target.Bitmap.GetPixel(40, 80));
+            // The L's outline: its bottom edge, now from x 10 to 60 at y 85, and its notch corner.
+            Assert.Equal(Color.Yellow.ToArgb(), target.Bitmap.GetPixel(40, 85));
             Assert.Equal(Color.Yellow.ToArgb(), target.Bitmap.GetPixel(20, 60));
+            Assert.Equal(Color.Black.ToArgb(), target.Bitmap.GetPixel(40, 60));
             Assert.Equal(Color.Cyan.ToArgb(), target.Bitmap.GetPixel(15, 45));
             Assert.Equal(Color.FromArgb(255, 128, 0, 0).ToArgb(), target.Bitmap.GetPixel(80, 20));
             Assert.Equal(Color.Black.ToArgb(), target.Bitmap.GetPixel(50, 50));

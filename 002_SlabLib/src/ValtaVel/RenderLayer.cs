@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
@@ -220,9 +221,9 @@ namespace ValtaVel
 
         private void drawHandle(Graphics g, Pen edgePen, Brush fill, Brush fill2, BasicL2D l2d)
         {
-            foreach (BasicPoint handle in new[] { l2d.HorizontalEnd, l2d.VerticalEnd })
-                g.FillRectangle(fill, (float)(handle.x - handleSize / 2), (float)(handle.y - handleSize / 2), handleSize, handleSize);
-            g.FillRectangle(fill2, (float)(l2d.Corner.x - handleSize / 2), (float)(l2d.Corner.y - handleSize / 2), handleSize, handleSize);
+            BasicPoint[] handles = l2d.Handles();
+            for (int i = 0; i < handles.Length; i++)
+                g.FillRectangle(i == handles.Length - 1 ? fill2 : fill, (float)(handles[i].x - handleSize / 2), (float)(handles[i].y - handleSize / 2), handleSize, handleSize);
         }
 
         void drawText(Graphics graphics, Font font, string text, BasicPoint point1)
@@ -259,7 +260,7 @@ namespace ValtaVel
                 for (int i = 0; i < l2ds.Count; i++)
                 {
                     BasicL2D l2d = GetL2DAtIndex(i);
-                    graphics.DrawLines(edgePen, new[] { convertBasicPointToPointF(l2d.HorizontalEnd), convertBasicPointToPointF(l2d.Corner), convertBasicPointToPointF(l2d.VerticalEnd) });
+                    graphics.DrawPolygon(edgePen, Array.ConvertAll(l2d.Outline(), convertBasicPointToPointF));
                     if (i == l2dIndex)
                         drawHandle(graphics, edgePen, Brushes.Yellow, Brushes.Red, l2d);
                 }
