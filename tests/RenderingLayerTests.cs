@@ -60,9 +60,9 @@ namespace Tests
         public void OverlayLayersFollowTheMouseAndShowOnTheTarget()
         {
             var lines = new L2DLayer();
-            // An L in the box from (10, 50) to (50, 90): its A leg 10 wide along the bottom, its
-            // C leg 10 wide up the left side.
-            lines.AddL2D(new BasicL2D(new BasicPoint(30, 70), 40, 10, 40, 10, 0));
+            // An L in the box from (10, 50) to (50, 90), its legs 10 wide along the bottom and up
+            // the left side.
+            lines.AddL2D(new BasicL2D(new BasicPoint(30, 70), 40, 40, 10, 10, 0));
             lines.ExclusionAreas = new List<List<Point>> { new List<Point> { new Point(70, 5), new Point(95, 5), new Point(95, 30), new Point(70, 30) } };
             var rects = new RectangleLayer();
             rects.AddRectangle(new BasicRectangle2D(10, 10, 20, 10));

@@ -7,9 +7,9 @@ namespace ValtaVel
 {
     /// <summary>
     /// The outline and handles of an L2D as the L2D layer draws and drags it. Unturned, the L
-    /// fills an A wide, C high box around its centre: its leg of length A and width B runs
-    /// along the bottom, its leg of length C and width D up the left side. Rotation (degrees)
-    /// turns it about the centre. Handles: the end of each leg and the inner corner.
+    /// fills an A wide, B high box around its centre: its leg C wide runs along the bottom, its
+    /// leg D wide up the left side. Rotation (degrees) turns it about the centre. Handles: the
+    /// end of each leg and the inner corner.
     /// </summary>
     public static class L2DShape
     {
@@ -28,17 +28,17 @@ namespace ValtaVel
 
         public static BasicPoint[] Outline(this BasicL2D l)
         {
-            double a = l.A / 2, c = l.C / 2;
-            return new[] { ToWorld(l, -a, -c), ToWorld(l, -a + l.D, -c), ToWorld(l, -a + l.D, c - l.B), ToWorld(l, a, c - l.B), ToWorld(l, a, c), ToWorld(l, -a, c) };
+            double a = l.A / 2, b = l.B / 2;
+            return new[] { ToWorld(l, -a, -b), ToWorld(l, -a + l.D, -b), ToWorld(l, -a + l.D, b - l.C), ToWorld(l, a, b - l.C), ToWorld(l, a, b), ToWorld(l, -a, b) };
         }
 
         /// <summary>
-        /// The end of the A leg, the end of the C leg and the inner corner.
+        /// The end of the leg along A, the end of the leg along B and the inner corner.
         /// </summary>
         public static BasicPoint[] Handles(this BasicL2D l)
         {
-            double a = l.A / 2, c = l.C / 2;
-            return new[] { ToWorld(l, a, c - l.B / 2), ToWorld(l, -a + l.D / 2, -c), ToWorld(l, -a + l.D, c - l.B) };
+            double a = l.A / 2, b = l.B / 2;
+            return new[] { ToWorld(l, a, b - l.C / 2), ToWorld(l, -a + l.D / 2, -b), ToWorld(l, -a + l.D, b - l.C) };
         }
 
         public static BasicL2D.L2DHit HitTest(this BasicL2D l, BasicPoint location, double tolerance)
@@ -49,8 +49,8 @@ namespace ValtaVel
                     return BasicL2D.L2DHit.A_END + i;
             double x, y;
             ToLocal(l, location.x - l.Center.x, location.y - l.Center.y, out x, out y);
-            bool inBox = Math.Abs(x) <= l.A / 2 && Math.Abs(y) <= l.C / 2;
-            bool inNotch = x > -l.A / 2 + l.D && y < l.C / 2 - l.B;
+            bool inBox = Math.Abs(x) <= l.A / 2 && Math.Abs(y) <= l.B / 2;
+            bool inNotch = x > -l.A / 2 + l.D && y < l.B / 2 - l.C;
             return inBox && !inNotch ? BasicL2D.L2DHit.INTERNAL : BasicL2D.L2DHit.NONE;
         }
 
@@ -70,15 +70,15 @@ namespace ValtaVel
                 moved.A = l.A + x;
                 moved.Center = ToWorld(l, x / 2, 0);
             }
-            else if (hit == BasicL2D.L2DHit.C_END)
+            else if (hit == BasicL2D.L2DHit.B_END)
             {
-                moved.C = l.C - y;
+                moved.B = l.B - y;
                 moved.Center = ToWorld(l, 0, y / 2);
             }
             else if (hit == BasicL2D.L2DHit.INNER_CORNER)
             {
                 moved.D = l.D + x;
-                moved.B = l.B - y;
+                moved.C = l.C - y;
             }
             return moved;
         }
