@@ -57,6 +57,24 @@ namespace Tests
         }
 
         [Fact]
+        public void LargeTextureRefusesTiltedOrOversizedTrianglesAndPrefersAPreloadedTexture()
+        {
+            var device = new Device();
+            var texture = new LargeTexture(device);
+            texture.Load(ImagingTests.Filled(100, 300, Color.White), 1f);
+            var identity = new BasicMatrix();
+            Assert.Throws<Exception>(() => texture.CreateTexturedTriangles(new BasicTriangle(new BasicPoint(0, 0, 0), new BasicPoint(50, 0, 1), new BasicPoint(0, 50, 0)), ref identity));
+            Assert.Throws<Exception>(() => texture.CreateTexturedTriangles(new BasicTriangle(new BasicPoint(0, 250, 0), new BasicPoint(50, 250, 0), new BasicPoint(0, 350, 0)), ref identity));
+
+            // A triangle within one band is one piece; a preloaded texture is drawn for every piece.
+            Assert.Single(texture.CreateTexturedTriangles(new BasicTriangle(new BasicPoint(0, 260, 0), new BasicPoint(50, 260, 0), new BasicPoint(0, 290, 0)), ref identity));
+            var preloaded = new TextureHandle { MyTexture = new Texture(device, 4, 4, 0, Usage.None, Format.A8R8G8B8, Pool.Managed) };
+            texture.PreloadedTexture = preloaded;
+            texture.Render();
+            Assert.Same(preloaded.MyTexture, device.DrawCalls.Single().Texture);
+        }
+
+        [Fact]
         public void OverlayLayersFollowTheMouseAndShowOnTheTarget()
         {
             var lines = new L2DLayer();
