@@ -267,13 +267,43 @@ namespace Tests
             using (var preview = directory.MakePreview(null, options))
                 Assert.Equal((Color.LightGray.ToArgb(), Color.Blue.ToArgb(), Color.Blue.ToArgb()), (preview.GetPixel(170, 130), preview.GetPixel(178, 137), preview.GetPixel(5, 145)));
 
-            using (var db = new ServiceContracts.SlabsmithDBDataContext(DatabaseTests.CreateDatabase(out _)))
+            string connection = DatabaseTests.CreateDatabase(out string dataDirectory);
+            Guid id = Guid.NewGuid(), missing = Guid.NewGuid();
+            using (var db = new ServiceContracts.GallevanDBDataContext(connection))
             {
-                var saved = new SlabLib.PresentationDirectory(db) { TargetDirectory = "/tmp/presentations", View = SlabLib.PresentationDirectory.MasterSlabViewSynonym };
+                var slab = DatabaseSlabTests.NewSlab(db, new SlabLib.SlabtributeDefinitionSet(db), id);
+                slab.SetBitmapAndTrace(DatabaseSlabTests.Photo(), Color.White, new MillimetersPerPixel(new GarviZo.Unit.Millimeter(2), 1), DatabaseSlabTests.Outline, new PointF(40, 100));
+                slab.SetSlabtributeAsText("COLOR", "Blue", false);
+                slab.SetSlabtributeAsText(SlabLib.Slab.SlabtributeStoragePath, "slabs", false);
+                Assert.True(slab.Save(false, null));
+            }
+            using (var db = new ServiceContracts.SlabsmithDBDataContext(connection))
+            {
+                var saved = new SlabLib.PresentationDirectory(db) { TargetDirectory = Path.Combine(dataDirectory, "presentations"), SlabDirectory = Path.Combine(dataDirectory, "slabs"), SaveSlabFile = true, View = SlabLib.PresentationDirectory.MasterSlabViewSynonym };
                 saved.Presentations.Add(options);
+                var progress = new List<string>();
+                var targets = new List<SlabLib.PresentationDirectory.PresentationSlab> { new SlabLib.PresentationDirectory.PresentationSlab(id, "photo"), new SlabLib.PresentationDirectory.PresentationSlab(missing, "gone") };
+                // The missing slab makes the update report a failure; the stored one is written.
+                Assert.False(saved.PerformUpdates(targets, (message, total, done) => progress.Add(message + " " + done + "/" + total)));
+                Assert.Equal(new[] { "photo 0/2", "gone 1/2", " 2/2" }, progress);
+                string file = Path.Combine(dataDirectory, "presentations", "web", id.ToString("N") + ".png");
+                using (var presentation = new EditableBitmap(file))
+                {
+                    Assert.Equal((200, 150), (presentation.Width, presentation.Height));
+                    Assert.Equal(Color.Blue.ToArgb(), presentation.GetPixel(10, 75));
+                    // The slab's photo: its green and blue are the same all over it.
+                    Assert.Equal((110, 120), (presentation.GetPixelAsColor(100, 70).G, presentation.GetPixelAsColor(100, 70).B));
+                }
+                Assert.False(File.Exists(Path.Combine(dataDirectory, "presentations", "web", missing.ToString("N") + ".png")));
+                Assert.Contains(">Blue<", File.ReadAllText(Path.Combine(dataDirectory, "slabs", id.ToString("N") + ".xml")));
+
+                targets[0].Command = SlabLib.PresentationDirectory.PresentationSlab.Commands.Delete;
+                Assert.True(saved.PerformUpdates(targets.Take(1).ToList()));
+                Assert.False(File.Exists(file));
+
                 saved.SaveSettings();
                 var read = new SlabLib.PresentationDirectory(db);
-                Assert.Equal("/tmp/presentations", read.TargetDirectory);
+                Assert.Equal(Path.Combine(dataDirectory, "presentations"), read.TargetDirectory);
                 Assert.Equal("dbo.MasterSlabView", read.GetImageView());
                 var readOptions = read.Presentations.Single();
                 Assert.Equal(("web", 200, 20, 10, false), (readOptions.Name, readOptions.Width, readOptions.MarginRight, readOptions.Offset, readOptions.DropShadow));

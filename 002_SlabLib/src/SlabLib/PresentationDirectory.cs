@@ -21,6 +21,18 @@ namespace SlabLib
             return includeSchema ? "dbo." + name : name;
         }
 
+        /// <summary>
+        /// The stored slab of the view, restored; null when the database does not hold it.
+        /// </summary>
+        private DatabaseSlab OpenSlab(PresentationSlab slab, string view)
+        {
+            DatabaseSlab stored = new DatabaseSlab(database, view, slab.UniqueID, slabtributeDefinitions);
+            if ((stored.Acknowledgement & AcknowledgementStatus.SlabtributesReadError) == 0 && stored.Restore())
+                return stored;
+            stored.Dispose();
+            return null;
+        }
+
         private string GetPresentationFileName(PresentationSlab slab, PresentationOptions po)
         {
             return System.IO.Path.Combine(GetWorkingFileName(po), slab.UniqueID.ToString("N") + ".png");

@@ -505,9 +505,7 @@ namespace SlabLib
         {
             InitObject();
             this.database = database;
-            GallevanDBDataContext definitionsDatabase = database as GallevanDBDataContext;
-            if (definitionsDatabase != null)
-                slabtributeDefinitions = new SlabtributeDefinitionSet(definitionsDatabase);
+            slabtributeDefinitions = new SlabtributeDefinitionSet(database as GallevanDBDataContext ?? new GallevanDBDataContext(database.Connection));
             InitFromCollection();
         }
 
@@ -548,9 +546,14 @@ namespace SlabLib
             return pattern;
         }
 
+        /// <summary>
+        /// The slab's image as the image view holds it; null when the slab or its image is not
+        /// there.
+        /// </summary>
         private EditableBitmap LoadFromStorage(PresentationSlab slab, PresentationOptions po)
         {
-            return null;
+            using (DatabaseSlab stored = OpenSlab(slab, GetImageView(false)))
+                return stored == null || stored.TrimmedBitmap == null ? null : stored.TrimmedBitmap.Clone();
         }
 
         /// <summary>
@@ -608,8 +611,29 @@ namespace SlabLib
         {
         }
 
+        /// <summary>
+        /// Writes the slabtributes of each slab to update, as the slab file view holds them, to
+        /// an XML file in the slab directory; removes the file of each slab to delete.
+        /// </summary>
         public void UpdateSlabFiles(List<PresentationSlab> items)
         {
+            System.IO.Directory.CreateDirectory(slabDir);
+            XmlSerializer slabFile = new XmlSerializer(typeof(SerializedSlabtributes));
+            foreach (PresentationSlab item in items)
+            {
+                string file = System.IO.Path.Combine(slabDir, item.UniqueID.ToString("N") + ".xml");
+                if (item.Command == PresentationSlab.Commands.Delete && System.IO.File.Exists(file))
+                    System.IO.File.Delete(file);
+                if (item.Command != PresentationSlab.Commands.Update)
+                    continue;
+                using (DatabaseSlab stored = OpenSlab(item, GetSlabFileView(false)))
+                {
+                    if (stored == null)
+                        continue;
+                    using (var writer = new System.IO.StreamWriter(file))
+                        slabFile.Serialize(writer, new SerializedSlabtributes { Slabtributes = stored.SlabtributeList.ToArray() });
+                }
+            }
         }
 
         /// <summary>
