@@ -88,7 +88,7 @@ namespace ZENTAREN
         }
         private void VerifyCurrentLayer()
         {
-            if (_writeLayer == null ||
+            if (_writeLayer == null || _writeLayer.Name != _writeLayerName ||
                 !_file.Layers.Contains(_writeLayerName))
             {
                 _writeLayer = new DxfLayer(_writeLayerName);
@@ -157,6 +157,8 @@ namespace ZENTAREN
                     o.Color = Convert(_color);
                 else
                     o.Color = EntityColors.ByLayer;
+                VerifyCurrentLayer();
+                o.Layer = _writeLayer;
                 Objects.Add(o);
             }
         }
@@ -183,6 +185,8 @@ namespace ZENTAREN
             DxfMText mtext = new DxfMText(ConvertBasicPoint2D(location + new BasicPoint(0, 0, 0.1)));
             mtext.Text = comment;
             mtext.AttachmentPoint = AttachmentPoint.BottomLeft;
+            VerifyCurrentLayer();
+            mtext.Layer = _writeLayer;
             if (Objects != null)
             {
                 var o = Objects;
@@ -200,9 +204,12 @@ namespace ZENTAREN
 
         public bool WriteNote(Note note)
         {
-            DxfLine line = new DxfLine(ConvertBasicPoint2D(new BasicPoint(0, 0, 0)), ConvertBasicPoint2D(new BasicPoint(0, 0, 0.1)));
+            VerifyCurrentLayer();
+            DxfLine line = new DxfLine(ConvertBasicPoint2D(note.LeaderAnchor), ConvertBasicPoint2D(note.TextAnchor + new BasicPoint(0, 0, 0.1)));
+            line.Layer = _writeLayer;
             Objects.Add(line);
-            DxfMText mtext = new DxfMText(ConvertBasicPoint2D(new BasicPoint(0, 0, 0.25)));
+            DxfMText mtext = new DxfMText(ConvertBasicPoint2D(note.TextAnchor + new BasicPoint(0, 0, 0.25)));
+            mtext.Layer = _writeLayer;
             mtext.Text = note.Comment[0];
             mtext.AttachmentPoint = AttachmentPoint.BottomLeft;
             mtext.Color = Convert(_color);

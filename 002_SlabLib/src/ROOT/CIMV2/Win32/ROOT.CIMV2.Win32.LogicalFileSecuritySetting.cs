@@ -46,7 +46,6 @@ namespace ROOT.CIMV2.Win32
 		public LogicalFileSecuritySetting()
 		{
 			PrivateLateBoundObject = new System.Management.ManagementObject(StringDecoder.Decode("C2e7/xz6pRV7/6Decxq3/78a4/mu/YS6")) {};
-			PrivateLateBoundObject.UseNamedPath = false;
 			PrivateLateBoundObject.Scope = statMgmtScope;
 			AutoCommitProp = true;
 			isEmbedded = false;
@@ -57,7 +56,6 @@ namespace ROOT.CIMV2.Win32
 		{
 			PrivateLateBoundObject = new System.Management.ManagementObject(statMgmtScope, 
 					new System.Management.ManagementPath(ConstructPath(keyPath)), null);
-			PrivateLateBoundObject.UseNamedPath = true;
 			AutoCommitProp = true;
 			isEmbedded = false;
 		}
@@ -74,7 +72,6 @@ namespace ROOT.CIMV2.Win32
 					PrivateLateBoundObject = new System.Management.ManagementObject(mgmtScope, 
 							new System.Management.ManagementPath(ConstructPath(keyPath)), null);
 			}
-			PrivateLateBoundObject.UseNamedPath = true;
 			PrivateLateBoundObject.Scope = statMgmtScope;
 			AutoCommitProp = true;
 			isEmbedded = false;
@@ -85,7 +82,6 @@ namespace ROOT.CIMV2.Win32
 		{
 			if (CheckIfProperClass(statMgmtScope, path, null)) {
 					PrivateLateBoundObject = new System.Management.ManagementObject(path, getOptions);
-					PrivateLateBoundObject.UseNamedPath = true;
 					PrivateLateBoundObject.Scope = statMgmtScope;
 					AutoCommitProp = true;
 					isEmbedded = false;
@@ -106,7 +102,6 @@ namespace ROOT.CIMV2.Win32
 			}
 			if (CheckIfProperClass(mgmtScope, path, null)) {
 					PrivateLateBoundObject = new System.Management.ManagementObject(mgmtScope, path, null);
-					PrivateLateBoundObject.UseNamedPath = true;
 					PrivateLateBoundObject.Scope = statMgmtScope;
 					AutoCommitProp = true;
 					isEmbedded = false;
@@ -121,7 +116,6 @@ namespace ROOT.CIMV2.Win32
 		{
 			if (CheckIfProperClass(statMgmtScope, path, null)) {
 					PrivateLateBoundObject = new System.Management.ManagementObject(path);
-					PrivateLateBoundObject.UseNamedPath = true;
 					PrivateLateBoundObject.Scope = statMgmtScope;
 					AutoCommitProp = true;
 					isEmbedded = false;
@@ -142,7 +136,6 @@ namespace ROOT.CIMV2.Win32
 			}
 			if (CheckIfProperClass(mgmtScope, path, getOptions)) {
 					PrivateLateBoundObject = new System.Management.ManagementObject(mgmtScope, path, getOptions);
-					PrivateLateBoundObject.UseNamedPath = true;
 					PrivateLateBoundObject.Scope = statMgmtScope;
 					AutoCommitProp = true;
 					isEmbedded = false;
@@ -157,7 +150,6 @@ namespace ROOT.CIMV2.Win32
 		{
 			if (CheckIfProperClass(theObject)) {
 					PrivateLateBoundObject = theObject;
-					PrivateLateBoundObject.UseNamedPath = true;
 					PrivateLateBoundObject.Scope = statMgmtScope;
 					AutoCommitProp = true;
 					isEmbedded = false;
@@ -172,7 +164,6 @@ namespace ROOT.CIMV2.Win32
 		{
 			if (CheckIfProperClass(((System.Management.ManagementObject)(theObject)))) {
 					PrivateLateBoundObject = ((System.Management.ManagementObject)(System.Management.ManagementObject)theObject);
-					PrivateLateBoundObject.UseNamedPath = true;
 					PrivateLateBoundObject.Scope = statMgmtScope;
 					AutoCommitProp = true;
 					isEmbedded = false;
@@ -454,7 +445,6 @@ namespace ROOT.CIMV2.Win32
 					PrivateLateBoundObject.Scope = mgmtScope;
 					statMgmtScope = mgmtScope;
 			}
-			PrivateLateBoundObject.UseNamedPath = false;
 			Initialize();
 		}
 		

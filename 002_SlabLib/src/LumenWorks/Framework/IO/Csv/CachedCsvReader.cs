@@ -29,8 +29,7 @@ namespace LumenWorks.Framework.IO.Csv
 
 	        public override object GetValue(object component)
 	        {
-	            // Always returns null and never reads the row at Index.
-	            return null;
+	            return ((string[])component)[Index];
 	        }
 
 	        /// <summary>
