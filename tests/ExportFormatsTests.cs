@@ -129,7 +129,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// Closes the modal dialog of type T once it is open and ready (or after 20 s).
+		/// Closes the modal dialog of type T that this thread opens, once it is ready (or after 20 s).
 		/// </summary>
 		static void CloseWhenShown<T>(Func<bool> ready) where T : Form
 		{
@@ -137,7 +137,7 @@ namespace Tests
 			DateTime until = DateTime.Now.AddSeconds(20);
 			timer.Tick += (s, e) =>
 			{
-				T dialog = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+				T dialog = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && !f.InvokeRequired);
 				if (dialog != null && (ready() || DateTime.Now > until))
 				{
 					timer.Dispose();
@@ -196,16 +196,15 @@ namespace Tests
 				Assert.True(hardcopy.PrintPages(false));
 				Assert.NotNull(hardcopy.PrinterSettings);
 			}
-			string pdf = null;
-			for (int wait = 0; wait < 100 && pdf == null; wait++)
+			// The new PDF of two pages (other tests may print at the same time).
+			Func<string, int> pages = pdf => System.Text.RegularExpressions.Regex.Matches(Encoding.ASCII.GetString(File.ReadAllBytes(pdf)), @"/Type\s*/Page\b").Count;
+			bool printed = false;
+			for (int wait = 0; wait < 100 && !printed; wait++)
 			{
 				System.Threading.Thread.Sleep(200);
-				pdf = Directory.Exists(pdfFolder) ? Directory.GetFiles(pdfFolder).Except(before).FirstOrDefault() : null;
+				printed = Directory.Exists(pdfFolder) && Directory.GetFiles(pdfFolder).Except(before).Any(pdf => pages(pdf) == 2);
 			}
-			Assert.NotNull(pdf);
-			System.Threading.Thread.Sleep(500);
-			string text = Encoding.ASCII.GetString(File.ReadAllBytes(pdf));
-			Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(text, @"/Type\s*/Page\b").Count);
+			Assert.True(printed);
 		}
 
 		/// <summary>
