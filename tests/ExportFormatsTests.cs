@@ -304,5 +304,17 @@ namespace Tests
 			using (var reader = new CachedCsvReader(new StringReader("a,\"b\n"), false))
 				Assert.Throws<FormatException>(() => reader.ReadNextRecord());
 		}
+
+		[Fact]
+		public void LibraryExample_StoresTwoSlabsAndPrintsTheOneAFilterPicks()
+		{
+			string server = Environment.GetEnvironmentVariable("SLABSMITH_SQL_SERVER") ?? "127.0.0.1,14330";
+			string exe = Path.Combine(ProgramRunner.RepoRoot, "examples", "SlabLibExample", "bin", "Debug", "net48", "SlabLibExample.exe");
+			var (code, output) = ProgramRunner.Run(new Dictionary<string, string>(), "", "mono", exe, server);
+			Assert.True(code == 0, output);
+			Assert.Matches("^set up the database Example\\w+ on " + server.Replace(".", "\\.") + "\n", output);
+			Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(output, "\nstored slab [-0-9a-f]{36}: ").Count);
+			Assert.Matches("\n1 of 2 slabs have \"blue\" in their COLOR:\npicked slab [-0-9a-f]{36}: COLOR Blue Pearl, PRODUCT_WIDTH 3000 mm\n$", output);
+		}
 	}
 }
