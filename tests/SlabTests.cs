@@ -18,7 +18,7 @@ namespace Tests
 	/// <summary>
 	/// The slab model: calibrated photos, usable areas, authenticity, slabtributes by name.
 	/// </summary>
-	[Collection("CurrentDatabase")]
+	[Collection("Current database")]
 	public class SlabTests
 	{
 		[Fact]

@@ -1,7 +1,11 @@
 namespace PririRen
 {
+	using GarviZo;
+
 	/// <summary>
-	/// An L-shaped area in the plane.
+	/// An L-shaped area in the plane: A and B are its outer sides along x and y, C and D the
+	/// widths of its two legs, placed at Center and turned by Rotation (degrees). A rectangle is
+	/// an L whose legs are as wide as its sides (C = B, D = A).
 	/// </summary>
 	public class BasicL2D
 	{
@@ -13,14 +17,18 @@ namespace PririRen
 			NONE
 		}
 
+		public BasicPoint Center;
+		public double Rotation;
+		public double A;
+		public double B;
+		public double C;
+		public double D;
+
 		public BasicL2D()
 		{
 		}
 
-		/// <summary>
-		/// An L around its centre: legs A and C long, B and D wide, turned by rotation degrees.
-		/// </summary>
-		public BasicL2D(GarviZo.BasicPoint center, double a, double b, double c, double d, double rotation)
+		public BasicL2D(BasicPoint center, double a, double b, double c, double d, double rotation)
 		{
 			Center = center;
 			A = a;
@@ -29,20 +37,5 @@ namespace PririRen
 			D = d;
 			Rotation = rotation;
 		}
-
-		public GarviZo.BasicPoint Center { get; set; }
-
-		public double A { get; set; }
-
-		public double B { get; set; }
-
-		public double C { get; set; }
-
-		public double D { get; set; }
-
-		/// <summary>
-		/// Degrees.
-		/// </summary>
-		public double Rotation { get; set; }
 	}
 }
