@@ -197,6 +197,8 @@ namespace Tests
 				var blue = new List<SlabtributeQuery> { new SlabtributeQuery("COLOR", false, "blue") };
 				Assert.Equal(new[] { 2000.0, 3000 }, directory.GetFilteredSlabs(blue, "PRODUCT_WIDTH", true).Select(s => s.GetSlabtributeAsDouble("PRODUCT_WIDTH")));
 				Assert.Equal(new[] { "Red", "Navy Blue", "Blue" }, directory.GetFilteredSlabs(null, "COLOR", false).Select(s => s.GetSlabtributeAsText("COLOR")));
+				var wide = new List<SlabtributeQuery> { new SlabtributeQuery("PRODUCT_WIDTH", false, new SlabtributeQuery.NumericRange(1500, 5000)) };
+				Assert.Equal(new[] { "Navy Blue", "Blue" }, directory.GetFilteredSlabs(wide, "PRODUCT_WIDTH", true).Select(s => s.GetSlabtributeAsText("COLOR")));
 				Assert.Equal(6000, directory.GetTotal("PRODUCT_WIDTH"));
 				Assert.Equal(5000, directory.GetTotal("PRODUCT_WIDTH", blue));
 				Assert.Equal(2500, directory.GetAverage("PRODUCT_WIDTH", blue));

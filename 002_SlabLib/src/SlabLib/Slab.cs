@@ -1014,7 +1014,7 @@ namespace SlabLib {
 		/// </summary>
 		public bool SetSlabtributeAsDate(string name, DateTime value, bool allowCreate, bool custom) {
 			string text = value.ToUniversalTime().ToString(DateFormat, CultureInfo.InvariantCulture);
-			return SetSlabtribute(name, text, allowCreate, () => new SlabtributeText(name, false, false, custom, Slabtribute.FieldTypes.Date, text));
+			return SetSlabtribute(name, text, allowCreate, () => new SlabtributeDate(name, false, false, custom, value));
 		}
 
 		/// <summary>
@@ -1105,16 +1105,16 @@ namespace SlabLib {
 		/// Evaluates the filter and returns true or false.
 		/// </summary>
 		private bool EvaluateTextFilter(SlabtributeQuery query) {
-			string text = GetSlabtributeAsText(query.Name);
-			return text != null && query.Texts.Any(x => text.IndexOf(x ?? "", StringComparison.OrdinalIgnoreCase) >= 0);
+			return query.Matches(FindSlabtribute(query.Name, true));
 		}
 
 		/// <summary>
 		/// Evaluates the filter and returns true or false.
 		/// </summary>
 		private bool EvaluateNumericFilter(SlabtributeQuery query) {
-			double value = GetSlabtributeAsDouble(query.Name);
-			return FindSlabtribute(query.Name, true) != null && query.NumberRanges.Any(x => value >= x.min && value <= x.max);
+			// Numbers kept as text are compared as numbers.
+			SlabtributeData value = FindSlabtribute(query.Name, true);
+			return query.Matches(value == null ? null : new SlabtributeNumeric(query.Name, false, false, false, GetSlabtributeAsDouble(query.Name)));
 		}
 
 		/// <summary>
@@ -1122,7 +1122,7 @@ namespace SlabLib {
 		/// </summary>
 		private bool EvaluateDateFilter(SlabtributeQuery query) {
 			DateTime value = GetSlabtributeAsDate(query.Name);
-			return value != new DateTime() && query.DateRanges.Any(x => value >= x.start && value <= x.end);
+			return query.Matches(value == new DateTime() ? null : new SlabtributeDate(query.Name, false, false, false, value));
 		}
 
 
@@ -1135,24 +1135,20 @@ namespace SlabLib {
 			foreach (SlabtributeQuery query in filters) {
 				bool match;
 				switch (query.Type) {
-					case SlabtributeQuery.QueryType.Text:
-						match = query.Texts.Count == 0 || EvaluateTextFilter(query);
-						break;
 					case SlabtributeQuery.QueryType.Numeric:
-						match = query.NumberRanges.Count == 0 || EvaluateNumericFilter(query);
+						match = EvaluateNumericFilter(query);
 						break;
 					case SlabtributeQuery.QueryType.Date:
-						match = query.DateRanges.Count == 0 || EvaluateDateFilter(query);
+						match = EvaluateDateFilter(query);
 						break;
 					case SlabtributeQuery.QueryType.Boolean:
-						match = query.BoolTrues.Count == 0 || query.BoolTrues.Contains(GetSlabtributeAsBoolean(query.Name));
+						match = query.Matches(FindSlabtribute(query.Name, true) == null ? null : new SlabtributeBoolean(query.Name, GetSlabtributeAsBoolean(query.Name), false, false));
 						break;
 					default:
-						// L and explicit queries are answered by the store that reads them.
-						match = true;
+						match = EvaluateTextFilter(query);
 						break;
 				}
-				if (match == query.NotQuery)
+				if (!match)
 					return false;
 			}
 			return true;
