@@ -119,5 +119,29 @@ namespace Tests
 				Assert.Equal(0, Count(connection, "SELECT COUNT(*) FROM dbo.Slabtributes"));
 			}
 		}
+	
+		[Fact]
+		public void StoredSlabs_AreNumberedInTurn_AndRefuseWhatTheyCannotDo()
+		{
+			string connection = DatabaseTests.CreateDatabase(out _);
+			using (var db = new GallevanDBDataContext(connection))
+			{
+				var definitions = new SlabtributeDefinitionSet(db);
+				DatabaseSlab first = NewSlab(db, definitions, Guid.NewGuid()), second = NewSlab(db, definitions, Guid.NewGuid());
+				Assert.Equal(new[] { 1, 2 }, new[] { first.ID, second.ID });
+				Assert.NotEqual(first, second);
+				Assert.Equal(first, new DatabaseSlab(db, "SlabView", first.UniqueID, definitions, true));
+
+				// Nothing is stored without a storage path.
+				first.SetSlabtributeAsText("COLOR", "Blue", false);
+				Assert.False(first.Save(true, null));
+				Assert.Null(new DatabaseSlab(db, "SlabView", first.UniqueID, definitions, true).GetSlabtributeAsText("COLOR"));
+
+				// A view of another owner takes new slabs only where an owner lets it.
+				var refused = Assert.Throws<SlabLibException>(() => new DatabaseSlab(db, "_Remnants", Guid.NewGuid(), definitions, null, true));
+				Assert.Equal(SlabLibException.SlabException.InsufficientPermission, refused.Code);
+				Assert.Equal(SlabLibException.SlabException.NotImplemented, Assert.Throws<SlabLibException>(() => first.Clone(Guid.NewGuid())).Code);
+			}
+		}
 	}
 }
