@@ -343,7 +343,6 @@ namespace SlabLib.Database
 		public void RemoveSlab(string uid)
 		{
 			ServiceContracts.Slab slab = database.Slabs.SingleOrDefault(s => s.SlabID == new Guid(uid));
-			database.SlabUsableAreas.DeleteAllOnSubmit(database.SlabUsableAreas.Where(a => a.SlabUID == new Guid(uid)));
 			if (slab != null)
 				database.Slabs.DeleteOnSubmit(slab);
 			database.SubmitChanges();

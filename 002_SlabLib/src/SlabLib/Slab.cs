@@ -1576,10 +1576,15 @@ namespace SlabLib {
 			partialResBitmap = trimmed.Clone();
 			markupBitmap = new EditableBitmap(trimmed.Width, trimmed.Height);
 			markupBitmap.WithGraphics(g => {
-				using (HatchBrush hatch = new HatchBrush(HatchStyle.BackwardDiagonal, System.Drawing.Color.Blue, System.Drawing.Color.White))
-					g.FillRectangle(hatch, 0, 0, trimmed.Width, trimmed.Height);
-				g.DrawImage(trimmed.Bitmap, 0, 0, trimmed.Width, trimmed.Height);
+				// What is not slab is hatched blue.
+				g.Clear(System.Drawing.Color.White);
+				for (int d = -trimmed.Height; d < trimmed.Width; d += 8)
+					g.DrawLine(Pens.Blue, d, 0, d + trimmed.Height, trimmed.Height);
 			});
+			for (int y = 0; y < trimmed.Height; y++)
+				for (int x = 0; x < trimmed.Width; x++)
+					if ((trimmed.GetPixel(x, y) >> 24) != 0)
+						markupBitmap.SetPixel(x, y, trimmed.GetPixel(x, y));
 
 			trace = BuildTrace(trimmed.Height, pixelSize, bitmapTrace, new PointF(trimOrigin.X, trimOrigin.Y));
 			traceUnusableAreas = new List<List<BasicPoint>>();
