@@ -60,20 +60,69 @@ namespace SlabLib
         #region Dimension drawing
         public void SetGrid(Grid grid, int properLevel, bool forDistortion, MillimetersPerPixel mpp)
         {
+            this.grid = grid;
+            gridProperLevel = properLevel;
+            gridForDistortion = forDistortion;
+            gridMillimetersPerPixel = mpp;
+            gridExists = grid != null && grid.FinalGrid != null && grid.FinalGrid.Length > 0;
         }
 
+        /// <summary>
+        /// Draws the span of len pixels to the right of (x, y) with its length in millimetres
+        /// above it; returns the height of the text.
+        /// </summary>
         private int DrawDimensionX(Graphics g, Font font, Pen pen, Pen axisPen, int x, int y, float len, BasicPoint startLocation)
         {
-            return 0;
+            g.DrawLine(axisPen, x, y, x + len, y);
+            g.DrawLine(pen, x, y - 4, x, y + 4);
+            g.DrawLine(pen, x + len, y - 4, x + len, y + 4);
+            string text = string.Format("{0:0.#} mm", (double)gridMillimetersPerPixel.GetMM(len));
+            SizeF size = g.MeasureString(text, font);
+            DrawText(g, font, text, new BasicPoint(x + (len - size.Width) / 2, y - size.Height - 4), Brushes.Yellow);
+            return (int)size.Height;
         }
 
+        /// <summary>
+        /// Writes the text in len at the left of (x, y); returns the width of the text.
+        /// </summary>
         private int DrawDimensionY(Graphics g, Font font, int x, int y, ref string len, BasicPoint startLocation)
         {
-            return 0;
+            SizeF size = g.MeasureString(len, font);
+            DrawText(g, font, len, new BasicPoint(x - size.Width - 4, y), Brushes.Yellow);
+            return (int)size.Width;
         }
 
+        /// <summary>
+        /// Draws each grid dot where it was found and, for distortion, a line to where it is
+        /// corrected to; with a millimetre scale, the grid's width and height along its first row
+        /// and column.
+        /// </summary>
         public override void Composite(RenderLayerTarget target, bool allowImmediate)
         {
+            if (!gridExists)
+                return;
+            target.Bitmap.WithGraphics(g =>
+            {
+                using (Pen pen = new Pen(Color.Lime), axisPen = new Pen(Color.Red))
+                using (Font font = new Font(FontFamily.GenericSansSerif, 8))
+                {
+                    foreach (GridPoint point in grid.FinalGrid)
+                    {
+                        PointF at = ToPointF(point.location);
+                        if (gridForDistortion)
+                            g.DrawLine(axisPen, at, ToPointF(point.correctedLocation));
+                        g.FillEllipse(Brushes.Lime, at.X - 2, at.Y - 2, 4, 4);
+                    }
+                    if (gridMillimetersPerPixel == null)
+                        return;
+                    BasicPoint first = grid.FinalGrid[0, 0].location;
+                    BasicPoint lastX = grid.FinalGrid[grid.FinalGrid.GetLength(0) - 1, 0].location;
+                    BasicPoint lastY = grid.FinalGrid[0, grid.FinalGrid.GetLength(1) - 1].location;
+                    DrawDimensionX(g, font, pen, axisPen, (int)first.x, (int)first.y, (float)(lastX.x - first.x), first);
+                    string height = string.Format("{0:0.#} mm", (double)gridMillimetersPerPixel.GetMM(System.Math.Abs(lastY.y - first.y)));
+                    DrawDimensionY(g, font, (int)first.x, (int)((first.y + lastY.y) / 2), ref height, first);
+                }
+            });
         }
 
 
@@ -83,7 +132,7 @@ namespace SlabLib
 
         private PointF ToPointF(BasicPoint source)
         {
-            return new PointF();
+            return new PointF((float)source.x, (float)source.y);
         }
 
         /// <summary>
@@ -97,6 +146,7 @@ namespace SlabLib
 
         private void DrawText(Graphics g, Font font, string s, BasicPoint location, Brush brush)
         {
+            g.DrawString(s, font, brush, ToPointF(location));
         }
         #endregion
 
@@ -242,9 +292,9 @@ namespace SlabLib
 
             public int Offset { get { return offset; } set { offset = value; } }
             /// <summary>
-            /// Opacity, declared next, must stay within 0 to 100. CurrentColor multiplies it by
-            /// 2.55 to get the alpha for Color.FromArgb, which throws if alpha falls outside 0 to
-            /// 255. For example, 100 gives 255, and 50 gives 127 because 127.5 is truncated.
+            /// Opacity, declared next, must stay within 0 to 100. CurrentColor scales it by 255/100
+            /// to get the alpha for Color.FromArgb, which throws if alpha falls outside 0 to 255.
+            /// For example, 100 gives 255, and 50 gives 127 because 127.5 is truncated.
             /// </summary>
             public int Blur { get { return blur; } set { blur = value; } }
             /// <summary>
@@ -263,7 +313,7 @@ namespace SlabLib
             public int Sharpness { get { return sharpness; } set { sharpness = value; } }
 
             // Background color with the opacity applied as alpha
-            public Color CurrentColor { get { return Color.FromArgb((int)(1.0 * opacity * 2.55), background); } }
+            public Color CurrentColor { get { return Color.FromArgb(opacity * 255 / 100, background); } }
 
             /// <summary>
             /// The bitmap is kept out of the XML, so a saved and reloaded options object has no
@@ -292,17 +342,18 @@ namespace SlabLib
             {
                 get
                 {
-                    string result = null;
+                    string result = background.ToArgb().ToString("X8");
                     return result;
                 }
                 set
                 {
+                    background = Color.FromArgb(int.Parse(value, System.Globalization.NumberStyles.HexNumber));
                 }
             }
 
             public override string ToString()
             {
-                return null;
+                return name ?? "";
             }
         }
 
@@ -348,6 +399,9 @@ namespace SlabLib
             /// </summary>
             public PresentationSlab(Guid uniqueID, string source, Commands command = Commands.Update)
             {
+                this.uniqueID = uniqueID;
+                this.source = source;
+                this.command = command;
             }
 
             /// <summary>
@@ -395,22 +449,29 @@ namespace SlabLib
         }
         private void NotifyPropertyChanged(string name)
         {
+            if (propertyChanged != null)
+                propertyChanged(this, new PropertyChangedEventArgs(name));
         }
 
         private void NotifySettingChanged(string name)
         {
+            NotifyPropertyChanged(name);
         }
 
         #region Preview support
 
+        /// <summary>
+        /// The view the slab files are made from; the master slab view stands for its synonym
+        /// and for no view.
+        /// </summary>
         public string GetSlabFileView(bool includeSchema = true)
         {
-            return null;
+            return ViewName(slabFileView, includeSchema);
         }
 
         public string GetImageView(bool includeSchema = true)
         {
-            return null;
+            return ViewName(view, includeSchema);
         }
 
         #endregion
@@ -418,27 +479,54 @@ namespace SlabLib
 
         private void CopyFrom(PresentationDirectory pd)
         {
+            targetDir = pd.targetDir;
+            slabDir = pd.slabDir;
+            view = pd.view;
+            slabFileView = pd.slabFileView;
+            enabled = pd.enabled;
+            filename = pd.filename;
+            saveSlabFile = pd.saveSlabFile;
+            presentations = pd.presentations;
         }
 
         private void InitObject()
         {
+            presentations = new List<PresentationOptions>();
+            serializer = new XmlSerializer(typeof(PresentationDirectory));
         }
         #endregion
 
         public PresentationDirectory()
         {
+            InitObject();
         }
 
         public PresentationDirectory(SlabsmithDBDataContext database)
         {
+            InitObject();
+            this.database = database;
+            slabtributeDefinitions = new SlabtributeDefinitionSet(database as GallevanDBDataContext ?? new GallevanDBDataContext(database.Connection));
+            InitFromCollection();
         }
 
+        /// <summary>
+        /// Reads the settings saved in the database, if any.
+        /// </summary>
         private void InitFromCollection()
         {
+            string settings = database.PresentationOptions;
+            if (!string.IsNullOrEmpty(settings))
+                using (var reader = new System.IO.StringReader(settings))
+                    CopyFrom((PresentationDirectory)serializer.Deserialize(reader));
         }
 
         public void SaveSettings()
         {
+            using (var writer = new System.IO.StringWriter())
+            {
+                serializer.Serialize(writer, this);
+                database.PresentationOptions = writer.ToString();
+            }
         }
 
         #region Update
@@ -448,19 +536,34 @@ namespace SlabLib
             return null;
         }
 
+        /// <summary>
+        /// Stands in for a slab whose image is not at hand: a plain light grey slab.
+        /// </summary>
         private EditableBitmap LoadTestPattern(PresentationSlab slab)
         {
-            return null;
+            EditableBitmap pattern = new EditableBitmap(400, 300);
+            pattern.Fill(Color.LightGray);
+            return pattern;
         }
 
+        /// <summary>
+        /// The slab's image as the image view holds it; null when the slab or its image is not
+        /// there.
+        /// </summary>
         private EditableBitmap LoadFromStorage(PresentationSlab slab, PresentationOptions po)
         {
-            return null;
+            using (DatabaseSlab stored = OpenSlab(slab, GetImageView(false)))
+                return stored == null || stored.TrimmedBitmap == null ? null : stored.TrimmedBitmap.Clone();
         }
 
+        /// <summary>
+        /// The presentation image of the slab (or, without one, of a test pattern) made with the
+        /// options.
+        /// </summary>
         public EditableBitmap MakePreview(PresentationSlab element, PresentationOptions options)
         {
-            return null;
+            EditableBitmap slabImage = element == null ? null : LoadFromStorage(element, options);
+            return Present(slabImage ?? LoadTestPattern(element), options);
         }
 
         /// <summary>
@@ -469,20 +572,76 @@ namespace SlabLib
         /// </summary>
         public bool PerformUpdates(List<PresentationSlab> targets, ShowStatus statusReporter = null)
         {
-            return true;
+            bool allDone = true;
+            for (int i = 0; i < targets.Count; i++)
+            {
+                PresentationSlab target = targets[i];
+                if (statusReporter != null)
+                    statusReporter(target.Source, targets.Count, i);
+                foreach (PresentationOptions po in presentations)
+                {
+                    string file = GetPresentationFileName(target, po);
+                    if (target.Command == PresentationSlab.Commands.Delete)
+                    {
+                        if (System.IO.File.Exists(file))
+                            System.IO.File.Delete(file);
+                    }
+                    else if (target.Command == PresentationSlab.Commands.Update)
+                    {
+                        EditableBitmap slabImage = LoadFromStorage(target, po);
+                        if (slabImage == null)
+                        {
+                            allDone = false;
+                            continue;
+                        }
+                        System.IO.Directory.CreateDirectory(GetWorkingFileName(po));
+                        using (EditableBitmap presentation = Present(slabImage, po))
+                            presentation.Save(file);
+                    }
+                }
+            }
+            if (statusReporter != null)
+                statusReporter("", targets.Count, targets.Count);
+            if (saveSlabFile)
+                UpdateSlabFiles(targets);
+            return allDone;
         }
 
         private void AlterTextLayer(PresentationSlab element, PresentationOptions po)
         {
         }
 
+        /// <summary>
+        /// Writes the slabtributes of each slab to update, as the slab file view holds them, to
+        /// an XML file in the slab directory; removes the file of each slab to delete.
+        /// </summary>
         public void UpdateSlabFiles(List<PresentationSlab> items)
         {
+            System.IO.Directory.CreateDirectory(slabDir);
+            XmlSerializer slabFile = new XmlSerializer(typeof(SerializedSlabtributes));
+            foreach (PresentationSlab item in items)
+            {
+                string file = System.IO.Path.Combine(slabDir, item.UniqueID.ToString("N") + ".xml");
+                if (item.Command == PresentationSlab.Commands.Delete && System.IO.File.Exists(file))
+                    System.IO.File.Delete(file);
+                if (item.Command != PresentationSlab.Commands.Update)
+                    continue;
+                using (DatabaseSlab stored = OpenSlab(item, GetSlabFileView(false)))
+                {
+                    if (stored == null)
+                        continue;
+                    using (var writer = new System.IO.StreamWriter(file))
+                        slabFile.Serialize(writer, new SerializedSlabtributes { Slabtributes = stored.SlabtributeList.ToArray() });
+                }
+            }
         }
 
+        /// <summary>
+        /// The folder of the target directory that holds the images of one presentation.
+        /// </summary>
         private string GetWorkingFileName(PresentationOptions PO)
         {
-            return null;
+            return System.IO.Path.Combine(targetDir, PO.Name ?? "");
         }
 
         private  void AssignBackgroundOnly(PresentationSlab element, PresentationOptions options)
