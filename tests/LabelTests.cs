@@ -13,8 +13,18 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
+	/// Mono's WinForms and GDI+ do not bear dialogs on several test threads at once: these tests
+	/// run alone, after the parallel ones.
+	/// </summary>
+	[CollectionDefinition("Forms alone", DisableParallelization = true)]
+	public class FormsAlone
+	{
+	}
+
+	/// <summary>
 	/// The label canvas, SVG label templates, the label form, Code128 and the small dialogs.
 	/// </summary>
+	[Collection("Forms alone")]
 	public class LabelTests
 	{
 		/// <summary>

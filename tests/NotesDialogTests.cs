@@ -16,6 +16,7 @@ namespace Tests
 	/// <summary>
 	/// Notes: edited through NotesControl, drawn through a renderer.
 	/// </summary>
+	[Collection("Forms alone")]
 	public class NotesDialogTests
 	{
 		/// <summary>
