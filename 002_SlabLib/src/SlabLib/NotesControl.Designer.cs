@@ -64,6 +64,7 @@ namespace SlabLib
 			// Its own font, which Dispose releases.
 			this.TextArea.Font = new Font (FontFamily.GenericSansSerif, 12f);
 			this.TextArea.Dock = DockStyle.Fill;
+			this.TextArea.MinimumSize = new Size (0, 80);
 			this.TextArea.TextChanged += new System.EventHandler (this.TextArea_TextChanged);
 
 			this.label1.Text = "Font";
@@ -140,7 +141,7 @@ namespace SlabLib
 
 			this.Controls.Add (this.tableLayoutPanel1);
 			this.Name = "NotesControl";
-			this.Size = new Size (300, 420);
+			this.Size = new Size (340, 440);
 			this.ResumeLayout (false);
 		}
 	}

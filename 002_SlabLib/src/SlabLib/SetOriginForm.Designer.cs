@@ -15,7 +15,9 @@ namespace SlabLib
 			this.SuspendLayout ();
 			this.splitContainer1.Dock = DockStyle.Fill;
 			this.splitContainer1.Orientation = Orientation.Horizontal;
-			this.splitContainer1.SplitterDistance = 90;
+			this.splitContainer1.Size = new System.Drawing.Size (324, 190);
+			this.splitContainer1.SplitterDistance = 100;
+			this.splitContainer1.FixedPanel = FixedPanel.Panel2;
 			this.splitContainer1.Panel1.Controls.Add (this.richTextBox1);
 			this.splitContainer1.Panel2.Controls.Add (this.label1);
 			this.splitContainer1.Panel2.Controls.Add (this.btnOK);
@@ -34,7 +36,7 @@ namespace SlabLib
 			this.btnCancel.Click += new System.EventHandler (this.btnCancel_Click);
 			this.AcceptButton = this.btnOK;
 			this.CancelButton = this.btnCancel;
-			this.ClientSize = new System.Drawing.Size (324, 160);
+			this.ClientSize = new System.Drawing.Size (324, 190);
 			this.Controls.Add (this.splitContainer1);
 			this.FormBorderStyle = FormBorderStyle.FixedDialog;
 			this.Text = "Set origin";
