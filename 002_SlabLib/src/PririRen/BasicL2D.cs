@@ -14,7 +14,11 @@ namespace PririRen
 		/// </summary>
 		public enum L2DHit
 		{
-			NONE
+			NONE,
+			INTERNAL,
+			A_END,
+			B_END,
+			INNER_CORNER
 		}
 
 		public BasicPoint Center;
