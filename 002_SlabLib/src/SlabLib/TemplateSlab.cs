@@ -140,6 +140,15 @@ namespace SlabLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void EncodeSourceBitmap(EditableBitmap sourceBitmap, Millimeter length, Millimeter width)
         {
+            // The bitmap spans the whole length; its outline is its frame.
+            PixelSize = new ValtaVel.MillimetersPerPixel(length, sourceBitmap.Height);
+            PartialResPixelSize = PixelSize;
+            var frame = new System.Collections.Generic.List<System.Drawing.Point> { new System.Drawing.Point(0, 0), new System.Drawing.Point(sourceBitmap.Width, 0),
+                new System.Drawing.Point(sourceBitmap.Width, sourceBitmap.Height), new System.Drawing.Point(0, sourceBitmap.Height) };
+            trace = BuildTrace(sourceBitmap.Height, PixelSize, new System.Collections.Generic.List<System.Collections.Generic.List<System.Drawing.Point>> { frame }, new System.Drawing.PointF(0, 0));
+            Length = new Meter(length.Value / 1000);
+            Width = new Meter(width.Value / 1000);
+            Area = new UnitArea<Meter>(length.Value * width.Value / 1e6);
         }
 
         #endregion
@@ -209,21 +218,34 @@ namespace SlabLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected internal override bool SaveImage()
         {
+            if (trimmedBitmap == null || !CreateStorage())
+                return false;
+            trimmedBitmap.Save(StorageFile("image.png"), System.Drawing.Imaging.ImageFormat.Png);
             return true;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected internal override bool SavePartialRes()
         {
+            if (partialResBitmap == null || !CreateStorage())
+                return false;
+            partialResBitmap.Save(StorageFile("partial.png"), System.Drawing.Imaging.ImageFormat.Png);
             return true;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected internal override bool SaveThumbnail()
         {
+            if (thumbnailBitmap == null || !CreateStorage())
+                return false;
+            thumbnailBitmap.Save(StorageFile("thumbnail.png"), System.Drawing.Imaging.ImageFormat.Png);
             return true;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected internal override bool SaveTrace()
         {
+            if (trace.Count == 0 || !CreateStorage())
+                return false;
+            using (FileStream stream = File.Create(StorageFile("trace.xml")))
+                traceSerializer.Serialize(stream, trace);
             return true;
         }
 
@@ -232,37 +254,47 @@ namespace SlabLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override bool CreateStorage()
         {
-            return true;
+            return Directory.CreateDirectory(GetStoragePathExtraData()).Exists;
         }
 
         /// <summary>
-        /// No data files are kept for this slab type, so none are removed.
+        /// Removes the slab's folder of pictures and outline.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void RemoveDataFiles()
         {
+            if (Directory.Exists(GetStoragePathExtraData()))
+                Directory.Delete(GetStoragePathExtraData(), true);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override bool RestoreImage()
         {
-            return true;
+            trimmedBitmap = LoadBitmap(ImageOwnerFile("image.png"));
+            return trimmedBitmap != null;
 
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override bool RestorePartialRes()
         {
-            return true;
+            partialResBitmap = LoadBitmap(ImageOwnerFile("partial.png"));
+            return partialResBitmap != null;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override bool RestoreTrace()
         {
+            if (!File.Exists(ImageOwnerFile("trace.xml")))
+                return false;
+            using (FileStream stream = File.OpenRead(ImageOwnerFile("trace.xml")))
+                trace = (System.Collections.Generic.List<System.Collections.Generic.List<BasicPoint>>)traceSerializer.Deserialize(stream);
             return true;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override bool RestoreThumbnail()
         {
-            return true;
+            EditableBitmap thumbnail = LoadBitmap(ImageOwnerFile("thumbnail.png"));
+            thumbnailBitmap = thumbnail == null ? null : thumbnail.Bitmap;
+            return thumbnail != null;
         }
 
         #endregion

@@ -1,0 +1,28 @@
+// Namespaces that SlabImport and TemplateSlab import and nothing in these sources fills.
+namespace Slabsmith.Controls.SlabDetail
+{
+}
+
+namespace FENDETOData
+{
+}
+
+namespace FENDETOMessageBox
+{
+}
+
+namespace FENDETOStats
+{
+}
+
+namespace SlabLib.Interfaces
+{
+}
+
+namespace Slabtributes.Definitions.Base
+{
+}
+
+namespace Slabtributes.Functions
+{
+}
