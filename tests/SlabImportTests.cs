@@ -152,5 +152,61 @@ namespace Tests
 				Assert.Equal(source.GetBitmapTrace()[0], loadedSource.GetBitmapTrace()[0]);
 			}
 		}
+
+		static List<Control> All(Control control)
+		{
+			return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c))).ToList();
+		}
+
+		static void Type(RenveNex.TextBoxUnits box, string text)
+		{
+			box.Focus();
+			box.SelectAll();
+			box.Paste(text);
+		}
+
+		[Fact]
+		public void QuickSlabForm_GivesTheSlabsOfTheSizeChoiceAndQuantity_AndRefusesAnEmptyQuantity()
+		{
+			string connection = DatabaseTests.CreateDatabase(out _);
+			using (var db = new GallevanDBDataContext(connection))
+			{
+				Guid source;
+				using (var form = new QuickSlabForm(db, true))
+				{
+					form.Show();
+					Application.DoEvents();
+					List<RenveNex.TextBoxUnits> size = All(form).OfType<RenveNex.TextBoxUnits>().ToList();
+					var quantity = (ComboBox)All(form).Single(c => c.Name == "comboBox2");
+					var ok = (Button)All(form).Single(c => c.Name == "buttonOK");
+					Type(size[0], "3000");
+					Type(size[1], "1.5 m");
+					quantity.Text = "";
+					ok.PerformClick();
+					Assert.Empty(form.Slabs);
+					Assert.NotEqual(DialogResult.OK, form.DialogResult);
+
+					quantity.Text = "3";
+					ok.PerformClick();
+					Assert.Equal(DialogResult.OK, form.DialogResult);
+					Assert.Equal(3, form.Slabs.Count);
+					Assert.All(form.Slabs, s => Assert.Equal(new[] { 3.0, 1.5 }, new[] { s.Length.value, s.Width.value }));
+					source = form.Slabs[0].DB.Slab.SlabSource;
+					Assert.All(form.Slabs, s => Assert.Equal(source, s.DB.Slab.SlabSource));
+				}
+				using (var form = new QuickSlabForm(db, false))
+				{
+					form.Show();
+					Application.DoEvents();
+					var choice = (ComboBox)All(form).Single(c => c.Name == "comboBox1");
+					Assert.Equal(new[] { "New size", "3000 x 1500 mm" }, choice.Items.Cast<string>());
+					choice.SelectedIndex = 1;
+					((Button)All(form).Single(c => c.Name == "buttonOK")).PerformClick();
+					TemplateSlab slab = Assert.Single(form.Slabs);
+					Assert.Equal(source, slab.DB.Slab.SlabSource);
+					Assert.Equal(3.0, TemplateSlab.LoadQuickSlab(db, slab.UniqueID, new SlabtributeDefinitionSet(db)).Length.value, 6);
+				}
+			}
+		}
 	}
 }

@@ -95,11 +95,13 @@ namespace SlabLib
 		}
 
 		/// <summary>
-		/// The slab's rows go into dbo.QuickSlabs: its row is replaced by one of its current
-		/// records.
+		/// The slab takes the length and width of its record, and its row of dbo.QuickSlabs is
+		/// replaced by one of its current record.
 		/// </summary>
 		private void SubmitSlabDataChanges()
 		{
+			Length = new Meter(DB.Slab.ActualLength / 1000);
+			Width = new Meter(DB.Slab.ActualWidth / 1000);
 			DB.ExecuteCommand("DELETE FROM dbo.QuickSlabs WHERE SlabID = {0}", UniqueID);
 			if (DB.Slab.SlabSource == Guid.Empty)
 				DB.ExecuteCommand("INSERT INTO dbo.QuickSlabs (SlabID, Length, Width, Template) VALUES ({0}, {1}, {2}, {3})",
