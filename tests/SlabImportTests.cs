@@ -15,6 +15,7 @@ namespace Tests
 	/// <summary>
 	/// Slab import (slabs saved to a folder into the database) and its dialog, under Xvfb.
 	/// </summary>
+	[Collection("Current database")]
 	public class SlabImportTests
 	{
 		/// <summary>
@@ -120,6 +121,7 @@ namespace Tests
 	/// Quick slabs: photo-less slabs of a length and width, kept in dbo.QuickSlabs and the quick
 	/// slabs folder.
 	/// </summary>
+	[Collection("Current database")]
 	public class QuickSlabTests
 	{
 		[Fact]
