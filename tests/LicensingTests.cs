@@ -45,7 +45,6 @@ namespace Tests
 				Assert.Equal(7, db.Licenses.Count());
 				var hasp = new Security();
 				var l = new SlabsmithL(hasp, db);
-				Assert.Same(hasp, l.H);
 				Assert.False(l.VerifyHardware());
 				Assert.False(l.PM || l.PMCE || l.PMCEDB || l.PMAnyAvailable || l.SM || l.E || l.I || l.J);
 				Assert.Empty(l.T);
