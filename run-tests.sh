@@ -21,12 +21,13 @@ sqldata=$(mktemp -d)
 port=${SQLSERVER_PORT:-14330}
 mono stubs/SqlServer/bin/Debug/net48/SqlServer.exe "$port" "$sqldata" >"$sqldata/server.log" 2>&1 &
 sqlpid=$!
-# The printer stand-in: cupsd with a cups-pdf queue "PDF" as the default printer (PDFs land in ~/PDF).
 started_cups=
-if ! pgrep -x cupsd >/dev/null; then cupsd && started_cups=1; sleep 1; fi
+trap 'kill $sqlpid 2>/dev/null; rm -rf "$sqldata"; [ -z "$started_cups" ] || pkill -x cupsd' EXIT
+# The printer stand-in: cupsd with a cups-pdf queue "PDF" as the default printer (PDFs land in ~/PDF).
+if ! pgrep -x cupsd >/dev/null; then cupsd && started_cups=1; fi
+for _ in $(seq 50); do lpstat -r 2>/dev/null | grep -q "is running" && break; sleep 0.2; done
 lpstat -p PDF >/dev/null 2>&1 || lpadmin -p PDF -v cups-pdf:/ -m lsb/usr/cups-pdf/CUPS-PDF_opt.ppd -E 2>/dev/null
 lpadmin -d PDF
-trap 'kill $sqlpid 2>/dev/null; rm -rf "$sqldata"; [ -z "$started_cups" ] || pkill -x cupsd' EXIT
 export SLABSMITH_SQL_SERVER="127.0.0.1,$port"
 for _ in $(seq 50); do (exec 3<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null && break; sleep 0.2; done
 

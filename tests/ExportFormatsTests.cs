@@ -22,6 +22,7 @@ namespace Tests
 	/// <summary>
 	/// DXF export and import, printing pages, EXIF values, CSV reading.
 	/// </summary>
+	[Collection("Forms alone")]
 	public class ExportFormatsTests
 	{
 		static string TempFile(string extension)

@@ -13,6 +13,8 @@ using Xunit;
 
 namespace Tests
 {
+    // Its file dialog answerer closes every other visible form, so it runs with the forms alone.
+    [Collection("Forms alone")]
     public class RenderingLayerTests
     {
         [Fact]
