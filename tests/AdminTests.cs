@@ -19,35 +19,15 @@ namespace Tests
 	[Collection("Current database")]
 	public class AdminTests
 	{
-		static void Execute(string connection, string sql)
-		{
-			using (var c = new SqlConnection(connection))
-			using (var command = new SqlCommand(sql, c))
-			{
-				c.Open();
-				command.ExecuteNonQuery();
-			}
-		}
-
-		static int Count(string connection, string sql)
-		{
-			using (var c = new SqlConnection(connection))
-			using (var command = new SqlCommand(sql, c))
-			{
-				c.Open();
-				return Convert.ToInt32(command.ExecuteScalar());
-			}
-		}
-
 		/// <summary>
 		/// A new database whose slabs hold the given colours (COLOR is a choice definition).
 		/// </summary>
 		static string DatabaseWithColors(params string[] colors)
 		{
 			string connection = DatabaseTests.CreateDatabase(out _);
-			Execute(connection, "ALTER TABLE dbo.Slabtributes ADD COLOR nvarchar(64) NULL");
+			DatabaseTests.Execute(connection, "ALTER TABLE dbo.Slabtributes ADD COLOR nvarchar(64) NULL");
 			foreach (string color in colors)
-				Execute(connection, "INSERT INTO dbo.Slabtributes (SlabUID, COLOR) VALUES (NEWID(), N'" + color + "')");
+				DatabaseTests.Execute(connection, "INSERT INTO dbo.Slabtributes (SlabUID, COLOR) VALUES (NEWID(), N'" + color + "')");
 			return connection;
 		}
 
@@ -78,8 +58,8 @@ namespace Tests
 		public void ScanForUnknownChoices_KnowsChoicesWhateverTheirCase_AndSkipsOtherTypes()
 		{
 			string connection = DatabaseWithColors("onyx", "Jade");
-			Execute(connection, "ALTER TABLE dbo.Slabtributes ADD GRAIN nvarchar(64) NULL");
-			Execute(connection, "UPDATE dbo.Slabtributes SET GRAIN = N'Fine'");
+			DatabaseTests.Execute(connection, "ALTER TABLE dbo.Slabtributes ADD GRAIN nvarchar(64) NULL");
+			DatabaseTests.Execute(connection, "UPDATE dbo.Slabtributes SET GRAIN = N'Fine'");
 			SlabBrowserViewTests.AddDefinition(connection, "GRAIN", true);
 			using (var db = new SlabsmithDBDataContext(connection))
 			{
@@ -161,17 +141,17 @@ namespace Tests
 				var audit = new AuditManagment(sql);
 				audit.UpdateSlabtributeAudting(true);
 				audit.UpdateJobItemAudting(true);
-				Execute(connection, "UPDATE dbo.Slabtributes SET COLOR = N'Jade'");
-				Execute(connection, "INSERT INTO dbo.JobItems (JobItemID, JobUID, Name) VALUES (NEWID(), NEWID(), N'Top')");
-				Assert.Equal(1, Count(connection, "SELECT COUNT(*) FROM Audit.Slab WHERE Username = N'alice'"));
-				Assert.Equal(1, Count(connection, "SELECT COUNT(*) FROM Audit.JobItem WHERE [User] = N'alice'"));
+				DatabaseTests.Execute(connection, "UPDATE dbo.Slabtributes SET COLOR = N'Jade'");
+				DatabaseTests.Execute(connection, "INSERT INTO dbo.JobItems (JobItemID, JobUID, Name) VALUES (NEWID(), NEWID(), N'Top')");
+				Assert.Equal(1, DatabaseTests.Count(connection, "SELECT COUNT(*) FROM Audit.Slab WHERE Username = N'alice'"));
+				Assert.Equal(1, DatabaseTests.Count(connection, "SELECT COUNT(*) FROM Audit.JobItem WHERE [User] = N'alice'"));
 
 				audit.UpdateSlabtributeAudting(false);
 				audit.UpdateJobItemAudting(false);
-				Execute(connection, "UPDATE dbo.Slabtributes SET COLOR = N'Onyx'");
-				Execute(connection, "UPDATE dbo.JobItems SET Name = N'Sink'");
-				Assert.Equal(1, Count(connection, "SELECT COUNT(*) FROM Audit.Slab"));
-				Assert.Equal(1, Count(connection, "SELECT COUNT(*) FROM Audit.JobItem"));
+				DatabaseTests.Execute(connection, "UPDATE dbo.Slabtributes SET COLOR = N'Onyx'");
+				DatabaseTests.Execute(connection, "UPDATE dbo.JobItems SET Name = N'Sink'");
+				Assert.Equal(1, DatabaseTests.Count(connection, "SELECT COUNT(*) FROM Audit.Slab"));
+				Assert.Equal(1, DatabaseTests.Count(connection, "SELECT COUNT(*) FROM Audit.JobItem"));
 			}
 		}
 

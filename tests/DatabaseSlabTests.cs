@@ -63,16 +63,6 @@ namespace Tests
 			}
 		}
 	
-		static int Count(string connection, string sql)
-		{
-			using (var c = new SqlConnection(connection))
-			using (var command = new SqlCommand(sql, c))
-			{
-				c.Open();
-				return Convert.ToInt32(command.ExecuteScalar());
-			}
-		}
-
 		[Fact]
 		public void Save_StoresImagesTraceAreasAndSlabtributes_ThatANewSlabRestores()
 		{
@@ -82,7 +72,7 @@ namespace Tests
 			{
 				var definitions = new SlabtributeDefinitionSet(db);
 				Assert.Equal(AcknowledgementStatus.SlabtributesReadError, new DatabaseSlab(db, "SlabView", id, definitions, null, false).Acknowledgement);
-				Assert.Equal(0, Count(connection, "SELECT COUNT(*) FROM dbo.Slabs"));
+				Assert.Equal(0, DatabaseTests.Count(connection, "SELECT COUNT(*) FROM dbo.Slabs"));
 
 				DatabaseSlab slab = NewSlab(db, definitions, id);
 				Assert.Equal(AcknowledgementStatus.Created, slab.Acknowledgement);
@@ -115,8 +105,8 @@ namespace Tests
 				Assert.Equal("Red", new DatabaseSlab(db, "SlabView", id, new SlabtributeDefinitionSet(db), true).GetSlabtributeAsText("COLOR"));
 
 				Assert.True(slab.SelfDestruct());
-				Assert.Equal(0, Count(connection, "SELECT COUNT(*) FROM dbo.Slabs"));
-				Assert.Equal(0, Count(connection, "SELECT COUNT(*) FROM dbo.Slabtributes"));
+				Assert.Equal(0, DatabaseTests.Count(connection, "SELECT COUNT(*) FROM dbo.Slabs"));
+				Assert.Equal(0, DatabaseTests.Count(connection, "SELECT COUNT(*) FROM dbo.Slabtributes"));
 			}
 		}
 	

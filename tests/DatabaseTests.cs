@@ -40,13 +40,23 @@ namespace Tests
 				return SlabsmithDBDataContext.SetupDatabase(parameters, true, false, false);
 		}
 
-		static void Execute(string connection, string sql)
+		internal static void Execute(string connection, string sql)
 		{
 			using (var c = new SqlConnection(connection))
 			using (var command = new SqlCommand(sql, c))
 			{
 				c.Open();
 				command.ExecuteNonQuery();
+			}
+		}
+
+		internal static int Count(string connection, string sql)
+		{
+			using (var c = new SqlConnection(connection))
+			using (var command = new SqlCommand(sql, c))
+			{
+				c.Open();
+				return Convert.ToInt32(command.ExecuteScalar());
 			}
 		}
 

@@ -72,16 +72,6 @@ namespace Tests
 			}
 		}
 
-		static void Execute(string connection, string sql)
-		{
-			using (var c = new SqlConnection(connection))
-			using (var command = new SqlCommand(sql, c))
-			{
-				c.Open();
-				command.ExecuteNonQuery();
-			}
-		}
-
 		[Fact]
 		public void Authenticity_HoldsForAnUntouchedSlab_AndFailsAfterAChangeBehindItsBack()
 		{
@@ -106,7 +96,7 @@ namespace Tests
 			};
 			Assert.True(load().IsAuthentic());
 
-			Execute(connection, "UPDATE dbo.Slabtributes SET COLOR = 'Green'");
+			DatabaseTests.Execute(connection, "UPDATE dbo.Slabtributes SET COLOR = 'Green'");
 			DatabaseSlab changed = load();
 			Assert.False(changed.IsSlabtributesAuthentic());
 			Assert.True(changed.IsImagesAuthentic());
@@ -116,7 +106,7 @@ namespace Tests
 			Assert.True(changed.Save(true, null));
 			Assert.True(load().IsAuthentic());
 
-			Execute(connection, "UPDATE dbo.Slabtributes SET ImgPreview = ImgAuxMarkup");
+			DatabaseTests.Execute(connection, "UPDATE dbo.Slabtributes SET ImgPreview = ImgAuxMarkup");
 			changed = load();
 			Assert.True(changed.IsSlabtributesAuthentic());
 			Assert.False(changed.IsImagesAuthentic());
