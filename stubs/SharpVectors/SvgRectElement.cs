@@ -14,11 +14,6 @@ namespace SharpVectors.Dom.Svg
 			this.rect = rect;
 		}
 
-		public string Id
-		{
-			get { return rect.ID; }
-		}
-
 		/// <summary>
 		/// Where the rectangle lies in the document, in pixels, with its transforms applied.
 		/// </summary>

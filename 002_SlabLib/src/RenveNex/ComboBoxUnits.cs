@@ -49,9 +49,6 @@ namespace RenveNex
             base.OnTextChanged(e);
         }
 
-        /// <summary>
-        /// Does not call base.Dispose, so the base combo box does not release its resources here.
-        /// </summary>
         protected override void Dispose(bool disposing)
         {
             base.Dispose(disposing);
