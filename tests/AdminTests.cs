@@ -113,6 +113,8 @@ namespace Tests
 				Assert.Equal("bob", last.UserName);
 				Assert.False(string.IsNullOrEmpty(last.ComputerName));
 				Assert.True(bobLock.Validate());
+				bobLock.Release();
+				Assert.NotNull(AdminMutex.Create(alice));
 			}
 		}
 

@@ -247,7 +247,7 @@ namespace ServiceContracts
 		[Column(DbType="NVarChar(128) NOT NULL", CanBeNull=false, IsPrimaryKey=true)]
 		public string Property { get; set; }
 
-		[Column(DbType="NVarChar(max)")]
+		[Column(DbType="NVarChar(max)", UpdateCheck=UpdateCheck.Never)]
 		public string Value { get; set; }
 	}
 
