@@ -9,8 +9,6 @@ namespace Xceed.FileSystem
 	/// </summary>
 	public abstract class AbstractFile
 	{
-		public abstract string Name { get; }
-
 		public abstract string FullName { get; }
 
 		public abstract bool Exists { get; }
@@ -34,11 +32,6 @@ namespace Xceed.FileSystem
 				from.CopyTo(to);
 			return destination;
 		}
-
-		public override string ToString()
-		{
-			return FullName;
-		}
 	}
 
 	/// <summary>
@@ -51,11 +44,6 @@ namespace Xceed.FileSystem
 		public DiskFile(string fullName)
 		{
 			path = fullName;
-		}
-
-		public override string Name
-		{
-			get { return Path.GetFileName(path); }
 		}
 
 		public override string FullName

@@ -52,11 +52,6 @@ namespace Xceed.Zip
 			this.path = path;
 		}
 
-		public override string Name
-		{
-			get { return path.Substring(path.LastIndexOf('/') + 1); }
-		}
-
 		public override string FullName
 		{
 			get { return path; }
