@@ -85,7 +85,12 @@ namespace Tests
 				Assert.False(mine.GetUserDataValue("Sizes", out sizes));
 				Assert.Null(sizes);
 				Assert.Null(carols.GetUserDataString(UserDataID.DataDirectoryLocation));
-				Assert.Throws<CryptographicException>(() => new UserDataStorage(db, new FileHelper { Password = "other" }).GetUserDataString(UserDataID.DataDirectoryPassword, true));
+				// Another password reads no secret: its decoding fails, or now and then (padding that
+				// happens to fit) gives other bytes.
+				string other;
+				try { other = new UserDataStorage(db, new FileHelper { Password = "other" }).GetUserDataString(UserDataID.DataDirectoryPassword, true); }
+				catch (CryptographicException) { other = null; }
+				Assert.NotEqual("s3cret", other);
 			}
 		}
 
