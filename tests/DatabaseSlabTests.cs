@@ -79,6 +79,7 @@ namespace Tests
 				slab.SetBitmapAndTrace(Photo(), Color.White, new MillimetersPerPixel(new Millimeter(2), 1), Outline, new PointF(40, 100));
 				slab.UsableArea.Add(new UsableAreas.MeasuredArea(new BasicPoint(100, -80), 50.0, 20.0, 40.0, 10.0, new Degree(System.Math.PI / 2)));
 				slab.SetSlabtributeAsText("COLOR", "Blue", false);
+				slab.SetSlabtributeAsText("LOT NUMBER", "A-17", true);
 				slab.SetSlabtributeAsText(SlabLib.Slab.SlabtributeStoragePath, "slabs", false);
 				Assert.True(slab.Save(false, null));
 			}
@@ -89,6 +90,7 @@ namespace Tests
 				Assert.Equal(id, slab.UniqueID);
 				Assert.Equal(1, slab.ID);
 				Assert.Equal("Blue", slab.GetSlabtributeAsText("COLOR"));
+				Assert.Equal("A-17", slab.GetSlabtributeAsText("LOT NUMBER"));
 				Assert.Equal(0.238, slab.Width.value, 6);
 				Assert.Equal(2, (double)slab.PixelSize, 6);
 				Assert.Equal(new Size(120, 80), new Size(slab.TrimmedBitmap.Width, slab.TrimmedBitmap.Height));
