@@ -257,10 +257,10 @@ namespace Tests
             {
                 Assert.Equal((200, 150), (preview.Width, preview.Height));
                 // Background in the margins, the (test pattern) slab fitted inside them, its shadow
-                // below right, the overlay on top.
+                // (black) below right, the overlay on top.
                 Assert.Equal(Color.Blue.ToArgb(), preview.GetPixel(10, 75));
                 Assert.Equal(Color.LightGray.ToArgb(), preview.GetPixel(100, 70));
-                Assert.Equal(Color.LightGray.ToArgb(), preview.GetPixel(175, 80));
+                Assert.Equal(Color.Black.ToArgb(), preview.GetPixel(175, 80));
                 Assert.Equal(Color.Blue.ToArgb(), preview.GetPixel(175, 18));
                 Assert.Equal(Color.Red.ToArgb(), preview.GetPixel(5, 145));
             }

@@ -6,15 +6,15 @@ namespace Imaging
     public class ShadowCreator
     {
         /// <summary>
-        /// The result is the same size as bmp. Opacity becomes the alpha of every pixel whose alpha
-        /// is not zero.
+        /// The result is the same size as bmp. The shadow is black, with opacity as the alpha of
+        /// every pixel whose alpha is not zero.
         /// </summary>
         public static EditableBitmap Create(EditableBitmap bmp, Point offset, int blurAmount, int opacity)
         {
             var result = new EditableBitmap(bmp.Width, bmp.Height);
             result.BlendFrom(bmp);
             // The copy's alpha is set before the offset is applied.
-            result.Replace(c => c.A > 0 ? c.SetAlpha(opacity) : c);
+            result.Replace(c => c.A > 0 ? Color.Black.SetAlpha(opacity) : c);
             result.Offset(offset.X, offset.Y);
 
             var gfx = result.GetGraphics();
