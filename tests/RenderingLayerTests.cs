@@ -121,6 +121,12 @@ namespace Tests
             Assert.Equal(Color.FromArgb(255, 128, 0, 0).ToArgb(), target.Bitmap.GetPixel(80, 20));
             Assert.Equal(Color.Black.ToArgb(), target.Bitmap.GetPixel(50, 50));
 
+            // A turned rectangle's corner dragged along its (turned) width lengthens the width alone.
+            rects.AddRectangle(new BasicRectangle2D(new BasicPoint(70, 70), 20, 10, new GarviZo.Unit.Degree(System.Math.PI / 2)));
+            Assert.True(rects.MouseButtonDown(MouseButtons.Left, new PointF(65, 80)));
+            rects.MouseMove(new PointF(65, 80), new PointF(65, 90), out cursorChanged);
+            Assert.Equal((30.0, 10.0), (System.Math.Round(rects.GetRectangleAtIndex(1).Width, 9), System.Math.Round(rects.GetRectangleAtIndex(1).Height, 9)));
+
             lines.RemoveL2D(0);
             rects.ClearRectangles();
             Assert.Equal((0, 0), (lines.L2DCount, rects.RectangleCount));

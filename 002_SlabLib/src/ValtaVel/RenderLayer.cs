@@ -606,8 +606,10 @@ namespace ValtaVel
                 rect.Center = rect.Center + delta;
             else
             {
+                // The new diagonal is measured along the rectangle's own (turned) sides.
                 BasicPoint moved = rect[corner] + delta, opposite = rect[(corner + 2) % 4];
-                rect = new BasicRectangle2D(System.Math.Min(moved.x, opposite.x), System.Math.Min(moved.y, opposite.y), System.Math.Abs(moved.x - opposite.x), System.Math.Abs(moved.y - opposite.y), rect.Rotation);
+                double dx = moved.x - opposite.x, dy = moved.y - opposite.y, c = System.Math.Cos(rect.Rotation), s = System.Math.Sin(rect.Rotation);
+                rect = new BasicRectangle2D(new BasicPoint((moved.x + opposite.x) / 2, (moved.y + opposite.y) / 2), System.Math.Abs(dx * c + dy * s), System.Math.Abs(dy * c - dx * s), rect.Rotation);
             }
             rectangles[rectangleIndex] = rect;
             if (rectangleChanged != null)
