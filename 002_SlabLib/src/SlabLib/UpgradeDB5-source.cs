@@ -567,8 +567,8 @@ namespace SlabLib
         }
 
         /// <summary>
-        /// statusReporter is optional and defaults to null. As shown, this returns true for any
-        /// list, including an empty one.
+        /// statusReporter is optional and defaults to null. Returns false when a slab to update is
+        /// not in the database (or has no image); true otherwise, for an empty list too.
         /// </summary>
         public bool PerformUpdates(List<PresentationSlab> targets, ShowStatus statusReporter = null)
         {
