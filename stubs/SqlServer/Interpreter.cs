@@ -424,8 +424,8 @@ namespace SqlServerStandIn
             string sql = Convert.ToString(parameters[0].Value);
             if (parameters.Count > 1)
             {
-                string declarations = Convert.ToString(parameters[1].Value);
-                foreach (List<Token> d in SplitTopLevel(Lexer.Tokenize(declarations ?? ""), 0, Lexer.Tokenize(declarations ?? "").Count))
+                List<Token> declarations = Lexer.Tokenize(Convert.ToString(parameters[1].Value) ?? "");
+                foreach (List<Token> d in SplitTopLevel(declarations, 0, declarations.Count))
                 {
                     string pname = d[0].Text;
                     int typeEnd = d.Count;
@@ -442,7 +442,7 @@ namespace SqlServerStandIn
             return 0;
         }
 
-        static List<List<Token>> SplitTopLevel(List<Token> t, int from, int to)
+        internal static List<List<Token>> SplitTopLevel(List<Token> t, int from, int to)
         {
             List<List<Token>> parts = new List<List<Token>>();
             int depth = 0, start = from;

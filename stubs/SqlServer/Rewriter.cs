@@ -190,24 +190,6 @@ namespace SqlServerStandIn
             return to;
         }
 
-        static List<List<Token>> Arguments(List<Token> tokens, int from, int to)
-        {
-            List<List<Token>> args = new List<List<Token>>();
-            int depth = 0, start = from;
-            for (int i = from; i < to; i++)
-            {
-                if (tokens[i].IsSymbol("(")) depth++;
-                else if (tokens[i].IsSymbol(")")) depth--;
-                else if (depth == 0 && tokens[i].IsSymbol(","))
-                {
-                    args.Add(tokens.GetRange(start, i - start));
-                    start = i + 1;
-                }
-            }
-            if (to > start) args.Add(tokens.GetRange(start, to - start));
-            return args;
-        }
-
         string Arg(List<Token> arg)
         {
             if (arg.Count == 1 && arg[0].Is("default")) return "NULL";
@@ -233,7 +215,7 @@ namespace SqlServerStandIn
         /// </summary>
         string Function(string name, List<Token> tokens, int from, int to)
         {
-            List<List<Token>> args = Arguments(tokens, from, to);
+            List<List<Token>> args = Session.SplitTopLevel(tokens, from, to);
             switch (name)
             {
                 case "GETDATE": case "SYSDATETIME": return "strftime('%Y-%m-%d %H:%M:%f','now','localtime')";

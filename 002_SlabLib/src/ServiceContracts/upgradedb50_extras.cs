@@ -74,7 +74,7 @@ namespace ServiceContracts
             String column = _slabtributeColumns.FirstOrDefault(c => String.Equals(c, slabtributeDefinition.Name, StringComparison.OrdinalIgnoreCase));
             if (column == null)
                 return new List<String>();
-            String quoted = "[" + column.Replace("]", "]]") + "]";
+            String quoted = SlabsmithDBDataContext.QuoteIdentifier(column);
             return _dataContext.ExecuteQuery<String>("SELECT DISTINCT " + quoted + " FROM dbo.Slabtributes WHERE " + quoted + " IS NOT NULL").ToList();
         }
 

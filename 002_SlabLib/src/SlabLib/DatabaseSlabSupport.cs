@@ -179,19 +179,11 @@ namespace SlabLib.Database
 			}
 		}
 
-		/// <summary>
-		/// A column name as it is, quoted.
-		/// </summary>
-		static string Column(string name)
-		{
-			return "[" + name.Replace("]", "]]") + "]";
-		}
-
 		internal void EnsureColumn(string name, bool binary)
 		{
 			if (!Columns.ContainsKey(name))
 			{
-				QueryNonQuery("ALTER TABLE " + Table + " ADD " + Column(name) + " " + (binary ? "varbinary(max)" : "nvarchar(max)") + " NULL");
+				QueryNonQuery("ALTER TABLE " + Table + " ADD " + SlabsmithDBDataContext.QuoteIdentifier(name) + " " + (binary ? "varbinary(max)" : "nvarchar(max)") + " NULL");
 				UpdateTable(Table);
 			}
 		}
@@ -204,7 +196,7 @@ namespace SlabLib.Database
 			EnsureColumn(name, value is byte[]);
 			if (value != null && !(value is byte[]))
 				value = Convert.ToString(value, CultureInfo.InvariantCulture);
-			using (SqlCommand command = Command("UPDATE " + Table + " SET " + Column(name) + " = @p0 WHERE SlabUID = @p1", value, new Guid(uid)))
+			using (SqlCommand command = Command("UPDATE " + Table + " SET " + SlabsmithDBDataContext.QuoteIdentifier(name) + " = @p0 WHERE SlabUID = @p1", value, new Guid(uid)))
 				return command.ExecuteNonQuery();
 		}
 
@@ -265,7 +257,7 @@ namespace SlabLib.Database
 		{
 			List<string> wanted = names.Distinct(StringComparer.OrdinalIgnoreCase).ToList();
 			List<string> present = wanted.Where(Columns.ContainsKey).ToList();
-			string sql = "SELECT SlabUID" + string.Concat(present.Select(c => ", " + Column(c))) + " FROM " + Table + (uid == null ? "" : " WHERE SlabUID = @p0");
+			string sql = "SELECT SlabUID" + string.Concat(present.Select(c => ", " + SlabsmithDBDataContext.QuoteIdentifier(c))) + " FROM " + Table + (uid == null ? "" : " WHERE SlabUID = @p0");
 			DataTable table = new DataTable();
 			using (SqlCommand command = uid == null ? Command(sql) : Command(sql, uid.Value))
 			using (SqlDataReader reader = command.ExecuteReader())
