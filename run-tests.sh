@@ -33,15 +33,14 @@ for _ in $(seq 50); do (exec 3<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null && break
 
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 set +e
-xvfb-run -a mono "$runner" tests/bin/Debug/net48/Tests.dll -noshadow | tee /tmp/xunit-out.$$
+xvfb-run -a mono "$runner" tests/bin/Debug/net48/Tests.dll -noshadow | tee "$sqldata/xunit.out"
 rc=${PIPESTATUS[0]}
 set -e
-summary=$(grep -E "Tests  Total:" /tmp/xunit-out.$$ | tail -1)
-rm -f /tmp/xunit-out.$$
+summary=$(grep -E "Tests  Total:" "$sqldata/xunit.out" | tail -1 || true)
+[ -n "$summary" ] || { echo "0 passed, 1 failed"; exit 1; }
 total=$(sed -E 's/.*Total: ([0-9]+).*/\1/' <<<"$summary")
 failed=$(sed -E 's/.*Failed: ([0-9]+).*/\1/' <<<"$summary")
 errors=$(sed -E 's/.*Errors: ([0-9]+).*/\1/' <<<"$summary")
 skipped=$(sed -E 's/.*Skipped: ([0-9]+).*/\1/' <<<"$summary")
-[ -n "$summary" ] || { echo "0 passed, 1 failed"; exit 1; }
 echo "$((total - failed - errors - skipped)) passed, $((failed + errors)) failed"
 [ "$rc" -eq 0 ] && [ "$failed" -eq 0 ] && [ "$errors" -eq 0 ]

@@ -171,10 +171,9 @@ namespace SqlServerStandIn
         }
 
         /// <summary>
-        /// Fills the temporary tables of the INFORMATION_SCHEMA views of objects and of
-        /// sys.master_files, for the ones a statement names.
+        /// Fills temporary tables for the catalog views a statement names.
         /// </summary>
-        void PrepareObjectCatalog(string sql)
+        void PrepareCatalog(string sql)
         {
             Func<string, string, bool> wanted = (view, columns) =>
             {
@@ -191,6 +190,20 @@ namespace SqlServerStandIn
                     cmd.ExecuteNonQuery();
                 }
             };
+            if (wanted("sys.databases", "name TEXT,database_id INTEGER"))
+            {
+                int id = 1;
+                foreach (string db in server.Databases())
+                    insert("sys.databases", new object[] { db, id++ });
+            }
+            if (wanted("INFORMATION_SCHEMA.SCHEMATA", "CATALOG_NAME TEXT,SCHEMA_NAME TEXT,SCHEMA_OWNER TEXT"))
+            {
+                // SQL Server lists the current database's schemas; from master the programs
+                // look up other databases by CATALOG_NAME, so master lists every database's.
+                foreach (string db in server.Databases().Where(d => string.Equals(Database, "master", StringComparison.OrdinalIgnoreCase) || string.Equals(d, Database, StringComparison.OrdinalIgnoreCase)))
+                    foreach (string schema in BuiltInSchemas.Concat(Schemas(db)))
+                        insert("INFORMATION_SCHEMA.SCHEMATA", new object[] { db, schema, "dbo" });
+            }
             if (wanted("sys.master_files", "database_id,file_id,name,physical_name,type"))
             {
                 int id = 1;

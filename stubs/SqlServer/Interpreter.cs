@@ -120,6 +120,26 @@ namespace SqlServerStandIn
             return (schema + "." + parts[parts.Length - 1]).ToLowerInvariant();
         }
 
+        /// <summary>
+        /// The type of a declaration "@name [AS] type [= default] [OUTPUT|OUT|READONLY]", and where
+        /// its "=" stands (-1 without one).
+        /// </summary>
+        static string DeclaredType(List<Token> d, out int equals)
+        {
+            equals = d.FindIndex(x => x.IsSymbol("="));
+            int typeEnd = equals >= 0 ? equals : d.Count;
+            while (typeEnd > 1 && (d[typeEnd - 1].Is("OUTPUT") || d[typeEnd - 1].Is("OUT") || d[typeEnd - 1].Is("READONLY"))) typeEnd--;
+            return string.Join("", d.Skip(1).Take(typeEnd - 1).Where(x => !x.Is("AS")).Select(x => x.Text));
+        }
+
+        /// <summary>
+        /// A dotted object name as written in tokens, each part without its brackets.
+        /// </summary>
+        static string DottedName(IEnumerable<Token> tokens)
+        {
+            return string.Join("", tokens.Select(x => x.IsSymbol(".") ? "." : x.Name));
+        }
+
         bool ExecuteSimple(List<Token> t, Scope scope, TokenWriter reply, byte done, string text = null)
         {
             Token first = t[0];
@@ -153,7 +173,7 @@ namespace SqlServerStandIn
             {
                 using (SqliteCommand cmd = new SqliteCommand("DELETE FROM [__procedures] WHERE name = @name", Connection))
                 {
-                    cmd.Parameters.AddWithValue("@name", ProcedureKey(string.Join("", t.Skip(2).Select(x => x.IsSymbol(".") ? "." : x.Name))));
+                    cmd.Parameters.AddWithValue("@name", ProcedureKey(DottedName(t.Skip(2))));
                     cmd.ExecuteNonQuery();
                 }
                 reply.Done(done, 1, 0, 0);
@@ -238,9 +258,8 @@ namespace SqlServerStandIn
                     TableVariables.Add(table);
                     continue;
                 }
-                int equals = d.FindIndex(x => x.IsSymbol("="));
-                int typeEnd = equals < 0 ? d.Count : equals;
-                string type = string.Join("", d.Skip(i).Take(typeEnd - i).Select(x => x.Text));
+                int equals;
+                string type = DeclaredType(d, out equals);
                 object value = equals < 0 ? null : Evaluate(d.GetRange(equals + 1, d.Count - equals - 1), scope);
                 scope.Declare(name, type, value);
             }
@@ -286,7 +305,7 @@ namespace SqlServerStandIn
             int nameStart = i;
             i++;
             while (i + 1 < t.Count && t[i].IsSymbol(".")) i += 2;
-            string name = string.Join("", t.GetRange(nameStart, i - nameStart).Select(x => x.IsSymbol(".") ? "." : x.Name));
+            string name = DottedName(t.GetRange(nameStart, i - nameStart));
             List<Parameter> parameters = new List<Parameter>();
             List<string> outputTargets = new List<string>();
             foreach (List<Token> arg in SplitTopLevel(t, i, t.Count))
@@ -384,10 +403,8 @@ namespace SqlServerStandIn
             foreach (List<Token> f in SplitTopLevel(formal, from, to))
             {
                 string pname = f[0].Text;
-                int equals = f.FindIndex(x => x.IsSymbol("="));
-                int typeEnd = equals >= 0 ? equals : f.Count;
-                while (typeEnd > 1 && (f[typeEnd - 1].Is("OUTPUT") || f[typeEnd - 1].Is("OUT") || f[typeEnd - 1].Is("READONLY"))) typeEnd--;
-                string type = string.Join("", f.Skip(1).Take(typeEnd - 1).Where(x => !x.Is("AS")).Select(x => x.Text));
+                int equals;
+                string type = DeclaredType(f, out equals);
                 Parameter given = parameters.FirstOrDefault(p => string.Equals(p.Name, pname, StringComparison.OrdinalIgnoreCase))
                     ?? (position < parameters.Count && string.IsNullOrEmpty(parameters[position].Name) ? parameters[position] : null);
                 position++;
@@ -428,9 +445,7 @@ namespace SqlServerStandIn
                 foreach (List<Token> d in SplitTopLevel(declarations, 0, declarations.Count))
                 {
                     string pname = d[0].Text;
-                    int typeEnd = d.Count;
-                    while (typeEnd > 1 && (d[typeEnd - 1].Is("OUTPUT") || d[typeEnd - 1].Is("OUT"))) typeEnd--;
-                    string type = string.Join("", d.Skip(1).Take(typeEnd - 1).Select(x => x.Text));
+                    string type = DeclaredType(d, out _);
                     Parameter given = parameters.Skip(2).FirstOrDefault(p => string.Equals(p.Name, pname, StringComparison.OrdinalIgnoreCase));
                     scope.Declare(pname, type, given?.Value);
                 }

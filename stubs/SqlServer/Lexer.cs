@@ -40,8 +40,6 @@ namespace SqlServerStandIn
         {
             get { return Text.Substring(Unicode ? 2 : 1, Text.Length - (Unicode ? 3 : 2)).Replace("''", "'"); }
         }
-
-        public override string ToString() { return Text; }
     }
 
     static class Lexer
@@ -153,7 +151,6 @@ namespace SqlServerStandIn
     {
         public List<Token> Tokens;
         public string Text;
-        public override string ToString() { return Lexer.Join(Tokens, 0, Tokens.Count); }
     }
 
     class IfStatement : Statement

@@ -157,7 +157,7 @@ namespace SqlServerStandIn
             return "[" + schema + "." + name + "]";
         }
 
-        static string Quote(string s)
+        internal static string Quote(string s)
         {
             return "'" + (s ?? "").Replace("'", "''") + "'";
         }

@@ -134,6 +134,7 @@ namespace SqlServerStandIn
             field();
             string database = field();
             if (!string.IsNullOrEmpty(Login) == false) Login = "sa";
+            TriggerLoginFunction.Login = Login;
             try
             {
                 if (!string.IsNullOrEmpty(database))
@@ -232,20 +233,10 @@ namespace SqlServerStandIn
                 work();
                 return true;
             }
-            catch (SqlError e)
-            {
-                reply.Message(true, e.Number, e.State, e.Severity, e.Message, null, 1);
-                reply.Done((byte)(inProc ? 0xFF : 0xFD), 2 | 1, 0, 0);
-            }
-            catch (SqliteException e)
-            {
-                SqlError mapped = Map(e);
-                reply.Message(true, mapped.Number, 1, 16, mapped.Message, null, 1);
-                reply.Done((byte)(inProc ? 0xFF : 0xFD), 2 | 1, 0, 0);
-            }
             catch (Exception e)
             {
-                reply.Message(true, 50000, 1, 16, e.Message, null, 1);
+                SqlError error = e as SqlError ?? (e is SqliteException ? Map((SqliteException)e) : new SqlError(50000, e.Message));
+                reply.Message(true, error.Number, error.State, error.Severity, error.Message, null, 1);
                 reply.Done((byte)(inProc ? 0xFF : 0xFD), 2 | 1, 0, 0);
             }
             return false;
@@ -392,7 +383,6 @@ namespace SqlServerStandIn
             Exec(c, "CREATE TABLE IF NOT EXISTS [__procedures] (name TEXT PRIMARY KEY COLLATE NOCASE, parameters TEXT, body TEXT)");
             Exec(c, "CREATE TABLE IF NOT EXISTS [__extended_properties] (name TEXT COLLATE NOCASE, objname TEXT COLLATE NOCASE, value TEXT, PRIMARY KEY (name, objname))");
             Exec(c, "CREATE TABLE IF NOT EXISTS [__triggers] (name TEXT PRIMARY KEY COLLATE NOCASE, tbl TEXT, events TEXT, body TEXT, enabled INTEGER)");
-            TriggerLoginFunction.Login = Login;
             Exec(c, "CREATE TABLE IF NOT EXISTS [__modules] (name TEXT PRIMARY KEY COLLATE NOCASE, definition TEXT)");
             Exec(c, "CREATE TABLE IF NOT EXISTS [__permissions] (state TEXT, permission TEXT COLLATE NOCASE, object TEXT COLLATE NOCASE, principal TEXT COLLATE NOCASE, PRIMARY KEY (permission, object, principal))");
             return c;
@@ -429,43 +419,6 @@ namespace SqlServerStandIn
             if (DatabaseExists(name))
                 throw new SqlError(1801, "Database '" + name + "' already exists. Choose a different database name.");
             Open(name).Dispose();
-        }
-
-        /// <summary>
-        /// Fills temporary tables for the catalog views a statement names.
-        /// </summary>
-        void PrepareCatalog(string sqliteSql)
-        {
-            SqliteConnection c = Connection;
-            if (sqliteSql.IndexOf("[sys.databases]", StringComparison.OrdinalIgnoreCase) >= 0)
-            {
-                Exec(c, "CREATE TEMP TABLE IF NOT EXISTS [sys.databases] (name TEXT COLLATE NOCASE, database_id INTEGER)");
-                Exec(c, "DELETE FROM temp.[sys.databases]");
-                int id = 1;
-                foreach (string db in server.Databases())
-                    Insert(c, "INSERT INTO temp.[sys.databases] VALUES (@a, @b)", db, id++);
-            }
-            if (sqliteSql.IndexOf("[INFORMATION_SCHEMA.SCHEMATA]", StringComparison.OrdinalIgnoreCase) >= 0)
-            {
-                Exec(c, "CREATE TEMP TABLE IF NOT EXISTS [INFORMATION_SCHEMA.SCHEMATA] (CATALOG_NAME TEXT COLLATE NOCASE, SCHEMA_NAME TEXT COLLATE NOCASE, SCHEMA_OWNER TEXT)");
-                Exec(c, "DELETE FROM temp.[INFORMATION_SCHEMA.SCHEMATA]");
-                // SQL Server lists the current database's schemas; from master the programs
-                // look up other databases by CATALOG_NAME, so master lists every database's.
-                foreach (string db in server.Databases().Where(d => string.Equals(Database, "master", StringComparison.OrdinalIgnoreCase) || string.Equals(d, Database, StringComparison.OrdinalIgnoreCase)))
-                    foreach (string schema in BuiltInSchemas.Concat(Schemas(db)))
-                        Insert(c, "INSERT INTO temp.[INFORMATION_SCHEMA.SCHEMATA] VALUES (@a, @b, 'dbo')", db, schema);
-            }
-            PrepareObjectCatalog(sqliteSql);
-        }
-
-        static void Insert(SqliteConnection c, string sql, object a, object b)
-        {
-            using (SqliteCommand cmd = new SqliteCommand(sql, c))
-            {
-                cmd.Parameters.AddWithValue("@a", a);
-                cmd.Parameters.AddWithValue("@b", b);
-                cmd.ExecuteNonQuery();
-            }
         }
 
         #endregion

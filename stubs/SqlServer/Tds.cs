@@ -144,7 +144,6 @@ namespace SqlServerStandIn
             w = new BinaryWriter(buffer, Encoding.Unicode);
         }
 
-        public bool IsEmpty { get { return buffer.Length == 0; } }
         public byte[] ToArray() { return buffer.ToArray(); }
         public void Byte(byte v) { w.Write(v); }
         public void UShort(int v) { w.Write((ushort)v); }

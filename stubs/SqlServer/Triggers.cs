@@ -42,13 +42,12 @@ namespace SqlServerStandIn
         {
             if (t.Count < 3 || !t[1].Is("TRIGGER") || !(t[0].Is("CREATE") || t[0].Is("DROP") || t[0].Is("ENABLE") || t[0].Is("DISABLE")))
                 return false;
-            TriggerLoginFunction.Login = Login;
             int on = t.FindIndex(x => x.Is("ON"));
             int nameEnd = on < 0 ? t.Count : on;
-            string name = ProcedureKey(string.Join("", t.Skip(2).Take(nameEnd - 2).Select(x => x.IsSymbol(".") ? "." : x.Name)));
+            string name = ProcedureKey(DottedName(t.Skip(2).Take(nameEnd - 2)));
             DropSqliteTriggers(name);
             if (t[0].Is("DROP"))
-                Exec(Connection, "DELETE FROM [__triggers] WHERE name = " + Literal(name));
+                Exec(Connection, "DELETE FROM [__triggers] WHERE name = " + Rewriter.Quote(name));
             else if (t[0].Is("CREATE"))
             {
                 int events = t.FindIndex(on, x => x.Is("AFTER") || x.Is("FOR"));
@@ -66,15 +65,10 @@ namespace SqlServerStandIn
                 }
             }
             else
-                Exec(Connection, "UPDATE [__triggers] SET enabled = " + (t[0].Is("ENABLE") ? 1 : 0) + " WHERE name = " + Literal(name));
+                Exec(Connection, "UPDATE [__triggers] SET enabled = " + (t[0].Is("ENABLE") ? 1 : 0) + " WHERE name = " + Rewriter.Quote(name));
             CreateSqliteTriggers(name);
             reply.Done(done, 1, 0, 0);
             return true;
-        }
-
-        static string Literal(string s)
-        {
-            return "'" + s.Replace("'", "''") + "'";
         }
 
         string SqliteTriggerName(string name, string trigEvent)
@@ -91,7 +85,7 @@ namespace SqlServerStandIn
         void CreateSqliteTriggers(string name)
         {
             string table = null, events = null, body = null;
-            using (SqliteCommand cmd = new SqliteCommand("SELECT tbl, events, body FROM [__triggers] WHERE enabled = 1 AND name = " + Literal(name), Connection))
+            using (SqliteCommand cmd = new SqliteCommand("SELECT tbl, events, body FROM [__triggers] WHERE enabled = 1 AND name = " + Rewriter.Quote(name), Connection))
             using (SqliteDataReader reader = cmd.ExecuteReader())
                 if (reader.Read())
                 {
