@@ -145,7 +145,10 @@ namespace Tests
 			File.WriteAllText(Path.Combine(folder, "Labels", "small.label"), Template);
 			var photo = new Bitmap(10, 10);
 			using (Graphics g = Graphics.FromImage(photo))
+			{
 				g.Clear(Color.Blue);
+				g.FillRectangle(Brushes.Red, 0, 5, 10, 5);
+			}
 			using (var control = new CustomFormControl(false, new PelleVio.FileHelper { DataDirectory = folder }))
 			{
 				control.OpenFile("small.label");
@@ -155,7 +158,8 @@ namespace Tests
 				{
 					using (Graphics g = Graphics.FromImage(b))
 						control.Render(g);
-					Assert.Equal(Color.Blue.ToArgb(), b.GetPixel(155, 45).ToArgb());
+					Assert.Equal(Color.Blue.ToArgb(), b.GetPixel(155, 25).ToArgb());
+					Assert.Equal(Color.Red.ToArgb(), b.GetPixel(155, 65).ToArgb());
 					Assert.Equal(Color.White.ToArgb(), b.GetPixel(155, 5).ToArgb());
 					Assert.True(Dark(b, new Rectangle(0, 0, 115, 100)) > 50);
 				}

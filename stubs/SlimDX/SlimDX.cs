@@ -55,14 +55,14 @@ namespace SlimDX
 namespace SlimDX.Direct3D9
 {
     [Flags]
-    public enum VertexFormat { None = 0, Position = 2, Normal = 0x10, PositionNormal = Position | Normal, Texture1 = 0x100, Texture2 = 0x200 }
+    public enum VertexFormat { Position = 2, Normal = 0x10, PositionNormal = Position | Normal, Texture1 = 0x100, Texture2 = 0x200 }
     public enum Usage { None = 0 }
-    public enum Pool { Default, Managed }
+    public enum Pool { Managed }
     [Flags]
     public enum LockFlags { None = 0 }
     public enum Format { A8R8G8B8 = 21 }
-    public enum PrimitiveType { PointList = 1, LineList, LineStrip, TriangleList, TriangleStrip, TriangleFan }
-    public enum FogMode { None, Exponential, ExponentialSquared, Linear }
+    public enum PrimitiveType { TriangleList = 4 }
+    public enum FogMode { None }
     public enum RenderState { Lighting = 137, DitherEnable = 26, SpecularEnable = 29, FogTableMode = 35, FogVertexMode = 140, Clipping = 136 }
 
     /// <summary>
@@ -73,14 +73,12 @@ namespace SlimDX.Direct3D9
         protected byte[] memory;
         GCHandle pin;
 
-        protected Resource(Device device, int bytes)
+        protected Resource(int bytes)
         {
-            Device = device;
             memory = new byte[bytes];
             pin = GCHandle.Alloc(memory, GCHandleType.Pinned);
         }
 
-        public Device Device { get; private set; }
         public bool Disposed { get; private set; }
 
         protected DataStream Stream(int offset, int size)
@@ -104,7 +102,7 @@ namespace SlimDX.Direct3D9
     public class Texture : Resource
     {
         public Texture(Device device, int width, int height, int levelCount, Usage usage, Format format, Pool pool)
-            : base(device, width * height * 4)
+            : base(width * height * 4)
         {
             Width = width;
             Height = height;
@@ -132,12 +130,9 @@ namespace SlimDX.Direct3D9
     public class VertexBuffer : Resource
     {
         public VertexBuffer(Device device, int sizeInBytes, Usage usage, VertexFormat format, Pool pool)
-            : base(device, sizeInBytes)
+            : base(sizeInBytes)
         {
-            Format = format;
         }
-
-        public VertexFormat Format { get; private set; }
 
         public DataStream Lock(int offset, int size, LockFlags flags)
         {

@@ -245,11 +245,6 @@ namespace Imaging
 			return CreateGraphics();
 		}
 
-		public Graphics Graphics
-		{
-			get { return CreateGraphics(); }
-		}
-
 		public void WithGraphics(Action<Graphics> draw)
 		{
 			using (Graphics g = CreateGraphics())

@@ -1555,7 +1555,8 @@ public partial class EditableBitmap : IDisposable, IComparable
 			int num = (int)GlobalState.ThreadId % ret.Length;
 			// Threads whose ids share a slot share its histogram, so the slot is claimed and
 			// counted atomically.
-			System.Threading.Interlocked.CompareExchange(ref ret[num], new Histogram(promotedHistogram: false), null);
+			if (System.Threading.Volatile.Read(ref ret[num]) == null)
+				System.Threading.Interlocked.CompareExchange(ref ret[num], new Histogram(promotedHistogram: false), null);
 			Histogram histogram = ret[num];
 			int num2 = y * stride;
 			for (int i = left; i < right; i++)

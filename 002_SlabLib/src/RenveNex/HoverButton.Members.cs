@@ -43,7 +43,6 @@ namespace RenveNex
                     return;
                 bool entered = mBtnState == Type_btnState.BTN_NORMAL && value == Type_btnState.BTN_HOVER;
                 mBtnState = value;
-                mTickCount = 0;
                 mTimer.Start();
                 Invalidate();
                 if (entered && Hover != null)
@@ -63,7 +62,6 @@ namespace RenveNex
         {
             double target = mBtnState == Type_btnState.BTN_NORMAL ? 0 : 1;
             mFadeLevel = target > mFadeLevel ? System.Math.Min(target, mFadeLevel + 0.25) : System.Math.Max(target, mFadeLevel - 0.25);
-            mTickCount++;
             if (mFadeLevel == target)
                 mTimer.Stop();
             Invalidate();

@@ -179,11 +179,11 @@ namespace ValtaVel
             RectangleF area = iccrect.Bounds;
             float scale = System.Math.Min(area.Width / bmp.Width, area.Height / bmp.Height);
             SizeF size = new SizeF(bmp.Width * scale, bmp.Height * scale);
-            RectangleF target = new RectangleF(area.X + (area.Width - size.Width) / 2, area.Y + (area.Height - size.Height) / 2, size.Width, size.Height);
             Region clip = g.Clip;
             if (renderMask)
                 g.SetClip(area, CombineMode.Intersect);
-            bmp.RenderToScaled(g, target);
+            // RenderToScaled takes the rectangle's size as the scale factors.
+            bmp.RenderToScaled(g, new RectangleF(area.X + (area.Width - size.Width) / 2, area.Y + (area.Height - size.Height) / 2, scale, scale));
             g.Clip = clip;
         }
 

@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Imaging;
+using GarviZo;
 using PririRen;
 
 namespace ValtaVel
@@ -34,6 +36,27 @@ namespace ValtaVel
         {
             cursorChanged = false;
             return false;
+        }
+
+        /// <summary>
+        /// The exclusion areas as given to a layer's setter, kept as BasicPoint lists.
+        /// </summary>
+        protected static List<List<BasicPoint>> ToBasicAreas(List<List<Point>> areas)
+        {
+            return areas.ConvertAll(area => area.ConvertAll(point => new BasicPoint(point.X, point.Y)));
+        }
+
+        /// <summary>
+        /// Fills each exclusion area of three or more points in translucent red.
+        /// </summary>
+        protected static void FillExclusionAreas(Graphics g, List<List<BasicPoint>> areas)
+        {
+            using (Brush exclusion = new SolidBrush(Color.FromArgb(128, Color.Red)))
+            {
+                foreach (List<BasicPoint> area in areas)
+                    if (area.Count > 2)
+                        g.FillPolygon(exclusion, area.ConvertAll(p => new PointF((float)p.x, (float)p.y)).ToArray());
+            }
         }
     }
 

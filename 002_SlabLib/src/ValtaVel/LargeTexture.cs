@@ -171,12 +171,15 @@ namespace ValtaVel
                 _d3d2ddevice.SetRenderState(RenderState.FogTableMode, FogMode.None);
                 _d3d2ddevice.SetRenderState(RenderState.FogVertexMode, FogMode.None);
 
+                // A bitmap taller than one band is drawn from its children's textures alone.
+                bool banded = target.Height > childEnlargementSize;
+
                 // TexWidth already covers the width, so this adds one texture for a non-empty
                 // bitmap and none for width 0.
-                while (textureList.Count * TexWidth < target.Width)
+                while (!banded && textureList.Count * TexWidth < target.Width)
                     textureList.Add(new Texture(_d3d2ddevice, TexWidth, TexHeight, 0, Usage.None, Format.A8R8G8B8, Pool.Managed));
 
-                for (int yoffset = 0; yoffset < target.Height; yoffset += yshift)
+                for (int yoffset = 0; !banded && yoffset < target.Height; yoffset += yshift)
                 {
                     DataRectangle[] textureDataList = new DataRectangle[textureList.Count];
                     for (int ti = 0; ti < textureList.Count; ti++)
@@ -235,7 +238,7 @@ namespace ValtaVel
 
                 // One child per childEnlargementSize-row band of a bitmap taller than one band. With
                 // height 1000 and size 256 this gives four children, the last with 232 rows.
-                while (target.Height > childEnlargementSize && children.Count * childEnlargementSize < target.Height)
+                while (banded && children.Count * childEnlargementSize < target.Height)
                 {
                     LargeTexture child = new LargeTexture(_d3d2ddevice);
 

@@ -119,8 +119,7 @@ namespace ValtaVel
         {
             set
             {
-                exclusionAreas_Basic = value.ConvertAll(area => area.ConvertAll(point => new BasicPoint(point.X, point.Y)));
-                generatedExclusionAreas = false;
+                exclusionAreas_Basic = ToBasicAreas(value);
             }
         }
 
@@ -128,7 +127,7 @@ namespace ValtaVel
         {
             set
             {
-                exclusionContour_Basic = value.ConvertAll(area => area.ConvertAll(point => new BasicPoint(point.X, point.Y)));
+                exclusionContour_Basic = ToBasicAreas(value);
             }
         }
 
@@ -249,12 +248,7 @@ namespace ValtaVel
 
         private void drawGraphics(Graphics graphics)
         {
-            using (Brush exclusion = new SolidBrush(Color.FromArgb(128, Color.Red)))
-            {
-                foreach (List<BasicPoint> area in exclusionAreas_Basic)
-                    if (area.Count > 2)
-                        graphics.FillPolygon(exclusion, area.ConvertAll(convertBasicPointToPointF).ToArray());
-            }
+            FillExclusionAreas(graphics, exclusionAreas_Basic);
             using (Pen edgePen = new Pen(Color.Yellow))
             {
                 for (int i = 0; i < l2ds.Count; i++)
@@ -282,7 +276,6 @@ namespace ValtaVel
             if (buttons != MouseButtons.Left)
                 return false;
             bool cursorChanged = false;
-            oldHoldHandle = currentHandle;
             currentHandle = hitTestList(cursorBitmapLocation, cursorBitmapLocation, ref cursorChanged);
             return currentHandle != BasicL2D.L2DHit.NONE;
         }
@@ -457,8 +450,7 @@ namespace ValtaVel
         {
             set
             {
-                _exclusionAreasBasic = value.ConvertAll(area => area.ConvertAll(point => new BasicPoint(point.X, point.Y)));
-                generatedExclusionAreas = false;
+                _exclusionAreasBasic = ToBasicAreas(value);
             }
         }
 
@@ -533,12 +525,7 @@ namespace ValtaVel
         {
             target.Bitmap.WithGraphics(g =>
             {
-                using (Brush exclusion = new SolidBrush(Color.FromArgb(128, Color.Red)))
-                {
-                    foreach (List<BasicPoint> area in _exclusionAreasBasic)
-                        if (area.Count > 2)
-                            g.FillPolygon(exclusion, area.ConvertAll(p => new PointF((float)p.x, (float)p.y)).ToArray());
-                }
+                FillExclusionAreas(g, _exclusionAreasBasic);
                 using (Pen edgePen = new Pen(Color.Cyan))
                 {
                     if (renderStyle == RenderStyles.DashedOutline)
