@@ -28,30 +28,26 @@ namespace ObveRex
         }
 
         public Arc(BasicArc a)
+            : base(a)
         {
-            geometry = a;
         }
 
         public Arc(BasicArc a, Dictionary<string, object> attributes)
+            : base(a, attributes)
         {
-            geometry = a;
-            Attributes = attributes;
         }
 
         public Arc(BasicArc a, object[] attributes)
+            : base(a, attributes)
         {
-            geometry = a;
-            for (int i = 0; i + 1 < attributes.Length; i += 2)
-                this[(string)attributes[i]] = attributes[i + 1];
         }
 
         /// <summary>
         /// Builds an Arc from a generic attributed arc.
         /// </summary>
         public Arc(AttributedGeometry<BasicArc> g)
+            : base(g)
         {
-            geometry = g.Geometry;
-            Attributes = g.Attributes;
         }
 
         public override IBasicGeometry Clone()

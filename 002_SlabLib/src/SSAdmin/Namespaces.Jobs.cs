@@ -1,8 +1,4 @@
-// Namespaces the job upgrade imports that no type of the build fills (yet).
+// Namespace the job upgrade imports that no type of the build fills (yet).
 namespace Xceed.Compression
-{
-}
-
-namespace WW
 {
 }

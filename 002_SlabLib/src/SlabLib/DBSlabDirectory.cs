@@ -84,7 +84,6 @@ namespace SlabLib
 		public bool SaveSlab(Slab slab, bool forceDigitalSlabAuthorization)
 		{
 			DatabaseSlab stored = slab as DatabaseSlab;
-			bool added = !slabs.Any(s => s.UniqueID == slab.UniqueID) && (stored == null ? database.Slabs.All(s => s.SlabID != slab.UniqueID) : (stored.Acknowledgement & AcknowledgementStatus.Created) != 0);
 			if (stored == null)
 			{
 				stored = new DatabaseSlab(database, dataView, slab.UniqueID, definitions, slab.SlabtributesDictionary, true);
@@ -97,6 +96,7 @@ namespace SlabLib
 				stored.UsableArea = slab.UsableArea;
 				stored.Calibration = slab.Calibration;
 			}
+			bool added = !slabs.Any(s => s.UniqueID == slab.UniqueID) && (stored.Acknowledgement & AcknowledgementStatus.Created) != 0;
 			stored.ForceAuthenticationOnSave(forceDigitalSlabAuthorization);
 			if (stored.StoragePathExtraData == null)
 				stored.SetSlabtributeAsText(Slab.SlabtributeStoragePath, dataView, false);

@@ -109,7 +109,7 @@ namespace SlabLib
 				return false;
 			using (var ms = new MemoryStream())
 			{
-				new System.Xml.Serialization.XmlSerializer(typeof(List<List<BasicPoint>>)).Serialize(ms, traceUnusableAreas);
+				traceXmlSerializer.Serialize(ms, traceUnusableAreas);
 				database.FENDETOSlabtributes.SetSlabtribute(dbSlab.Uid, dbSlab.TraceModTable, ms.ToArray());
 			}
 			return true;
@@ -118,7 +118,7 @@ namespace SlabLib
 		private void TraceModPolygons()
 		{
 			byte[] data = GetFieldData(dbSlab.TraceModTable);
-			traceUnusableAreas = data == null ? new List<List<BasicPoint>>() : (List<List<BasicPoint>>)new System.Xml.Serialization.XmlSerializer(typeof(List<List<BasicPoint>>)).Deserialize(new MemoryStream(data));
+			traceUnusableAreas = data == null ? new List<List<BasicPoint>>() : (List<List<BasicPoint>>)traceXmlSerializer.Deserialize(new MemoryStream(data));
 		}
 
 		private void ClearTrace()

@@ -39,8 +39,7 @@ namespace SlabLib
 
         string storageExtraData;
 
-        private static System.Xml.Serialization.XmlSerializer traceXmlSerializer = new System.Xml.Serialization.XmlSerializer(new List<List<BasicPoint>>().GetType());
-        private static System.Xml.Serialization.XmlSerializer resPartialSerializer = new System.Xml.Serialization.XmlSerializer(new List<BasicL2D>().GetType());
+        protected static System.Xml.Serialization.XmlSerializer traceXmlSerializer = new System.Xml.Serialization.XmlSerializer(new List<List<BasicPoint>>().GetType());
 
         private bool editable;
 

@@ -11,8 +11,5 @@ namespace SharpVectors.Model.Css.Values { }
 namespace SharpVectors.Dom.Css { }
 namespace SharpVectors.Renderer.Gdi { }
 namespace SnapshotDemos { }
-namespace FENDETOData { }
 namespace LabelMakerDrawing { }
 namespace FENDETOLog { }
-namespace FENDETOMessageBox { }
-namespace FENDETOStats { }

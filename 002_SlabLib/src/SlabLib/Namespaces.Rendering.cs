@@ -2,9 +2,4 @@
 // from (UpgradeDB5-source, ImageLoader, GenericLargeTexture); empty here so their using lines
 // resolve.
 namespace FENDETOMath { }
-namespace NWDCADObjectDB { }
-namespace NWDCADCommandFunctions { }
 namespace FENDETOLanguage.FENDETOLanguage { }
-namespace SlabLib.SlabProcessor { }
-namespace WW.Math { }
-namespace WW.Cad.IO { }

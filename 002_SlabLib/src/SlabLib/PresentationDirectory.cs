@@ -64,13 +64,13 @@ namespace SlabLib
             if (options.DropShadow)
                 placed = ShadowCreator.Create(placed, new Point(room, room), options.Blur, options.CurrentColor.A);
 
-            EditableBitmap overlay = options.OverlayImage;
-            if (overlay == null && !string.IsNullOrEmpty(options.Overlay) && System.IO.File.Exists(options.Overlay))
+            EditableBitmap overlay = options.OverlayEnabled ? options.OverlayImage : null;
+            if (options.OverlayEnabled && overlay == null && !string.IsNullOrEmpty(options.Overlay) && System.IO.File.Exists(options.Overlay))
                 overlay = new EditableBitmap(options.Overlay);
             canvas.WithGraphics(g =>
             {
                 g.DrawImage(placed.Image, options.MarginLeft + (options.ImageWidth - placed.Width) / 2, options.MarginTop + (options.ImageHeight - placed.Height) / 2, placed.Width, placed.Height);
-                if (options.OverlayEnabled && overlay != null)
+                if (overlay != null)
                     g.DrawImage(overlay.Image, 0, 0, options.Width, options.Height);
             });
             placed.Dispose();

@@ -173,8 +173,13 @@ namespace SlabLib
 			if (comboBox1.SelectedIndex > 0)
 			{
 				ServiceContracts.QuickSlab source = sources[comboBox1.SelectedIndex - 1];
-				textBoxUnits1.Value = new Measurement(source.Length ?? 0, Measurement.UnitSelection.Millimeters, Measurement.MeasurementType.Length);
-				textBoxUnits2.Value = new Measurement(source.Width ?? 0, Measurement.UnitSelection.Millimeters, Measurement.MeasurementType.Length);
+				// The preview is updated once below, not by each size's change.
+				using (new ChangeEventSuspender(textBoxUnits1))
+				using (new ChangeEventSuspender(textBoxUnits2))
+				{
+					textBoxUnits1.Value = new Measurement(source.Length ?? 0, Measurement.UnitSelection.Millimeters, Measurement.MeasurementType.Length);
+					textBoxUnits2.Value = new Measurement(source.Width ?? 0, Measurement.UnitSelection.Millimeters, Measurement.MeasurementType.Length);
+				}
 			}
 			UpdatePreview();
 			UpdateControls();

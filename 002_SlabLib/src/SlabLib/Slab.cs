@@ -987,17 +987,12 @@ namespace SlabLib {
 		}
 
 		/// <summary>
-		/// The form dates are kept in.
-		/// </summary>
-		private const string DateFormat = "MM/dd/yyyy HH:mm:ss 'gmt'";
-		
-		/// <summary>
 		/// Parses a string to date/time format "MM/dd/yyyy hh:mm:ss gmt".
 		/// Returns an invalid datetime if it can't be parsed.
 		/// </summary>
 		public DateTime GetSlabtributeAsDate(string name) {
 			DateTime value;
-			return DateTime.TryParseExact(GetSlabtributeAsText(name), DateFormat, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out value) ? value : new DateTime();
+			return DateTime.TryParseExact(GetSlabtributeAsText(name), SlabtributeDate.TextFormat, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out value) ? value : new DateTime();
 		}
 
 		/// <summary>
@@ -1013,14 +1008,14 @@ namespace SlabLib {
 		/// "MM/dd/yyyy hh:mm:ss gmt".
 		/// </summary>
 		public bool SetSlabtributeAsDate(string name, DateTime value, bool allowCreate, bool custom) {
-			string text = value.ToUniversalTime().ToString(DateFormat, CultureInfo.InvariantCulture);
+			string text = value.ToUniversalTime().ToString(SlabtributeDate.TextFormat, CultureInfo.InvariantCulture);
 			return SetSlabtribute(name, text, allowCreate, () => new SlabtributeDate(name, false, false, custom, value));
 		}
 
 		/// <summary>
 		/// Returns the trace list scaled by the given factor.
 		/// </summary>
-		protected static List<List<BasicPoint>> ConvertTraceUnits(List<List<BasicPoint>> traceList, double scale) {
+		protected internal static List<List<BasicPoint>> ConvertTraceUnits(List<List<BasicPoint>> traceList, double scale) {
 			return traceList.Select(path => path.Select(p => new BasicPoint(p.X * scale, p.Y * scale)).ToList()).ToList();
 		}
 

@@ -180,12 +180,11 @@ namespace SlabLib
 		}
 
 		/// <summary>
-		/// The stored image, read into memory so that the file stays free.
+		/// The stored image (the file stays free).
 		/// </summary>
 		EditableBitmap LoadBitmap(string suffix)
 		{
-			using (MemoryStream memory = new MemoryStream(File.ReadAllBytes(Part(suffix))))
-				return new EditableBitmap(new Bitmap(memory));
+			return new EditableBitmap(Part(suffix));
 		}
 
 		T LoadXml<T>(XmlSerializer serializer, string suffix)

@@ -169,9 +169,7 @@ namespace SlabLib
 
 		private static EditableBitmap LoadBitmap(string file)
 		{
-			return System.IO.File.Exists(file) ? new EditableBitmap(new Bitmap(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(file)))) : null;
+			return System.IO.File.Exists(file) ? new EditableBitmap(file) : null;
 		}
-
-		private static readonly System.Xml.Serialization.XmlSerializer traceSerializer = new System.Xml.Serialization.XmlSerializer(typeof(List<List<BasicPoint>>));
 	}
 }

@@ -245,7 +245,7 @@ namespace SlabLib
             if (trace.Count == 0 || !CreateStorage())
                 return false;
             using (FileStream stream = File.Create(StorageFile("trace.xml")))
-                traceSerializer.Serialize(stream, trace);
+                traceXmlSerializer.Serialize(stream, trace);
             return true;
         }
 
@@ -286,7 +286,7 @@ namespace SlabLib
             if (!File.Exists(ImageOwnerFile("trace.xml")))
                 return false;
             using (FileStream stream = File.OpenRead(ImageOwnerFile("trace.xml")))
-                trace = (System.Collections.Generic.List<System.Collections.Generic.List<BasicPoint>>)traceSerializer.Deserialize(stream);
+                trace = (System.Collections.Generic.List<System.Collections.Generic.List<BasicPoint>>)traceXmlSerializer.Deserialize(stream);
             return true;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -578,27 +578,33 @@ namespace SlabLib
                 PresentationSlab target = targets[i];
                 if (statusReporter != null)
                     statusReporter(target.Source, targets.Count, i);
-                foreach (PresentationOptions po in presentations)
+                // The slab is read once for all its presentations.
+                EditableBitmap slabImage = null;
+                if (target.Command == PresentationSlab.Commands.Update && presentations.Count > 0)
                 {
-                    string file = GetPresentationFileName(target, po);
-                    if (target.Command == PresentationSlab.Commands.Delete)
+                    slabImage = LoadFromStorage(target, null);
+                    if (slabImage == null)
                     {
-                        if (System.IO.File.Exists(file))
-                            System.IO.File.Delete(file);
-                    }
-                    else if (target.Command == PresentationSlab.Commands.Update)
-                    {
-                        EditableBitmap slabImage = LoadFromStorage(target, po);
-                        if (slabImage == null)
-                        {
-                            allDone = false;
-                            continue;
-                        }
-                        System.IO.Directory.CreateDirectory(GetWorkingFileName(po));
-                        using (EditableBitmap presentation = Present(slabImage, po))
-                            presentation.Save(file);
+                        allDone = false;
+                        continue;
                     }
                 }
+                using (slabImage)
+                    foreach (PresentationOptions po in presentations)
+                    {
+                        string file = GetPresentationFileName(target, po);
+                        if (target.Command == PresentationSlab.Commands.Delete)
+                        {
+                            if (System.IO.File.Exists(file))
+                                System.IO.File.Delete(file);
+                        }
+                        else if (target.Command == PresentationSlab.Commands.Update)
+                        {
+                            System.IO.Directory.CreateDirectory(GetWorkingFileName(po));
+                            using (EditableBitmap presentation = Present(slabImage.Clone(), po))
+                                presentation.Save(file);
+                        }
+                    }
             }
             if (statusReporter != null)
                 statusReporter("", targets.Count, targets.Count);

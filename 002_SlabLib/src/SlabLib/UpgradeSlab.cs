@@ -58,7 +58,7 @@ namespace SlabLib
 		/// </summary>
 		private static bool UpgradeSlabTo21(SlabsmithDBDataContext db, SlabtributeDefinitionSet slabtributeDefinition, Guid slabID, bool convertUnits, int num)
 		{
-			DatabaseSlab slab = new DatabaseSlab(db, "SlabView", slabID, slabtributeDefinition, true);
+			DatabaseSlab slab = new DatabaseSlab(db, "SlabView", slabID, slabtributeDefinition, false);
 			if (!slab.Restore())
 				return false;
 			if (slab.GetSlabtributeAsText(FormatVersion) == Format21)
@@ -67,8 +67,7 @@ namespace SlabLib
 			UpgradeSlabtributeTo21(slabtributeDefinition, ref slab, mmPerPixel);
 			UpgradeAnglesTo21(slab, mmPerPixel);
 			UpgradeUndercutsTo21(slab, mmPerPixel);
-			double k = (double)mmPerPixel;
-			slab.Trace = slab.Trace.Select(path => path.Select(p => new BasicPoint(p.X * k, p.Y * k)).ToList()).ToList();
+			slab.Trace = Slab.ConvertTraceUnits(slab.Trace, (double)mmPerPixel);
 			UsableAreas areas = new UsableAreas();
 			areas.AddRange(slab.UsableArea.Select(a => a * mmPerPixel));
 			slab.UsableArea = areas;

@@ -10,7 +10,7 @@ namespace SlabLib.Slabtributes
     [Serializable]
     public class SlabtributeDate : SlabtributeData
     {
-        const string TextFormat = "MM/dd/yyyy HH:mm:ss 'gmt'";
+        internal const string TextFormat = "MM/dd/yyyy HH:mm:ss 'gmt'";
 
         public SlabtributeDate()
         {
