@@ -97,10 +97,8 @@ namespace WW.Cad.IO
 				case "LINE": return new DxfLine();
 				case "ARC": return new DxfArc();
 				case "CIRCLE": return new DxfCircle();
-				case "TEXT": return new DxfText();
 				case "MTEXT": return new DxfMText();
 				case "LWPOLYLINE": return new DxfLwPolyline();
-				case "POLYLINE": return new DxfPolyline2D();
 			}
 			return null;
 		}
@@ -110,7 +108,7 @@ namespace WW.Cad.IO
 			var model = new DxfModel();
 			string[] lines = File.ReadAllLines(path);
 			string section = null;
-			bool sectionStart = false, vertex = false;
+			bool sectionStart = false;
 			DxfLayer layer = null;
 			DxfEntity entity = null;
 			for (int i = 0; i + 1 < lines.Length; i += 2)
@@ -128,18 +126,9 @@ namespace WW.Cad.IO
 						section = null;
 					if (section == "TABLES" && value == "LAYER")
 						layer = new DxfLayer("");
-					if (section == "ENTITIES" && value == "VERTEX" && entity is DxfPolyline2D)
-					{
-						((DxfPolyline2D)entity).Vertices.Add(new DxfVertex2D(new Point2D()));
-						vertex = true;
-					}
-					else
-					{
-						entity = section == "ENTITIES" ? Create(value) : null;
-						vertex = false;
-						if (entity != null)
-							model.Entities.Add(entity);
-					}
+					entity = section == "ENTITIES" ? Create(value) : null;
+					if (entity != null)
+						model.Entities.Add(entity);
 				}
 				else if (sectionStart && code == 2)
 				{
@@ -152,11 +141,6 @@ namespace WW.Cad.IO
 						layer.Name = value;
 					else if (code == 62 || code == 420)
 						layer.Color = EntityColor.FromGroup(code, value);
-				}
-				else if (entity != null && vertex)
-				{
-					if (code == 10 || code == 20 || code == 42)
-						entity.ReadGroup(code, value);
 				}
 				else if (entity != null)
 					ReadEntityGroup(model, entity, code, value);

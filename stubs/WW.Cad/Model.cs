@@ -332,30 +332,17 @@ namespace WW.Cad.Model.Entities
 		}
 	}
 
-	/// <summary>A one-line text.</summary>
+	/// <summary>A one-line text (the project only names the type).</summary>
 	public class DxfText : DxfEntity
 	{
-		public Point2D Position { get; set; }
-		public double Height { get; set; } = 1;
-		public string Text { get; set; } = "";
 		public override string DxfName { get { return "TEXT"; } }
 
 		internal override void WriteGroups(DxfGroupWriter w)
 		{
-			w.Put(100, "AcDbText");
-			WriteExtrusion(w);
-			w.Put(10, Position);
-			w.Put(40, Height);
-			w.Put(1, Text);
 		}
 
 		internal override void ReadGroup(int code, string value)
 		{
-			Position = ReadPoint(Position, 10, code, value);
-			if (code == 40)
-				Height = Number(value);
-			else if (code == 1)
-				Text = value;
 		}
 	}
 
@@ -479,41 +466,18 @@ namespace WW.Cad.Model.Entities
 		}
 	}
 
-	/// <summary>A 2-D polyline (POLYLINE with VERTEX entities, ended by SEQEND).</summary>
+	/// <summary>A 2-D polyline (the project only reads its vertices' type).</summary>
 	public class DxfPolyline2D : DxfEntity
 	{
 		public DxfVertex2DCollection Vertices { get; } = new DxfVertex2DCollection();
-		public bool Closed { get; set; }
 		public override string DxfName { get { return "POLYLINE"; } }
 
 		internal override void WriteGroups(DxfGroupWriter w)
 		{
-			w.Put(100, "AcDb2dPolyline");
-			WriteExtrusion(w);
-			w.Put(66, 1);
-			w.Put(10, new Point2D());
-			w.Put(70, Closed ? 1 : 0);
-			foreach (DxfVertex2D v in Vertices)
-			{
-				w.Put(0, "VERTEX");
-				w.Put(100, "AcDbEntity");
-				w.Put(8, Layer == null ? "0" : Layer.Name);
-				w.Put(100, "AcDbVertex");
-				w.Put(100, "AcDb2dVertex");
-				v.Write(w);
-			}
-			w.Put(0, "SEQEND");
-			w.Put(100, "AcDbEntity");
-			w.Put(8, Layer == null ? "0" : Layer.Name);
 		}
 
-		/// <summary>Before the first VERTEX the polyline's own groups, then the last vertex's.</summary>
 		internal override void ReadGroup(int code, string value)
 		{
-			if (Vertices.Count > 0)
-				Vertices[Vertices.Count - 1].ReadGroup(code, value);
-			else if (code == 70)
-				Closed = ((int)Number(value) & 1) != 0;
 		}
 	}
 }

@@ -32,18 +32,12 @@ static const char *root_dir(void)
     return (root && *root) ? root : "/tmp/advapi32-registry";
 }
 
-/* The folder of a key handle: a predefined root key, or a handle this library returned. */
+/* The folder of a key handle: HKEY_LOCAL_MACHINE (the one root key the callers use), or a
+   handle this library returned. */
 static const char *key_dir(uintptr_t hkey, char *buf, size_t size)
 {
-    const char *name = NULL;
-    switch (hkey) {
-    case 0x80000000u: name = "HKEY_CLASSES_ROOT"; break;
-    case 0x80000001u: name = "HKEY_CURRENT_USER"; break;
-    case 0x80000002u: name = "HKEY_LOCAL_MACHINE"; break;
-    case 0x80000003u: name = "HKEY_USERS"; break;
-    }
-    if (name) {
-        snprintf(buf, size, "%s/%s", root_dir(), name);
+    if (hkey == 0x80000002u) {
+        snprintf(buf, size, "%s/HKEY_LOCAL_MACHINE", root_dir());
         return buf;
     }
     return hkey ? (const char *)hkey : NULL;

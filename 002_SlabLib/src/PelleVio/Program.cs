@@ -10,7 +10,7 @@ namespace PelleVio
 		/// <summary>
 		/// The database schema version this program builds.
 		/// </summary>
-		public const int SchemaVersion = 50;
+		public const int SchemaVersion = ServiceContracts.Versions.DB_CURRENT_VERSION;
 	}
 
 	/// <summary>

@@ -28,20 +28,20 @@ namespace SSAdmin
         const string ArchiveExtension = ".zip";
         const string BackupExtension = ".bak";
 
-        static string ArchivePath(ServiceContracts.JobItem item)
+        static string ArchivePath(string directory, ServiceContracts.JobItem item)
         {
-            string directory = new PelleVio.FileHelper(SlabLib.SlabtributeDefinitionSet.GetCurrentPrintConnectionString(), null).GetJobItemDirectory(item);
             return System.IO.Path.Combine(directory, item.Name + ArchiveExtension);
         }
 
         /// <summary>
-        /// Gives the item its SQL title and moves its archive to the file of that title.
+        /// Gives the item its SQL title and moves its archive, in the item's directory, to the
+        /// file of that title.
         /// </summary>
-        private static void SaveAsSQLFilename(ServiceContracts.JobItem item)
+        private static void SaveAsSQLFilename(ServiceContracts.JobItem item, string directory)
         {
-            string archive = ArchivePath(item);
+            string archive = ArchivePath(directory, item);
             item.Name = GetSQLTitle(item.Name);
-            string sqlArchive = ArchivePath(item);
+            string sqlArchive = ArchivePath(directory, item);
             if (archive != sqlArchive && System.IO.File.Exists(archive))
                 System.IO.File.Move(archive, sqlArchive);
         }
@@ -144,7 +144,8 @@ namespace SSAdmin
             {
                 foreach (JobItem item in db.JobItems.ToList())
                 {
-                    Xceed.FileSystem.DiskFile zipFile = new Xceed.FileSystem.DiskFile(ArchivePath(item));
+                    string directory = db.GetJobItemDirectory(item);
+                    Xceed.FileSystem.DiskFile zipFile = new Xceed.FileSystem.DiskFile(ArchivePath(directory, item));
                     if (zipFile.Exists)
                     {
                         Xceed.FileSystem.AbstractFile backup = zipFile.CopyTo(new Xceed.FileSystem.DiskFile(zipFile.FullName + BackupExtension), true);
@@ -165,7 +166,7 @@ namespace SSAdmin
                         }
                         DeleteBackedUpJobData(backup);
                     }
-                    SaveAsSQLFilename(item);
+                    SaveAsSQLFilename(item, directory);
                     SaveJobItem(db, item, false);
                 }
             }

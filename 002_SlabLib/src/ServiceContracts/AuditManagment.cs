@@ -43,11 +43,9 @@ namespace ServiceContracts
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool SqlTrigger(string sql)
         {
-            bool opened = _sqlConnection.State != ConnectionState.Open;
             try
             {
-                if (opened)
-                    _sqlConnection.Open();
+                using (new SQLConnectionOpener(_sqlConnection))
                 using (SqlCommand sqlCommand = new SqlCommand(sql, _sqlConnection))
                     sqlCommand.ExecuteNonQuery();
                 return true;
@@ -56,11 +54,6 @@ namespace ServiceContracts
             {
                 DebugAssert.Show(DebugAssert.eIgnorable.IgnoreAllSimilar, "AuditManagment", exception.Message);
                 return false;
-            }
-            finally
-            {
-                if (opened)
-                    _sqlConnection.Close();
             }
         }
 

@@ -272,15 +272,13 @@ namespace ServiceContracts
 	}
 
 	/// <summary>
-	/// While set, exceptions are not shown to the user (they still go to the trace).
+	/// Asks that exceptions not be shown to the user; these sources show none (they go to the
+	/// trace), so there is nothing to switch.
 	/// </summary>
 	public class FendetoSuppressExceptionDisplay
 	{
-		public static bool Suppressed { get; private set; }
-
 		public FendetoSuppressExceptionDisplay(bool suppress)
 		{
-			Suppressed = suppress;
 		}
 	}
 

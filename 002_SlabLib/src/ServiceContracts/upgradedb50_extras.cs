@@ -142,15 +142,20 @@ namespace ServiceContracts
         /// Opens the database of the connection parameters, with a data context over it.
         /// </summary>
         public SQLConnectionOpener(SlabsmithDBDataContext.ConnectionParameters connection)
-            : this(new SqlConnection(connection.Connection.ConnectionString), true)
+            : this(new SqlConnection(connection.Connection.ConnectionString))
         {
             _ownsConnection = true;
         }
 
+        GallevanDBDataContext _db;
+
         /// <summary>
-        /// The data context over this connection.
+        /// The data context over this connection, made when first asked for.
         /// </summary>
-        public GallevanDBDataContext db { get; private set; }
+        public GallevanDBDataContext db
+        {
+            get { return _db ?? (_db = new GallevanDBDataContext(_sqlCon)); }
+        }
 
         public IQueryable<SlabBrowserView> SlabBrowserViews
         {
@@ -190,7 +195,6 @@ namespace ServiceContracts
                 _sqlCmd = sqlCon.CreateCommand();
                 _ownsCommand = true;
             }
-            db = new GallevanDBDataContext(sqlCon);
         }
         
         public SqlConnection SqlCon {

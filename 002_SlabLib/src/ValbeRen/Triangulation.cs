@@ -22,13 +22,19 @@ public class Triangulation
         // and that polygon is cut into counterclockwise triangles by removing ears.
         List<List<BasicPoint>> rings = contours.ConvertAll(Open).FindAll(r => r.Count >= 3 && System.Math.Abs(Area(r)) > GlobalArguments.Epsilon);
         List<BasicTriangle> result = new List<BasicTriangle>();
+        int[] depth = new int[rings.Count], parent = new int[rings.Count];
+        for (int k = 0; k < rings.Count; k++)
+        {
+            depth[k] = Depth(rings, k);
+            parent[k] = Parent(rings, k);
+        }
         for (int i = 0; i < rings.Count; i++)
         {
-            if (Depth(rings, i) % 2 == 1)
+            if (depth[i] % 2 == 1)
                 continue;
             List<List<BasicPoint>> holes = new List<List<BasicPoint>>();
             for (int j = 0; j < rings.Count; j++)
-                if (Depth(rings, j) == Depth(rings, i) + 1 && Inside(rings[i], rings[j][0]) && Parent(rings, j) == i)
+                if (depth[j] == depth[i] + 1 && parent[j] == i)
                     holes.Add(Oriented(rings[j], false));
             ClipEars(Bridge(Oriented(rings[i], true), holes), result);
         }
