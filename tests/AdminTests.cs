@@ -175,15 +175,9 @@ namespace Tests
 			using (var zip = new ZipArchive(File.Create(Path.Combine(folder, title + ".zip")), ZipArchiveMode.Create))
 			using (var writer = new StreamWriter(zip.CreateEntry("contour.xml").Open()))
 				writer.Write(contour);
-			SlabsmithDBDataContext.DefaultDBSetupAndUpgradeParameters = new SlabsmithDBDataContext.DBSetupAndUpgradeParameters(0, connection, null, null, null, null, null, data);
-			try
-			{
-				return SSAdmin.UpgradeDatabaseJobs.UpgradeJobs(false);
-			}
-			finally
-			{
-				SlabsmithDBDataContext.DefaultDBSetupAndUpgradeParameters = null;
-			}
+			bool upgraded = false;
+			DatabaseTests.AsCurrentDatabase(connection, data, () => upgraded = SSAdmin.UpgradeDatabaseJobs.UpgradeJobs(false));
+			return upgraded;
 		}
 
 		static string StoredTitle(string connection)

@@ -15,7 +15,7 @@ namespace Tests
     {
         static readonly BasicArc Quarter = new BasicArc(new BasicPoint(1, 0), new BasicPoint(0, 1), new BasicPoint(0, 0), new BasicVector(0, 0, 1));
 
-        static T XmlRoundTrip<T>(T value, out string xml)
+        internal static T XmlRoundTrip<T>(T value, out string xml)
         {
             var writer = new StringWriter();
             new XmlSerializer(typeof(T)).Serialize(writer, value);

@@ -103,9 +103,7 @@ namespace Tests
 			{
 				foreach (string typed in new[] { "2' 6\"", "30", "762 mm" })
 				{
-					box.Focus();
-					box.SelectAll();
-					box.Paste(typed);
+					QuickSlabTests.Type(box, typed);
 					Assert.Equal(typed, box.UnformattedDisplayValue);
 					Assert.Equal(UnitSelection.Millimeters, box.Value.Units);
 					Assert.Equal(762, box.Value.Value, 6);
@@ -398,9 +396,9 @@ namespace Tests
 				Assert.Equal("r3 r2 r0 r4 r1", Order(grid));
 
 				var header = new DataGridViewCellMouseEventArgs(1, -1, 5, 5, Mouse(5));
-				typeof(DataGridView).GetMethod("OnColumnHeaderMouseClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { header });
+				Raise(grid, "OnColumnHeaderMouseClick", header);
 				Assert.Equal("r0 r1 r2 r3 r4", Order(grid));
-				typeof(DataGridView).GetMethod("OnColumnHeaderMouseClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { header });
+				Raise(grid, "OnColumnHeaderMouseClick", header);
 				Assert.Equal("r4 r3 r2 r1 r0", Order(grid));
 			});
 		}

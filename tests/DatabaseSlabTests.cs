@@ -34,6 +34,15 @@ namespace Tests
 
 		public static readonly List<List<Point>> Outline = new List<List<Point>> { new List<Point> { new Point(40, 20), new Point(159, 20), new Point(159, 99), new Point(40, 99) } };
 
+		/// <summary>
+		/// Gives the slab the photo (by default the one above) on white at 2 mm a pixel, traced by
+		/// the outline.
+		/// </summary>
+		internal static void Trace(SlabLib.Slab slab, EditableBitmap photo = null)
+		{
+			slab.SetBitmapAndTrace(photo ?? Photo(), Color.White, new MillimetersPerPixel(new Millimeter(2), 1), Outline, new PointF(40, 100));
+		}
+
 		public static DatabaseSlab NewSlab(SlabsmithDBDataContext db, SlabtributeDefinitionSet definitions, Guid id)
 		{
 			return new DatabaseSlab(db, "SlabView", id, definitions, null, true);
@@ -46,7 +55,7 @@ namespace Tests
 			using (var db = new GallevanDBDataContext(connection))
 			{
 				DatabaseSlab slab = NewSlab(db, new SlabtributeDefinitionSet(db), Guid.NewGuid());
-				slab.SetBitmapAndTrace(Photo(), Color.White, new MillimetersPerPixel(new Millimeter(2), 1), Outline, new PointF(40, 100));
+				Trace(slab);
 
 				Assert.Equal(new Size(120, 80), new Size(slab.TrimmedBitmap.Width, slab.TrimmedBitmap.Height));
 				Assert.Equal(new Point(40, 20), new Point(slab.TrimmedMinx, slab.TrimmedMiny));
@@ -76,7 +85,7 @@ namespace Tests
 
 				DatabaseSlab slab = NewSlab(db, definitions, id);
 				Assert.Equal(AcknowledgementStatus.Created, slab.Acknowledgement);
-				slab.SetBitmapAndTrace(Photo(), Color.White, new MillimetersPerPixel(new Millimeter(2), 1), Outline, new PointF(40, 100));
+				Trace(slab);
 				slab.UsableArea.Add(new UsableAreas.MeasuredArea(new BasicPoint(100, -80), 50.0, 20.0, 40.0, 10.0, new Degree(System.Math.PI / 2)));
 				slab.SetSlabtributeAsText("COLOR", "Blue", false);
 				slab.SetSlabtributeAsText("LOT NUMBER", "A-17", true);

@@ -14,11 +14,27 @@ namespace Tests
 	/// </summary>
 	public class DatabaseTests
 	{
-		static string Server => Environment.GetEnvironmentVariable("SLABSMITH_SQL_SERVER") ?? "127.0.0.1,14330";
+		internal static string Server => Environment.GetEnvironmentVariable("SLABSMITH_SQL_SERVER") ?? "127.0.0.1,14330";
 
 		public static string ConnectionString(string database, string user = "alice")
 		{
 			return string.Format("Data Source={0};Initial Catalog={1};User ID={2};Password=secret;Persist Security Info=True", Server, database, user);
+		}
+
+		/// <summary>
+		/// Runs the job with the database as the program's current one, then leaves none current.
+		/// </summary>
+		internal static void AsCurrentDatabase(string connection, string data, Action job)
+		{
+			SlabsmithDBDataContext.DefaultDBSetupAndUpgradeParameters = new SlabsmithDBDataContext.DBSetupAndUpgradeParameters(0, connection, null, null, null, null, null, data);
+			try
+			{
+				job();
+			}
+			finally
+			{
+				SlabsmithDBDataContext.DefaultDBSetupAndUpgradeParameters = null;
+			}
 		}
 
 		/// <summary>

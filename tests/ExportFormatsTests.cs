@@ -309,7 +309,7 @@ namespace Tests
 		[Fact]
 		public void LibraryExample_StoresTwoSlabsAndPrintsTheOneAFilterPicks()
 		{
-			string server = Environment.GetEnvironmentVariable("SLABSMITH_SQL_SERVER") ?? "127.0.0.1,14330";
+			string server = DatabaseTests.Server;
 			string exe = Path.Combine(ProgramRunner.RepoRoot, "examples", "SlabLibExample", "bin", "Debug", "net48", "SlabLibExample.exe");
 			var (code, output) = ProgramRunner.Run(new Dictionary<string, string>(), "", "mono", exe, server);
 			Assert.True(code == 0, output);

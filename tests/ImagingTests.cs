@@ -141,7 +141,8 @@ namespace Tests
             Assert.Equal((200, 150), (third.Width, third.Height));
             Color c = third.GetPixelAsColor(100, 75);
             Assert.True(c.B > 200 && c.R < 30);
-            Assert.Equal((400, 300), (bmp.CreateReducedResolutionBitmap(400, 300).Width, 300));
+            EditableBitmap same = bmp.CreateReducedResolutionBitmap(400, 300);
+            Assert.Equal((400, 300), (same.Width, same.Height));
 
             var small = new EditableBitmap(2, 2);
             var checker = Filled(4, 4, Color.White);
@@ -242,16 +243,12 @@ namespace Tests
             Assert.Null(filter.Convolved);
             filter.Contrast = 250;
             Assert.InRange(filter.Convolved.GetPixelAsColor(0, 0).G, 118, 122);
-            var xml = new StringWriter();
-            new System.Xml.Serialization.XmlSerializer(typeof(Filter)).Serialize(xml, filter);
-            var read = (Filter)new System.Xml.Serialization.XmlSerializer(typeof(Filter)).Deserialize(new StringReader(xml.ToString()));
+            var read = AttributedGeometryTests.XmlRoundTrip(filter, out _);
             Assert.Equal((250, -1), (read.Contrast, read.Sharpness));
 
             var dictionary = new PelleVio.SerializableDictionary<string, object>();
             filter.SerializeTo(dictionary);
-            var dxml = new StringWriter();
-            new System.Xml.Serialization.XmlSerializer(dictionary.GetType()).Serialize(dxml, dictionary);
-            var dback = (PelleVio.SerializableDictionary<string, object>)new System.Xml.Serialization.XmlSerializer(dictionary.GetType()).Deserialize(new StringReader(dxml.ToString()));
+            var dback = AttributedGeometryTests.XmlRoundTrip(dictionary, out _);
             var restored = new Filter();
             restored.SerializeFrom(dback);
             Assert.Equal(250, restored.Contrast);

@@ -85,10 +85,7 @@ namespace Tests
 		{
 			Canvas canvas = LabelCanvas();
 			canvas.SetElementData("name", "GRANITE");
-			var serializer = new XmlSerializer(typeof(Canvas));
-			var xml = new StringWriter();
-			serializer.Serialize(xml, canvas);
-			Canvas back = (Canvas)serializer.Deserialize(new StringReader(xml.ToString()));
+			Canvas back = AttributedGeometryTests.XmlRoundTrip(canvas, out _);
 			Assert.Equal(new SizeF(200, 100), back.NaturalSize);
 			Assert.Equal(new[] { "photo", "name", "frame" }, back.Elements.Select(e => e.ID));
 			var frame = (ShapeElement)back.Elements[2];
@@ -102,7 +99,7 @@ namespace Tests
 					Assert.Equal(Color.Red.ToArgb(), b.GetPixel(100, 75).ToArgb());
 					Color fill = b.GetPixel(140, 75);
 					Assert.True(fill.G > 120 && fill.R > 120 && fill.B > 120, fill.ToString());
-					int dark = Enumerable.Range(60, 140).SelectMany(x => Enumerable.Range(0, 50).Select(y => b.GetPixel(x, y))).Count(p => p.R < 100);
+					int dark = Dark(b, new Rectangle(60, 0, 140, 50));
 					Assert.True(dark > 50, "text drawn: " + dark);
 				}
 		}
@@ -140,7 +137,7 @@ namespace Tests
 		[Fact]
 		public void SvgTemplate_FilledByElementId_DrawnWithItsPicture_AndSaved()
 		{
-			string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			string folder = ProgramRunner.NewFolder();
 			Directory.CreateDirectory(Path.Combine(folder, "Labels"));
 			File.WriteAllText(Path.Combine(folder, "Labels", "small.label"), Template);
 			var photo = new Bitmap(10, 10);
@@ -193,7 +190,7 @@ namespace Tests
 			using (var db = new ServiceContracts.GallevanDBDataContext(connection))
 			{
 				DatabaseSlab slab = DatabaseSlabTests.NewSlab(db, new SlabtributeDefinitionSet(db), Guid.NewGuid());
-				slab.SetBitmapAndTrace(DatabaseSlabTests.Photo(), Color.White, new MillimetersPerPixel(new Millimeter(2), 1), DatabaseSlabTests.Outline, new PointF(40, 100));
+				DatabaseSlabTests.Trace(slab);
 				slab.SetSlabtributeAsText("COLOR", "IIIIII", false);
 				using (var form = new SlabLabelForm(db.GetConnectionParameters(), slab))
 				{

@@ -58,10 +58,7 @@ namespace Tests
 			var pack = new FENDETOLicensePack("Stone Co") { GenerationDate = new DateTime(2026, 3, 1) };
 			pack.Add(Permanent("PM"));
 			pack.Add(new License { Product = "SM", Version = "5.0", Start = new DateTime(2026, 1, 1), End = new DateTime(2026, 12, 31), HardwareID = "0A1B2C3D", Code = "ABC" });
-			var serializer = new XmlSerializer(typeof(FENDETOLicensePack));
-			var text = new StringWriter();
-			serializer.Serialize(text, pack);
-			var back = (FENDETOLicensePack)serializer.Deserialize(new StringReader(text.ToString()));
+			var back = AttributedGeometryTests.XmlRoundTrip(pack, out _);
 			Assert.Equal("Stone Co", back.Company);
 			Assert.Equal(pack.GenerationDate, back.GenerationDate);
 			Assert.Equal(pack.Licenses, back.Licenses);

@@ -178,7 +178,7 @@ namespace Tests
             Assert.Contains(Enumerable.Range(0, 100 * 30).Select(i => target.Bitmap.GetPixel(i % 100, i / 100)), p => p == Color.Yellow.ToArgb());
         }
 
-        static IEnumerable<Control> AllControls(Control parent)
+        internal static IEnumerable<Control> AllControls(Control parent)
         {
             foreach (Control child in parent.Controls)
                 foreach (Control c in new[] { child }.Concat(AllControls(child)))
@@ -219,8 +219,7 @@ namespace Tests
         [Fact]
         public void ImageLoaderLoadsTheChosenGridImage()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "imageloader-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
+            string folder = ProgramRunner.NewFolder();
             string file = Path.Combine(folder, "grid.MDIF");
             using (var picture = new Bitmap(6, 4))
             {
@@ -280,7 +279,7 @@ namespace Tests
             using (var db = new ServiceContracts.GallevanDBDataContext(connection))
             {
                 var slab = DatabaseSlabTests.NewSlab(db, new SlabLib.SlabtributeDefinitionSet(db), id);
-                slab.SetBitmapAndTrace(DatabaseSlabTests.Photo(), Color.White, new MillimetersPerPixel(new GarviZo.Unit.Millimeter(2), 1), DatabaseSlabTests.Outline, new PointF(40, 100));
+                DatabaseSlabTests.Trace(slab);
                 slab.SetSlabtributeAsText("COLOR", "Blue", false);
                 slab.SetSlabtributeAsText(SlabLib.Slab.SlabtributeStoragePath, "slabs", false);
                 Assert.True(slab.Save(false, null));

@@ -22,8 +22,7 @@ namespace Tests
 		[Fact]
 		public void SavedFilters_ReadBackForTheirUser_AndNotForAnother()
 		{
-			string database = DatabaseTests.CreateDatabase(out _).Split(';')[1].Split('=')[1];
-			string alice = DatabaseTests.ConnectionString(database), bob = DatabaseTests.ConnectionString(database, "bob");
+			string alice = DatabaseTests.CreateDatabase(out _), bob = alice.Replace("User ID=alice", "User ID=bob");
 			using (var db = new SlabsmithDBDataContext(alice))
 			{
 				var filters = new SavedFilters(db);

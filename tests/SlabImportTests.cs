@@ -28,7 +28,7 @@ namespace Tests
 			slab.UniqueID = Guid.NewGuid();
 			var photo = DatabaseSlabTests.Photo();
 			photo.SetPixel(50, 30, Color.FromArgb(color.Length * 40, 0, 0));
-			slab.SetBitmapAndTrace(photo, Color.White, new ValtaVel.MillimetersPerPixel(new GarviZo.Unit.Millimeter(2), 1), DatabaseSlabTests.Outline, new PointF(40, 100));
+			DatabaseSlabTests.Trace(slab, photo);
 			slab.SetSlabtributeAsText("COLOR", color, true, false);
 			if (custom != null)
 				slab.SetSlabtributeAsText(custom, "fine", true, true);
@@ -36,17 +36,10 @@ namespace Tests
 			return slab;
 		}
 
-		static string NewFolder()
-		{
-			string folder = Path.Combine(Path.GetTempPath(), "slabimport" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(folder);
-			return folder;
-		}
-
 		[Fact]
 		public void ImportSlabsToDB_FromAFolder_StoresSlabsThatRestoreEqual_AndReportsThoseAlreadyThere()
 		{
-			string folder = NewFolder();
+			string folder = ProgramRunner.NewFolder();
 			SlabFile blue = SaveSlab(folder, "Blue", "GRAIN"), red = SaveSlab(folder, "Red");
 			string connection = DatabaseTests.CreateDatabase(out _);
 			using (var db = new GallevanDBDataContext(connection))
@@ -73,7 +66,7 @@ namespace Tests
 		[Fact]
 		public void ImportSlabsToDB_FromFilesAndImageInfos_IgnoresUnknownSlabtributes_AndStopsAtTheLimit()
 		{
-			string folder = NewFolder();
+			string folder = ProgramRunner.NewFolder();
 			SlabFile blue = SaveSlab(folder, "Blue", "VEIN"), red = SaveSlab(folder, "Red"), green = SaveSlab(folder, "Green");
 			string connection = DatabaseTests.CreateDatabase(out _);
 			using (var db = new GallevanDBDataContext(connection))
@@ -155,12 +148,7 @@ namespace Tests
 			}
 		}
 
-		static List<Control> All(Control control)
-		{
-			return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c))).ToList();
-		}
-
-		static void Type(RenveNex.TextBoxUnits box, string text)
+		internal static void Type(RenveNex.TextBoxUnits box, string text)
 		{
 			box.Focus();
 			box.SelectAll();
@@ -178,9 +166,9 @@ namespace Tests
 				{
 					form.Show();
 					Application.DoEvents();
-					List<RenveNex.TextBoxUnits> size = All(form).OfType<RenveNex.TextBoxUnits>().ToList();
-					var quantity = (ComboBox)All(form).Single(c => c.Name == "comboBox2");
-					var ok = (Button)All(form).Single(c => c.Name == "buttonOK");
+					List<RenveNex.TextBoxUnits> size = RenderingLayerTests.AllControls(form).OfType<RenveNex.TextBoxUnits>().ToList();
+					var quantity = LabelTests.Find<ComboBox>(form, "comboBox2");
+					var ok = LabelTests.Find<Button>(form, "buttonOK");
 					Type(size[0], "3000");
 					Type(size[1], "1.5 m");
 					quantity.Text = "";
@@ -200,10 +188,10 @@ namespace Tests
 				{
 					form.Show();
 					Application.DoEvents();
-					var choice = (ComboBox)All(form).Single(c => c.Name == "comboBox1");
+					var choice = LabelTests.Find<ComboBox>(form, "comboBox1");
 					Assert.Equal(new[] { "New size", "3000 x 1500 mm" }, choice.Items.Cast<string>());
 					choice.SelectedIndex = 1;
-					((Button)All(form).Single(c => c.Name == "buttonOK")).PerformClick();
+					LabelTests.Find<Button>(form, "buttonOK").PerformClick();
 					TemplateSlab slab = Assert.Single(form.Slabs);
 					Assert.Equal(source, slab.DB.Slab.SlabSource);
 					Assert.Equal(3.0, TemplateSlab.LoadQuickSlab(db, slab.UniqueID, new SlabtributeDefinitionSet(db)).Length.value, 6);

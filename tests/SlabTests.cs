@@ -59,7 +59,7 @@ namespace Tests
 			using (var db = new GallevanDBDataContext(connection))
 			{
 				DatabaseSlab slab = DatabaseSlabTests.NewSlab(db, new SlabtributeDefinitionSet(db), Guid.NewGuid());
-				slab.SetBitmapAndTrace(DatabaseSlabTests.Photo(), Color.White, new MillimetersPerPixel(new Millimeter(2), 1), DatabaseSlabTests.Outline, new PointF(40, 100));
+				DatabaseSlabTests.Trace(slab);
 				slab.SetUsableAreasInPixels(new List<BasicL2D> { px, new BasicL2D(new BasicPoint(60, 40), 30, 10, 20, 10, 0) });
 				Assert.Equal(2, slab.UsableArea.Count);
 				Assert.Equal(new[] { 20.0, -30, 40, 10, 30 }, new double[] { slab.UsableArea[0].Center.X, slab.UsableArea[0].Center.Y, slab.UsableArea[0].A, slab.UsableArea[0].B, slab.UsableArea[0].C });
@@ -81,7 +81,7 @@ namespace Tests
 			{
 				DatabaseSlab slab = DatabaseSlabTests.NewSlab(db, new SlabtributeDefinitionSet(db), id);
 				Assert.False(slab.IsAuthentic());
-				slab.SetBitmapAndTrace(DatabaseSlabTests.Photo(), Color.White, new MillimetersPerPixel(new Millimeter(2), 1), DatabaseSlabTests.Outline, new PointF(40, 100));
+				DatabaseSlabTests.Trace(slab);
 				slab.SetSlabtributeAsText(SlabLib.Slab.SlabtributeStoragePath, "slabs", false);
 				slab.SetSlabtributeAsText("COLOR", "Blue", false);
 				Assert.True(slab.Save(false, null));
@@ -212,23 +212,18 @@ namespace Tests
 			using (var db = new GallevanDBDataContext(connection))
 			{
 				DatabaseSlab slab = DatabaseSlabTests.NewSlab(db, new SlabtributeDefinitionSet(db), id);
-				slab.SetBitmapAndTrace(DatabaseSlabTests.Photo(), Color.White, new MillimetersPerPixel(new Millimeter(2), 1), DatabaseSlabTests.Outline, new PointF(40, 100));
+				DatabaseSlabTests.Trace(slab);
 				slab.Trace = new List<List<BasicPoint>> { new List<BasicPoint> { new BasicPoint(0, 0), new BasicPoint(120, 0), new BasicPoint(120, -80) } };
 				slab.SetSlabtributeAsDouble("WIDTH", 120, true);
 				slab.SetSlabtributeAsDouble("STD_ANGLE_H", 10, false);
 				slab.SetSlabtributeAsText(SlabLib.Slab.SlabtributeStoragePath, "slabs", false);
 				Assert.True(slab.Save(false, null), "save");
 			}
-			SlabsmithDBDataContext.DefaultDBSetupAndUpgradeParameters = new SlabsmithDBDataContext.DBSetupAndUpgradeParameters(0, connection, null, null, null, null, null, data);
-			try
+			DatabaseTests.AsCurrentDatabase(connection, data, () =>
 			{
 				Assert.True(UpgradeSlab.UpgradeSlabsTo21(true, 7), "first");
 				Assert.True(UpgradeSlab.UpgradeSlabsTo21(true, 7), "second");
-			}
-			finally
-			{
-				SlabsmithDBDataContext.DefaultDBSetupAndUpgradeParameters = null;
-			}
+			});
 			using (var db = new GallevanDBDataContext(connection))
 			{
 				var slab = new DatabaseSlab(db, "SlabView", id, new SlabtributeDefinitionSet(db), true);

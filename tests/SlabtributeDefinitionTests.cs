@@ -56,8 +56,7 @@ namespace Tests
 		public void UpdateSlabtributeChoices_StoresTheChoicesInTheCurrentDatabase()
 		{
 			string connection = DatabaseTests.CreateDatabase(out string data);
-			SlabsmithDBDataContext.DefaultDBSetupAndUpgradeParameters = new SlabsmithDBDataContext.DBSetupAndUpgradeParameters(0, connection, null, null, null, null, null, data);
-			try
+			DatabaseTests.AsCurrentDatabase(connection, data, () =>
 			{
 				var definitions = new SlabtributeDefinitionSet(new GallevanDBDataContext(connection));
 				definitions["COLOR"].Choices.Add(new SlabtributeChoice("Red", "Deep red", "R"));
@@ -66,11 +65,7 @@ namespace Tests
 				SlabtributeChoice stored = Assert.Single(new SlabtributeDefinitionSet(new GallevanDBDataContext(connection))["COLOR"].Choices);
 				Assert.Equal("Red", stored.Choice);
 				Assert.Equal("Deep red", stored.ToolTip);
-			}
-			finally
-			{
-				SlabsmithDBDataContext.DefaultDBSetupAndUpgradeParameters = null;
-			}
+			});
 		}
 
 		[Fact]

@@ -79,12 +79,8 @@ namespace Tests
 		[Fact]
 		public void SerializedSlabtributes_ReadBackEqual_EachKindKept()
 		{
-			var serializer = new XmlSerializer(typeof(SerializedSlabtributes));
-			var writer = new StringWriter();
-			serializer.Serialize(writer, new SerializedSlabtributes { Slabtributes = SampleSlabtributes() });
-			Assert.Contains("<SlabtributeDate ID=\"INSPECTION_DATE\"", writer.ToString());
-
-			var read = (SerializedSlabtributes)serializer.Deserialize(new StringReader(writer.ToString()));
+			var read = AttributedGeometryTests.XmlRoundTrip(new SerializedSlabtributes { Slabtributes = SampleSlabtributes() }, out string xml);
+			Assert.Contains("<SlabtributeDate ID=\"INSPECTION_DATE\"", xml);
 			SlabtributeData[] expected = SampleSlabtributes();
 			Assert.Equal(expected.Select(v => v.GetType()), read.Slabtributes.Select(v => v.GetType()));
 			Assert.Equal(expected.Select(v => v.ToString()), read.Slabtributes.Select(v => v.ToString()));
