@@ -22,7 +22,7 @@ port=${SQLSERVER_PORT:-14330}
 mono stubs/SqlServer/bin/Debug/net48/SqlServer.exe "$port" "$sqldata" >"$sqldata/server.log" 2>&1 &
 sqlpid=$!
 started_cups=
-trap 'kill $sqlpid 2>/dev/null; rm -rf "$sqldata"; [ -z "$started_cups" ] || pkill -x cupsd' EXIT
+trap 'kill $sqlpid 2>/dev/null; rm -rf "$sqldata"; [ -z "$started_cups" ] || { pkill -x cupsd; while pgrep -x cupsd >/dev/null; do sleep 0.1; done; }' EXIT
 # The printer stand-in: cupsd with a cups-pdf queue "PDF" as the default printer (PDFs land in ~/PDF).
 if ! pgrep -x cupsd >/dev/null; then cupsd && started_cups=1; fi
 for _ in $(seq 50); do lpstat -r 2>/dev/null | grep -q "is running" && break; sleep 0.2; done
@@ -33,7 +33,7 @@ for _ in $(seq 50); do (exec 3<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null && break
 
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 set +e
-xvfb-run -a mono "$runner" tests/bin/Debug/net48/Tests.dll -noshadow | tee "$sqldata/xunit.out"
+xvfb-run -a mono "$runner" tests/bin/Debug/net48/Tests.dll -noshadow -noappdomain | tee "$sqldata/xunit.out"
 rc=${PIPESTATUS[0]}
 set -e
 summary=$(grep -E "Tests  Total:" "$sqldata/xunit.out" | tail -1 || true)

@@ -14,7 +14,7 @@ namespace Tests
 
         static string FindRepoRoot()
         {
-            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            var dir = new DirectoryInfo(Path.GetDirectoryName(typeof(ProgramRunner).Assembly.Location));
             while (!File.Exists(Path.Combine(dir.FullName, "SlabLib.sln")))
                 dir = dir.Parent;
             return dir.FullName;
