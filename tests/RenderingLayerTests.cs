@@ -186,12 +186,14 @@ namespace Tests
         }
 
         /// <summary>
-        /// Runs open while answering its file dialog with the file name, then with Cancel; counts
-        /// the message boxes shown (and closes them).
+        /// Runs open while answering its file dialog with the file's folder (Mono's dialog may open
+        /// in a folder that is not there, such as a missing desktop), then, once that folder is
+        /// listed, with the file name, then with Cancel; counts the message boxes shown (and closes
+        /// them).
         /// </summary>
         static T AnswerFileDialog<T>(string fileName, Func<T> open, out int messages)
         {
-            bool answered = false;
+            int step = 0;
             int shown = 0;
             EventHandler idle = (s, e) =>
             {
@@ -205,10 +207,12 @@ namespace Tests
                     }
                     var buttons = AllControls(form).OfType<Button>().ToList();
                     Control label = AllControls(form).First(c => c.Text == "File name:");
-                    if (!answered)
-                        AllControls(form).OfType<ComboBox>().First(c => System.Math.Abs(c.Top - label.Top) < label.Height).Text = fileName;
-                    buttons.First(b => b.Text == (answered ? "Cancel" : "Open")).PerformClick();
-                    answered = true;
+                    if (step == 1 && AllControls(form).OfType<ListView>().First().Items.Count == 0)
+                        continue;
+                    if (step < 2)
+                        AllControls(form).OfType<ComboBox>().First(c => System.Math.Abs(c.Top - label.Top) < label.Height).Text = step == 0 ? Path.GetDirectoryName(fileName) : fileName;
+                    buttons.First(b => b.Text == (step < 2 ? "Open" : "Cancel")).PerformClick();
+                    step++;
                 }
             };
             Application.Idle += idle;
