@@ -85,6 +85,22 @@ namespace Tests
 					panel.DrawToBitmap(bitmap, new Rectangle(0, 0, panel.Width, panel.Height));
 					Assert.NotEqual(bitmap.GetPixel(30, 12), bitmap.GetPixel(150, 12));
 				}
+
+				// On the screen the label-and-image table keeps its size across repaints and lets
+				// the gradient, the thumb (at 0, the left edge) and the text show through.
+				var table = Field<Control>(slider, "tableLayoutPanel1");
+				int width = table.Width;
+				slider.TickValue = 0;
+				for (int i = 0; i < 5; i++)
+					panel.Refresh();
+				Assert.Equal(width, table.Width);
+				using (var screen = new Bitmap(panel.Width, panel.Height))
+				{
+					using (var g = Graphics.FromImage(screen))
+						g.CopyFromScreen(panel.PointToScreen(Point.Empty), Point.Empty, screen.Size);
+					Assert.NotEqual(Color.White.ToArgb(), screen.GetPixel(3, 5).ToArgb());
+					Assert.NotEqual(screen.GetPixel(40, 12), screen.GetPixel(150, 12));
+				}
 			});
 		}
 

@@ -910,6 +910,7 @@ namespace RenveNex
       this.tbSliderLabel.MouseDown += new MouseEventHandler(this.tbSliderLabel_MouseDown);
 
       //tableLayoutPanel
+      this.tableLayoutPanel1.BackColor = Color.Transparent;
       this.tableLayoutPanel1.ColumnCount = 3;
       this.tableLayoutPanel1.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
       this.tableLayoutPanel1.Dock = DockStyle.Left;
