@@ -182,6 +182,15 @@ namespace Tests
 				Assert.Equal(762, m.Value, 6);
 				Assert.Equal(UnitSelection.Millimeters, m.Units);
 				Assert.Equal("2' 6\"", cell.FormattedValue);
+
+				// Shown in decimal feet, the typed measurement is committed, not the rounded text.
+				cell.DisplayUnits = UnitSelection.FeetDecimal;
+				Assert.True(grid.BeginEdit(true));
+				editor = Assert.IsAssignableFrom<TextBoxUnits>(grid.EditingControl);
+				editor.SelectAll();
+				editor.Paste("3' 4\"");
+				Assert.True(grid.EndEdit());
+				Assert.Equal(1016, ((Measurement)cell.Value).Value, 6);
 			});
 		}
 

@@ -62,10 +62,15 @@ namespace RenveNex
         }
 
         /// <summary>
-        /// The editor's text back to a measurement in the cell's internal units.
+        /// The editor's text back to a measurement in the cell's internal units. While this cell is
+        /// edited, the measurement is the one the editor parsed from what was typed: its text is
+        /// already rounded to the display units.
         /// </summary>
         public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, TypeConverter formattedValueTypeConverter, TypeConverter valueTypeConverter)
         {
+            TextBoxUnitsEditingControl control = DataGridView == null ? null : DataGridView.EditingControl as TextBoxUnitsEditingControl;
+            if (control != null && DataGridView.CurrentCell == this)
+                return control.Value;
             return UnitsMixin.Parse(formattedValue as string, displayunits, internalunits, measurementtype);
         }
 
