@@ -276,6 +276,13 @@ namespace Tests
 				Raise(hue, "OnMouseDown", Mouse(5, (hue.Height - 1) * 2 / 3));
 				Assert.Equal(Color.FromArgb(128, 0, 0, 255).ToArgb(), picker.SelectedColor.ToArgb());
 				Assert.Equal("255", Field<TextBox>(picker, "blueTextBox").Text);
+
+				// Typed digit by digit, the hex colour is taken once the box holds all six.
+				var hex = Field<TextBox>(picker, "hexTextBox");
+				hex.Clear();
+				foreach (char digit in "8B4513")
+					hex.Paste(digit.ToString());
+				Assert.Equal(Color.FromArgb(128, 139, 69, 19).ToArgb(), picker.SelectedColor.ToArgb());
 				Application.DoEvents();
 				picker.Close();
 			}

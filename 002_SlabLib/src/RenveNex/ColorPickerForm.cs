@@ -245,7 +245,7 @@ namespace RenveNex
 
 		void HexTextBox_TextChanged(object sender, EventArgs e)
         {
-            if (suppressUpdate || !IsValidHex(alphaHexTextBox.Text + hexTextBox.Text)) return;
+            if (suppressUpdate || hexTextBox.Text.Length != 6 || !IsValidHex(alphaHexTextBox.Text + hexTextBox.Text)) return;
             SetColor(Color.FromArgb(int.Parse(alphaHexTextBox.Text + hexTextBox.Text, NumberStyles.HexNumber)));
         }
 // Sliders paint
