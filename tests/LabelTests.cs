@@ -237,6 +237,24 @@ namespace Tests
 					form.ShowDialog();
 				}
 				Assert.Equal("other", slab.GetSlabtributeAsText("SLAB_LABEL"));
+
+				// The label list's menu renames, duplicates and deletes a template; the list follows.
+				using (var form = new SlabLabelForm(db.GetConnectionParameters(), slab))
+				{
+					form.Show();
+					var list = Find<ComboBox>(form, "cboLabel");
+					list.ContextMenuStrip.Show(list, 0, 0);
+					ToolStripItemCollection menu = list.ContextMenuStrip.Items;
+					Func<string> names = () => string.Join(",", list.Items.Cast<object>());
+					WhenShown<QuestionForm>(f => { Find<TextBox>(f, "answer").Text = "copy"; f.AcceptButton.PerformClick(); });
+					menu.Cast<ToolStripItem>().Single(i => i.Text == "Duplicate...").PerformClick();
+					Assert.Equal(("copy,other,small", "copy"), (names(), form.SelectedLabel));
+					WhenShown<QuestionForm>(f => { Find<TextBox>(f, "answer").Text = "renamed"; f.AcceptButton.PerformClick(); });
+					menu.Cast<ToolStripItem>().Single(i => i.Text == "Rename...").PerformClick();
+					Assert.Equal(("other,renamed,small", "renamed"), (names(), form.SelectedLabel));
+					menu.Cast<ToolStripItem>().Single(i => i.Text == "Delete").PerformClick();
+					Assert.Equal(("other,small", "other"), (names(), form.SelectedLabel));
+				}
 			}
 		}
 

@@ -43,6 +43,7 @@ namespace SlabLib
 		private System.Windows.Forms.CheckBox chkIncludeImage;
 		private System.Windows.Forms.GroupBox grpLabel;
 		private System.Windows.Forms.GroupBox grpPreview;
+		private System.Windows.Forms.ContextMenuStrip mnuLabel;
 
 		/// <summary>
 		/// The connection the labels and the default label are read from.
@@ -319,6 +320,7 @@ namespace SlabLib
 			bool chosen = SelectedLabel != null;
 			btnOK.Enabled = chosen;
 			btnPreview.Enabled = chosen;
+			mnuLabel.Enabled = chosen;
 			chkUseAsDefault.Enabled = chosen && !_ChangeDefaultLabel;
 			chkIncludeImage.Enabled = SlabEntity.Thumbnail != null;
 		}
@@ -343,6 +345,7 @@ namespace SlabLib
 			this.customFormControl = new ValtaVel.CustomFormControl();
 			this.btnPreview = new Button();
 			this.btnOK = new Button();
+			this.mnuLabel = new ContextMenuStrip(this.components);
 			this.grpLabel.SuspendLayout();
 			this.grpPreview.SuspendLayout();
 			this.SuspendLayout();
@@ -354,6 +357,11 @@ namespace SlabLib
 			this.cboLabel.Location = new System.Drawing.Point(52, 19);
 			this.cboLabel.Size = new System.Drawing.Size(200, 21);
 			this.cboLabel.SelectedIndexChanged += new EventHandler(this.cboLabel_SelectedIndexChanged);
+			this.cboLabel.ContextMenuStrip = this.mnuLabel;
+			this.mnuLabel.Name = "mnuLabel";
+			this.mnuLabel.Items.Add("Rename...", null, new EventHandler(this.RenameComboboxItems_Click));
+			this.mnuLabel.Items.Add("Duplicate...", null, new EventHandler(this.btnDuplicateComboboxItem_Click));
+			this.mnuLabel.Items.Add("Delete", null, new EventHandler(this.btnDeleteComboboxItem_Click));
 			this.chkUseAsDefault.Name = "chkUseAsDefault";
 			this.chkUseAsDefault.Location = new System.Drawing.Point(52, 46);
 			this.chkUseAsDefault.Size = new System.Drawing.Size(200, 20);
