@@ -311,9 +311,14 @@ namespace Tests
 				using (var bitmap = new Bitmap(200, 20))
 				using (var g = Graphics.FromImage(bitmap))
 				{
+					// As the window system draws them: the chosen row in the highlight colours.
 					foreach (var state in new[] { DrawItemState.None, DrawItemState.Selected })
 						for (int i = 0; i < 3; i++)
-							Raise(box, "OnDrawItem", new DrawItemEventArgs(g, box.Font, new Rectangle(0, 0, 200, 17), i, state));
+							Raise(box, "OnDrawItem", new DrawItemEventArgs(g, box.Font, new Rectangle(0, 0, 200, 17), i, state,
+								state == DrawItemState.Selected ? SystemColors.HighlightText : SystemColors.WindowText,
+								state == DrawItemState.Selected ? SystemColors.Highlight : SystemColors.Window));
+					// The chosen row's text (the last drawn) is readable on its light fill.
+					Assert.True(LabelTests.Dark(bitmap, new Rectangle(40, 2, 150, 13)) > 10);
 				}
 			});
 		}

@@ -189,7 +189,7 @@ namespace RenveNex
                 }
                 // Text is placed a quarter of the measured string height below the item top.
                 e.Graphics.DrawString((string)comboBox.Items[e.Index], new Font(mFontMySize[2], FontStyle.Regular)
-                   , new SolidBrush(e.ForeColor),
+                   , Brushes.Black,
                   e.Bounds.X + 17 + mItems[e.Index].indent * 17 + 5 + extIndent,
                   e.Bounds.Y + ControlUtils.CalculateStringSizeByPixel((string)comboBox.Items[e.Index], new Font(mFontMySize[2], FontStyle.Regular), e.Bounds.Width, e.Bounds.Height).Height / 4);
 
