@@ -96,8 +96,12 @@ namespace Tests
         {
             if (Environment.UserName != "root")
                 return;
+            // That user may not enter the checkout's folder: the program runs from a copy it can read.
+            string copy = ProgramRunner.NewFolder();
+            foreach (string file in Directory.GetFiles(Path.GetDirectoryName(Exe)))
+                File.Copy(file, Path.Combine(copy, Path.GetFileName(file)));
             var env = new Dictionary<string, string> { ["HOME"] = "/tmp", ["STUBS_STATE"] = state };
-            var (code, output) = ProgramRunner.Run(env, "private\n\n", "setpriv", "--reuid=65534", "--regid=65534", "--clear-groups", "mono", Exe, "0", "SQLEXPRESS");
+            var (code, output) = ProgramRunner.Run(env, "private\n\n", "setpriv", "--reuid=65534", "--regid=65534", "--clear-groups", "mono", Path.Combine(copy, Path.GetFileName(Exe)), "0", "SQLEXPRESS");
             Assert.Contains("You need admin rights", output);
             Assert.False(File.Exists(Path.Combine(state, "firewall-rules.txt")));
         }
