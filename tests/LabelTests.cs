@@ -238,21 +238,20 @@ namespace Tests
 				}
 				Assert.Equal("other", slab.GetSlabtributeAsText("SLAB_LABEL"));
 
-				// The label list's menu renames, duplicates and deletes a template; the list follows.
+				// The buttons beside the label list rename, duplicate and delete a template; the list
+				// follows, sorted by label name.
 				using (var form = new SlabLabelForm(db.GetConnectionParameters(), slab))
 				{
 					form.Show();
 					var list = Find<ComboBox>(form, "cboLabel");
-					list.ContextMenuStrip.Show(list, 0, 0);
-					ToolStripItemCollection menu = list.ContextMenuStrip.Items;
 					Func<string> names = () => string.Join(",", list.Items.Cast<object>());
-					WhenShown<QuestionForm>(f => { Find<TextBox>(f, "answer").Text = "copy"; f.AcceptButton.PerformClick(); });
-					menu.Cast<ToolStripItem>().Single(i => i.Text == "Duplicate...").PerformClick();
-					Assert.Equal(("copy,other,small", "copy"), (names(), form.SelectedLabel));
+					WhenShown<QuestionForm>(f => { Find<TextBox>(f, "answer").Text = "other-wide"; f.AcceptButton.PerformClick(); });
+					Find<Button>(form, "btnDuplicateComboboxItem").PerformClick();
+					Assert.Equal(("other,other-wide,small", "other-wide"), (names(), form.SelectedLabel));
 					WhenShown<QuestionForm>(f => { Find<TextBox>(f, "answer").Text = "renamed"; f.AcceptButton.PerformClick(); });
-					menu.Cast<ToolStripItem>().Single(i => i.Text == "Rename...").PerformClick();
+					Find<Button>(form, "RenameComboboxItems").PerformClick();
 					Assert.Equal(("other,renamed,small", "renamed"), (names(), form.SelectedLabel));
-					menu.Cast<ToolStripItem>().Single(i => i.Text == "Delete").PerformClick();
+					Find<Button>(form, "btnDeleteComboboxItem").PerformClick();
 					Assert.Equal(("other,small", "other"), (names(), form.SelectedLabel));
 				}
 			}

@@ -43,7 +43,9 @@ namespace SlabLib
 		private System.Windows.Forms.CheckBox chkIncludeImage;
 		private System.Windows.Forms.GroupBox grpLabel;
 		private System.Windows.Forms.GroupBox grpPreview;
-		private System.Windows.Forms.ContextMenuStrip mnuLabel;
+		private System.Windows.Forms.Button RenameComboboxItems;
+		private System.Windows.Forms.Button btnDuplicateComboboxItem;
+		private System.Windows.Forms.Button btnDeleteComboboxItem;
 
 		/// <summary>
 		/// The connection the labels and the default label are read from.
@@ -88,9 +90,8 @@ namespace SlabLib
 			List<string> files;
 			using (SlabsmithDBDataContext db = OpenDatabase())
 				files = db.GetLabelFileNames();
-			files.Sort(StringComparer.OrdinalIgnoreCase);
-			foreach (string file in files)
-				cboLabel.Items.Add(new AdhocLabelItem(Path.GetFileNameWithoutExtension(file)));
+			foreach (string name in files.Select(Path.GetFileNameWithoutExtension).OrderBy(n => n, StringComparer.OrdinalIgnoreCase))
+				cboLabel.Items.Add(new AdhocLabelItem(name));
 		}
 
 		/// <summary>
@@ -320,7 +321,9 @@ namespace SlabLib
 			bool chosen = SelectedLabel != null;
 			btnOK.Enabled = chosen;
 			btnPreview.Enabled = chosen;
-			mnuLabel.Enabled = chosen;
+			RenameComboboxItems.Enabled = chosen;
+			btnDuplicateComboboxItem.Enabled = chosen;
+			btnDeleteComboboxItem.Enabled = chosen;
 			chkUseAsDefault.Enabled = chosen && !_ChangeDefaultLabel;
 			chkIncludeImage.Enabled = SlabEntity.Thumbnail != null;
 		}
@@ -345,7 +348,9 @@ namespace SlabLib
 			this.customFormControl = new ValtaVel.CustomFormControl();
 			this.btnPreview = new Button();
 			this.btnOK = new Button();
-			this.mnuLabel = new ContextMenuStrip(this.components);
+			this.RenameComboboxItems = new Button();
+			this.btnDuplicateComboboxItem = new Button();
+			this.btnDeleteComboboxItem = new Button();
 			this.grpLabel.SuspendLayout();
 			this.grpPreview.SuspendLayout();
 			this.SuspendLayout();
@@ -357,45 +362,55 @@ namespace SlabLib
 			this.cboLabel.Location = new System.Drawing.Point(52, 19);
 			this.cboLabel.Size = new System.Drawing.Size(200, 21);
 			this.cboLabel.SelectedIndexChanged += new EventHandler(this.cboLabel_SelectedIndexChanged);
-			this.cboLabel.ContextMenuStrip = this.mnuLabel;
-			this.mnuLabel.Name = "mnuLabel";
-			this.mnuLabel.Items.Add("Rename...", null, new EventHandler(this.RenameComboboxItems_Click));
-			this.mnuLabel.Items.Add("Duplicate...", null, new EventHandler(this.btnDuplicateComboboxItem_Click));
-			this.mnuLabel.Items.Add("Delete", null, new EventHandler(this.btnDeleteComboboxItem_Click));
+			this.RenameComboboxItems.Name = "RenameComboboxItems";
+			this.RenameComboboxItems.Location = new System.Drawing.Point(52, 45);
+			this.RenameComboboxItems.Size = new System.Drawing.Size(64, 23);
+			this.RenameComboboxItems.Text = "Rename...";
+			this.RenameComboboxItems.Click += new EventHandler(this.RenameComboboxItems_Click);
+			this.btnDuplicateComboboxItem.Name = "btnDuplicateComboboxItem";
+			this.btnDuplicateComboboxItem.Location = new System.Drawing.Point(120, 45);
+			this.btnDuplicateComboboxItem.Size = new System.Drawing.Size(72, 23);
+			this.btnDuplicateComboboxItem.Text = "Duplicate...";
+			this.btnDuplicateComboboxItem.Click += new EventHandler(this.btnDuplicateComboboxItem_Click);
+			this.btnDeleteComboboxItem.Name = "btnDeleteComboboxItem";
+			this.btnDeleteComboboxItem.Location = new System.Drawing.Point(196, 45);
+			this.btnDeleteComboboxItem.Size = new System.Drawing.Size(56, 23);
+			this.btnDeleteComboboxItem.Text = "Delete";
+			this.btnDeleteComboboxItem.Click += new EventHandler(this.btnDeleteComboboxItem_Click);
 			this.chkUseAsDefault.Name = "chkUseAsDefault";
-			this.chkUseAsDefault.Location = new System.Drawing.Point(52, 46);
+			this.chkUseAsDefault.Location = new System.Drawing.Point(52, 73);
 			this.chkUseAsDefault.Size = new System.Drawing.Size(200, 20);
 			this.chkUseAsDefault.Text = "Use as the default label";
 			this.chkIncludeImage.Name = "chkIncludeImage";
-			this.chkIncludeImage.Location = new System.Drawing.Point(52, 68);
+			this.chkIncludeImage.Location = new System.Drawing.Point(52, 95);
 			this.chkIncludeImage.Size = new System.Drawing.Size(200, 20);
 			this.chkIncludeImage.Text = "Include the slab's picture";
 			this.chkIncludeImage.CheckedChanged += new EventHandler(this.AddImageFromFile);
 			this.btnChooseAdditionalImageFile.Name = "btnChooseAdditionalImageFile";
-			this.btnChooseAdditionalImageFile.Location = new System.Drawing.Point(52, 92);
+			this.btnChooseAdditionalImageFile.Location = new System.Drawing.Point(52, 119);
 			this.btnChooseAdditionalImageFile.Size = new System.Drawing.Size(200, 23);
 			this.btnChooseAdditionalImageFile.Text = "Add a picture...";
 			this.btnChooseAdditionalImageFile.Click += new EventHandler(this.cmdChooseAdditionalImageFile_Click);
 			this.grpLabel.Text = "Label";
 			this.grpLabel.Location = new System.Drawing.Point(8, 8);
-			this.grpLabel.Size = new System.Drawing.Size(264, 124);
-			this.grpLabel.Controls.AddRange(new Control[] { this.lblLabel, this.cboLabel, this.chkUseAsDefault, this.chkIncludeImage, this.btnChooseAdditionalImageFile });
+			this.grpLabel.Size = new System.Drawing.Size(264, 151);
+			this.grpLabel.Controls.AddRange(new Control[] { this.lblLabel, this.cboLabel, this.RenameComboboxItems, this.btnDuplicateComboboxItem, this.btnDeleteComboboxItem, this.chkUseAsDefault, this.chkIncludeImage, this.btnChooseAdditionalImageFile });
 			this.customFormControl.Name = "customFormControl";
 			this.customFormControl.Dock = DockStyle.Fill;
 			this.grpPreview.Text = "Preview";
-			this.grpPreview.Location = new System.Drawing.Point(8, 138);
+			this.grpPreview.Location = new System.Drawing.Point(8, 165);
 			this.grpPreview.Size = new System.Drawing.Size(264, 160);
 			this.grpPreview.Controls.Add(this.customFormControl);
 			this.btnPreview.Name = "btnPreview";
-			this.btnPreview.Location = new System.Drawing.Point(116, 306);
+			this.btnPreview.Location = new System.Drawing.Point(116, 333);
 			this.btnPreview.Text = "Preview...";
 			this.btnPreview.Click += new EventHandler(this.Preview_Click);
 			this.btnOK.Name = "btnOK";
-			this.btnOK.Location = new System.Drawing.Point(197, 306);
+			this.btnOK.Location = new System.Drawing.Point(197, 333);
 			this.btnOK.Text = "Print";
 			this.btnOK.Click += new EventHandler(this.btnOK_Click);
 			this.AcceptButton = this.btnOK;
-			this.ClientSize = new System.Drawing.Size(280, 338);
+			this.ClientSize = new System.Drawing.Size(280, 365);
 			this.Controls.AddRange(new Control[] { this.grpLabel, this.grpPreview, this.btnPreview, this.btnOK });
 			this.FormBorderStyle = FormBorderStyle.FixedDialog;
 			this.Name = "SlabLabelForm";
