@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using GarviZo;
@@ -94,13 +95,24 @@ namespace Tests
 				for (int i = 0; i < 5; i++)
 					panel.Refresh();
 				Assert.Equal(width, table.Width);
-				using (var screen = new Bitmap(panel.Width, panel.Height))
+				Func<Bitmap> screen = () =>
 				{
-					using (var g = Graphics.FromImage(screen))
-						g.CopyFromScreen(panel.PointToScreen(Point.Empty), Point.Empty, screen.Size);
-					Assert.NotEqual(Color.White.ToArgb(), screen.GetPixel(3, 5).ToArgb());
-					Assert.NotEqual(screen.GetPixel(40, 12), screen.GetPixel(150, 12));
+					var b = new Bitmap(panel.Width, panel.Height);
+					using (var g = Graphics.FromImage(b))
+						g.CopyFromScreen(panel.PointToScreen(Point.Empty), Point.Empty, b.Size);
+					return b;
+				};
+				using (Bitmap before = screen())
+				{
+					Assert.NotEqual(Color.White.ToArgb(), before.GetPixel(3, 5).ToArgb());
+					Assert.NotEqual(before.GetPixel(40, 12), before.GetPixel(150, 12));
+					// A value set in code moves the thumb (to x 152) on the screen.
+					slider.TickValue = 90;
+					Application.DoEvents();
+					using (Bitmap after = screen())
+						Assert.True(Enumerable.Range(146, 12).Count(x => before.GetPixel(x, 4) != after.GetPixel(x, 4)) > 6);
 				}
+
 			});
 		}
 
