@@ -113,6 +113,18 @@ namespace Tests
 						Assert.True(Enumerable.Range(146, 12).Count(x => before.GetPixel(x, 4) != after.GetPixel(x, 4)) > 6);
 				}
 
+				// Images turned on once the slider is shown show at their size, and the table
+				// keeps its new size across repaints.
+				slider.ImageLeft = new Bitmap(16, 16);
+				slider.ImageRight = new Bitmap(16, 16);
+				slider.ShowLeftImage = slider.ShowRightImage = true;
+				for (int i = 0; i < 3; i++)
+					panel.Refresh();
+				width = table.Width;
+				panel.Refresh();
+				Assert.Equal(width, table.Width);
+				Assert.Equal(new Size(16, 16), Field<Control>(slider, "leftImageBox").Size);
+				Assert.Equal(new Size(16, 16), Field<Control>(slider, "rightImageBox").Size);
 			});
 		}
 
