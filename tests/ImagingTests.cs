@@ -286,9 +286,29 @@ namespace Tests
             source.SetPixel(0, 0, Color.Black);
             binary.BlendFrom(source);
             Assert.True(binary.GetBinaryPixel(3, 0));
+            Assert.True(binary.GetBinaryPixel(0, 3));
             Assert.False(binary.GetBinaryPixel(4, 0));
             binary.SetBinaryPixel(0, 7, true);
             Assert.True(binary.GetBinaryPixel(0, 7));
+            // Each black source pixel fills its four-by-four cell, in every column, with the
+            // default area the source's size and an area clipped to the cells inside the target.
+            source.SetPixel(1, 1, Color.Black);
+            binary.BlendFrom(source);
+            Assert.True(binary.GetBinaryPixel(7, 7));
+            binary = new EditableBinaryBitmap(8, 8);
+            binary.BlendWith(source);
+            Assert.True(binary.GetBinaryPixel(4, 7));
+            Assert.False(binary.GetBinaryPixel(4, 3));
+            binary.BlendWith(source, Color.Red);
+            Assert.Equal(Red, binary.GetPixel(7, 4));
+            source.SetPixel(1, 0, Color.Black);
+            binary = new EditableBinaryBitmap(8, 8);
+            binary.BlendFrom(source, new Rectangle(-4, 4, 2, 2));
+            binary.BlendWith(source, new Rectangle(-4, -4, 2, 2));
+            binary.BlendWith(source, Color.Red, new Rectangle(4, 4, 2, 2));
+            Assert.True(binary.GetBinaryPixel(3, 7) && binary.GetBinaryPixel(3, 0));
+            Assert.Equal(Red, binary.GetPixel(7, 7));
+            Assert.False(binary.GetBinaryPixel(4, 0));
 
             var gray = Filled(4, 4, Color.FromArgb(255, 10, 10, 10));
             var sums = new SumTableGrayscale(gray, new CalvoTia.MultiPercentDone());

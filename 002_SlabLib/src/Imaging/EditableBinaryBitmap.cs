@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
@@ -54,20 +55,17 @@ namespace Imaging
         /// </summary>
         public void BlendFrom(EditableBitmap source, Rectangle area)
         {
-            // With a non-negative area origin the loop starts at zero; otherwise it starts at the
-            // negative origin itself.
-            var start = area.Left >= 0 && area.Top >= 0 ? new Point(0, 0) : new Point(area.Left, area.Top);
-            // When the area overruns this bitmap, the end becomes the overrun amount rather than a
-            // clipped size.
-            var end = area.Right <= width && area.Bottom <= height ? new Point(area.Width, area.Height) : new Point(area.Right - width, area.Bottom - height);
+            // The loop starts at the first source pixel whose target cell starts inside this
+            // bitmap, and ends at the area's size clipped to the cells that end inside it.
+            var start = new Point(Math.Max(0, (3 - area.Left) / 4), Math.Max(0, (3 - area.Top) / 4));
+            var end = new Point(Math.Min(area.Width, (width - area.Left) / 4), Math.Min(area.Height, (height - area.Top) / 4));
 
             for (int y = start.Y; y < end.Y; y++)
             {
                 // The target row is y * 4 + area.Y, four target rows per source row, with the
                 // area's Y offset added once.
-                // x steps by four and each hit writes four neighbouring target pixels, so only
-                // every fourth source column is tested.
-                for (int x = start.X; x < end.X; x += 4)
+                // Each source column is tested, and each hit writes its four-by-four target cell.
+                for (int x = start.X; x < end.X; x++)
                 {
                     // A source pixel is treated as set when its RGB is zero, the same rule
                     // GetBinaryPixel uses.
@@ -82,7 +80,7 @@ namespace Imaging
         /// <param name="blendTarget">The bitmap to apply the blending mode with</param>
         public override void BlendWith(EditableBitmap blendTarget)
         {
-            BlendWith(blendTarget, new Rectangle(0, 0, width, height));
+            BlendWith(blendTarget, new Rectangle(0, 0, blendTarget.Width, blendTarget.Height));
         }
         /// <summary>
         /// Blends two bitmaps together using the given areas and blend mode.
@@ -90,12 +88,12 @@ namespace Imaging
         /// <param name="blendTarget">The bitmap to apply the blending mode with</param>
         public override void BlendWith(EditableBitmap blendTarget, Rectangle area)
         {
-            var start = area.Left >= 0 && area.Top >= 0 ? new Point(0, 0) : new Point(area.Left, area.Top);
-            var end = area.Right <= width && area.Bottom <= height ? new Point(area.Width, area.Height) : new Point(area.Right - width, area.Bottom - height);
+            var start = new Point(Math.Max(0, (3 - area.Left) / 4), Math.Max(0, (3 - area.Top) / 4));
+            var end = new Point(Math.Min(area.Width, (width - area.Left) / 4), Math.Min(area.Height, (height - area.Top) / 4));
 
             for (int y = start.Y; y < end.Y; y++)
             {
-                for (int x = start.X; x < end.X; x += 4)
+                for (int x = start.X; x < end.X; x++)
                 {
                     if ((blendTarget.GetPixel(x, y) & 0x00FFFFFF) == 0)
                         SetFour(x * 4 + area.X, y * 4 + area.Y, 0x00000000);
@@ -104,12 +102,12 @@ namespace Imaging
         }
 
         /// <summary>
-        /// Sets four neighbouring pixels of a row, from (x, y) rightwards.
+        /// Sets the four-by-four cell of pixels whose top left pixel is (x, y).
         /// </summary>
         private void SetFour(int x, int y, int value)
         {
-            for (int i = 0; i < 4; i++)
-                SetPixel(x + i, y, value);
+            for (int i = 0; i < 16; i++)
+                SetPixel(x + i % 4, y + i / 4, value);
         }
 
         public Color DefaultBlendColor
@@ -120,7 +118,7 @@ namespace Imaging
 
         public void BlendWith(EditableBitmap blendTarget, Color blendColor)
         {
-            BlendWith(blendTarget, blendColor, new Rectangle(0, 0, width, height));
+            BlendWith(blendTarget, blendColor, new Rectangle(0, 0, blendTarget.Width, blendTarget.Height));
         }
 
         /// <summary>
@@ -128,12 +126,12 @@ namespace Imaging
         /// </summary>
         public void BlendWith(EditableBitmap blendTarget, Color blendColor, Rectangle area)
         {
-            var start = area.Left >= 0 && area.Top >= 0 ? new Point(0, 0) : new Point(area.Left, area.Top);
-            var end = area.Right <= width && area.Bottom <= height ? new Point(area.Width, area.Height) : new Point(area.Right - width, area.Bottom - height);
+            var start = new Point(Math.Max(0, (3 - area.Left) / 4), Math.Max(0, (3 - area.Top) / 4));
+            var end = new Point(Math.Min(area.Width, (width - area.Left) / 4), Math.Min(area.Height, (height - area.Top) / 4));
 
             for (int y = start.Y; y < end.Y; y++)
             {
-                for (int x = start.X; x < end.X; x += 4)
+                for (int x = start.X; x < end.X; x++)
                 {
                     if ((blendTarget.GetPixel(x, y) & 0x00FFFFFF) == 0)
                         SetFour(x * 4 + area.X, y * 4 + area.Y, blendColor.ToArgb());
