@@ -10,11 +10,12 @@ namespace Imaging
         /// </summary>
         public static Bitmap CreateARGBBitmap(string filename)
         {
-            // The image opened from the file is not disposed here, so the file stays open until it
-            // is collected.
-            var image = Image.FromFile(filename);
-            var bitmap = (Bitmap)image;
-            return ImageUtils.CloneARGB(bitmap);
+            // The image opened from the file is disposed once cloned, so the file is not held open.
+            using (var image = Image.FromFile(filename))
+            {
+                var bitmap = (Bitmap)image;
+                return ImageUtils.CloneARGB(bitmap);
+            }
         }
 
         public static Bitmap CloneARGB(Bitmap incoming)
