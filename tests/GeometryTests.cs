@@ -107,8 +107,11 @@ namespace Tests
             Near(new BasicPoint(2, 1), rect[0]);
 
             var fitted = new BasicRectangle2D(8, 9, 4, 2);
-            Assert.Equal(4, fitted.FitAndCenterTo(new BasicRectangle2D(0, 0, 8, 8)));
+            Assert.Equal(2, fitted.FitAndCenterTo(new BasicRectangle2D(0, 0, 8, 8)));
             Assert.Equal(new BasicRectangle2D(8, 9, 8, 4), fitted);
+            var expanded = new BasicRectangle2D(8, 9, 2, 4);
+            Assert.Equal(2, expanded.FitAndExpandTo(new BasicRectangle2D(0, 0, 8, 8)));
+            Assert.Equal(new BasicRectangle2D(0, 0, 4, 8), expanded);
 
             Assert.Equal(rect, RoundTrip(rect));
         }
@@ -126,6 +129,12 @@ namespace Tests
                 Assert.Equal(expected, handles.RotAmount.angle, 6);
                 Near(new BasicPoint(Math.Cos(expected * Math.PI / 180), Math.Sin(expected * Math.PI / 180)), new BasicPoint(1, 0).TransformMe(handles.Rotation));
                 Assert.False(handles.HitTest(new BasicInfiniteLine(new BasicPoint(20, 20), new BasicVector(0, 0, 1)), 0.1));
+
+                // A cancelled move after a hit on the object leaves the rotation as it was.
+                Assert.True(handles.HitTest(pick, 0.1));
+                handles.CancelMove();
+                handles.Move(new BasicInfiniteLine(new BasicPoint(4, 5), new BasicVector(0, 1, 0)));
+                Assert.Equal(expected, handles.RotAmount.angle, 6);
             }
         }
 
@@ -149,6 +158,8 @@ namespace Tests
             new BasicLine(new BasicPoint(1, 0.001), new BasicPoint(2, 0)).Tessellate(tess);
             Assert.Equal(3, tess.points.Count);
             Assert.Equal(new[] { new BasicPoint(0, 0), new BasicPoint(1, 0), new BasicPoint(1, 0), new BasicPoint(2, 0) }, tess.lineStrip);
+            // Without the strip the lines' own ends are listed.
+            Assert.Equal(new[] { new BasicPoint(0, 0), new BasicPoint(1, 0), new BasicPoint(1, 0.001), new BasicPoint(2, 0) }, tess.GetCompletePointList());
             tess.UseStrip = true;
             Assert.Equal(5, tess.GetCompletePointList().Count);
         }

@@ -293,10 +293,10 @@ namespace PririRen
             // XMin and YMin are read before Width and Height are changed, so they come from the
             // old size.
             Center = new BasicPoint(XMin + w * 0.5, YMin + h * 0.5);
+            double scale = w / Width;
             Width = w;
             Height = h;
-            h = GarviZo.Math.Minimum(w, h);
-            return h;
+            return scale;
         }
 
         /// <summary>
@@ -325,10 +325,10 @@ namespace PririRen
             // The centre is half the new size, so the minimum corner lands on (0,0) when
             // unrotated.
             Center = new BasicPoint(w * 0.5, h * 0.5);
+            double scale = w / Width;
             Width = w;
             Height = h;
-            h = GarviZo.Math.Minimum(w, h);
-            return h;
+            return scale;
         }
         #endregion
 

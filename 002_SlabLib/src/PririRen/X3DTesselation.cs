@@ -102,6 +102,7 @@ namespace PririRen
 
         public bool AddLine(ref BasicLine l)
         {
+            lines.Add(l);
             return AddToStrip(ref l.start, tolerance) && AddToStrip(ref l.end, tolerance);
         }
 

@@ -14,8 +14,7 @@ namespace ValtaVel
         public GarviZo.Unit.Degree RotAmount { get { return rotAmount; } }
         public GarviZo.BasicMatrix Rotation { get { return rotationMatrix; } }
         /// <summary>
-        /// Subscribers are kept in onOverRotationCenterSplitter. timer_Tick only checks whether it
-        /// is null.
+        /// Subscribers are kept in onOverRotationCenterSplitter and called by timer_Tick.
         /// </summary>
         public event OnOverRotationCenterHandle OnOverRotationCenter
         {
@@ -76,6 +75,7 @@ namespace ValtaVel
                 if(onOverRotationCenterSplitter != null)                        
                 {
                     buttonGiven = HandleMode.RotateObject;             
+                    onOverRotationCenterSplitter(this, EventArgs.Empty);
 
                 }
                 timer.Stop();
@@ -197,6 +197,7 @@ namespace ValtaVel
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void CancelMove()                                                
         {
+            buttonGiven = HandleMode.None;
             Move(null);                                                         
         }
 
