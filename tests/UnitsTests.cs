@@ -29,6 +29,10 @@ namespace Tests
             Assert.Equal(5.0, (double)Pixel.GetWorld(10, mpp));
             Assert.Equal(10.0, mpp.GetPixels(new Millimeter(5)));
             Assert.Equal(10.0, new Pixel(new Millimeter(5), mpp).value);
+            // Ten millimetres over a hundred pixels, and a y counted down from 100 pixels.
+            var tenth = new MillimetersPerPixel(new Millimeter(10), 100);
+            Assert.Equal((50.0, 5.0), (new Pixel(new Millimeter(5), tenth).value, (double)Pixel.GetWorld(50, tenth)));
+            Assert.Equal((50.0, 3.0), (new Pixel(new Millimeter(5), tenth, 100).value, (double)new Pixel(70).GetWorld(tenth, 100)));
 
             var ppm = new PixelsPerMillimeter(2, new Millimeter(1));
             Assert.Equal(5.0, (double)ppm.GetMM(10));

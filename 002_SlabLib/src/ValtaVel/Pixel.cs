@@ -13,7 +13,7 @@ namespace ValtaVel
         public static readonly List<string> UnitsTags = new List<string> { "px", "pix", "pixel" };
         public Pixel(Millimeter world, MillimetersPerPixel mpp, int ySize = -1)
         {
-            _value = (world / mpp.Top).value;
+            _value = (world / (double)mpp).value;
             if (ySize > -1)
                 _value = ySize - _value;
         }
@@ -36,7 +36,9 @@ namespace ValtaVel
         }
         public static Millimeter GetWorld(double pixels, MillimetersPerPixel mpp, int ySize = -1)
         {
-            return pixels * mpp.Top;
+            if (ySize > -1)
+                pixels = ySize - pixels;
+            return pixels * (double)mpp;
         }
         public int ToScreen()
         {
