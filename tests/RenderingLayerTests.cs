@@ -74,6 +74,28 @@ namespace Tests
             texture.PreloadedTexture = preloaded;
             texture.Render();
             Assert.Same(preloaded.MyTexture, device.DrawCalls.Single().Texture);
+
+            // The textures a preloaded texture replaces are released.
+            var small = new LargeTexture(device);
+            small.Load(ImagingTests.Filled(10, 10, Color.White), 1f);
+            Texture own = small.GetTexture(0);
+            small.PreloadedTexture = preloaded;
+            Assert.True(own.Disposed);
+        }
+
+        [Fact]
+        public void LargeTextureReleasesTheBitmapItLoadedFromAFile()
+        {
+            string file = Path.Combine(ProgramRunner.NewFolder(), "slab.png");
+            using (var picture = new Bitmap(10, 10))
+                picture.Save(file, System.Drawing.Imaging.ImageFormat.Png);
+            var texture = new LargeTexture(new Device());
+            texture.Load(file, 1f);
+            EditableBitmap first = texture.SourceBitmap;
+            texture.Load(file, 1f);
+            Assert.Equal((true, false, false), (first.Disposed, texture.SourceBitmap.Disposed, texture.Disposed));
+            texture.Dispose();
+            Assert.Equal((true, true), (texture.SourceBitmap.Disposed, texture.Disposed));
         }
 
         [Fact]

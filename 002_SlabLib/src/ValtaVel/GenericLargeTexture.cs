@@ -13,8 +13,8 @@ namespace ValtaVel
         //declarations
         public event ProgressUpdatedHandler OnProgressUpdated; //used to handle uploading multi-block rendering progress
         /// <summary>
-        /// Only when this is true does Dispose release sourceBitmap. Load always sets it to false,
-        /// so a bitmap loaded through Load is never disposed by this class.
+        /// Only when this is true does Dispose release sourceBitmap. Load sets it to true only for
+        /// the bitmap it reads from a file.
         /// </summary>
         protected bool ownsSourceBitmap;                       //True-owns the bitmap and will dispose the bitmap... False-doesn't own bitmap and will not dispose
 
@@ -48,15 +48,16 @@ namespace ValtaVel
         protected int GetTextureIndex(int x, int y) { return (y * xCount) + x; }
         public int TextureCount { get { return xCount * yCount; } }
 
-        public void Load(string imageSource, float imagePixelSize) { Load(new EditableBitmap(imageSource), imagePixelSize); }
+        public void Load(string imageSource, float imagePixelSize) { Load(new EditableBitmap(imageSource), imagePixelSize); ownsSourceBitmap = true; }
         /// <summary>
-        /// Ownership is cleared before Dispose(true), so releasing the previous state never
-        /// disposes the outgoing source bitmap.
+        /// Ownership is cleared after Dispose(true), so releasing the previous state disposes the
+        /// outgoing source bitmap only when this class made it; the texture is live again after.
         /// </summary>
         public void Load(EditableBitmap imageSource, float imagePixelSize) {
             //unload
-            ownsSourceBitmap = false; //irrelevant
             Dispose(true);
+            ownsSourceBitmap = false;
+            disposed = false;
             texelSize = imagePixelSize;
             sourceBitmap = imageSource;
             CreateTexture(sourceBitmap); //create textures

@@ -34,11 +34,13 @@ namespace ValtaVel
         {
             get { return _preloadedTexture; }
             // Resets drawnOnce, which turns mouse-map lookups off until the next Render. It also
-            // empties textureList, so GetTexture then returns the preloaded texture for any index.
+            // releases and empties textureList, so GetTexture then returns the preloaded texture
+            // for any index.
             set
             {
                 _preloadedTexture = value; drawnOnce = false;
 
+                textureList.ForEach(t => t.Dispose());
                 textureList.Clear();
             }
         }
@@ -194,10 +196,8 @@ namespace ValtaVel
 
                         for (int ox = 0; ox < target.Width; ++ox)
                         {
-                            // When hollow, only pixels inside changeAreaHint are copied. Its Width
-                            // and Height are compared as exclusive right and bottom coordinates,
-                            // not as sizes.
-                            if (IsImageHollow == false || (ox >= changeAreaHint.X && ox < changeAreaHint.Width) && (yoffset + oy) >= changeAreaHint.Y && yoffset + oy < changeAreaHint.Height)
+                            // When hollow, only pixels inside changeAreaHint are copied.
+                            if (IsImageHollow == false || (ox >= changeAreaHint.X && ox < changeAreaHint.Right) && (yoffset + oy) >= changeAreaHint.Y && yoffset + oy < changeAreaHint.Bottom)
                             {
                                 int sourcePixelInt = *((int*)sourceBitmapBits + offsetIn + ox);
 
@@ -341,7 +341,7 @@ namespace ValtaVel
             for (int NtexMaxHeightFromParent = triangle.p0.y.Floori(triangle.p1.y.Floori(triangle.p2.y.Floori(0, childEnlargementSize), childEnlargementSize), childEnlargementSize); NtexMaxHeightFromParent < hint.TexSize.Height; NtexMaxHeightFromParent += childEnlargementSize)
             {
                 // The band bottom is clamped to hint.TexSize.Height.
-                ycount = Math.Min(ycount + childEnlargementSize, hint.TexSize.Height);
+                ycount = Math.Min(NtexMaxHeightFromParent + childEnlargementSize, hint.TexSize.Height);
 
                 for (int i = 0; i < splitList.Count;)
                 {
@@ -437,6 +437,7 @@ namespace ValtaVel
                 quadVertexBuffer = null;
                 DisposeTextures();
             }
+            base.Dispose(disposing);
             GC.SuppressFinalize(this);
         }
     }
