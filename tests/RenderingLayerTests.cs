@@ -266,6 +266,16 @@ namespace Tests
             // A file that is not there is refused by the dialog, which is then cancelled.
             Assert.Null(AnswerFileDialog(Path.Combine(folder, "missing.MDIF"), ImageLoader.LoadImage, out messages));
             Assert.Equal(1, messages);
+            // Cancelled, the dialog preset with a saved folder gives no file name.
+            var settings = new LoaderSettings { LastFolder = folder };
+            Assert.Equal("", AnswerFileDialog(Path.Combine(folder, "missing.MDIF"), () => ImageLoader.GetImageFilename(settings, "LastFolder"), out messages));
+            Assert.Equal("", AnswerFileDialog(Path.Combine(folder, "missing.MDIF"), () => ImageLoader.GetImageFilename(ref folder), out messages));
+        }
+
+        class LoaderSettings : System.Configuration.ApplicationSettingsBase
+        {
+            [System.Configuration.UserScopedSetting, System.Configuration.DefaultSettingValue("")]
+            public string LastFolder { get { return (string)this["LastFolder"]; } set { this["LastFolder"] = value; } }
         }
 
         static SlabLib.PresentationDirectory.PresentationOptions Options()

@@ -20,8 +20,8 @@ namespace ValtaVel
 
         public static string GetImageFilename(ApplicationSettingsBase settings, string lastLoadDirectoryID)
         {
-            // The saved setting holds the last full file path, used to preset the dialog's file
-            // name.
+            // The saved setting holds the folder of the last chosen file, used to preset the
+            // dialog's file name.
             string lastLoadDirectory = (string)settings[lastLoadDirectoryID];
 
             OpenFileDialog dialog = new OpenFileDialog();
@@ -32,6 +32,8 @@ namespace ValtaVel
 
             if (dialog.ShowDialog() == DialogResult.OK)
                 settings[lastLoadDirectoryID] = Environment.CurrentDirectory = System.IO.Path.GetDirectoryName(lastLoadDirectory = dialog.FileName);
+            else
+                return "";
 
             return lastLoadDirectory;
         }
@@ -46,6 +48,8 @@ namespace ValtaVel
 
             if (dialog.ShowDialog() == DialogResult.OK)
                 Environment.CurrentDirectory = System.IO.Path.GetDirectoryName(lastLoadDirectory = dialog.FileName);
+            else
+                return "";
 
             return lastLoadDirectory;
         }
