@@ -529,6 +529,49 @@ namespace Tests
 		}
 
 		[Fact]
+		public void Splash_DraggedMovesTheMainWindowThroughTheMainWindowsThread()
+		{
+			using (var main = new Form { StartPosition = FormStartPosition.Manual, Location = new Point(10, 10), Size = new Size(200, 100) })
+			{
+				main.Show();
+				Application.DoEvents();
+				Splash.parent = main;
+				Splash.parentShow = Splash.ShowMainWindow.DisplayForever;
+				Splash.CreateSplash();
+				Splash splash = null;
+				for (int i = 0; i < 500 && (splash == null || !splash.IsHandleCreated); i++)
+				{
+					System.Threading.Thread.Sleep(10);
+					Application.DoEvents();
+					splash = Splash.SplashSingleton;
+				}
+				// Cross-thread use of the main window throws while this check is on.
+				Control.CheckForIllegalCrossThreadCalls = true;
+				try
+				{
+					Cursor.Position = new Point(100, 100);
+					splash.Invoke(new MethodInvoker(() => Raise(splash, "OnMouseDown", Mouse(5))));
+					Cursor.Position = new Point(130, 120);
+					splash.Invoke(new MethodInvoker(() => Raise(splash, "OnMouseMove", Mouse(35, 25))));
+					for (int i = 0; i < 100 && main.Location.X == 10; i++)
+					{
+						System.Threading.Thread.Sleep(10);
+						Application.DoEvents();
+					}
+				}
+				finally
+				{
+					Control.CheckForIllegalCrossThreadCalls = false;
+					Splash.Shutdown();
+					Application.DoEvents();
+					Splash.parent = null;
+				}
+				Assert.Equal(new Point(40, 30), main.Location);
+				main.Close();
+			}
+		}
+
+		[Fact]
 		public void TabsOnLeft_DrawsItsTabTextsReadably()
 		{
 			var tabs = new TelbeRo.RenveNex.TabsOnLeft { Dock = DockStyle.Fill, DividerForeColor = Color.Gray, DividerBackColor = Color.Gray };

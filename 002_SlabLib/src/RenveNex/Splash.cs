@@ -127,12 +127,14 @@ namespace RenveNex
                 _splashSingleton.TopMost = false;
             }
             _splashSingleton.StartPosition = FormStartPosition.CenterScreen;
-            parent.BringToFront();
+            // The parent belongs to the application's UI thread, so it is raised and lowered there.
+            if (parent.IsHandleCreated)
+                parent.BeginInvoke(new MethodInvoker(parent.BringToFront));
 
             // Blocks this thread until the splash closes, so the splash owns its own message loop.
             Application.Run(_splashSingleton);
-            // Runs on the splash thread, not the parent's UI thread.
-            parent.SendToBack();
+            if (parent.IsHandleCreated)
+                parent.BeginInvoke(new MethodInvoker(parent.SendToBack));
         }
 
         private static void ThreadProc()
@@ -291,14 +293,17 @@ namespace RenveNex
             if (parent == null || e.Button != MouseButtons.Left)
                 return;
             Point mouse = MousePosition;
-            parent.Location = new Point(parentOriginalLocation.X + mouse.X - initialMouseLocation.X, parentOriginalLocation.Y + mouse.Y - initialMouseLocation.Y);
+            Point location = new Point(parentOriginalLocation.X + mouse.X - initialMouseLocation.X, parentOriginalLocation.Y + mouse.Y - initialMouseLocation.Y);
+            // The parent is moved on its own UI thread.
+            if (parent.IsHandleCreated)
+                parent.BeginInvoke(new MethodInvoker(() => parent.Location = location));
         }
 
         private void Form_Closing(object sender, FormClosedEventArgs e)
         {
-            // Brings the main window forward once the splash is gone.
-            if (parent != null)
-                parent.BringToFront();
+            // Brings the main window forward once the splash is gone, on the main window's thread.
+            if (parent != null && parent.IsHandleCreated)
+                parent.BeginInvoke(new MethodInvoker(parent.BringToFront));
         }
 
         protected override void Dispose(bool disposing)
