@@ -465,6 +465,38 @@ namespace Tests
 		}
 
 		[Fact]
+		public void DragGrid_KeepsThePressedRowCurrent_AndDrawsTheInsertLineOnlyOnTheTargetRow()
+		{
+			var grid = new DragGrid { Dock = DockStyle.Fill, AllowUserToAddRows = false };
+			grid.Columns.Add("name", "Name");
+			OnForm(grid, () =>
+			{
+				for (int i = 0; i < 5; i++)
+					grid.Rows.Add("r" + i);
+				Rectangle row = grid.GetRowDisplayRectangle(3, false), target = grid.GetCellDisplayRectangle(0, 1, false);
+				Raise(grid, "OnMouseDown", Mouse(row.X + 20, row.Y + 3));
+				Raise(grid, "OnMouseMove", Mouse(row.X + 21, row.Y + 3));
+				Assert.Equal(3, grid.CurrentCell.RowIndex);
+
+				// Whether the insert line's colour shows on pixel rows from..to of the target cell's column.
+				Func<int, int, bool> lined = (from, to) =>
+				{
+					using (var bitmap = new Bitmap(grid.Width, grid.Height))
+					{
+						grid.DrawToBitmap(bitmap, new Rectangle(0, 0, grid.Width, grid.Height));
+						return Enumerable.Range(from, to - from + 1).Any(y => bitmap.GetPixel(target.X + 20, y).ToArgb() == grid.DefaultCellStyle.SelectionBackColor.ToArgb());
+					}
+				};
+				Assert.False(lined(0, 4), "headers before a drag");
+				Assert.False(lined(target.Y, target.Y + 1), "target before a drag");
+				Point screen = grid.PointToScreen(new Point(target.X + 20, target.Y + 3));
+				Raise(grid, "OnDragOver", new DragEventArgs(new DataObject(new object[] { "r3" }), 1, screen.X, screen.Y, DragDropEffects.Move, DragDropEffects.None));
+				Assert.True(lined(target.Y, target.Y + 1), "target while dragging");
+				Assert.False(lined(0, 4), "headers while dragging");
+			});
+		}
+
+		[Fact]
 		public void RichTextBoxPrintable_HasItsMenuAndButton_AndPrintsAMultiPageTextToTheEnd()
 		{
 			var box = new RichTextBoxPrintable { Dock = DockStyle.Fill, PrintButtonMode = RichTextBoxPrintable.PrintButtonModes.AlwaysOn };

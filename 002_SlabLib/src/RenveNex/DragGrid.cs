@@ -115,10 +115,10 @@ namespace RenveNex
             base.OnMouseMove(e);
             if((e.Button & MouseButtons.Left) == MouseButtons.Left)
 			{
-                // Moves the current cell to the top-left cell on every left-button move, when there
-                // is one.
-                if (RowCount > 0 && ColumnCount > 0)
-                    CurrentCell = this[0, 0];
+                // Keeps the current cell on the pressed row on every left-button move, when a row
+                // was pressed.
+                if (beginDragRowIdx != -1)
+                    CurrentCell = this[0, beginDragRowIdx];
 				// If the mouse moves outside the rectangle, start the drag.
 				if (dragRowRect != Rectangle.Empty && 
 					!dragRowRect.Contains(e.X, e.Y))
@@ -242,8 +242,11 @@ namespace RenveNex
 
             //If the current row index equals the lastIndex of the drag/drop,
             //draw the drop insert point(line between the rows)
-            if (e.RowIndex == endDragRowIdx)
+            if (e.RowIndex == endDragRowIdx && endDragRowIdx != -1)
             {
+                // The cell is painted first, so that the line drawn over it stays.
+                e.Paint(e.ClipBounds, DataGridViewPaintParts.All);
+                e.Handled = true;
                 // Draws a 2-pixel line along the top edge of each cell in the target row to mark
                 // the insert position.
                 e.Graphics.FillRectangle(selectionBrush,
