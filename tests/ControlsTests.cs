@@ -526,6 +526,21 @@ namespace Tests
 				Assert.InRange(many, 3, 12);
 				Assert.InRange(pages(lines.ToString() + lines.ToString()), 2 * many - 1, 2 * many);
 
+				// Landscape chosen in Page Setup turns the pages printed after it.
+				var answer = new Timer { Interval = 50 };
+				answer.Tick += (s, e) =>
+				{
+					Form setup = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Text == "Page Setup");
+					if (setup == null)
+						return;
+					answer.Dispose();
+					LabelTests.Find<RadioButton>(setup, "radio_landscape").Checked = true;
+					LabelTests.Find<Button>(setup, "button_ok").PerformClick();
+				};
+				answer.Start();
+				items[1].PerformClick();
+				Assert.True(pages(lines.ToString()) > many, "landscape pages hold fewer lines");
+
 				box.Text = "select me";
 				items[3].PerformClick();
 				Assert.Equal(9, box.SelectionLength);

@@ -146,8 +146,8 @@ namespace RenveNex
       if (Environment.OSVersion.Platform != PlatformID.Win32NT)
         return PrintMeasured(charFrom, charTo, e);
       RECT rectToPrint = default(RECT);
-      rectToPrint.Left = HundredthInchToTwips(e.PageBounds.Left - (int)e.PageSettings.PrintableArea.Left - 100.0);
-      rectToPrint.Top = HundredthInchToTwips(e.PageBounds.Top - (int)e.PageSettings.PrintableArea.Top - 100.0);
+      rectToPrint.Left = HundredthInchToTwips(e.PageBounds.Left - (int)e.PageSettings.PrintableArea.Left + 100.0);
+      rectToPrint.Top = HundredthInchToTwips(e.PageBounds.Top - (int)e.PageSettings.PrintableArea.Top + 100.0);
       rectToPrint.Right = HundredthInchToTwips(e.PageBounds.Width - 200);
       rectToPrint.Bottom = HundredthInchToTwips(e.PageBounds.Height - 200);
 
@@ -186,7 +186,8 @@ namespace RenveNex
     {
       this.pageSetupDialog1.PrinterSettings = this.PrinterSettings;
       this.pageSetupDialog1.PageSettings = this.PageSettings;
-      this.pageSetupDialog1.ShowDialog();
+      if (this.pageSetupDialog1.ShowDialog() == DialogResult.OK)
+        this.PageSettings = this.pageSetupDialog1.PageSettings;
     }
 
     /// <summary>
