@@ -127,12 +127,14 @@ namespace Tests
 				SavePagesTo(target, ref pageTargets);
 				return pageTargets;
 			}
+			public void Destroy() { DestroyPages(); }
 		}
 
 		/// <summary>
-		/// Closes the modal dialog of type T that this thread opens, once it is ready (or after 20 s).
+		/// Closes the modal dialog of type T that this thread opens, once it is ready (or after 20 s),
+		/// through its accept button when asked.
 		/// </summary>
-		static void CloseWhenShown<T>(Func<bool> ready) where T : Form
+		static void CloseWhenShown<T>(Func<bool> ready, bool accept = false) where T : Form
 		{
 			var timer = new Timer { Interval = 100 };
 			DateTime until = DateTime.Now.AddSeconds(20);
@@ -142,7 +144,10 @@ namespace Tests
 				if (dialog != null && (ready() || DateTime.Now > until))
 				{
 					timer.Dispose();
-					dialog.Close();
+					if (accept)
+						dialog.AcceptButton.PerformClick();
+					else
+						dialog.Close();
 				}
 			};
 			timer.Start();
@@ -181,6 +186,37 @@ namespace Tests
 		}
 
 		[Fact]
+		public void Hardcopy_BitmapAndHandlerPages_EachPreviewedAndSavedUnderItsOwnNumber()
+		{
+			using (var hardcopy = new Hardcopy())
+			{
+				var drawn = new List<string>();
+				hardcopy.AddPage(new Imaging.EditableBitmap(20, 20));
+				hardcopy.Destroy();
+				hardcopy.AddPage((width, height, g) => { drawn.Add("red"); g.FillRectangle(Brushes.Red, 0, 0, 40, 40); });
+				hardcopy.PrinterSettings = new PrinterSettings();
+				CloseWhenShown<PrintPreviewDialog>(() => drawn.Count >= 1);
+				Assert.True(hardcopy.PrintPages(true));
+
+				var page = new Imaging.EditableBitmap(200, 100);
+				page.Fill(Color.Green);
+				hardcopy.AddPage(page);
+				hardcopy.AddPage((width, height, g) => { drawn.Add("blue"); g.FillRectangle(Brushes.Blue, 0, 0, 40, 40); });
+				drawn.Clear();
+				CloseWhenShown<PrintPreviewDialog>(() => drawn.Count >= 2);
+				Assert.True(hardcopy.PrintPages(true));
+				Assert.Equal(new[] { "red", "blue" }, drawn.Take(2));
+
+				string folder = Path.GetDirectoryName(TempFile(""));
+				string name = "slab" + Guid.NewGuid().ToString("N");
+				Assert.Equal(3, hardcopy.SaveTo(Path.Combine(folder, name + ".png")).Distinct().Count());
+				foreach (var (i, colour) in new[] { (0, Color.Green), (1, Color.Red), (2, Color.Blue) })
+					using (var image = new Bitmap(Path.Combine(folder, name + "p" + i + ".png")))
+						Assert.Equal(colour.ToArgb(), image.GetPixel(10, 10).ToArgb());
+			}
+		}
+
+		[Fact]
 		public void Hardcopy_BitmapPagesPrinted_OnePrinterPageEach()
 		{
 			string pdfFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
@@ -194,6 +230,8 @@ namespace Tests
 					hardcopy.AddPage(page);
 				}
 				CloseWhenShown<Form>(() => true);
+				Assert.False(hardcopy.PrintPages(false)); // the print dialog cancelled
+				CloseWhenShown<Form>(() => true, true);
 				Assert.True(hardcopy.PrintPages(false));
 				Assert.NotNull(hardcopy.PrinterSettings);
 			}

@@ -90,7 +90,7 @@ namespace ZENTAREN
                 });
                 string pageTarget = String.Format("{0}p{1}{2}", 
                     System.IO.Path.GetDirectoryName(target) + '\\' + System.IO.Path.GetFileNameWithoutExtension(target),
-                    i, System.IO.Path.GetExtension(target));
+                    (pages == null ? 0 : pages.Count) + i, System.IO.Path.GetExtension(target));
                 bmp.Save(pageTarget);
                 pageTargets.Add(pageTarget);
             }
@@ -133,7 +133,7 @@ namespace ZENTAREN
         }
         public bool PrintPages(bool withPreview)
         {
-            if (singlePageHandlers != null && singlePageHandlers.Count == 0 || pages != null && pages.Count == 0)
+            if ((singlePageHandlers == null || singlePageHandlers.Count == 0) && (pages == null || pages.Count == 0))
                 return false;
             bool result = true;
             pd = new PrintDocument();
@@ -149,17 +149,20 @@ namespace ZENTAREN
             }
             else
             {
-                SetupPrinter();
-                pd.Print();
+                result = SetupPrinter() == DialogResult.OK;
+                if (result)
+                    pd.Print();
             }
             return result;
         }
-        public void SetupPrinter()
+        public DialogResult SetupPrinter()
         {
             DialogResult dlg = ShowPrintSetupDialog();
+            return dlg;
         }
         void PrintDocument_PrintPage(object sender, PrintPageEventArgs ev)
         {
+            int bitmapPages = pages == null ? 0 : pages.Count;
             if (pages != null && _pageCounter < pages.Count)
             {
                 Image pg = pages[_pageCounter];
@@ -168,19 +171,19 @@ namespace ZENTAREN
                 else
                     ev.Graphics.DrawImage(pg, ev.PageBounds);
             }
-            else if (singlePageHandlers != null && _pageCounter < singlePageHandlers.Count)
+            else if (singlePageHandlers != null && _pageCounter - bitmapPages < singlePageHandlers.Count)
             {
                 if (!_borderless)
-                    singlePageHandlers[_pageCounter](
+                    singlePageHandlers[_pageCounter - bitmapPages](
                         ev.PageBounds.Width,
                         ev.PageBounds.Height,
                         ev.Graphics);
                 else
-                    singlePageHandlers[_pageCounter]((int)ev.PageBounds.Width, (int)ev.PageBounds.Height, ev.Graphics);
+                    singlePageHandlers[_pageCounter - bitmapPages]((int)ev.PageBounds.Width, (int)ev.PageBounds.Height, ev.Graphics);
             }
             _pageCounter++;
             ev.HasMorePages = (pages != null && _pageCounter < pages.Count) ||
-                (singlePageHandlers != null && _pageCounter < singlePageHandlers.Count);
+                (singlePageHandlers != null && _pageCounter - bitmapPages < singlePageHandlers.Count);
         }
         DialogResult ShowPrintSetupDialog()
         {
