@@ -96,6 +96,7 @@ namespace Tests
 			var leader = (DxfLine)read[3];
 			Assert.Equal((50.0, 25.0, 60.0, 70.0), (leader.Start.X, leader.Start.Y, leader.End.X, leader.End.Y));
 			Assert.Equal(new[] { "Polished edge @10,5", "Chip here @60,70" }, texts);
+			Assert.False(new DXFFile(TempFile(".dxf")).Read()); // no such file
 		}
 
 		[Fact]
@@ -303,6 +304,8 @@ namespace Tests
 				Assert.Equal(0.75, items[0x011A].GetRationalValue());
 				Assert.Equal(0.75.ToString(), items[0x011A].ToString());
 				Assert.Equal("Slab 7\0", items[0x9C9B].ToTaggedString());
+				Assert.Equal("Slabcam", items[0x010F].ToTaggedString());
+				Assert.Equal(0.75.ToString(), items[0x011A].ToTaggedString());
 				Assert.Equal(BitConverter.ToString(Encoding.Unicode.GetBytes("Slab 7\0")), items[0x9C9B].ToString());
 			}
 		}

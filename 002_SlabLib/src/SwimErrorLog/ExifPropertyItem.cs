@@ -119,12 +119,12 @@ namespace SwimErrorLog
 
 		/// <summary>
 		/// Builds one line from the tag's display name and the value, with fixed text around each
-		/// part. The value here is always decoded as UTF-16, whatever Type says. As a result, text
-		/// entries stored as single bytes come out differently here than from ToString.
+		/// part. Text, 16-bit, 32-bit and fraction entries (types 2 to 5) give the value ToString
+		/// gives; the other types are decoded as UTF-16, as the XP text tags of type 1 are stored.
 		/// </summary>
 		public string ToTaggedString()
 		{
-			string value = UnicodeValue();
+			string value = Type >= 2 && Type <= 5 ? ToString() : UnicodeValue();
 			string text;
 			// A missing key and a key mapped to null both fall back to the same placeholder name.
 			// This keeps the concatenation below from ever receiving a null name.

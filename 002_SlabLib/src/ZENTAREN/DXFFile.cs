@@ -299,8 +299,9 @@ namespace ZENTAREN
                         _geometryDelegate(o);
                 });
                 _geometryDelegate -= GeometryCollection;
+                return true;
             }
-            return true;
+            return false;
         }
         public event GeometryDelegate GeometryHandler
         {
