@@ -177,6 +177,15 @@ namespace Tests
 				Assert.Same(original, exited);
 				LabelTests.Find<Button>(control, "RemoveButton").PerformClick();
 				Assert.Equal("remove second", events[events.Count - 1]);
+
+				// A note without a quarter turn clears the box left checked; its bold font of
+				// another family comes back as it was set.
+				SlablibNote plain = Note("third");
+				plain.PrivateData.CurrentFont = new Font(FontFamily.GenericMonospace, 12, FontStyle.Bold);
+				control.Note = plain;
+				Assert.Equal(0, control.Note.PrivateData.UpsideDownType);
+				Assert.Equal(FontFamily.GenericMonospace.Name, control.Note.PrivateData.CurrentFont.FontFamily.Name);
+				Assert.True(control.Note.PrivateData.CurrentFont.Bold);
 			}
 		}
 	}

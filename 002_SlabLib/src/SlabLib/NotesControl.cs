@@ -113,12 +113,14 @@ namespace SlabLib
 				CurrentFont = temp.PrivateData.CurrentFont;
 
 				UpsideDown.Checked = temp.PrivateData.FlipText;
+				Rotate90.Checked = false;
+				Rotate270.Checked = false;
 
 				// Cleared before the rotation checkboxes are set, so checking them here is not
 				// taken as a fresh user rotation.
 				ExceptionalRotation = false;//Don't want to reset the rotation due to the upside-down text, again!
-				// An UpsideDownType of 0 or any other unmatched value leaves both rotate boxes as
-				// they already were.
+				// An UpsideDownType of 0 or any other unmatched value leaves both rotate boxes
+				// cleared.
 				switch (temp.PrivateData.UpsideDownType) {
 					case reRotate270: {
 						TransUpsideDown ();
@@ -161,10 +163,10 @@ namespace SlabLib
 				//That zoom is mitigated by a general zoom at the application level. 
 				fontScale = value.Size / ((float)fontSize) * 72;
 				fontUnits = GraphicsUnit.Pixel;
-				// A non-null CurrentEditFont takes priority over the passed font's family and
-				// size; only its size in points is taken from value otherwise.
-				Font temp = (CurrentEditFont != null ? CurrentEditFont : TextArea.Font.LogicalFont (value.SizeInPoints));
-				zoomedFont = new Font (temp.FontFamily, temp.Size, GraphicsUnit.Pixel);
+				// A non-null CurrentEditFont takes priority over the passed font's family, size and
+				// style; otherwise value's family and style are taken at its size in points.
+				Font temp = (CurrentEditFont != null ? CurrentEditFont : value.LogicalFont (value.SizeInPoints));
+				zoomedFont = new Font (temp.FontFamily, temp.Size, temp.Style, GraphicsUnit.Pixel);
 				// BoldButton is only updated for a styled font, so a regular font leaves its
 				// previous checked state.
 				if (zoomedFont.Style != FontStyle.Regular)
