@@ -46,7 +46,8 @@ namespace ROOT.CIMV2.Win32
 		public LogicalFileSecuritySetting()
 		{
 			PrivateLateBoundObject = new System.Management.ManagementObject(StringDecoder.Decode("C2e7/xz6pRV7/6Decxq3/78a4/mu/YS6")) {};
-			PrivateLateBoundObject.Scope = statMgmtScope;
+			if (statMgmtScope != null)
+				PrivateLateBoundObject.Scope = statMgmtScope;
 			AutoCommitProp = true;
 			isEmbedded = false;
 		}
@@ -82,7 +83,8 @@ namespace ROOT.CIMV2.Win32
 		{
 			if (CheckIfProperClass(statMgmtScope, path, null)) {
 					PrivateLateBoundObject = new System.Management.ManagementObject(path, getOptions);
-					PrivateLateBoundObject.Scope = statMgmtScope;
+					if (statMgmtScope != null)
+						PrivateLateBoundObject.Scope = statMgmtScope;
 					AutoCommitProp = true;
 					isEmbedded = false;
 			}
@@ -116,7 +118,8 @@ namespace ROOT.CIMV2.Win32
 		{
 			if (CheckIfProperClass(statMgmtScope, path, null)) {
 					PrivateLateBoundObject = new System.Management.ManagementObject(path);
-					PrivateLateBoundObject.Scope = statMgmtScope;
+					if (statMgmtScope != null)
+						PrivateLateBoundObject.Scope = statMgmtScope;
 					AutoCommitProp = true;
 					isEmbedded = false;
 			}
@@ -150,7 +153,6 @@ namespace ROOT.CIMV2.Win32
 		{
 			if (CheckIfProperClass(theObject)) {
 					PrivateLateBoundObject = theObject;
-					PrivateLateBoundObject.Scope = statMgmtScope;
 					AutoCommitProp = true;
 					isEmbedded = false;
 			}
@@ -164,7 +166,6 @@ namespace ROOT.CIMV2.Win32
 		{
 			if (CheckIfProperClass(((System.Management.ManagementObject)(theObject)))) {
 					PrivateLateBoundObject = ((System.Management.ManagementObject)(System.Management.ManagementObject)theObject);
-					PrivateLateBoundObject.Scope = statMgmtScope;
 					AutoCommitProp = true;
 					isEmbedded = false;
 			}
@@ -684,7 +685,7 @@ namespace ROOT.CIMV2.Win32
 			{
 				this.privColObj.CopyTo(array, index);
 				int nCtr;
-				for (nCtr = 0; (nCtr < array.Length); nCtr = (nCtr + 1)) {
+				for (nCtr = index; (nCtr < index + this.privColObj.Count); nCtr = (nCtr + 1)) {
 					array.SetValue(new LogicalFileSecuritySetting(((System.Management.ManagementObject)(array.GetValue(nCtr)))), nCtr);
 				}
 			}
