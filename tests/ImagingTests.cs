@@ -150,6 +150,10 @@ namespace Tests
             checker.ScaleTo(small);
             Assert.Equal(Red, small.GetPixel(0, 0));
             Assert.Equal(White, small.GetPixel(1, 1));
+            var rgb = new EditableBitmap(2, 2, PixelFormat.Format24bppRgb);
+            checker.ScaleTo(rgb);
+            Assert.Equal(Red & 0xFFFFFF, rgb.GetPixel(0, 0) & 0xFFFFFF);
+            Assert.Equal(White & 0xFFFFFF, rgb.GetPixel(1, 1) & 0xFFFFFF);
         }
 
         [Fact]
@@ -224,6 +228,11 @@ namespace Tests
             var black = Filled(4, 4, Color.Black);
             Assert.True(black.Convolve3x3(matrix));
             Assert.Equal(Color.Black.ToArgb(), black.GetPixel(1, 1));
+            var dot = Filled(7, 7, Color.Black);
+            dot.SetPixel(3, 2, Color.White);
+            dot.Convolve3x3(new EditableBitmap.ConvMatrix { Pixel = 0, MidTop = 1 });
+            Assert.Equal(White, dot.GetPixel(3, 3));
+            Assert.Equal(Color.Black.ToArgb(), dot.GetPixel(5, 4));
         }
 
         [Fact]

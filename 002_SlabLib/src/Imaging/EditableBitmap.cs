@@ -1383,14 +1383,23 @@ public partial class EditableBitmap : IDisposable, IComparable
 		bool formatSize4 = pixelFormatSize == 4;
 		ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
 		{
-			byte* dest2 = (byte*)(void*)(dest.Bits + y * dest.Stride + left * 4);
-			byte* source = (byte*)(void*)(Bits + y * stride + left * pixelFormatSize + channel);
+			byte* dest2 = (byte*)(void*)(dest.Bits + y * dest.Stride + left * dest.PixelFormatSize);
+			byte* source = (byte*)(void*)(Bits + y * stride + left * pixelFormatSize + Math.Max(channel, 0));
 			for (int i = left; i < right; i++)
 			{
-				dest2 += 4;
 				int num = *source;
-				source += pixelFormatSize;
-				if (formatSize3 || formatSize34)
+				if (channel == -1)
+				{
+					// The colour is copied; a 24bpp source gives an opaque 32bpp pixel.
+					dest2[0] = source[0];
+					dest2[1] = source[1];
+					dest2[2] = source[2];
+					if (dest.PixelFormatSize == 4)
+					{
+						dest2[3] = formatSize34 ? byte.MaxValue : source[3];
+					}
+				}
+				else if (formatSize3 || formatSize34)
 				{
 					*dest2 = byte.MaxValue;
 				}
@@ -1398,6 +1407,8 @@ public partial class EditableBitmap : IDisposable, IComparable
 				{
 					*dest2 = (byte)num;
 				}
+				dest2 += dest.PixelFormatSize;
+				source += pixelFormatSize;
 			}
 		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 32 : 16));
 	}
@@ -1829,21 +1840,18 @@ public partial class EditableBitmap : IDisposable, IComparable
 					if (i >= 1)
 					{
 						int num2 = num + i * pixelFormatSize;
-						int num3 = num2 + nWidth * bSrc.PixelFormatSize;
-						int num4 = num3 + twoPixelFormatSize;
-						int num5 = num2 - nWidth * bSrc.PixelFormatSize;
-						int num6 = num5 - twoPixelFormatSize;
-						float num7 = (float)(Marshal.ReadInt32(bSrc.Bits + num6) & 0xFFFFFF) / 16711680f;
-						float num8 = (float)(Marshal.ReadInt32(bSrc.Bits + num5) & 0xFFFFFF) / 16711680f;
+						int num3 = num2 + stride2;
+						int num4 = num3 + pixelFormatSize;
+						int num5 = num2 - stride2;
+						int num6 = num5 - pixelFormatSize;
+						float num7 = (float)(Marshal.ReadInt32(bSrc.Bits + num4 - twoPixelFormatSize) & 0xFFFFFF) / 16711680f;
+						float num8 = (float)(Marshal.ReadInt32(bSrc.Bits + num3) & 0xFFFFFF) / 16711680f;
 						float num9 = (float)(Marshal.ReadInt32(bSrc.Bits + num4) & 0xFFFFFF) / 16711680f;
-						float num10 = (float)(Marshal.ReadInt32(bSrc.Bits + num2 - twoPixelFormatSize) & 0xFFFFFF) / 16711680f;
-						float num11 = (float)(Marshal.ReadInt32(bSrc.Bits + num2 + twoPixelFormatSize) & 0xFFFFFF) / 16711680f;
-						float num12 = (float)(Marshal.ReadInt32(bSrc.Bits + num6 + stride2) & 0xFFFFFF) / 16711680f;
-						float num13 = (float)(Marshal.ReadInt32(bSrc.Bits + num5 + stride2) & 0xFFFFFF) / 16711680f;
-						float num14 = (float)(Marshal.ReadInt32(bSrc.Bits + num4 + stride2) & 0xFFFFFF) / 16711680f;
-						float num15 = (float)(Marshal.ReadInt32(bSrc.Bits + num6 - stride2) & 0xFFFFFF) / 16711680f;
-						float num16 = (float)(Marshal.ReadInt32(bSrc.Bits + num5 - stride2) & 0xFFFFFF) / 16711680f;
-						float num17 = (float)(Marshal.ReadInt32(bSrc.Bits + num4 - stride2) & 0xFFFFFF) / 16711680f;
+						float num10 = (float)(Marshal.ReadInt32(bSrc.Bits + num2 - pixelFormatSize) & 0xFFFFFF) / 16711680f;
+						float num12 = (float)(Marshal.ReadInt32(bSrc.Bits + num6) & 0xFFFFFF) / 16711680f;
+						float num13 = (float)(Marshal.ReadInt32(bSrc.Bits + num6 + twoPixelFormatSize) & 0xFFFFFF) / 16711680f;
+						float num14 = (float)(Marshal.ReadInt32(bSrc.Bits + num2 + pixelFormatSize) & 0xFFFFFF) / 16711680f;
+						float num15 = (float)(Marshal.ReadInt32(bSrc.Bits + num5) & 0xFFFFFF) / 16711680f;
 						float num18 = m.TopLeft * num12 + m.MidTop * num15 + m.TopRight * num13 + m.MidLeft * num10 + m.Pixel * (float)(Marshal.ReadInt32(Bits + y * stride + i * 4) & 0xFFFFFF) / 16711680f + m.MidRight * num14 + m.BottomLeft * num7 + m.MidBottom * num8 + m.BottomRight * num9;
 						num18 /= m.Factor;
 						num18 += m.Offset;
