@@ -37,6 +37,8 @@ namespace Tests
                 Assert.Equal(Blue, bmp.GetPixelAsColor(3, 4).ToArgb());
                 view[0] = 0x40;
                 Assert.Equal(0x40, bmp.GetPixel(2, 3) & 0xFF);
+                view.SetPixel(1, 0, Color.Blue);
+                Assert.Equal(Blue, bmp.GetPixel(3, 3));
 
                 var clone = bmp.Clone();
                 clone.SetPixel(0, 0, Color.Blue);
@@ -75,12 +77,20 @@ namespace Tests
             Assert.InRange(blended.B, 125, 129);
             Assert.True(over.Disposed);
 
+            var rgb = new EditableBitmap(Filled(2, 2, Color.Red), PixelFormat.Format24bppRgb);
+            rgb.MakeOpacityFrom(Filled(2, 2, Color.FromArgb(128, 0, 0, 0)));
+            Assert.Equal(PixelFormat.Format32bppArgb, rgb.PixelFormat);
+            Assert.Equal(Color.FromArgb(128, Color.Red).ToArgb(), rgb.GetPixel(1, 1));
+
             var masked = Filled(8, 2, Color.Red);
             masked.SetPixel(3, 0, Color.FromArgb(0, 0, 0, 0));
             Bitmap mask = masked.Build1BPPBitmap();
             Assert.Equal(PixelFormat.Format1bppIndexed, mask.PixelFormat);
             Assert.Equal(Color.Black.ToArgb(), mask.GetPixel(3, 0).ToArgb());
             Assert.Equal(Color.White.ToArgb(), mask.GetPixel(4, 0).ToArgb());
+            var bits = masked.BuildBitArray();
+            Assert.False(bits[3]);
+            Assert.True(bits[4] && bits[8 + 3]);
 
             var flood = Filled(5, 5, Color.Black);
             flood.Fill(new Rectangle(1, 1, 3, 3), Color.White);
@@ -186,6 +196,7 @@ namespace Tests
             Assert.Equal(200, h.Maximum);
             Assert.Equal(40, h.HighestCount);
             Assert.Equal(200, bmp.BuildThresholdFromEdges(new Point(1, 0), new Point(10, 0), new Point(1, 3), new Point(10, 3)));
+            Assert.Equal(50, bmp.BuildHistogramFromEdges(new Point(0, 5), new Point(10, 5), new Point(0, 10), new Point(10, 10)).Values[40]);
 
             var rgb = new Histogram();
             rgb.Add(Color.FromArgb(10, 20, 30));

@@ -847,12 +847,19 @@ public partial class EditableBitmap : IDisposable, IComparable
 	}
 
 	/// <summary>
-	/// Bits are laid out row-major: the index for (x,y) is y*width + x.
+	/// Bits are laid out row-major: the index for (x,y) is y*width + x. A bit is set where the
+	/// pixel's alpha is non-zero.
 	/// </summary>
 	public BitArray BuildBitArray()
 	{
 		BitArray locations = new BitArray(width * height);
-		SetColor(locations);
+		for (int y = 0; y < height; y++)
+		{
+			for (int i = 0; i < width; i++)
+			{
+				locations[y * width + i] = (uint)GetPixel(i, y) > 16777215u;
+			}
+		}
 		return locations;
 	}
 
@@ -1139,11 +1146,12 @@ public partial class EditableBitmap : IDisposable, IComparable
 	}
 
 	/// <summary>
-	/// Writes 4 bytes at Bits + x*4 + y*stride, without startOffset and whatever the pixel format.
+	/// Writes 4 bytes at BitPtr + x*4 + y*stride, so a view writes its own pixel, whatever the
+	/// pixel format.
 	/// </summary>
 	public void SetPixel(int x, int y, int c)
 	{
-		Marshal.WriteInt32(Bits + x * 4 + y * stride, c);
+		Marshal.WriteInt32(BitPtr + x * 4 + y * stride, c);
 	}
 
 	public unsafe void SetPixel(int x, int y, ref EditableBitmap from, int fromX, int fromY)
@@ -1263,7 +1271,10 @@ public partial class EditableBitmap : IDisposable, IComparable
 	{
 		if (PixelFormat != PixelFormat.Format32bppArgb)
 		{
-			CopyTo(GetFullRectangle(), this);
+			EditableBitmap editableBitmap = new EditableBitmap(width, height, PixelFormat.Format32bppArgb);
+			CopyTo(GetFullRectangle(), editableBitmap);
+			ReplaceWith(editableBitmap.CreateBitmapClone());
+			editableBitmap.Dispose();
 		}
 	}
 
@@ -1421,7 +1432,7 @@ public partial class EditableBitmap : IDisposable, IComparable
 	{
 		if (PixelFormat != PixelFormat.Format32bppArgb)
 		{
-			CopyTo(GetFullRectangle(), this);
+			PromoteTo32bpp();
 		}
 		EditableBitmap blendSource = this;
 		int left = 0;
@@ -1462,7 +1473,7 @@ public partial class EditableBitmap : IDisposable, IComparable
 	{
 		if (PixelFormat != PixelFormat.Format32bppArgb)
 		{
-			CopyTo(GetFullRectangle(), this);
+			PromoteTo32bpp();
 		}
 		EditableBitmap blendSource = this;
 		int left = area.Left;
@@ -1572,7 +1583,7 @@ public partial class EditableBitmap : IDisposable, IComparable
 			int num2 = y * stride;
 			for (int i = left; i < right; i++)
 			{
-				uint num3 = (uint)Marshal.ReadInt32(Bits + num2 + i * 4);
+				uint num3 = (uint)Marshal.ReadInt32(BitPtr + num2 + i * 4);
 				// The weights 151, 28 and 77 sum to 256, so index num4 stays within 0..255.
 				int num4 = (int)((float)((int)((65280 & num3) >> 8) * 151 + ((int)((16711680 & num3) >> 16) * 28 + (255 & num3) * 77)) / 256f);
 				System.Threading.Interlocked.Increment(ref histogram.Values[num4]);
