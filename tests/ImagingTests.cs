@@ -92,6 +92,12 @@ namespace Tests
             Assert.False(bits[3]);
             Assert.True(bits[4] && bits[8 + 3]);
 
+            var turned = Filled(3, 2, Color.White);
+            turned.SetPixel(0, 0, Color.Red);
+            turned.Rotate180();
+            Assert.Equal(Red, turned.GetPixel(2, 1));
+            Assert.Equal(White, turned.GetPixel(0, 0));
+
             var flood = Filled(5, 5, Color.Black);
             flood.Fill(new Rectangle(1, 1, 3, 3), Color.White);
             flood.FloodFill(c => c.ToArgb() == White, Color.Red, flood.GetFullRectangle(), new Point(2, 2));
@@ -153,6 +159,11 @@ namespace Tests
             Assert.True(c.B > 200 && c.R < 30);
             EditableBitmap same = bmp.CreateReducedResolutionBitmap(400, 300);
             Assert.Equal((400, 300), (same.Width, same.Height));
+            var halves = Filled(900, 600, Color.Blue);
+            halves.Fill(new Rectangle(0, 0, 450, 600), Color.Red);
+            EditableBitmap reduced = halves.CreateReducedResolutionBitmap(300, 200);
+            Assert.True(reduced.GetPixelAsColor(140, 100).R > 200);
+            Assert.True(reduced.GetPixelAsColor(160, 100).B > 200);
 
             var small = new EditableBitmap(2, 2);
             var checker = Filled(4, 4, Color.White);

@@ -330,8 +330,8 @@ public partial class EditableBitmap : IDisposable, IComparable
 	/// <summary>
 	/// Shrinking by a factor of 3 or more takes two passes: a crop around the centre, then a scale
 	/// to the target. For example, width 3000 and target 1000 give a factor capped at 2, so 2000
-	/// columns, a crop x of 500 and a crop width of (2000+3000)/2 = 2500. Smaller reductions are
-	/// drawn in a single pass.
+	/// columns, cropped from x 500 to (2000+3000)/2 = 2500. Smaller reductions are drawn in a
+	/// single pass.
 	/// </summary>
 	public EditableBitmap CreateReducedResolutionBitmap(int targetWidth, int targetHeight)
 	{
@@ -344,7 +344,7 @@ public partial class EditableBitmap : IDisposable, IComparable
 			int num3 = (int)((float)targetWidth * num);
 			int num4 = (int)((float)targetHeight * num2);
 			Rectangle rectangle = default(Rectangle);
-			rectangle = new Rectangle((width - num3) / 2, (height - num4) / 2, (num3 + width) / 2, (num4 + height) / 2);
+			rectangle = Rectangle.FromLTRB((width - num3) / 2, (height - num4) / 2, (num3 + width) / 2, (num4 + height) / 2);
 			Bitmap bitmap = CreateBitmapClone();
 			Bitmap bitmap2;
 			using (Graphics graphics = Graphics.FromImage(bitmap))
@@ -597,6 +597,7 @@ public partial class EditableBitmap : IDisposable, IComparable
 		Marshal.Copy(scan, data, 0, data.Length);
 		Marshal.Copy(data, 0, byteArray.Bits, data.Length);
 		bitmap.UnlockBits(bitmapData);
+		bitmap.Dispose();
 		bitmap = new Bitmap(width, height, stride, BufferFormat(pixelFormat), byteArray.Bits);
 		// The resolution is fixed at 96 DPI, so GDI+ drawing maps one pixel to one unit.
 		bitmap.SetResolution(96f, 96f);
@@ -1658,11 +1659,16 @@ public partial class EditableBitmap : IDisposable, IComparable
 	}
 
 	/// <summary>
-	/// Clears the whole image to transparent.
+	/// Turns the image half a turn: the pixel at (x,y) moves to (width-1-x, height-1-y).
 	/// </summary>
 	public void Rotate180()
 	{
-		ClearArea(0, 0, width, height);
+		for (int i = 0; i < width * height / 2; i++)
+		{
+			int pixel = GetPixel(i % width, i / width);
+			SetPixel(i % width, i / width, GetPixel(width - 1 - i % width, height - 1 - i / width));
+			SetPixel(width - 1 - i % width, height - 1 - i / width, pixel);
+		}
 	}
 
 	public EditableBitmap CreateView(Color backgroundColor)
@@ -1885,6 +1891,7 @@ public partial class EditableBitmap : IDisposable, IComparable
 				}
 			}
 		});
+		bSrc.Dispose();
 		return true;
 	}
 
