@@ -1,5 +1,6 @@
 using System;
 using System.Data.SqlClient;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using PelleVio;
@@ -95,6 +96,31 @@ namespace Tests
 				Assert.Equal(1, db.States.Count(s => s.State1 == "Kept"));
 				Assert.Equal(4, db.GetJobLayoutStates().Count());
 			}
+		}
+
+		[Fact]
+		public void SetupDatabase_FailsWithoutADatabase_AndTellsThatAnOlderOneWasNotUpgraded()
+		{
+			string missing = ConnectionString("Missing" + Guid.NewGuid().ToString("N"));
+			using (var parameters = new SlabsmithDBDataContext.DBSetupAndUpgradeParameters(0, missing, null, null, null, null, null, Path.GetTempPath()))
+				Assert.False(SlabsmithDBDataContext.SetupDatabase(parameters, false, false, false));
+			Assert.False(Setup("Data Source=127.0.0.1,1;Initial Catalog=Slabs;User ID=alice;Password=x", Path.GetTempPath()));
+
+			string connection = CreateDatabase(out string dataDirectory);
+			Execute(connection, "UPDATE ssAdmin.globalLicense SET db_version = 49");
+			var messages = new StringWriter();
+			var listener = new TextWriterTraceListener(messages);
+			Trace.Listeners.Add(listener);
+			try
+			{
+				using (var parameters = new SlabsmithDBDataContext.DBSetupAndUpgradeParameters(0, connection, null, null, null, null, null, dataDirectory))
+					SlabsmithDBDataContext.SetupDatabase(parameters, false, false, false);
+			}
+			finally
+			{
+				Trace.Listeners.Remove(listener);
+			}
+			Assert.Contains("Database upgrade failure", messages.ToString());
 		}
 
 		[Fact]

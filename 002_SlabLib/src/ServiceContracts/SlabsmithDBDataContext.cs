@@ -1237,10 +1237,10 @@ namespace ServiceContracts
                 if (dbVersionResult == null)
                     return false;
                 DBVersion = dbVersionResult.DBVersion;
-                licenseVersion = (int)dbVersionResult.DBVersion;
+                licenseVersion = Program.SchemaVersion;
                 sasVersion = (int)dbVersionResult.SASVersion;
                 // Must synchronize these old versions before continuing     
-                if (DBVersion != licenseVersion)
+                if (DBVersion < licenseVersion)
                 {
                     // Update version in the TBLLicense table
                     SetDBVersion(dbUpgradeParams.SqlConInstance.ConnectionString, (int)licenseVersion);
@@ -1280,14 +1280,15 @@ namespace ServiceContracts
                 if (forceCreate)
                 {
                     MessageManager.DisplayMessage("Forcing DB creation");
-                    CreateDatabase(dbSetupAndUpgradeParameters, justCreateTables, forcedVersion);
+                    if (!CreateDatabase(dbSetupAndUpgradeParameters, justCreateTables, forcedVersion))
+                        return false;
                 }
                 else
                 {
                     MessageManager.DisplayMessage("Phase 1/8\nChecking Existing Database");
 
-                    // This will only throw an exception if it fails to detect
-                    // that the database exists (which it will not when switching servers)
+                    // A database it fails to detect (as when switching servers)
+                    // is reported as missing
                     bool forceCreateFailOK = false;
                     try
                     {
@@ -1304,6 +1305,7 @@ namespace ServiceContracts
                             }
                             catch (Exception)
                             {
+                                forceCreateFailOK = true;
                             }
                         }
                         if (forceCreateFailOK)
@@ -1324,7 +1326,8 @@ namespace ServiceContracts
                                     // Create the new database now
                                     try
                                     {
-                                        CreateDatabase(dbSetupAndUpgradeParameters, justCreateTables, forcedVersion);
+                                        if (!CreateDatabase(dbSetupAndUpgradeParameters, justCreateTables, forcedVersion))
+                                            throw (new Exception());
                                         DebugAssert.Show(DebugAssert.eIgnorable.IgnoreAllSimilar, "Database Creation", "Success");
                                     }
                                     catch (Exception)
