@@ -145,6 +145,7 @@ namespace Tests
 			Assert.NotNull(error);
 			Assert.True(SlabsmithDBDataContext.TestForDBOwner(connection));
 			Assert.Equal("SlabSmith", SlabsmithDBDataContext.GetExtendedProperty(connection, "EngineProperty"));
+			Assert.Null(SlabsmithDBDataContext.GetExtendedProperty(connection, "NoSuchProperty"));
 			using (var db = new SlabsmithDBDataContext(connection))
 				Assert.Equal(Versions.DB_CURRENT_VERSION, db.GetDBVersion().Single().DBVersion);
 		}

@@ -1442,9 +1442,9 @@ namespace ServiceContracts
                         sqlConInstance.Close();
                         return value;
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        return ex.Message;
+                        return null;
                     }
                 }
             }
