@@ -186,8 +186,10 @@ namespace Tests
 				mine.State1 = "Mine";
 				Assert.True(first.StandardizedSubmitChanges());
 				Assert.True(SlabsmithDBDataContext.ChangeConflictRetryCount > retries);
-				Assert.Equal("Theirs", mine.State1);
+				Assert.Equal("Mine", mine.State1);
 			}
+			using (var db = new SlabsmithDBDataContext(connection))
+				Assert.Equal("Mine", db.GetJobLayoutStates().First().State1);
 		}
 
 		[Fact]

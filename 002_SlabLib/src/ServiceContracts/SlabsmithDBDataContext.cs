@@ -1589,7 +1589,7 @@ namespace ServiceContracts
                         // This is necessary because if ChangeConflicts are not empty, 
                         // all subsequent transactions will fail.
                         foreach (ObjectChangeConflict changeConflict in ChangeConflicts)
-                            changeConflict.Resolve(RefreshMode.OverwriteCurrentValues);
+                            changeConflict.Resolve(RefreshMode.KeepCurrentValues);
 
                         InterlockedIncrement(ref ChangeConflictRetryCount);
 
