@@ -92,7 +92,7 @@ namespace Tests
 
 			using (SQLConnectionOpener opener = Open(connection))
 				Assert.True(Load(opener, "match").Delete());
-			Assert.Equal(0, Upgrade(connection).Item1);
+			Assert.Equal(1, Upgrade(connection).Item1);
 			Assert.Equal(Standard.Concat(Drawings).Concat(new[] { "COLOR" }), Enabled(connection, "job"));
 			Assert.Equal(new[] { "COLOR", "PRODUCT_LENGTH" }, Enabled(connection, "sink"));
 		}
