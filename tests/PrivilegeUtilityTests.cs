@@ -114,6 +114,14 @@ namespace Tests
             Assert.Contains("as read/write", output);
             Assert.Contains("The network share was successfully created", output);
             Assert.Equal(new[] { "Slabs=/srv/slabs /grant:everyone,full" }, File.ReadAllLines(Path.Combine(state, "shares.txt")));
+
+            // A net.exe that refuses the share, as Windows' does a name already shared.
+            string refusing = ProgramRunner.NewFolder();
+            File.WriteAllText(Path.Combine(refusing, "net.exe"), "#!/bin/sh\necho The name has already been shared. >&2\nexit 2\n");
+            Process.Start("chmod", "+x " + Path.Combine(refusing, "net.exe")).WaitForExit();
+            var env = new Dictionary<string, string> { ["STUBS_STATE"] = state, ["PATH"] = refusing + ":" + Environment.GetEnvironmentVariable("PATH") };
+            output = ProgramRunner.Run(env, "\n", "mono", Exe, "2", "/srv/slabs", "Slabs", "True").Output;
+            Assert.Contains("The network share failed to be created", output);
         }
 
         [Fact]

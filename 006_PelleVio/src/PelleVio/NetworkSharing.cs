@@ -36,8 +36,8 @@ namespace PelleVio
                 var process = Process.Start("net.exe", args);
                 process?.WaitForExit();
 
-                // Reports success whatever net.exe did, since its exit code is never read.
-                return true;
+                // Success is net.exe's exit code zero.
+                return process?.ExitCode == 0;
             }
             else
             {
