@@ -80,8 +80,8 @@ namespace SlabLib
 					// operator.
 					int i = savedConnections.FindIndex (c => c == currentConnection);
 					if (i < 0) {
-						// savedConnections must already be assigned; the static constructor does
-						// not create it, so a null list throws here.
+						// savedConnections holds the list the static constructor loaded, or the
+						// one last assigned to SavedConnections.
 						savedConnections.Insert (0, currentConnection);//Add it if it isn't already found.
 					}
 					else if (i != 0) {
