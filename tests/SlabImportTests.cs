@@ -131,6 +131,7 @@ namespace Tests
 
 				TemplateSlab quick = TemplateSlab.CreateQuickSlab(db, source.UniqueID, definitions, new GarviZo.Unit.Millimeter(2900), new GarviZo.Unit.Millimeter(1400));
 				Assert.NotEqual(source.UniqueID, quick.UniqueID);
+				Assert.Equal(new[] { 2900.0, 1400 }, new[] { quick.DB.Source.FullLength, quick.DB.Source.FullWidth });
 
 				TemplateSlab loaded = TemplateSlab.LoadQuickSlab(db, quick.UniqueID, definitions);
 				Assert.Equal(quick.UniqueID, loaded.UniqueID);

@@ -65,6 +65,10 @@ namespace Tests
 				SlabtributeChoice stored = Assert.Single(new SlabtributeDefinitionSet(new GallevanDBDataContext(connection))["COLOR"].Choices);
 				Assert.Equal("Red", stored.Choice);
 				Assert.Equal("Deep red", stored.ToolTip);
+
+				definitions["COLOR"].Choices.Add(new SlabtributeChoice("Blue", "Sky blue", "B"));
+				Assert.True(definitions.UpdateSlabtributeChoices(definitions["COLOR"]));
+				Assert.Equal(new[] { "Red Deep red", "Blue Sky blue" }, new SlabtributeDefinitionSet(new GallevanDBDataContext(connection))["COLOR"].Choices.Select(c => c.Choice + " " + c.ToolTip));
 			});
 		}
 

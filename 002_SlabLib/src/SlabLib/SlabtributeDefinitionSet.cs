@@ -323,16 +323,14 @@ namespace SlabLib
 
             foreach (SlabtributeChoice c in target.Choices)
             {
-                // Every choice row of the definition is picked here and not just one that matches
-                // c.
-                IQueryable<ServiceContracts.SlabtributeChoice> existingChoices = database.SlabtributeChoices.Where(choice => choice.SlabtributeDefinition.DefinitionID.Equals(existingDefinitions.First().DefinitionID));
+                // Only the choice rows of the definition that hold the text of c are picked.
+                IQueryable<ServiceContracts.SlabtributeChoice> existingChoices = database.SlabtributeChoices.Where(choice => choice.SlabtributeDefinition.DefinitionID.Equals(existingDefinitions.First().DefinitionID) && choice.Choice.Equals(c.Choice));
                 if (existingChoices.Count() > 0)
                 {
                     foreach (ServiceContracts.SlabtributeChoice existingChoice in existingChoices)
                     {
-                        // Each existing row is overwritten with the same choice text and tooltip,
-                        // so with several incoming choices the rows end up holding the last one;
-                        // SelectorDisplay is set only on new rows.
+                        // A stored row of the choice takes its tooltip; SelectorDisplay is set
+                        // only on new rows.
                         existingChoice.Choice = c.Choice;
                         existingChoice.ToolTip = c.ToolTip;
                         database.SubmitChanges();

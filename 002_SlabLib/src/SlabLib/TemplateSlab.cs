@@ -77,13 +77,13 @@ namespace SlabLib
             // The source is loaded only so its UniqueID can be copied onto this quick slab.
             TemplateSlab src = LoadQuickSlabSource(qs.DB, quickSlabSourceID);
             qs.DB.Slab.UniqueID = src.UniqueID;
-            // The Source case copies this slab's sizes into the source record and sets SlabSource
-            // again to the same ID.
-            qs.SetSharedSlabData(quickSlabSourceID, TemplateTypes.Source);
             qs.DB.Slab.ActualLength = length.Value;
             qs.DB.Slab.CalculatedLength = length.Value;
             qs.DB.Slab.ActualWidth = width.Value;
             qs.DB.Slab.CalculatedWidth = width.Value;
+            // The Source case copies this slab's sizes into the source record and sets SlabSource
+            // again to the same ID.
+            qs.SetSharedSlabData(quickSlabSourceID, TemplateTypes.Source);
             qs.DB.SubmitChanges();
             qs.SaveImage();
             qs.SubmitSlabDataChanges();
