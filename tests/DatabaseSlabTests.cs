@@ -138,6 +138,10 @@ namespace Tests
 				Assert.False(first.Save(true, null));
 				Assert.Null(new DatabaseSlab(db, "SlabView", first.UniqueID, definitions, true).GetSlabtributeAsText("COLOR"));
 
+				// A database slab made from a slab takes its identity and slabtributes.
+				var copy = new DatabaseSlab(db, definitions, first);
+				Assert.Equal((first.UniqueID, 1, "Blue"), (copy.UniqueID, copy.ID, copy.GetSlabtributeAsText("COLOR")));
+
 				// A view of another owner takes new slabs only where an owner lets it.
 				var refused = Assert.Throws<SlabLibException>(() => new DatabaseSlab(db, "_Remnants", Guid.NewGuid(), definitions, null, true));
 				Assert.Equal(SlabLibException.SlabException.InsufficientPermission, refused.Code);

@@ -108,6 +108,7 @@ namespace SlabLib
             dbSlab = new ServiceContracts.Slab();
             dbSlab.Uid = slab.Uid.ToString();
             dbSlab.LocalID = slab.ID;
+            this.defs = allSlabtributes.Where(x => x.Callable).ToList();
             slabtributes = slab.GetSlabtributeWriteOnlyClone();
             SetSlabtributeList(allSlabtributes, slab.GetSlabtributes());
         }

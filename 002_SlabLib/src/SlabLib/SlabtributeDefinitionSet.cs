@@ -410,7 +410,7 @@ namespace SlabLib
         List<SlabtributeQuery> QueryPageSetupMachineDatabaseData(GallevanDBDataContext database, string view)
         {
             List<SlabtributeQuery> result = null;
-            IOrderedQueryable<ServiceContracts.SlabtributeDefinition> viewObject = database.SlabtributeDefinitions.Where(def => def.Name.Equals("View", StringComparison.OrdinalIgnoreCase)).OrderBy(def => def.Ordinal);
+            IOrderedQueryable<ServiceContracts.SlabtributeDefinition> viewObject = database.SlabtributeDefinitions.Where(def => def.Name.ToUpper().Equals("VIEW")).OrderBy(def => def.Ordinal);
             if (viewObject.Count() == 1)
             {
                 IEnumerable<string> forView = viewObject.Single().SlabtributeChoices.Where(item => item.Choice.Equals(view, StringComparison.OrdinalIgnoreCase)).Select(item => item.ToolTip);
