@@ -55,8 +55,10 @@ namespace Tests
 			using (var db = new GallevanDBDataContext(connection))
 			{
 				DatabaseSlab slab = NewSlab(db, new SlabtributeDefinitionSet(db), Guid.NewGuid());
+				Assert.False(slab.MarkupAvailable);
 				Trace(slab);
 
+				Assert.True(slab.MarkupAvailable);
 				Assert.Equal(new Size(120, 80), new Size(slab.TrimmedBitmap.Width, slab.TrimmedBitmap.Height));
 				Assert.Equal(new Point(40, 20), new Point(slab.TrimmedMinx, slab.TrimmedMiny));
 				Assert.Equal(255, slab.TrimmedBitmap.GetPixelAsColor(60, 40).A);

@@ -691,7 +691,7 @@ namespace SlabLib
         #endregion
 
         #region Public - Read Only
-        public override bool MarkupAvailable { get { return trimmedBitmap == null; } }
+        public override bool MarkupAvailable { get { return markupBitmap != null; } }
 
         protected override bool RestoreMarkupImage()
         {
