@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using GarviZo;
 using GarviZo.Unit;
@@ -122,6 +123,29 @@ namespace Tests
 				Assert.Equal(0, DatabaseTests.Count(connection, "SELECT COUNT(*) FROM dbo.Slabtributes"));
 			}
 		}
+
+		[Fact]
+		public void Save_OnAMachineEastOfUtc_StoresTheFileTimeAndAccessTimeInUtc()
+		{
+			string connection = DatabaseTests.CreateDatabase(out _);
+			Guid id = Guid.NewGuid();
+			string file = Path.Combine(ProgramRunner.NewFolder(), "slab");
+			File.WriteAllText(file, "");
+			var modified = new DateTime(2024, 3, 9, 17, 5, 30, DateTimeKind.Utc);
+			File.SetLastWriteTimeUtc(file, modified);
+			var run = ProgramRunner.Run(new Dictionary<string, string> { ["TZ"] = "Asia/Tokyo" }, "", "csharp", "-r:" + typeof(DatabaseSlab).Assembly.Location,
+				"-r:" + typeof(DatabaseSlabTests).Assembly.Location, "-r:System.Data", "-r:System.Data.Linq", "-r:System.Drawing", "-e",
+				"var db = new ServiceContracts.GallevanDBDataContext(\"" + connection + "\"); var slab = Tests.DatabaseSlabTests.NewSlab(db, new SlabLib.SlabtributeDefinitionSet(db), new System.Guid(\"" + id + "\"));"
+				+ "slab.SetBitmapAndTrace(Tests.DatabaseSlabTests.Photo(), System.Drawing.Color.White, new ValtaVel.MillimetersPerPixel(new GarviZo.Unit.Millimeter(2), 1), Tests.DatabaseSlabTests.Outline, new System.Drawing.PointF(40, 100));"
+				+ "bool stored = slab.SetSlabtributeAsText(SlabLib.Slab.SlabtributeStoragePath, \"" + file + "\", false) && slab.Save(false, null); print(stored);");
+			Assert.True(run.ExitCode == 0 && run.Output.Trim() == "True", run.Output);
+			using (var db = new GallevanDBDataContext(connection))
+			{
+				DatabaseSlab slab = new DatabaseSlab(db, "SlabView", id, new SlabtributeDefinitionSet(db), true);
+				Assert.Equal(modified, DateTime.Parse(slab.GetSlabtributeAsText(SlabLib.Slab.ResFileModified), null, System.Globalization.DateTimeStyles.RoundtripKind));
+				Assert.InRange(DateTime.Parse(slab.GetSlabtributeAsText(SlabLib.Slab.ResLastAccessed), null, System.Globalization.DateTimeStyles.RoundtripKind), DateTime.UtcNow.AddMinutes(-5), DateTime.UtcNow);
+			}
+		}
 	
 		[Fact]
 		public void StoredSlabs_AreNumberedInTurn_AndRefuseWhatTheyCannotDo()
@@ -143,6 +167,11 @@ namespace Tests
 				// A database slab made from a slab takes its identity and slabtributes.
 				var copy = new DatabaseSlab(db, definitions, first);
 				Assert.Equal((first.UniqueID, 1, "Blue"), (copy.UniqueID, copy.ID, copy.GetSlabtributeAsText("COLOR")));
+
+				// A full save without a picture fails and leaves the slab not stored.
+				first.SetSlabtributeAsText(SlabLib.Slab.SlabtributeStoragePath, "slabs", false);
+				Assert.False(first.Save(false, null));
+				Assert.Equal(SlabStorageState.None, first.SlabtributeStorageState);
 
 				// A view of another owner takes new slabs only where an owner lets it.
 				var refused = Assert.Throws<SlabLibException>(() => new DatabaseSlab(db, "_Remnants", Guid.NewGuid(), definitions, null, true));

@@ -388,8 +388,8 @@ namespace SlabLib
                     if (fi.Exists)
                         fileMod = fi.LastWriteTimeUtc;
 
-                    database.slabService.SetResFileModified(dbSlab.Uid, new DateTime(fileMod.Year, fileMod.Month, fileMod.Day, fileMod.Hour, fileMod.Minute, fileMod.Second).ToUniversalTime());
-                    database.slabService.SetResLastAccessed(dbSlab.Uid, new DateTime(resLastAccessed.Year, resLastAccessed.Month, resLastAccessed.Day, resLastAccessed.Hour, resLastAccessed.Minute, resLastAccessed.Second).ToUniversalTime());
+                    database.slabService.SetResFileModified(dbSlab.Uid, new DateTime(fileMod.Year, fileMod.Month, fileMod.Day, fileMod.Hour, fileMod.Minute, fileMod.Second, DateTimeKind.Utc).ToUniversalTime());
+                    database.slabService.SetResLastAccessed(dbSlab.Uid, new DateTime(resLastAccessed.Year, resLastAccessed.Month, resLastAccessed.Day, resLastAccessed.Hour, resLastAccessed.Minute, resLastAccessed.Second, DateTimeKind.Utc).ToUniversalTime());
                 }
 
                 // No matter what, always update (unless the operation was cancelled)
@@ -403,7 +403,7 @@ namespace SlabLib
                     database.FENDETOSlabtributes.SetSlabtribute(dbSlab.Uid, ImgPreviewTable, ThumbChecksum);
 
                 // Make certain to set the storage last; otherwise - the ResLastAccess flag will be updated
-                SlabtributeStorageState = SlabStorageState.ExistsInContainer;
+                if (saveCompleted) SlabtributeStorageState = SlabStorageState.ExistsInContainer;
             }
             finally
             {
