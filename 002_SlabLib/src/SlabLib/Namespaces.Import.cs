@@ -19,10 +19,10 @@ namespace SlabLib.Interfaces
 {
 }
 
-namespace Slabtributes.Definitions.Base
+namespace SlabLib.Slabtributes.Definitions.Base
 {
 }
 
-namespace Slabtributes.Functions
+namespace SlabLib.Slabtributes.Functions
 {
 }
