@@ -57,9 +57,10 @@ namespace Tests
 		{
 			var slider = new Slider();
 			int changing = 0, changed = 0, property = 0;
+			string name = null;
 			slider.OnTickValueChanging += s => changing++;
 			slider.OnTickValueChanged += s => changed++;
-			slider.PropertyChanged += (s, e) => property++;
+			slider.PropertyChanged += (s, e) => { property++; name = e.PropertyName; };
 			OnForm(slider, () =>
 			{
 				slider.TickValue = 150;
@@ -80,6 +81,7 @@ namespace Tests
 				Assert.Equal(5, changing);
 				Assert.Equal(2, changed);
 				Assert.True(property >= 5);
+				Assert.Equal("TickValue", name);
 
 				using (var bitmap = new Bitmap(panel.Width, panel.Height))
 				{

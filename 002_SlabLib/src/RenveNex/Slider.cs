@@ -530,11 +530,10 @@ namespace RenveNex
         this.xl = this.XlateX((int)this.InvXlateSliderValue(this.sliderValue));
         this.valueTextBox.Text = this.sliderValue.ToString(System.Globalization.CultureInfo.InvariantCulture);
         this.Invalidate();
-        // PropertyChanged is raised only when there is a subscriber. The name passed is this
-        // control's ToString().
+        // PropertyChanged is raised only when there is a subscriber, naming TickValue.
         if (this.propertyChanged == null)
           return;
-        this.OnPropertyChanged(this.ToString());
+        this.OnPropertyChanged("TickValue");
       }
     }
 
