@@ -577,10 +577,10 @@ namespace RenveNex
     private void DrawSliderBackground(Graphics g)
     {
       Rectangle rectangle1 = new Rectangle(0, 0, this._panel1.Width, this._panel1.Height);
-      Image image = new Bitmap(this.pictureBox.Width, this.pictureBox.Height);
-      Graphics graphics = Graphics.FromImage(image);
+      using Image image = new Bitmap(this.pictureBox.Width, this.pictureBox.Height);
+      using Graphics graphics = Graphics.FromImage(image);
       Rectangle rectangle2 = new Rectangle(0, 0, image.Width, image.Height);
-      LinearGradientBrush linearGradientBrush = new LinearGradientBrush(rectangle2, this.backColor, this.backColor2, this.gradMode);
+      using LinearGradientBrush linearGradientBrush = new LinearGradientBrush(rectangle2, this.backColor, this.backColor2, this.gradMode);
       int num = 0;
       // A 111-stop blend from the start to the end colour. Stops in the ranges 24-37, 63-68 and
       // 81-95 are overridden. num always equals index, because both start at 0 and advance
@@ -607,7 +607,7 @@ namespace RenveNex
       graphics.FillRectangle((Brush)linearGradientBrush, rectangle2);
       layout.SetInnerRowHeight(0, tableLayoutPanel1.Height);
       layout.SetColumnWidth(0, tableLayoutPanel1.Width);
-      SolidBrush solidBrush = new SolidBrush(tableLayoutPanel1.BackColor);            
+      using SolidBrush solidBrush = new SolidBrush(tableLayoutPanel1.BackColor);            
       g.FillRectangle((Brush)solidBrush, rectangle1);
       using (System.Drawing.Drawing2D.GraphicsPath path = RoundedRectangle(rectangle1, 5))
       {
@@ -625,8 +625,8 @@ namespace RenveNex
     /// </summary>
     private void DrawSliderOutline(Graphics g, double posX)
     {
-      Pen pen1 = new Pen(Color.Black, 2f);
-      Pen pen2 = new Pen(Color.White, 2f);
+      using Pen pen1 = new Pen(Color.Black, 2f);
+      using Pen pen2 = new Pen(Color.White, 2f);
       g.DrawLine(pen1, (float)posX, 0.0f, (float)this.SliderPanelWidth, 0.0f);
       g.DrawLine(pen2, (float)posX, (float)(this.SliderPanelHeight - 1), (float)this.SliderPanelWidth, (float)(this.SliderPanelHeight - 1));
       g.DrawLine(pen1, (float)posX, 0.0f, (float)posX, (float)(this.SliderPanelHeight - 1));
@@ -636,8 +636,8 @@ namespace RenveNex
 
     private void DrawHighLite(Graphics g, double posX)
     {
-      Pen pen1 = new Pen(Color.Black, 2f);
-      Pen pen2 = new Pen(Color.White, 2f);
+      using Pen pen1 = new Pen(Color.Black, 2f);
+      using Pen pen2 = new Pen(Color.White, 2f);
       g.DrawLine(pen2, (float)posX, 0.0f, (float)this.SliderPanelWidth, 0.0f);
       g.DrawLine(pen1, (float)posX, (float)(this.SliderPanelHeight - 1), (float)this.SliderPanelWidth, (float)(this.SliderPanelHeight - 1));
       g.DrawLine(pen2, (float)posX, 0.0f, (float)posX, (float)(this.SliderPanelHeight - 1));
@@ -656,15 +656,15 @@ namespace RenveNex
         case Slider.ThumbStyle.Hairline:
           using (Brush brush = (Brush)new LinearGradientBrush(new Rectangle(0, 0, this.pictureBox.Width, this.pictureBox.Height), this.thumbColor, this.thumbColor2, LinearGradientMode.BackwardDiagonal))
           {
-            Pen pen = new Pen(brush);
+            using Pen pen = new Pen(brush);
             g.DrawLine(pen, (float)posX, 0.0f, (float)posX, (float)this.SliderPanelHeight);
             break;
           }
         case Slider.ThumbStyle.ThickHairline:
           using (Brush brush2 = (Brush)new LinearGradientBrush(new Rectangle(0, 0, this.pictureBox.Width, this.pictureBox.Height), this.thumbColor, this.thumbColor2, LinearGradientMode.BackwardDiagonal))
           {
-                Pen pen1 = new Pen(brush2);
-            Pen pen2 = new Pen(Color.DarkGray);
+                using Pen pen1 = new Pen(brush2);
+            using Pen pen2 = new Pen(Color.DarkGray);
             g.DrawLine(pen1, (float)(posX - 1.0), 0.0f, (float)(posX - 1.0), (float)this.SliderPanelHeight);
             g.DrawLine(pen1, (float)(posX + 1.0), 0.0f, (float)(posX + 1.0), (float)this.SliderPanelHeight);
             break;
@@ -672,7 +672,7 @@ namespace RenveNex
         case Slider.ThumbStyle.Circle:
           using (Brush brush3 = (Brush)new LinearGradientBrush(new Rectangle(0, 0, this.pictureBox.Width, this.pictureBox.Height), this.thumbColor, this.thumbColor2, LinearGradientMode.ForwardDiagonal))
           {
-            Pen pen = new Pen(brush3);
+            using Pen pen = new Pen(brush3);
             // Width and height minus one keep the outline inside the thumb box. The ellipse is
             // centred on posX by subtracting half the thumb width.
             g.DrawEllipse(pen, (int)posX - this.ThumbWidth / 2, 0, this.ThumbWidth - 1, this.ThumbHeight - 1);
@@ -688,7 +688,8 @@ namespace RenveNex
       g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
       // Text is placed textShift pixels from the left and about mid-height. A panel 25 high gives
       // y = 12 - 6 = 6.
-      g.DrawString(str, this.textFont, (Brush)new SolidBrush(this.textColor), (float)this.textShift, (float)(this._panel1.Height / 2 - 6));
+      using Brush brush = new SolidBrush(this.textColor);
+      g.DrawString(str, this.textFont, brush, (float)this.textShift, (float)(this._panel1.Height / 2 - 6));
     }
 
     /// <summary>
