@@ -19,22 +19,22 @@ namespace RenveNex
         /// <summary>Called when the designer is initialized.</summary>
         public override void Initialize(IComponent component)
         {
-            
+            base.Initialize(component);
         }
 
         protected override void OnDragEnter(DragEventArgs de)
         {
-            
+            base.OnDragEnter(de);
         }
 
         protected override void OnDragLeave(EventArgs e)
         {
-            
+            base.OnDragLeave(e);
         }
 
         protected override void OnDragComplete(DragEventArgs de)
         {
-            
+            base.OnDragComplete(de);
         }
     }
 }
