@@ -213,8 +213,20 @@ namespace Tests
             rgb.Add(Color.FromArgb(10, 20, 30));
             rgb.Add(Color.FromArgb(10, 20, 30));
             Assert.Equal(2, rgb.Red[10]);
-            Assert.Equal(2, rgb.Blue[31]);
+            rgb.Add(Color.FromArgb(10, 20, 30).ToArgb());
+            Assert.Equal(3, rgb.Blue[30]);
+            rgb.Add(Color.FromArgb(10, 20, 255));
+            rgb.Add(Color.FromArgb(10, 20, 255).ToArgb());
+            Assert.Equal((5, 2), (rgb.Green[20], rgb.Blue[255]));
             Assert.Equal(10, rgb.GetAverageRed());
+            var grays = new Histogram();
+            grays.Gray[10] = 50;
+            grays.Gray[100] = 45;
+            grays.Gray[200] = 5;
+            Assert.Equal(200, grays.MinGray90Percent);
+            grays.Gray[200] = 0;
+            grays.Gray[255] = 5;
+            Assert.Equal(255, grays.MinGray90Percent);
             Assert.Equal(250, rgb.ToRGBA(200, 150, 1f));
             Assert.Equal(255, rgb.ToRGBA(250, 0, 1f));
         }

@@ -37,10 +37,8 @@ namespace Imaging
         {
             var argb = c.ToArgb();
 
-            // The value is increased by one, and any channel that was already 255 is forced back
-            // to 255. For most colours only the blue byte moves up by one, with carry; full
-            // channels are kept from wrapping.
-            var result = argb + 1;
+            // Each channel is counted at its own value; a full channel stays 255.
+            var result = argb;
             if ((argb & 0x00FF0000) == 0x00FF0000)
                 result = result | 0x00FF0000;
             if ((argb & 0x0000FF00) == 0x0000FF00)
@@ -68,8 +66,7 @@ namespace Imaging
         }
 
         /// <summary>
-        /// Unlike Add(Color), no plus-one shift is applied, so Remove does not exactly undo Add for
-        /// the same colour.
+        /// Undoes Add for the same colour.
         /// </summary>
         public void Remove(Color c)
         {
@@ -90,7 +87,7 @@ namespace Imaging
 
         public void Add(int argb)
         {
-            var result = argb + 1;
+            var result = argb;
             if ((argb & 0x00FF0000) == 0x00FF0000)
                 result = result | 0x00FF0000;
             if ((argb & 0x0000FF00) == 0x0000FF00)
@@ -126,7 +123,7 @@ namespace Imaging
 
         public void Remove(int argb)
         {
-            var result = argb + 1;
+            var result = argb;
             if ((argb & 0x00FF0000) == 0x00FF0000)
                 result = result | 0x00FF0000;
             if ((argb & 0x0000FF00) == 0x0000FF00)
@@ -181,14 +178,13 @@ namespace Imaging
 
         /// <summary>
         /// Walks the gray bins from low to high and returns the first non-empty bin reached once
-        /// the running ratio k/total is above 0.9. The first non-empty bin sees total 0, giving
-        /// NaN, which is not above 0.9.
+        /// more than 90 percent of all the pixels lie in the bins below it.
         /// </summary>
         public int MinGray90Percent
         {
             get
             {
-                for (int i = 0, k = 0, total = 0, max = Gray.Length - 1; i < max; i++)
+                for (int i = 0, k = 0, total = Gray.Sum(), max = Gray.Length - 1; i <= max; i++)
                 {
                     if (Gray[i] > 0)
                     {
@@ -199,9 +195,6 @@ namespace Imaging
                         continue;
 
                     k += Gray[i];
-                    // Past the midpoint, total takes counts from the mirrored bin 255 - i instead
-                    // of bin i.
-                    total += (i << 1) >= max ? Gray[255 - i] : Gray[i];
                 }
 
                 return 0;
