@@ -357,6 +357,8 @@ namespace Tests
             var sums = new SumTableGrayscale(gray, new CalvoTia.MultiPercentDone());
             Assert.Equal(160, sums[15]);
             Assert.Equal(30 * 16, new SumTable(new BitImage(gray.Bitmap))[15]);
+            // A window at the left edge is cut off there: two pixels of it lie past the first row and column.
+            Assert.Equal((20, 60), (sums.Histogram(0, 1, 1), new SumTable(new BitImage(gray.Bitmap)).Histogram(0, 1, 1)));
 
             var lockedType = typeof(EditableBitmap).Assembly.GetType("PixelAccess.LockedBitmap");
             var picture = new Bitmap(3, 3);

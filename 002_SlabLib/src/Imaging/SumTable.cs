@@ -78,19 +78,14 @@ namespace Imaging
             int y,
             int windowWidth)
         {
-            // The corners are clamped on the flat array index, not per axis. A window crossing the
-            // left or right edge therefore wraps onto the neighbouring row instead of being cut
+            // The corners are clamped per axis, so a window crossing an edge of the image is cut
             // off at the border.
-            int i00 = PairToIndex(x - windowWidth, y - windowWidth);
-            i00 = i00 < 0 ? 0 : i00;
-            int i11 = PairToIndex(x + windowWidth, y + windowWidth);
-            i11 = i11 >= sumTable.Length ? sumTable.Length - 1 : i11;
-            // The other two corners are taken as offsets of 2*windowWidth within the row of the
-            // clamped corners, so after clamping they may not form a rectangle.
-            int i01 = i00 + windowWidth * 2;
-            i01 = i01 >= sumTable.Length ? sumTable.Length - 1 : i01;
-            int i10 = i11 - windowWidth * 2;
-            i10 = i10 < 0 ? 0 : i10;
+            int left = Math.Max(x - windowWidth, 0), right = Math.Min(x + windowWidth, Width - 1);
+            int top = Math.Max(y - windowWidth, 0), bottom = Math.Min(y + windowWidth, Height - 1);
+            int i00 = PairToIndex(left, top);
+            int i11 = PairToIndex(right, bottom);
+            int i01 = PairToIndex(right, top);
+            int i10 = PairToIndex(left, bottom);
             // Each corner is an inclusive prefix sum, so the result covers the window minus its
             // first row and column. The signs follow this code's own corner convention.
             return

@@ -78,14 +78,12 @@ namespace Imaging
             int y,
             int windowWidth)
         {
-            int i00 = PairToIndex(x - windowWidth, y - windowWidth);
-            i00 = i00 < 0 ? 0 : i00;
-            int i11 = PairToIndex(x + windowWidth, y + windowWidth);
-            i11 = i11 >= sumTable.Length ? sumTable.Length - 1 : i11;
-            int i01 = i00 + windowWidth * 2;
-            i01 = i01 >= sumTable.Length ? sumTable.Length - 1 : i01;
-            int i10 = i11 - windowWidth * 2;
-            i10 = i10 < 0 ? 0 : i10;
+            int left = System.Math.Max(x - windowWidth, 0), right = System.Math.Min(x + windowWidth, Width - 1);
+            int top = System.Math.Max(y - windowWidth, 0), bottom = System.Math.Min(y + windowWidth, Height - 1);
+            int i00 = PairToIndex(left, top);
+            int i11 = PairToIndex(right, bottom);
+            int i01 = PairToIndex(right, top);
+            int i10 = PairToIndex(left, bottom);
             var result = (int)
                 (this[i00] +
                 this[i11] -
