@@ -35,10 +35,10 @@ namespace Tests
 			return card;
 		}
 
-		internal static Calibration Calibrate(EditableBitmap card)
+		internal static Calibration Calibrate(EditableBitmap card, bool ignoreExposureErrors = false)
 		{
 			var calibration = new Calibration(new Millimeter(20), (message, max, current) => { }, (done, total) => { }) { ThresholdOverride = 100 };
-			Assert.True(calibration.DoCalibration(new Point(10, 10), new Point(250, 10), new Point(10, 250), new Point(250, 250), card));
+			Assert.True(calibration.DoCalibration(new Point(10, 10), new Point(250, 10), new Point(10, 250), new Point(250, 250), card, ignoreExposureErrors));
 			return calibration;
 		}
 
@@ -100,6 +100,11 @@ namespace Tests
 
 			calibration.GetWhites(out int high, out int low, out int normal);
 			Assert.Equal(new[] { 157, 125, 140 }, new[] { high, low, normal });
+			Assert.Equal(140, calibration.GetNormalUncompensatedWhite());
+
+			calibration = Calibrate(DotGrid(), true);
+			Assert.Equal(calibration.GridErrors.NoErrors, calibration.GridErrors.PointErrors.Errors);
+			Assert.Equal(25, calibration.GetDotCenters().Count);
 		}
 
 		[Fact]

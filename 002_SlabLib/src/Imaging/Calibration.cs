@@ -60,7 +60,7 @@ namespace Imaging
         {
             // Adding 0.5 before the int cast rounds to nearest. GetWhites truncates instead, so
             // for the same multiplier the two results can differ by one.
-            return (int)((float)calcuatedThreshold * HiWhiteMultiplier + 0.5f);
+            return (int)((float)calcuatedThreshold * NormalWhiteMultiplier + 0.5f);
         }
 
         /// <summary>
@@ -344,9 +344,9 @@ namespace Imaging
             bool t = ignoreExposureErrors;
             Grid distortionMap;
 
-            // When exposure errors are ignored, filterNeeded is never called, so traces and
-            // badTraces are not refreshed on that path.
-            if (( t == true ) || ( filterNeeded(out traces, out badTraces) == false ))
+            // filterNeeded runs first on every path, so traces and badTraces are always this
+            // run's; with exposure errors ignored the unfiltered traces are used.
+            if (( filterNeeded(out traces, out badTraces) == false ) || ( t == true ))
             {
                 CreateDistortionMap(traces, distortionPoints, out distortionMap, out gridErrors, out exposureErrors, t);
             }
