@@ -118,6 +118,13 @@ namespace Tests
 		}
 
 		[Fact]
+		public void GetExposureStatus_RunsFromDarkToBright()
+		{
+			var statuses = new[] { 0, -25, -50, -75, -99 }.Select(delta => Grid.GetExposureStatus(delta, out double t)).ToArray();
+			Assert.Equal(new[] { Grid.ExposureStatus.VeryBright, Grid.ExposureStatus.ModeratelyBright, Grid.ExposureStatus.GoodExposure, Grid.ExposureStatus.ModeratelyDark, Grid.ExposureStatus.VeryDark }, statuses);
+		}
+
+		[Fact]
 		public void LensAndGridCorrection_StraightenADistortedLine()
 		{
 			// A diagonal drawn where the radial distortion (b = 1, c = 0.2) puts it.

@@ -345,18 +345,18 @@ namespace FenreLor
             }
             // should now be between 0 and negative 100
             int value = Math.Abs(exposureDelta - overExposedDelta);
-            // this should be an irregular maximum of 50...
-            const int maximumExpected = 50;
-            // t runs over 150 steps from -100; for example a delta of -25 gives 75 / 150 = 0.5,
-            // which falls in ModeratelyBright.
+            // the highest delta that reaches here is 0
+            const int maximumExpected = 0;
+            // t runs over 100 steps from -100; for example a delta of -50 gives 50 / 100 = 0.5,
+            // which falls in GoodExposure, between the moderately dark and bright bands.
             t = Math.Min((double)value / (maximumExpected - overExposedDelta), 1.0);
             if (t >= (1.0 - smallestOfAll01))
                 return ExposureStatus.VeryBright;
-            if (t >= (0.5 - smallestOfAll01))
+            if (t >= (0.5 + smallestOfAll01))
                 return ExposureStatus.ModeratelyBright;
             if (t <= (smallestOfAll01))
                 return ExposureStatus.VeryDark;
-            if (t <= (0.5 + smallestOfAll01))
+            if (t <= (0.5 - smallestOfAll01))
                 return ExposureStatus.ModeratelyDark;
             return ExposureStatus.GoodExposure;
         }
