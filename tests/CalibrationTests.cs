@@ -137,6 +137,10 @@ namespace Tests
 			}
 			Bitmap straight = new LensCorrect(bent).CorrectRadialDistortion(0, 1, 0.2);
 			Assert.All(Enumerable.Range(0, 101), t => Assert.True(straight.GetPixel(t, t).G < 128, t.ToString()));
+			// Columns pushed past the left edge stay on their row.
+			double[] rows = Enumerable.Range(0, 20).Select(i => i < 10 ? 0.0 : 1.0).ToArray();
+			LensCorrect.CorrectXRadialDistortion(2, 10, 2, ref rows);
+			Assert.Equal((0.0, 10.0), (rows.Take(10).Sum(), rows.Skip(10).Sum()));
 
 			// A slanted edge of a parallelogram comes back as the straight left edge.
 			var slanted = new EditableBitmap(120, 100);

@@ -35,8 +35,9 @@ namespace Imaging
 
                     xOff = a + (b * xDist) + (c * xDist * xDist);
                     int newX = (int)(hwidth + ((hwidth - 1) * xOff));
-                    // A new column past the right edge is pinned to the last column.
+                    // A new column past either edge is pinned to the first or last column.
                     if (newX >= width) newX = width - 1;
+                    if (newX < 0) newX = 0;
 
                     i = y*width+newX;
                     // Indices outside targets are dropped, so their values are lost.
