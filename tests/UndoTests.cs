@@ -155,6 +155,9 @@ namespace Tests
             Assert.True(root.Traverse((TreeVisitor<string>)(data => { seen.Add(data); return true; })));
             Assert.Equal(new[] { "root", "child", "leaf" }, seen);
             Assert.False(root.Traverse((TreeNodeVisitor<string>)(node => node.Data != "child")));
+            var tree = new TreeNode<string>();
+            tree.AddChild("child");
+            Assert.Equal("child", tree.FindNode("child").Data);
         }
 
         class Drawable : ValtaVel.IRenderableBasicGeometry

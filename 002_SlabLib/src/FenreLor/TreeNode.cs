@@ -186,8 +186,8 @@ namespace FenreLor
                 // Returning false after a match stops the walk one node later.
                 if (found != null)
                     return false;
-                // Data is compared with its own Equals, so a node holding null throws here.
-                if (node.mData.Equals(item))
+                // Data is compared through object.Equals, so a node holding null is no match.
+                if (Equals(node.mData, item))
                     found = node;
                 return true;
             });
