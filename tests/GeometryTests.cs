@@ -135,6 +135,15 @@ namespace Tests
                 handles.CancelMove();
                 handles.Move(new BasicInfiniteLine(new BasicPoint(4, 5), new BasicVector(0, 1, 0)));
                 Assert.Equal(expected, handles.RotAmount.angle, 6);
+
+                // Holding the pointer on the centre tells the listeners once the timer ticks.
+                int told = 0;
+                handles.OnOverRotationCenter += (sender, e) => told++;
+                System.Windows.Forms.Application.DoEvents(); // this thread's message queue, as a window's thread has
+                Assert.True(handles.HitTest(new BasicInfiniteLine(new BasicPoint(5, 5), new BasicVector(0, 0, 1)), 0.1));
+                for (var until = DateTime.Now.AddSeconds(5); told == 0 && DateTime.Now < until; )
+                    System.Windows.Forms.Application.DoEvents();
+                Assert.Equal(1, told);
             }
         }
 

@@ -113,6 +113,8 @@ namespace ValtaVel
             if (mouseDownOnRotCenter == true)                                                                                   
             {
                 buttonGiven |= HandleMode.RotateCenter;                                                                
+                // timer_Tick tells the listeners if the pointer is still held on the centre.
+                timer.Start();
                 return true;
             }
 
@@ -292,6 +294,8 @@ namespace ValtaVel
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected void Dispose(bool disposing)
         {
+            if (disposing)
+                timer.Dispose();
         }
         #endregion
     }
