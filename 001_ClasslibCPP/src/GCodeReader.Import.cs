@@ -4,7 +4,7 @@
 /// </summary>
 public partial class GCodeReader
 {
-    unsafe void dtt()
+    unsafe void ReleaseImport()
     {
         read = null;
     }

@@ -7,12 +7,12 @@ public partial class GCodeReader :IDisposable
     // pointer to the native import object of the parsing engine
     unsafe Import* read;
 
-    protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+    protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
         // Cleanup runs only when the flag is true; false releases nothing.
-        if (A_0)
+        if (disposing)
         {
-            this.dtt();
+            this.ReleaseImport();
         }
     }
 

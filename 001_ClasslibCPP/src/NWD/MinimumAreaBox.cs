@@ -1,4 +1,3 @@
-using NWD;
 using GarviZo;
 
 namespace NWD

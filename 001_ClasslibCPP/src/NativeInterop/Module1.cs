@@ -3,7 +3,7 @@ namespace NativeInterop
     /// <summary>
     /// A native object of the parsing engine, seen from managed code only as a pointer target.
     /// </summary>
-    internal struct gb
+    internal struct NativeObject
     {
     }
 
@@ -13,7 +13,7 @@ namespace NativeInterop
     /// </summary>
     internal static class Module1
     {
-        internal static unsafe void cqc(gb* A_0)
+        internal static unsafe void Release(NativeObject* nativeObject)
         {
         }
     }

@@ -15,9 +15,9 @@ namespace NativeInterop
 
         [SpecialName]
 
-        public static unsafe void ReleaseNative(NativeHandle* A_0)
+        public static unsafe void ReleaseNative(NativeHandle* handle)
         {
-            Module1.cqc((gb*)A_0);
+            Module1.Release((NativeObject*)handle);
         }
 
     }
