@@ -88,12 +88,12 @@ namespace PelleVio
                     return result;
                 }
 
-                uint n = (uint)0;
+                uint n = 0;
                 StringBuilder key = new StringBuilder(2048);
                 do
                 {
                     // Reset on each pass because the call overwrites it with the name length.
-                    uint size = (uint)2048;
+                    uint size = 2048;
 
                     rtn = (int)RegEnumValue(subKey, n, key, ref size, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
                     // Any status other than no-more-items counts as a value, so a different error
@@ -130,7 +130,7 @@ namespace PelleVio
 
                 // Forces the create branch to run; with this value the outer test is always true.
                 rtn = -1;
-                if (rtn != (int)0)
+                if (rtn != 0)
                 {
                     RegistryDispositionValue disp;
                     // Opens the key if it exists, creating it otherwise, in the 32-bit view.

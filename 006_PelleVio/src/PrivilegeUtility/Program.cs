@@ -5,7 +5,6 @@ using System.Linq;
 using System.Management;
 using System.Security.Principal;
 using PelleVio;
-using RegistryHelper = PelleVio.RegistryHelper;
 
 namespace PrivilegeUtility
 {
