@@ -1,4 +1,4 @@
-// Namespace the job upgrade imports that no type of the build fills (yet).
+// The namespace the job upgrade imports; no type of this library is in it.
 namespace Xceed.Compression
 {
 }

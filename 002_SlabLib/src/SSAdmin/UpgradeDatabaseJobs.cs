@@ -46,24 +46,14 @@ namespace SSAdmin
                 System.IO.File.Move(archive, sqlArchive);
         }
 
-        /// <summary>
-        /// No file of the project defines how a job slab or its local contour is kept in a job
-        /// archive, so there is nothing here to update or regenerate.
-        /// </summary>
         static void UpdateJobSlabsAndRegenLocalContour(Xceed.Zip.ZipArchive archive, System.Data.Linq.EntitySet<JobSlab> jobSlabs)
         {
         }
 
-        /// <summary>
-        /// No file of the project defines the additional content file of a job archive.
-        /// </summary>
         static void UpdateAdditionalContentFile(Xceed.Zip.ZipArchive archive)
         {
         }
 
-        /// <summary>
-        /// No file of the project defines the additional content file's data.
-        /// </summary>
         static void UpdateAdditionalContentFileData(Xceed.Zip.ZipArchive archive)
         {
         }
@@ -81,37 +71,22 @@ namespace SSAdmin
             return string.Join("_", title.Split(NotInSQLTitle));
         }
 
-        /// <summary>
-        /// No file of the project defines the X-minus-Y contour points of a job.
-        /// </summary>
         static void ReplaceXMinusYContourPoints(System.Xml.Linq.XElement root, string direction)
         {
         }
 
-        /// <summary>
-        /// No file of the project defines the edge grinding contours of a job.
-        /// </summary>
         static void UpdateEdgeGrindingContours(System.Collections.Generic.IEnumerable<System.Xml.Linq.XElement> points)
         {
         }
 
-        /// <summary>
-        /// No file of the project defines the natural counter heights of a job.
-        /// </summary>
         static void UpdateNaturalCounterHeights(System.Collections.Generic.IEnumerable<System.Xml.Linq.XElement> naturalCounterHeight)
         {
         }
 
-        /// <summary>
-        /// No file of the project defines the split lines of a job's center contour.
-        /// </summary>
         static void ReplaceCenterContourSplitLines(System.Xml.Linq.XElement root, int index)
         {
         }
 
-        /// <summary>
-        /// No file of the project defines a job's transforms or their tools.
-        /// </summary>
         static void AddToolToTransform(System.Collections.Generic.IEnumerable<System.Xml.Linq.XElement> transform)
         {
         }
@@ -124,8 +99,6 @@ namespace SSAdmin
 
         /// <summary>
         /// Reads each contour XML of the archive; one that is not well-formed stops the upgrade.
-        /// The rewrites that name contour elements have nothing to select, as no file of the
-        /// project defines those elements.
         /// </summary>
         public static void ProcessContours(ZipArchive archive)
         {
