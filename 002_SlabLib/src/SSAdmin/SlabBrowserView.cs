@@ -48,12 +48,12 @@ namespace SSAdmin
             this.name = name;
             // First throws if no view has this name, so every name passed in must exist in
             // SlabBrowserViews.
-            var viewCollection = (from sbv in database.SlabBrowserViews where sbv.Name == name select sbv).First();
-            string viewTarget = viewCollection.ViewTarget;
-            this.description = viewCollection.Description;
+            var view = (from sbv in database.SlabBrowserViews where sbv.Name == name select sbv).First();
+            string viewTarget = view.ViewTarget;
+            this.description = view.Description;
 
             // idx order keeps the enabled fields in the order they were saved.
-            var origBrowserDefCollection = from s in viewCollection.SlabBrowserViewEnabledSlabtributes
+            var origBrowserDefCollection = from s in view.SlabBrowserViewEnabledSlabtributes
                                            orderby s.idx ascending
                                            select s.Definition;
 
@@ -73,10 +73,7 @@ namespace SSAdmin
                           where !originalEnabled.Contains(sds[d.Name])
                           orderby d.Name ascending
                           select d.Name;
-            List<SlabtributeDef> list = dbItems.Select((string s) => { return sds[s]; }).ToList();
-                
-            
-            this.listItems = list;
+            this.listItems = dbItems.Select((string s) => { return sds[s]; }).ToList();
 
             // Queries keep their id order from the database.
             this.queries = (from q in database.SlabBrowserViewQueries
@@ -176,10 +173,6 @@ namespace SSAdmin
                 UpdateLists();
         }
 
-        /// <summary>
-        /// Takes no arguments and returns nothing; its body is empty, like the other update
-        /// methods.
-        /// </summary>
         void I_KNOW_WHAT_IM_DOING_Inner_Update()
         {
         }
