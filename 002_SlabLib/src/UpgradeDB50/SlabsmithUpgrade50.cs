@@ -21,13 +21,13 @@ namespace UpgradeDB50
                 }
             }
             {
-                ServiceContracts.SqlConnectionStringBuilder c = new ServiceContracts.SqlConnectionStringBuilder();
+                ServiceContracts.SqlConnectionStringBuilder builder = new ServiceContracts.SqlConnectionStringBuilder();
                 {
-                    c.DataSource = connection.dbServer;
-                    c.UserID = connection.dbUser;
-                    c.Password = connection.dbPassword;
+                    builder.DataSource = connection.dbServer;
+                    builder.UserID = connection.dbUser;
+                    builder.Password = connection.dbPassword;
                 }
-                // The opener is built from the connection parameters; the builder c above is not
+                // The opener is built from the connection parameters; the builder above is not
                 // passed to it.
                 var opener = new ServiceContracts.SQLConnectionOpener(connection);
                 var sqlConnection = opener.db.GetTableAs<SqlConnection>();
