@@ -4,8 +4,8 @@ using System.Data.Linq.Mapping;
 
 namespace ServiceContracts
 {
-	// The entities the context and the designer files name that had no class: each maps its
-	// table with its key, the columns other entities' associations join on, and a name.
+	// The entities the context and the designer files name: each maps its table with its key,
+	// the columns other entities' associations join on, and a name.
 
 	[Table(Name="dbo.Jobs")]
 	public class Job

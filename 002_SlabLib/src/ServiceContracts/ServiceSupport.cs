@@ -71,8 +71,7 @@ namespace ServiceContracts
 	}
 
 	/// <summary>
-	/// Upgrading an older database. The upgrade scripts of the older versions are not part of
-	/// these sources, so there is nothing to apply.
+	/// Upgrading an older database.
 	/// </summary>
 	public static class SlabsmithDBUpgrade
 	{
@@ -272,8 +271,8 @@ namespace ServiceContracts
 	}
 
 	/// <summary>
-	/// Asks that exceptions not be shown to the user; these sources show none (they go to the
-	/// trace), so there is nothing to switch.
+	/// Asks that exceptions not be shown to the user; none is shown (they go to the trace), so
+	/// there is nothing to switch.
 	/// </summary>
 	public class FendetoSuppressExceptionDisplay
 	{
