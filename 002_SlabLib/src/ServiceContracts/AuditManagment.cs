@@ -29,12 +29,12 @@ namespace ServiceContracts
         private const string JobItemTable = "dbo.JobItems";
 
         /// <summary>
-        /// Builds one enable or disable statement covering the given users and tables.
+        /// Builds one enable or disable statement for the given trigger on its table.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private string CreateSQLStatment(bool isEnabling, string userNames, string tblNames)
+        private string CreateSQLStatment(bool isEnabling, string triggerName, string tableName)
         {
-            return string.Format(isEnabling ? EnableScript : DisableScript, userNames, tblNames);
+            return string.Format(isEnabling ? EnableScript : DisableScript, triggerName, tableName);
         }
 
         /// <summary>
