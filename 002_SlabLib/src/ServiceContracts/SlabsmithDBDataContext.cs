@@ -392,8 +392,7 @@ namespace ServiceContracts
 
             public override string ToString()
             {
-                string result = string.Format("{0};{1}", Connection.ConnectionString, FileHelper.ConnectionParameters);
-                return result;
+                return string.Format("{0};{1}", Connection.ConnectionString, FileHelper.ConnectionParameters);
             }
 
             public override bool Equals(object obj)
@@ -403,8 +402,7 @@ namespace ServiceContracts
 
                 ConnectionParameters other = (ConnectionParameters)obj;
 
-                bool result = (FileHelper != null && other.FileHelper != null && FileHelper.Equals(other.FileHelper)) && Connection.ConnectionString == other.Connection.ConnectionString;
-                return result;
+                return (FileHelper != null && other.FileHelper != null && FileHelper.Equals(other.FileHelper)) && Connection.ConnectionString == other.Connection.ConnectionString;
             }
 
             public override int GetHashCode()
@@ -665,8 +663,7 @@ namespace ServiceContracts
                 object valueWrapper = (from tp in TableProperties where tp.TableID == tableID && tp.Property == property select tp.Value).FirstOrDefault();
                 if (valueWrapper != null)
                 {
-                    string value = (string)valueWrapper;
-                    return value;
+                    return (string)valueWrapper;
                 }
                 else
                     return null;
@@ -805,7 +802,7 @@ namespace ServiceContracts
             // Script to clear database
             string useScript = GetUseScript(connectionDatabase);
             string nl = Strings.NewLine;
-            string result = string.Format("{0}{1}" +
+            return string.Format("{0}{1}" +
                                 "UPDATE attachments_job SET last_data = NULL{1}" +
                                 "UPDATE attachments_job SET last_data_file_name = NULL{1}" +
                                 "UPDATE attachments_job SET geocode = NULL{1}" +
@@ -835,7 +832,6 @@ namespace ServiceContracts
                                 "DELETE FROM globalState{1}" +
                                 "DELETE FROM globalColumn{1}" +
                                 "DELETE FROM globalTable{1}", useScript, nl);
-            return result;
         }
 
         public static bool ValidateSpecialDatabasePermissions(string connectionString)
@@ -1005,15 +1001,13 @@ namespace ServiceContracts
         private static string GetCreateScript(string connectionDatabase)
         {
             string nl = Strings.NewLine;
-            string result = string.Format("IF NOT EXISTS(SELECT name FROM master.sys.databases WHERE name = N'{0}'){1}" +
+            return string.Format("IF NOT EXISTS(SELECT name FROM master.sys.databases WHERE name = N'{0}'){1}" +
                     "  CREATE DATABASE {2}", QuoteLiteral(connectionDatabase), nl, QuoteIdentifier(connectionDatabase));
-            return result;
         }
 
         private static string GetUseScript(string connectionDatabase)
         {
-            string result = string.Format("USE {0}", QuoteIdentifier(connectionDatabase));
-            return result;
+            return string.Format("USE {0}", QuoteIdentifier(connectionDatabase));
         }
 
         private static string GetBuildScript(int forcedVersion = -1)
@@ -1243,7 +1237,7 @@ namespace ServiceContracts
                 if (DBVersion < licenseVersion)
                 {
                     // Update version in the TBLLicense table
-                    SetDBVersion(dbUpgradeParams.SqlConInstance.ConnectionString, (int)licenseVersion);
+                    SetDBVersion(dbUpgradeParams.SqlConInstance.ConnectionString, licenseVersion);
 
                     // Handle version differences (upgrades) in the Database and elsewhere
                     int result = SlabsmithDBUpgrade.UpgradeDB(dbUpgradeParams, Convert.ToInt32(licenseVersion));
@@ -1406,7 +1400,7 @@ namespace ServiceContracts
                     sqlConInstance.Open();
                     SqlDataReader reader = sqlCommand.ExecuteReader();
                     reader.Read();
-                    object result = (object)reader["value"];
+                    object result = reader["value"];
                     reader.Close();
                     sqlConInstance.Close();
                     return result;
@@ -1436,7 +1430,7 @@ namespace ServiceContracts
                         SqlDataReader reader = sqlCommand.ExecuteReader();
                         reader.Read();
                         string objname = (string)reader["name"];
-                        object value = (object)reader["value"];
+                        object value = reader["value"];
                         string objvalue = (string)reader["value"];
                         reader.Close();
                         sqlConInstance.Close();
