@@ -165,7 +165,7 @@ namespace ROOT.CIMV2.Win32
 		public LogicalFileSecuritySetting(System.Management.ManagementBaseObject theObject)
 		{
 			if (CheckIfProperClass(((System.Management.ManagementObject)(theObject)))) {
-					PrivateLateBoundObject = ((System.Management.ManagementObject)(System.Management.ManagementObject)theObject);
+					PrivateLateBoundObject = ((System.Management.ManagementObject)(theObject));
 					AutoCommitProp = true;
 					isEmbedded = false;
 			}
