@@ -1232,7 +1232,7 @@ namespace ServiceContracts
                     return false;
                 DBVersion = dbVersionResult.DBVersion;
                 licenseVersion = Program.SchemaVersion;
-                sasVersion = (int)dbVersionResult.SASVersion;
+                sasVersion = dbVersionResult.SASVersion;
                 // Must synchronize these old versions before continuing     
                 if (DBVersion < licenseVersion)
                 {
