@@ -60,43 +60,43 @@ public partial class EditableBitmap : IDisposable, IComparable
 		/// </summary>
 		private float[,] makeFilterMatrix(float sigma)
 		{
-			float[,] array = null;
+			float[,] kernel = null;
 			for (int i = 1; i < 100; i++)
 			{
-				array = new float[2 * i + 1, 2 * i + 1];
-				float num = 0f;
+				kernel = new float[2 * i + 1, 2 * i + 1];
+				float sum = 0f;
 				for (int j = -i; j <= i; j++)
 				{
 					for (int k = -i; k <= i; k++)
 					{
-						float num2 = gaussian(j, sigma, -1f);
-						float num3 = gaussian(k, sigma, -1f);
+						float rowWeight = gaussian(j, sigma, -1f);
+						float columnWeight = gaussian(k, sigma, -1f);
 						// The kernel is separable: each weight is the product of the row weight
 						// and the column weight.
-						array[j + i, k + i] = num2 * num3;
-						num += array[j + i, k + i];
+						kernel[j + i, k + i] = rowWeight * columnWeight;
+						sum += kernel[j + i, k + i];
 					}
 				}
-				bool flag = false;
+				bool underflow = false;
 				for (int j = -i; j <= i; j++)
 				{
 					for (int k = -i; k <= i; k++)
 					{
 						// After this division the weights sum to 1. A weight that underflows to 0
 						// here makes the radius grow again.
-						array[j + i, k + i] /= num;
-						if (array[j + i, k + i] <= 0f)
+						kernel[j + i, k + i] /= sum;
+						if (kernel[j + i, k + i] <= 0f)
 						{
-							flag = true;
+							underflow = true;
 						}
 					}
 				}
-				if (!(flag | (sigma / (float)i < 0.01f)))
+				if (!(underflow | (sigma / (float)i < 0.01f)))
 				{
 					break;
 				}
 			}
-			return array;
+			return kernel;
 		}
 
 		/// <summary>
@@ -114,50 +114,50 @@ public partial class EditableBitmap : IDisposable, IComparable
 				Factor = 100;
 				return;
 			}
-			float[,] array = makeFilterMatrix(sigma);
-			int num = array.GetLength(0) / 2;
+			float[,] kernel = makeFilterMatrix(sigma);
+			int centre = kernel.GetLength(0) / 2;
 			SetAll(0);
-			for (int i = -num; i <= num; i++)
+			for (int i = -centre; i <= centre; i++)
 			{
-				for (int j = -num; j <= num; j++)
+				for (int j = -centre; j <= centre; j++)
 				{
 					if (i == 0 && j == 0)
 					{
 						// The weight is scaled by 65536 and truncated, so a weight of 0.25 becomes
 						// 16384.
-						Pixel = (int)(array[num, num] * 65536f);
+						Pixel = (int)(kernel[centre, centre] * 65536f);
 					}
 					else if (i == -1 && j == -1)
 					{
-						TopLeft = (int)(array[num - 1, num - 1] * 65536f);
+						TopLeft = (int)(kernel[centre - 1, centre - 1] * 65536f);
 					}
 					else if (i == -1 && j == 0)
 					{
-						MidTop = (int)(array[num - 1, num] * 65536f);
+						MidTop = (int)(kernel[centre - 1, centre] * 65536f);
 					}
 					else if (i == -1 && j == 1)
 					{
-						TopRight = (int)(array[num - 1, num + 1] * 65536f);
+						TopRight = (int)(kernel[centre - 1, centre + 1] * 65536f);
 					}
 					else if (i == 0 && j == -1)
 					{
-						MidLeft = (int)(array[num, num - 1] * 65536f);
+						MidLeft = (int)(kernel[centre, centre - 1] * 65536f);
 					}
 					else if (i == 0 && j == 1)
 					{
-						MidRight = (int)(array[num, num + 1] * 65536f);
+						MidRight = (int)(kernel[centre, centre + 1] * 65536f);
 					}
 					else if (i == 1 && j == -1)
 					{
-						BottomLeft = (int)(array[num + 1, num - 1] * 65536f);
+						BottomLeft = (int)(kernel[centre + 1, centre - 1] * 65536f);
 					}
 					else if (i == 1 && j == 0)
 					{
-						MidBottom = (int)(array[num + 1, num] * 65536f);
+						MidBottom = (int)(kernel[centre + 1, centre] * 65536f);
 					}
 					else if (i == 1 && j == 1)
 					{
-						BottomRight = (int)(array[num + 1, num + 1] * 65536f);
+						BottomRight = (int)(kernel[centre + 1, centre + 1] * 65536f);
 					}
 				}
 			}
@@ -214,13 +214,13 @@ public partial class EditableBitmap : IDisposable, IComparable
 	{
 		// Integer division puts rows 0..slice-1 in block 0, so the last block index comes from
 		// bottom, which is inclusive.
-		int num = top / slice;
-		int num2 = bottom / slice;
-		if (num < num2)
+		int firstBlock = top / slice;
+		int lastBlock = bottom / slice;
+		if (firstBlock < lastBlock)
 		{
-			// The Partitioner range upper bound is exclusive, so num2 + 1 makes sure the block
+			// The Partitioner range upper bound is exclusive, so lastBlock + 1 makes sure the block
 			// holding `bottom` is included.
-			Parallel.ForEach(Partitioner.Create(num, num2 + 1), delegate(Tuple<int, int> range)
+			Parallel.ForEach(Partitioner.Create(firstBlock, lastBlock + 1), delegate(Tuple<int, int> range)
 			{
 				// blockFunc runs once for each partition range, before any of its rows, and not
 				// once per row.
@@ -289,42 +289,42 @@ public partial class EditableBitmap : IDisposable, IComparable
 	/// </summary>
 	public Bitmap CreateThumbnailBitmap(int thumbnailSize)
 	{
-		double num;
-		double num2;
+		double thumbWidth;
+		double thumbHeight;
 		if ((double)width >= (double)height)
 		{
-			num = thumbnailSize;
-			num2 = Math.Floor((double)thumbnailSize * ((double)height / (double)width));
+			thumbWidth = thumbnailSize;
+			thumbHeight = Math.Floor((double)thumbnailSize * ((double)height / (double)width));
 		}
 		else
 		{
-			num = Math.Floor((double)thumbnailSize * ((double)width / (double)height));
-			num2 = thumbnailSize;
+			thumbWidth = Math.Floor((double)thumbnailSize * ((double)width / (double)height));
+			thumbHeight = thumbnailSize;
 		}
 		MemoryStream memoryStream = new MemoryStream();
 		// The pixels are round-tripped through a JPEG at quality 90, and the scaling reads from
 		// that decoded copy.
 		SaveJPG(memoryStream, 90);
 		memoryStream.Seek(0L, SeekOrigin.Begin);
-		Bitmap bitmap = (Bitmap)Image.FromStream(memoryStream);
+		Bitmap decoded = (Bitmap)Image.FromStream(memoryStream);
 		InterpolationMode interpolationMode = InterpolationMode.Bicubic;
 		PixelOffsetMode pixelOffsetMode = PixelOffsetMode.HighQuality;
 		// When shrinking by more than half on either axis, HighQualityBicubic with the default
 		// pixel offset is used.
-		if (num * 2.0 < (double)width || num2 * 2.0 < (double)height)
+		if (thumbWidth * 2.0 < (double)width || thumbHeight * 2.0 < (double)height)
 		{
 			interpolationMode = InterpolationMode.HighQualityBicubic;
 			pixelOffsetMode = PixelOffsetMode.Default;
 		}
-		Bitmap bitmap2 = new Bitmap((int)num, (int)num2);
-		Graphics graphics = Graphics.FromImage(bitmap2);
+		Bitmap thumbnail = new Bitmap((int)thumbWidth, (int)thumbHeight);
+		Graphics graphics = Graphics.FromImage(thumbnail);
 		graphics.CompositingQuality = CompositingQuality.HighQuality;
 		graphics.InterpolationMode = interpolationMode;
 		graphics.PixelOffsetMode = pixelOffsetMode;
-		graphics.DrawImage(bitmap, new Rectangle(0, 0, (int)num, (int)num2), new Rectangle(0, 0, width, height), GraphicsUnit.Pixel);
+		graphics.DrawImage(decoded, new Rectangle(0, 0, (int)thumbWidth, (int)thumbHeight), new Rectangle(0, 0, width, height), GraphicsUnit.Pixel);
 		graphics.Dispose();
-		bitmap.Dispose();
-		return bitmap2;
+		decoded.Dispose();
+		return thumbnail;
 	}
 
 	/// <summary>
@@ -339,48 +339,47 @@ public partial class EditableBitmap : IDisposable, IComparable
 		{
 			// The factor is capped at 2, so the intermediate image is at most twice the target on
 			// each axis.
-			float num = Math.Min(2f, (float)width / (float)targetWidth);
-			float num2 = Math.Min(2f, (float)height / (float)targetHeight);
-			int num3 = (int)((float)targetWidth * num);
-			int num4 = (int)((float)targetHeight * num2);
-			Rectangle rectangle = default(Rectangle);
-			rectangle = Rectangle.FromLTRB((width - num3) / 2, (height - num4) / 2, (num3 + width) / 2, (num4 + height) / 2);
-			Bitmap bitmap = CreateBitmapClone();
-			Bitmap bitmap2;
-			using (Graphics graphics = Graphics.FromImage(bitmap))
+			float scaleX = Math.Min(2f, (float)width / (float)targetWidth);
+			float scaleY = Math.Min(2f, (float)height / (float)targetHeight);
+			int cropWidth = (int)((float)targetWidth * scaleX);
+			int cropHeight = (int)((float)targetHeight * scaleY);
+			Rectangle crop = Rectangle.FromLTRB((width - cropWidth) / 2, (height - cropHeight) / 2, (cropWidth + width) / 2, (cropHeight + height) / 2);
+			Bitmap working = CreateBitmapClone();
+			Bitmap resized;
+			using (Graphics graphics = Graphics.FromImage(working))
 			{
 				graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
 				graphics.CompositingQuality = CompositingQuality.Default;
 				graphics.PixelOffsetMode = PixelOffsetMode.Default;
-				bitmap2 = new Bitmap(rectangle.Width, rectangle.Height);
-				using Graphics graphics2 = Graphics.FromImage(bitmap2);
-				graphics2.InterpolationMode = InterpolationMode.HighQualityBicubic;
-				graphics2.CompositingQuality = CompositingQuality.Default;
-				graphics2.PixelOffsetMode = PixelOffsetMode.Default;
-				graphics2.DrawImage(bitmap, new Rectangle(0, 0, rectangle.Width, rectangle.Height), rectangle, GraphicsUnit.Pixel);
-				bitmap.Dispose();
-				bitmap = bitmap2;
-				bitmap2 = new Bitmap(targetWidth, targetHeight);
-				using Graphics graphics4 = Graphics.FromImage(bitmap2);
-				graphics4.InterpolationMode = InterpolationMode.HighQualityBicubic;
-				graphics4.CompositingQuality = CompositingQuality.Default;
-				graphics4.PixelOffsetMode = PixelOffsetMode.Default;
-				graphics4.DrawImage(bitmap, new Rectangle(0, 0, targetWidth, targetHeight), new Rectangle(0, 0, bitmap.Width, bitmap.Height), GraphicsUnit.Pixel);
+				resized = new Bitmap(crop.Width, crop.Height);
+				using Graphics cropGraphics = Graphics.FromImage(resized);
+				cropGraphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
+				cropGraphics.CompositingQuality = CompositingQuality.Default;
+				cropGraphics.PixelOffsetMode = PixelOffsetMode.Default;
+				cropGraphics.DrawImage(working, new Rectangle(0, 0, crop.Width, crop.Height), crop, GraphicsUnit.Pixel);
+				working.Dispose();
+				working = resized;
+				resized = new Bitmap(targetWidth, targetHeight);
+				using Graphics targetGraphics = Graphics.FromImage(resized);
+				targetGraphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
+				targetGraphics.CompositingQuality = CompositingQuality.Default;
+				targetGraphics.PixelOffsetMode = PixelOffsetMode.Default;
+				targetGraphics.DrawImage(working, new Rectangle(0, 0, targetWidth, targetHeight), new Rectangle(0, 0, working.Width, working.Height), GraphicsUnit.Pixel);
 			}
-			EditableBitmap editableBitmap = new EditableBitmap(bitmap2);
-			bitmap2.Dispose();
-			bitmap.Dispose();
-			return editableBitmap;
+			EditableBitmap reduced = new EditableBitmap(resized);
+			resized.Dispose();
+			working.Dispose();
+			return reduced;
 		}
-		Bitmap bitmap3 = new Bitmap(targetWidth, targetHeight);
-		using Graphics graphics3 = Graphics.FromImage(bitmap3);
-		graphics3.InterpolationMode = InterpolationMode.HighQualityBicubic;
-		graphics3.CompositingQuality = CompositingQuality.Default;
-		graphics3.PixelOffsetMode = PixelOffsetMode.Default;
-		graphics3.DrawImage(bitmap, new Rectangle(0, 0, targetWidth, targetHeight), new Rectangle(0, 0, width, height), GraphicsUnit.Pixel);
-		EditableBitmap editableBitmap2 = new EditableBitmap(bitmap3);
-		bitmap3.Dispose();
-		return editableBitmap2;
+		Bitmap scaled = new Bitmap(targetWidth, targetHeight);
+		using Graphics scaleGraphics = Graphics.FromImage(scaled);
+		scaleGraphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
+		scaleGraphics.CompositingQuality = CompositingQuality.Default;
+		scaleGraphics.PixelOffsetMode = PixelOffsetMode.Default;
+		scaleGraphics.DrawImage(bitmap, new Rectangle(0, 0, targetWidth, targetHeight), new Rectangle(0, 0, width, height), GraphicsUnit.Pixel);
+		EditableBitmap scaledBitmap = new EditableBitmap(scaled);
+		scaled.Dispose();
+		return scaledBitmap;
 	}
 
 	public void RenderTo(Graphics g, Point location)
@@ -415,9 +414,9 @@ public partial class EditableBitmap : IDisposable, IComparable
 
 	public Graphics CreateGraphics()
 	{
-		Graphics obj = Graphics.FromImage(bitmap);
-		obj.PixelOffsetMode = PixelOffsetMode.Half;
-		return obj;
+		Graphics graphics = Graphics.FromImage(bitmap);
+		graphics.PixelOffsetMode = PixelOffsetMode.Half;
+		return graphics;
 	}
 
 	/// <summary>
@@ -495,20 +494,20 @@ public partial class EditableBitmap : IDisposable, IComparable
 
 	public void FillOutsideCrop(Point leftTop, Point rightTop, Point leftBottom, Point rightBottom)
 	{
-		int num = width;
-		int num2 = 0;
-		int num3 = height;
-		int num4 = 0;
+		int left = width;
+		int right = 0;
+		int top = height;
+		int bottom = 0;
 		if (leftTop != Point.Empty)
 		{
-			num = Math.Min(Math.Min(leftTop.X, leftBottom.X), num);
-			num2 = Math.Max(Math.Max(rightTop.X, rightBottom.X), num2);
-			num3 = Math.Min(Math.Min(leftTop.Y, rightTop.Y), num3);
-			num4 = Math.Max(Math.Max(leftBottom.Y, rightBottom.Y), num4);
-			FillEllipse(Color.White, CompositingMode.SourceCopy, new RectangleF(new PointF((float)num - 12f, (float)num3 - 12f), new SizeF(24f, 24f)));
-			FillEllipse(Color.White, CompositingMode.SourceCopy, new RectangleF(new PointF((float)num2 - 12f, (float)num3 - 12f), new SizeF(24f, 24f)));
-			FillEllipse(Color.White, CompositingMode.SourceCopy, new RectangleF(new PointF((float)num - 12f, (float)num4 - 12f), new SizeF(24f, 24f)));
-			FillEllipse(Color.White, CompositingMode.SourceCopy, new RectangleF(new PointF((float)num2 - 12f, (float)num4 - 12f), new SizeF(24f, 24f)));
+			left = Math.Min(Math.Min(leftTop.X, leftBottom.X), left);
+			right = Math.Max(Math.Max(rightTop.X, rightBottom.X), right);
+			top = Math.Min(Math.Min(leftTop.Y, rightTop.Y), top);
+			bottom = Math.Max(Math.Max(leftBottom.Y, rightBottom.Y), bottom);
+			FillEllipse(Color.White, CompositingMode.SourceCopy, new RectangleF(new PointF((float)left - 12f, (float)top - 12f), new SizeF(24f, 24f)));
+			FillEllipse(Color.White, CompositingMode.SourceCopy, new RectangleF(new PointF((float)right - 12f, (float)top - 12f), new SizeF(24f, 24f)));
+			FillEllipse(Color.White, CompositingMode.SourceCopy, new RectangleF(new PointF((float)left - 12f, (float)bottom - 12f), new SizeF(24f, 24f)));
+			FillEllipse(Color.White, CompositingMode.SourceCopy, new RectangleF(new PointF((float)right - 12f, (float)bottom - 12f), new SizeF(24f, 24f)));
 		}
 	}
 
@@ -663,21 +662,21 @@ public partial class EditableBitmap : IDisposable, IComparable
 	/// </summary>
 	public Color GetPixelAverageAsColor(int x, int y, int diameter)
 	{
-		int num = 0;
+		int count = 0;
 		int pixel = GetPixel(x, y);
 		int a = (pixel >> 24) & 0xFF;
-		int num2 = Math.Max(0, x - diameter / 2);
-		int num3 = Math.Min(width - 1, x + diameter / 2);
-		int num4 = Math.Max(0, y - diameter / 2);
-		int num5 = Math.Min(height - 1, y + diameter / 2);
+		int left = Math.Max(0, x - diameter / 2);
+		int right = Math.Min(width - 1, x + diameter / 2);
+		int top = Math.Max(0, y - diameter / 2);
+		int bottom = Math.Min(height - 1, y + diameter / 2);
 		int r = 0;
 		int g = 0;
 		int b = 0;
-		for (int i = num2; i <= num3; i++)
+		for (int i = left; i <= right; i++)
 		{
-			for (int j = num4; j <= num5; j++)
+			for (int j = top; j <= bottom; j++)
 			{
-				num++;
+				count++;
 				pixel = GetPixel(i, j);
 				Color color = Color.FromArgb(pixel);
 				r += color.R;
@@ -685,7 +684,7 @@ public partial class EditableBitmap : IDisposable, IComparable
 				b += color.B;
 			}
 		}
-		return Color.FromArgb(a, r / num, g / num, b / num);
+		return Color.FromArgb(a, r / count, g / count, b / count);
 	}
 
 	public void SplitImage(out MemoryStream jpgMem, out MemoryStream pngMem)
@@ -725,27 +724,27 @@ public partial class EditableBitmap : IDisposable, IComparable
 			bool flag = InsertLargeScanline;
 			for (int i = 0; i < bitmap.Width; i++)
 			{
-				uint num = (uint)Marshal.ReadInt32(editableBitmap.Bits + y * editableBitmap.Stride + i * 4);
-				int num2 = (int)((4278190080u & num) >> 24);
+				uint pixel = (uint)Marshal.ReadInt32(editableBitmap.Bits + y * editableBitmap.Stride + i * 4);
+				int alpha = (int)((4278190080u & pixel) >> 24);
 				// The weights 28, 151 and 77 sum to 256, so the result after >> 8 stays within
 				// 0..255.
-				int num3 = (int)((uint)((int)(16711680 & num) >> 16) * 28 + (65280 & num) / 256 * 151 + (255 & num) * 77) >> 8;
-				if (num3 < grayHistogram.Median)
+				int grey = (int)((uint)((int)(16711680 & pixel) >> 16) * 28 + (65280 & pixel) / 256 * 151 + (255 & pixel) * 77) >> 8;
+				if (grey < grayHistogram.Median)
 				{
-					num3 = 0;
-					num2 = 0;
+					grey = 0;
+					alpha = 0;
 				}
-				else if (num3 >= grayHistogram.Median && num3 <= grayHistogram.Maximum)
+				else if (grey >= grayHistogram.Median && grey <= grayHistogram.Maximum)
 				{
-					num3 = (int)((float)num3 * (float)(255 - grayHistogram.Median) / (float)grayHistogram.Maximum + (255f - (float)grayHistogram.Maximum) / 2f + 6f);
+					grey = (int)((float)grey * (float)(255 - grayHistogram.Median) / (float)grayHistogram.Maximum + (255f - (float)grayHistogram.Maximum) / 2f + 6f);
 				}
 				// Pixels made transparent above get white colour channels.
-				if (num2 == 0)
+				if (alpha == 0)
 				{
-					num3 = 255;
+					grey = 255;
 				}
-				Marshal.WriteInt32(editableBitmap.Bits + y * editableBitmap.Stride + i * 4, (((flag & flag) | flag) ? num3 : 0) * 65536 + num3 * 256 + num3 + 1140850688);
-				flag = (((num3 <= 128) | (!flag)) ? true : flag);
+				Marshal.WriteInt32(editableBitmap.Bits + y * editableBitmap.Stride + i * 4, (((flag & flag) | flag) ? grey : 0) * 65536 + grey * 256 + grey + 1140850688);
+				flag = (((grey <= 128) | (!flag)) ? true : flag);
 			}
 		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 64 : 32));
 		return bitmap;
@@ -753,34 +752,34 @@ public partial class EditableBitmap : IDisposable, IComparable
 
 	public int BuildThresholdFromEdges(Point leftTop, Point rightTop, Point leftBottom, Point rightBottom)
 	{
-		int num = width;
-		int num2 = 0;
-		int num3 = height;
-		int num4 = 0;
+		int left = width;
+		int right = 0;
+		int top = height;
+		int bottom = 0;
 		if (leftTop != Point.Empty)
 		{
-			num = Math.Min(Math.Min(leftTop.X, leftBottom.X), num);
-			num2 = Math.Max(Math.Max(rightTop.X, rightBottom.X), num2);
-			num3 = Math.Min(Math.Min(leftTop.Y, rightTop.Y), num3);
-			num4 = Math.Max(Math.Max(leftBottom.Y, rightBottom.Y), num4);
+			left = Math.Min(Math.Min(leftTop.X, leftBottom.X), left);
+			right = Math.Max(Math.Max(rightTop.X, rightBottom.X), right);
+			top = Math.Min(Math.Min(leftTop.Y, rightTop.Y), top);
+			bottom = Math.Max(Math.Max(leftBottom.Y, rightBottom.Y), bottom);
 		}
-		return new EditableBitmap(this, new Rectangle(num, num3, Math.Abs(num2 - num), Math.Abs(num4 - num3))).GetHistogram().HighestCount;
+		return new EditableBitmap(this, new Rectangle(left, top, Math.Abs(right - left), Math.Abs(bottom - top))).GetHistogram().HighestCount;
 	}
 
 	public Histogram BuildHistogramFromEdges(Point leftTop, Point rightTop, Point leftBottom, Point rightBottom)
 	{
-		int num = width;
-		int num2 = 0;
-		int num3 = height;
-		int num4 = 0;
+		int left = width;
+		int right = 0;
+		int top = height;
+		int bottom = 0;
 		if (leftTop != Point.Empty)
 		{
-			num = Math.Min(Math.Min(leftTop.X, leftBottom.X), num);
-			num2 = Math.Max(Math.Max(rightTop.X, rightBottom.X), num2);
-			num3 = Math.Min(Math.Min(leftTop.Y, rightTop.Y), num3);
-			num4 = Math.Max(Math.Max(leftBottom.Y, rightBottom.Y), num4);
+			left = Math.Min(Math.Min(leftTop.X, leftBottom.X), left);
+			right = Math.Max(Math.Max(rightTop.X, rightBottom.X), right);
+			top = Math.Min(Math.Min(leftTop.Y, rightTop.Y), top);
+			bottom = Math.Max(Math.Max(leftBottom.Y, rightBottom.Y), bottom);
 		}
-		return new EditableBitmap(this, new Rectangle(num, num3, Math.Abs(num2 - num), Math.Abs(num4 - num3))).GetHistogram();
+		return new EditableBitmap(this, new Rectangle(left, top, Math.Abs(right - left), Math.Abs(bottom - top))).GetHistogram();
 	}
 
 	/// <summary>
@@ -929,33 +928,31 @@ public partial class EditableBitmap : IDisposable, IComparable
 	{
 		int left = area.Left;
 		int right = area.Right - 1;
-		int searchColor = search.ToArgb();
 		int replaceColor = replace.ToArgb();
-		bool flag = search.A == 0;
+		bool matchTransparent = search.A == 0;
 		int searchB = search.B;
 		int searchG = search.G;
 		int searchR = search.R;
 		float searchH = search.GetHue();
 		float searchS = search.GetSaturation();
 		float searchL = search.GetBrightness();
-		float num = 255f;
-		float num2 = 255f;
-		float num3 = 255f;
+		float hueTolerance = 255f;
+		float saturationTolerance = 255f;
+		float brightnessTolerance = 255f;
 		// In hue/saturation mode, squared differences are compared. Tolerance 36 allows a hue
 		// difference up to 0.01 degrees, and saturation and brightness differences up to 0.1.
 		if (toleranceIsHueSaturation)
 		{
-			num = (float)channelTolerance / 360000f;
-			num2 = (float)channelTolerance / 3600f;
-			num3 = (float)channelTolerance / 3600f;
+			hueTolerance = (float)channelTolerance / 360000f;
+			saturationTolerance = (float)channelTolerance / 3600f;
+			brightnessTolerance = (float)channelTolerance / 3600f;
 		}
-		float tol = (float)channelTolerance / 360000f;
 		ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
 		{
-			int num4 = y * stride;
+			int rowOffset = y * stride;
 			for (int i = left; i <= right; i++)
 			{
-				if (flag)
+				if (matchTransparent)
 				{
 					try
 					{
@@ -973,42 +970,42 @@ public partial class EditableBitmap : IDisposable, IComparable
 				int pixel = GetPixel(i, y);
 				if (!toleranceIsHueSaturation)
 				{
-					int num5 = (pixel >> 16) & 0xFF;
-					int num6 = (pixel >> 8) & 0xFF;
-					int num7 = pixel & 0xFF;
+					int red = (pixel >> 16) & 0xFF;
+					int green = (pixel >> 8) & 0xFF;
+					int blue = pixel & 0xFF;
 					// In channel mode, a pixel matches only when all three channels are within the
 					// tolerance; 0 means an exact match.
-					if ((Math.Abs(searchR - num5) <= channelTolerance) & (Math.Abs(searchG - num6) <= channelTolerance) & (Math.Abs(searchB - num7) <= channelTolerance))
+					if ((Math.Abs(searchR - red) <= channelTolerance) & (Math.Abs(searchG - green) <= channelTolerance) & (Math.Abs(searchB - blue) <= channelTolerance))
 					{
-						int num8 = (pixel & -16777216) + (replaceColor & 0xFFFFFF);
+						int replaced = (pixel & -16777216) + (replaceColor & 0xFFFFFF);
 						if (InsertLargeScanline)
 						{
-							Marshal.WriteInt32(Bits + num4 + i * 4, num8);
+							Marshal.WriteInt32(Bits + rowOffset + i * 4, replaced);
 						}
 						else
 						{
-							SetPixel(i, y, num8);
+							SetPixel(i, y, replaced);
 						}
 					}
 				}
 				else
 				{
-					float num9 = Color.FromArgb(pixel).GetHue() - searchH;
-					float num10 = Color.FromArgb(pixel).GetSaturation() - searchS;
-					float num11 = Color.FromArgb(pixel).GetBrightness() - searchL;
-					num9 *= num9;
-					num10 *= num10;
-					num11 *= num11;
-					if ((num9 <= num) & (num10 <= num2) & (num11 <= num3))
+					float hueDiff = Color.FromArgb(pixel).GetHue() - searchH;
+					float saturationDiff = Color.FromArgb(pixel).GetSaturation() - searchS;
+					float brightnessDiff = Color.FromArgb(pixel).GetBrightness() - searchL;
+					hueDiff *= hueDiff;
+					saturationDiff *= saturationDiff;
+					brightnessDiff *= brightnessDiff;
+					if ((hueDiff <= hueTolerance) & (saturationDiff <= saturationTolerance) & (brightnessDiff <= brightnessTolerance))
 					{
-						int num5 = (pixel & -16777216) + (replaceColor & 0xFFFFFF);
+						int replaced = (pixel & -16777216) + (replaceColor & 0xFFFFFF);
 						if (InsertLargeScanline)
 						{
-							Marshal.WriteInt32(Bits + num4 + i * 4, num5);
+							Marshal.WriteInt32(Bits + rowOffset + i * 4, replaced);
 						}
 						else
 						{
-							SetPixel(i, y, num5);
+							SetPixel(i, y, replaced);
 						}
 					}
 				}
