@@ -1035,31 +1035,31 @@ public partial class EditableBitmap : IDisposable, IComparable
 			{
 				ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
 				{
-					int num = y * stride;
+					int rowOffset = y * stride;
 					for (int i = left; i < right; i++)
 					{
-						int num2 = Marshal.ReadInt32(Bits + num + i * 4) & 0xFFFFFF;
+						int rgb = Marshal.ReadInt32(Bits + rowOffset + i * 4) & 0xFFFFFF;
 						// Value is shifted into the top byte, so it must be 0..255 or it corrupts
 						// the colour bits.
-						Marshal.WriteInt32(Bits + num + i * 4, num2 + (value << 24));
+						Marshal.WriteInt32(Bits + rowOffset + i * 4, rgb + (value << 24));
 					}
 				}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 64 : 32));
 				return;
 			}
 			ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
 			{
-				int num2 = y * stride;
+				int rowOffset = y * stride;
 				for (int i = left; i < right; i++)
 				{
-					int num3 = Marshal.ReadInt32(Bits + num2 + i * 4) & 0xFFFFFF;
-					int num4 = (int)((uint)Marshal.ReadInt32(Bits + num2 + i * 4) >> 24);
-					if (num4 == 0 && num3 == 0)
+					int rgb = Marshal.ReadInt32(Bits + rowOffset + i * 4) & 0xFFFFFF;
+					int alpha = (int)((uint)Marshal.ReadInt32(Bits + rowOffset + i * 4) >> 24);
+					if (alpha == 0 && rgb == 0)
 					{
-						Marshal.WriteInt32(Bits + num2 + i * 4, value << 24);
+						Marshal.WriteInt32(Bits + rowOffset + i * 4, value << 24);
 					}
-					else if (num4 > value)
+					else if (alpha > value)
 					{
-						Marshal.WriteInt32(Bits + num2 + i * 4, num3 + (value << 24));
+						Marshal.WriteInt32(Bits + rowOffset + i * 4, rgb + (value << 24));
 					}
 				}
 			}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 64 : 32));
@@ -1085,19 +1085,19 @@ public partial class EditableBitmap : IDisposable, IComparable
 		int right = area.Right;
 		ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
 		{
-			int num = y * stride;
+			int rowOffset = y * stride;
 			for (int i = left; i < right; i++)
 			{
-				int num2 = Marshal.ReadInt32(Bits + num + i * 4);
-				int alpha = ((num2 >> 24) & 0xFF) + a;
-				int red = ((num2 >> 16) & 0xFF) + r;
-				int green = ((num2 >> 8) & 0xFF) + g;
-				int blue = (num2 & 0xFF) + b;
-				alpha = (alpha < 0) ? 0 : ((alpha > 255) ? ((num2 >> 24) & 0xFF) : alpha);
-				red = (red < 0) ? 0 : ((red > 255) ? ((num2 >> 16) & 0xFF) : red);
-				green = (green < 0) ? 0 : ((green > 255) ? ((num2 >> 8) & 0xFF) : green);
-				blue = (blue < 0) ? 0 : ((blue > 255) ? (num2 & 0xFF) : blue);
-				Marshal.WriteInt32(Bits + num + i * 4, (alpha << 24) | (red << 16) | (green << 8) | blue);
+				int pixel = Marshal.ReadInt32(Bits + rowOffset + i * 4);
+				int alpha = ((pixel >> 24) & 0xFF) + a;
+				int red = ((pixel >> 16) & 0xFF) + r;
+				int green = ((pixel >> 8) & 0xFF) + g;
+				int blue = (pixel & 0xFF) + b;
+				alpha = (alpha < 0) ? 0 : ((alpha > 255) ? ((pixel >> 24) & 0xFF) : alpha);
+				red = (red < 0) ? 0 : ((red > 255) ? ((pixel >> 16) & 0xFF) : red);
+				green = (green < 0) ? 0 : ((green > 255) ? ((pixel >> 8) & 0xFF) : green);
+				blue = (blue < 0) ? 0 : ((blue > 255) ? (pixel & 0xFF) : blue);
+				Marshal.WriteInt32(Bits + rowOffset + i * 4, (alpha << 24) | (red << 16) | (green << 8) | blue);
 			}
 		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 64 : 32));
 	}
@@ -1154,9 +1154,9 @@ public partial class EditableBitmap : IDisposable, IComparable
 
 	public unsafe void SetPixel(int x, int y, ref EditableBitmap from, int fromX, int fromY)
 	{
-		uint* ptr = (uint*)(void*)(Bits + x * 4 + y * stride);
-		uint* ptr2 = (uint*)(void*)(from.Bits + fromX * 4 + fromY * from.Stride);
-		*ptr = *ptr2;
+		uint* target = (uint*)(void*)(Bits + x * 4 + y * stride);
+		uint* source = (uint*)(void*)(from.Bits + fromX * 4 + fromY * from.Stride);
+		*target = *source;
 	}
 
 	public void BinaryThreshold(int level)
@@ -1174,17 +1174,17 @@ public partial class EditableBitmap : IDisposable, IComparable
 		int right = area.Right;
 		ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
 		{
-			int num = y * stride;
+			int rowOffset = y * stride;
 			for (int i = left; i < right; i++)
 			{
-				int num2 = Marshal.ReadInt32(Bits + num + i * 4);
-				if (((num2 & 0xFF0000) >> 16) * 30 + ((uint)((num2 & 0xFF00) >> 8) * 59u) + ((num2 & 0xFF) * 11) < level * 100)
+				int pixel = Marshal.ReadInt32(Bits + rowOffset + i * 4);
+				if (((pixel & 0xFF0000) >> 16) * 30 + ((uint)((pixel & 0xFF00) >> 8) * 59u) + ((pixel & 0xFF) * 11) < level * 100)
 				{
-					Marshal.WriteInt32(Bits + num + i * 4, num2 & -16777216);
+					Marshal.WriteInt32(Bits + rowOffset + i * 4, pixel & -16777216);
 				}
 				else
 				{
-					Marshal.WriteInt32(Bits + num + i * 4, num2 | 0xFFFFFF);
+					Marshal.WriteInt32(Bits + rowOffset + i * 4, pixel | 0xFFFFFF);
 				}
 			}
 		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 64 : 32));
@@ -1205,11 +1205,11 @@ public partial class EditableBitmap : IDisposable, IComparable
 		ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
 		{
 			// Offset +3 is the alpha byte of a little-endian 32bpp ARGB pixel.
-			IntPtr intPtr3 = Bits + y * stride + left * 4 + 3;
+			IntPtr alphaByte = Bits + y * stride + left * 4 + 3;
 			for (int i = left; i < right; i++)
 			{
-				Marshal.WriteByte(intPtr3, (byte)((Marshal.ReadByte(intPtr3) < 128) ? 1 : 255));
-				intPtr3 += 4;
+				Marshal.WriteByte(alphaByte, (byte)((Marshal.ReadByte(alphaByte) < 128) ? 1 : 255));
+				alphaByte += 4;
 			}
 		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 64 : 32));
 	}
@@ -1220,45 +1220,45 @@ public partial class EditableBitmap : IDisposable, IComparable
 	/// </summary>
 	public Bitmap Build1BPPBitmap()
 	{
-		int num = (width % 8 == 0) ? (width / 8) : (width / 8 + 1);
+		int rowBytes = (width % 8 == 0) ? (width / 8) : (width / 8 + 1);
 		Bitmap bitmap = new Bitmap(width, height, PixelFormat.Format1bppIndexed);
 		bitmap.SetResolution(96f, 96f);
 		BitmapData bitmapData = bitmap.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadWrite, bitmap.PixelFormat);
-		SharedPinnedByteArray pinnedByteArray = FENDETOMemoryPool.Instance.GetPinnedByteArray(height * num, owner: true, 0);
+		SharedPinnedByteArray pinnedByteArray = FENDETOMemoryPool.Instance.GetPinnedByteArray(height * rowBytes, owner: true, 0);
 		if (PixelFormat == PixelFormat.Format1bppIndexed)
 		{
-			for (int i = 0; i < height; i++)
+			for (int y = 0; y < height; y++)
 			{
-				for (int j = 0; j < num; j++)
+				for (int byteIndex = 0; byteIndex < rowBytes; byteIndex++)
 				{
 					// A 1bpp source is copied as packed bytes without conversion.
-					Marshal.WriteByte(pinnedByteArray.Bits + i * num + j, Marshal.ReadByte(Bits + startOffset + i * stride + j));
+					Marshal.WriteByte(pinnedByteArray.Bits + y * rowBytes + byteIndex, Marshal.ReadByte(Bits + startOffset + y * stride + byteIndex));
 				}
 			}
 		}
 		else
 		{
-			byte[] array = new byte[num];
-			for (int k = 0; k < height; k++)
+			byte[] row = new byte[rowBytes];
+			for (int y = 0; y < height; y++)
 			{
-				Array.Clear(array, 0, num);
-				for (int l = 0; l < width; l++)
+				Array.Clear(row, 0, rowBytes);
+				for (int x = 0; x < width; x++)
 				{
-					if ((uint)Marshal.ReadInt32(Bits + l * 4 + k * stride) > 16777215u)
+					if ((uint)Marshal.ReadInt32(Bits + x * 4 + y * stride) > 16777215u)
 					{
-						array[l / 8] = (byte)(array[l / 8] | (128 >> (l % 8)));
+						row[x / 8] = (byte)(row[x / 8] | (128 >> (x % 8)));
 					}
 				}
-				Marshal.Copy(array, 0, pinnedByteArray.Bits + k * num, array.Length);
+				Marshal.Copy(row, 0, pinnedByteArray.Bits + y * rowBytes, row.Length);
 			}
 		}
 		byte[] data = new byte[pinnedByteArray.ByteLength];
 		Marshal.Copy(pinnedByteArray.Bits, data, 0, data.Length);
-		for (int m = 0; m < height; m++)
+		for (int y = 0; y < height; y++)
 		{
 			// Rows are copied one at a time because the 1bpp bitmap's stride is padded, and may be
-			// wider than num.
-			Marshal.Copy(data, m * num, bitmapData.Scan0 + m * bitmapData.Stride, num);
+			// wider than rowBytes.
+			Marshal.Copy(data, y * rowBytes, bitmapData.Scan0 + y * bitmapData.Stride, rowBytes);
 		}
 		bitmap.UnlockBits(bitmapData);
 		pinnedByteArray.Dispose();
@@ -1289,22 +1289,22 @@ public partial class EditableBitmap : IDisposable, IComparable
 			{
 				PromoteTo32bpp();
 			}
-			EditableBitmap editableBitmap = new EditableBitmap(mask1BPP.bitmap, PixelFormat.Format32bppArgb);
+			EditableBitmap mask = new EditableBitmap(mask1BPP.bitmap, PixelFormat.Format32bppArgb);
 			ParallelProcessScanlines(0, height - 1, delegate(int y)
 			{
-				int num = y * stride;
-				int num2 = y * editableBitmap.Stride;
+				int rowOffset = y * stride;
+				int maskRowOffset = y * mask.Stride;
 				for (int i = 0; i < width; i++)
 				{
-					IntPtr intPtr = editableBitmap.Bits + num2 + i * 4;
-					if ((Marshal.ReadInt32(intPtr) & 0xFF000000u) == 4278190080u)
+					IntPtr maskPixel = mask.Bits + maskRowOffset + i * 4;
+					if ((Marshal.ReadInt32(maskPixel) & 0xFF000000u) == 4278190080u)
 					{
-						Marshal.WriteInt32(intPtr, 16777215);
+						Marshal.WriteInt32(maskPixel, 16777215);
 					}
-					Marshal.WriteInt32(Bits + num + i * 4, (Marshal.ReadInt32(intPtr) & -16777216) | (Marshal.ReadInt32(Bits + num + i * 4) & 0xFFFFFF));
+					Marshal.WriteInt32(Bits + rowOffset + i * 4, (Marshal.ReadInt32(maskPixel) & -16777216) | (Marshal.ReadInt32(Bits + rowOffset + i * 4) & 0xFFFFFF));
 				}
 			}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 64 : 32));
-			editableBitmap.Dispose();
+			mask.Dispose();
 		}
 		catch (Exception ex)
 		{
@@ -1327,23 +1327,23 @@ public partial class EditableBitmap : IDisposable, IComparable
 			editableBitmap.Dispose();
 			return;
 		}
-		bool flag = PixelFormat != PixelFormat.Format32bppArgb;
+		bool makeOpaque = PixelFormat != PixelFormat.Format32bppArgb;
 		ParallelProcessScanlines(0, dest.Height - 1, delegate(int y)
 		{
 			// Both ratios are per-row constants, recomputed inside each row.
-			float num = (float)height / (float)dest.height;
-			float num2 = (float)width / (float)dest.width;
-			int num3 = (int)((float)y * num) * stride;
-			int num4 = y * dest.stride;
+			float scaleY = (float)height / (float)dest.height;
+			float scaleX = (float)width / (float)dest.width;
+			int sourceRow = (int)((float)y * scaleY) * stride;
+			int destRow = y * dest.stride;
 			for (int i = 0; i < dest.width; i++)
 			{
-				int num5 = (int)((float)i * num2);
-				int num6 = Marshal.ReadInt32(Bits + num3 + num5 * pixelFormatSize);
-				if (flag)
+				int sourceX = (int)((float)i * scaleX);
+				int pixel = Marshal.ReadInt32(Bits + sourceRow + sourceX * pixelFormatSize);
+				if (makeOpaque)
 				{
-					num6 |= -16777216;
+					pixel |= -16777216;
 				}
-				Marshal.WriteInt32(dest.Bits + num4 + i * 4, num6);
+				Marshal.WriteInt32(dest.Bits + destRow + i * 4, pixel);
 			}
 		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 64 : 32));
 	}
@@ -1371,18 +1371,18 @@ public partial class EditableBitmap : IDisposable, IComparable
 		{
 			ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
 			{
-				byte* dest2 = (byte*)(void*)(dest.Bits + y * dest.Stride + left * 4);
+				byte* destPixel = (byte*)(void*)(dest.Bits + y * dest.Stride + left * 4);
 				byte* source = (byte*)(void*)(Bits + y * stride + left * 4);
 				for (int i = left; i < right; i++)
 				{
 					// The pointer is advanced first, so the writes that follow use negative
 					// offsets back into the current pixel.
-					dest2 += 4;
-					int num = *source;
+					destPixel += 4;
+					int value = *source;
 					source += 4;
-					*(dest2 - 4) = (byte)num;
-					*(dest2 - 3) = (byte)num;
-					*(dest2 - 2) = (byte)num;
+					*(destPixel - 4) = (byte)value;
+					*(destPixel - 3) = (byte)value;
+					*(destPixel - 2) = (byte)value;
 				}
 			}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 32 : 16));
 			return;
@@ -1392,31 +1392,31 @@ public partial class EditableBitmap : IDisposable, IComparable
 		bool formatSize4 = pixelFormatSize == 4;
 		ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
 		{
-			byte* dest2 = (byte*)(void*)(dest.Bits + y * dest.Stride + left * dest.PixelFormatSize);
+			byte* destPixel = (byte*)(void*)(dest.Bits + y * dest.Stride + left * dest.PixelFormatSize);
 			byte* source = (byte*)(void*)(Bits + y * stride + left * pixelFormatSize + Math.Max(channel, 0));
 			for (int i = left; i < right; i++)
 			{
-				int num = *source;
+				int value = *source;
 				if (channel == -1)
 				{
 					// The colour is copied; a 24bpp source gives an opaque 32bpp pixel.
-					dest2[0] = source[0];
-					dest2[1] = source[1];
-					dest2[2] = source[2];
+					destPixel[0] = source[0];
+					destPixel[1] = source[1];
+					destPixel[2] = source[2];
 					if (dest.PixelFormatSize == 4)
 					{
-						dest2[3] = formatSize34 ? byte.MaxValue : source[3];
+						destPixel[3] = formatSize34 ? byte.MaxValue : source[3];
 					}
 				}
 				else if (formatSize3 || formatSize34)
 				{
-					*dest2 = byte.MaxValue;
+					*destPixel = byte.MaxValue;
 				}
-				else if (formatSize4 && num > *dest2)
+				else if (formatSize4 && value > *destPixel)
 				{
-					*dest2 = (byte)num;
+					*destPixel = (byte)value;
 				}
-				dest2 += dest.PixelFormatSize;
+				destPixel += dest.PixelFormatSize;
 				source += pixelFormatSize;
 			}
 		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 32 : 16));
@@ -1445,15 +1445,15 @@ public partial class EditableBitmap : IDisposable, IComparable
 				}
 				try
 				{
-					int num = y * stride;
-					int num2 = y * blendTarget.Stride;
+					int rowOffset = y * stride;
+					int targetRowOffset = y * blendTarget.Stride;
 					for (int i = left; i < right; i++)
 					{
 						// Rows beyond either buffer's length are skipped. This guards a
 						// blendTarget shorter than this image.
-						if (num2 < blendTarget.BitsLength && num < blendSource.BitsLength)
+						if (targetRowOffset < blendTarget.BitsLength && rowOffset < blendSource.BitsLength)
 						{
-							PixelBlend(ref *(uint*)(void*)(blendSource.Bits + num + i * 4), (uint)Marshal.ReadInt32(blendTarget.Bits + num2 + i * 4));
+							PixelBlend(ref *(uint*)(void*)(blendSource.Bits + rowOffset + i * 4), (uint)Marshal.ReadInt32(blendTarget.Bits + targetRowOffset + i * 4));
 						}
 					}
 				}
@@ -1482,13 +1482,13 @@ public partial class EditableBitmap : IDisposable, IComparable
 			{
 				if (!(blendTarget.Bits == IntPtr.Zero) || !blendTarget.ByteArray.Bits.Equals(IntPtr.Zero))
 				{
-					int num = y * stride;
-					int num2 = y * blendTarget.Stride;
+					int rowOffset = y * stride;
+					int targetRowOffset = y * blendTarget.Stride;
 					for (int i = left; i < right; i++)
 					{
-						if (num2 < blendTarget.BitsLength && num < blendSource.BitsLength)
+						if (targetRowOffset < blendTarget.BitsLength && rowOffset < blendSource.BitsLength)
 						{
-							PixelBlend(ref *(uint*)(void*)(blendSource.Bits + num + i * 4), (uint)Marshal.ReadInt32(blendTarget.Bits + num2 + i * 4));
+							PixelBlend(ref *(uint*)(void*)(blendSource.Bits + rowOffset + i * 4), (uint)Marshal.ReadInt32(blendTarget.Bits + targetRowOffset + i * 4));
 						}
 					}
 				}
@@ -1517,14 +1517,14 @@ public partial class EditableBitmap : IDisposable, IComparable
 		int right = width;
 		ParallelProcessScanlines(0, height - 1, delegate(int y)
 		{
-			int num = y * stride;
-			int num2 = y * derefDiff.Stride;
-			int num3 = y * target.Stride;
+			int rowOffset = y * stride;
+			int diffRowOffset = y * derefDiff.Stride;
+			int targetRowOffset = y * target.Stride;
 			for (int i = left; i < right; i++)
 			{
-				int num4 = Marshal.ReadInt32(Bits + num + i * 4);
-				int num5 = Marshal.ReadInt32(target.Bits + num3 + i * 4);
-				Marshal.WriteInt32(derefDiff.Bits + num2 + i * 4, Math.Abs(((num4 >> 16) & 0xFF) - ((num5 >> 16) & 0xFF)));
+				int pixel = Marshal.ReadInt32(Bits + rowOffset + i * 4);
+				int targetPixel = Marshal.ReadInt32(target.Bits + targetRowOffset + i * 4);
+				Marshal.WriteInt32(derefDiff.Bits + diffRowOffset + i * 4, Math.Abs(((pixel >> 16) & 0xFF) - ((targetPixel >> 16) & 0xFF)));
 			}
 		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 32 : 16));
 	}
@@ -1541,14 +1541,14 @@ public partial class EditableBitmap : IDisposable, IComparable
 		{
 			ParallelProcessScanlines(0, height - 1, delegate(int y)
 			{
-				int num = y * stride;
-				int num2 = y * derefDiff.Stride;
-				int num3 = y * target.Stride;
+				int rowOffset = y * stride;
+				int diffRowOffset = y * derefDiff.Stride;
+				int targetRowOffset = y * target.Stride;
 				for (int i = left; i < right; i++)
 				{
-					int num4 = Marshal.ReadInt32(Bits + num + i * 4);
-					int num5 = Marshal.ReadInt32(target.Bits + num3 + i * 4);
-					Marshal.WriteInt32(derefDiff.Bits + num2 + i * 4, Math.Abs(((num4 >> 16) & 0xFF) - ((num5 >> 16) & 0xFF)));
+					int pixel = Marshal.ReadInt32(Bits + rowOffset + i * 4);
+					int targetPixel = Marshal.ReadInt32(target.Bits + targetRowOffset + i * 4);
+					Marshal.WriteInt32(derefDiff.Bits + diffRowOffset + i * 4, Math.Abs(((pixel >> 16) & 0xFF) - ((targetPixel >> 16) & 0xFF)));
 				}
 			}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 32 : 16));
 		}
@@ -1566,34 +1566,34 @@ public partial class EditableBitmap : IDisposable, IComparable
 	/// </summary>
 	public Histogram GetHistogram(Rectangle area)
 	{
-		Histogram[] ret = new Histogram[Environment.ProcessorCount];
+		Histogram[] partials = new Histogram[Environment.ProcessorCount];
 		Histogram grayHistogram = new Histogram(promotedHistogram: false);
 		int left = area.Left;
 		int right = area.Right;
 		ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
 		{
-			int num = (int)GlobalState.ThreadId % ret.Length;
+			int slot = GlobalState.ThreadId % partials.Length;
 			// Threads whose ids share a slot share its histogram, so the slot is claimed and
 			// counted atomically.
-			if (System.Threading.Volatile.Read(ref ret[num]) == null)
-				System.Threading.Interlocked.CompareExchange(ref ret[num], new Histogram(promotedHistogram: false), null);
-			Histogram histogram = ret[num];
-			int num2 = y * stride;
+			if (System.Threading.Volatile.Read(ref partials[slot]) == null)
+				System.Threading.Interlocked.CompareExchange(ref partials[slot], new Histogram(promotedHistogram: false), null);
+			Histogram histogram = partials[slot];
+			int rowOffset = y * stride;
 			for (int i = left; i < right; i++)
 			{
-				uint num3 = (uint)Marshal.ReadInt32(BitPtr + num2 + i * 4);
-				// The weights 151, 28 and 77 sum to 256, so index num4 stays within 0..255.
-				int num4 = (int)((float)((int)((65280 & num3) >> 8) * 151 + ((int)((16711680 & num3) >> 16) * 28 + (255 & num3) * 77)) / 256f);
-				System.Threading.Interlocked.Increment(ref histogram.Values[num4]);
+				uint pixel = (uint)Marshal.ReadInt32(BitPtr + rowOffset + i * 4);
+				// The weights 151, 28 and 77 sum to 256, so grey stays within 0..255.
+				int grey = (int)((float)((int)((65280 & pixel) >> 8) * 151 + ((int)((16711680 & pixel) >> 16) * 28 + (255 & pixel) * 77)) / 256f);
+				System.Threading.Interlocked.Increment(ref histogram.Values[grey]);
 			}
 		});
-		for (int i = 0; i < ret.Length; i++)
+		for (int i = 0; i < partials.Length; i++)
 		{
-			if (ret[i] != null)
+			if (partials[i] != null)
 			{
 				for (int j = 0; j < 256; j++)
 				{
-					grayHistogram.Values[j] += ret[i].Values[j];
+					grayHistogram.Values[j] += partials[i].Values[j];
 				}
 			}
 		}
@@ -1638,10 +1638,10 @@ public partial class EditableBitmap : IDisposable, IComparable
 		{
 			if (Bits != IntPtr.Zero)
 			{
-				int num = y * stride;
+				int rowOffset = y * stride;
 				for (int i = left; i < right; i++)
 				{
-					Marshal.WriteInt32(Bits + num + i * 4, ifill);
+					Marshal.WriteInt32(Bits + rowOffset + i * 4, ifill);
 				}
 			}
 		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 32 : 16));
@@ -1651,8 +1651,8 @@ public partial class EditableBitmap : IDisposable, IComparable
 	{
 		Rectangle area = new Rectangle(x, y, areaWidth, areaHeight);
 		ClampArea(area, out var left, out var right, out var top, out var bottom);
-		Rectangle area2 = new Rectangle(left, top, right - left, bottom - top);
-		Fill(area2, Color.Transparent);
+		Rectangle clamped = new Rectangle(left, top, right - left, bottom - top);
+		Fill(clamped, Color.Transparent);
 	}
 
 	/// <summary>
@@ -1687,142 +1687,142 @@ public partial class EditableBitmap : IDisposable, IComparable
 	/// </summary>
 	public void ExtractRectAndInterpolate(Rectangle rect)
 	{
-		int num = rect.Top + 1;
-		int num2 = rect.Bottom - 1;
-		int num3 = rect.Left + 1;
-		int num4 = rect.Right - 1;
-		for (int i = num; i < num2; i++)
+		int top = rect.Top + 1;
+		int bottom = rect.Bottom - 1;
+		int left = rect.Left + 1;
+		int right = rect.Right - 1;
+		for (int y = top; y < bottom; y++)
 		{
-			for (int j = num3; j < num4; j++)
+			for (int x = left; x < right; x++)
 			{
 				int c = 1140850688;
-				SetPixel(j, i, c);
+				SetPixel(x, y, c);
 			}
 		}
-		int num5 = 0;
-		int num6 = 0;
-		int num7 = 0;
-		for (int k = num3; k < num4; k++)
+		int topRed = 0;
+		int topGreen = 0;
+		int topBlue = 0;
+		for (int x = left; x < right; x++)
 		{
 			int c = 1140850688;
 			try
 			{
-				c = GetPixel(k, num);
+				c = GetPixel(x, top);
 			}
 			catch
 			{
 			}
-			num5 += (c >> 16) & 0xFF;
-			num6 += (c >> 8) & 0xFF;
-			num7 += c & 0xFF;
+			topRed += (c >> 16) & 0xFF;
+			topGreen += (c >> 8) & 0xFF;
+			topBlue += c & 0xFF;
 		}
 		// Guards the division when the inset width is zero.
-		if (num4 - num3 != 0)
+		if (right - left != 0)
 		{
-			num5 /= num4 - num3;
-			num6 /= num4 - num3;
-			num7 /= num4 - num3;
+			topRed /= right - left;
+			topGreen /= right - left;
+			topBlue /= right - left;
 		}
-		for (int l = num3; l < num4; l++)
+		for (int x = left; x < right; x++)
 		{
-			int num8 = (num5 << 16) + (num6 << 8) + num7;
-			SetPixel(l, num, 1140850688 + num8);
+			int topColor = (topRed << 16) + (topGreen << 8) + topBlue;
+			SetPixel(x, top, 1140850688 + topColor);
 		}
-		int num9 = 0;
-		int num10 = 0;
-		int num11 = 0;
-		for (int m = num3; m < num4; m++)
-		{
-			int c = 1140850688;
-			try
-			{
-				c = GetPixel(m, num2);
-			}
-			catch
-			{
-			}
-			num9 += (c >> 16) & 0xFF;
-			num10 += (c >> 8) & 0xFF;
-			num11 += c & 0xFF;
-		}
-		if (num4 - num3 != 0)
-		{
-			num9 /= num4 - num3;
-			num10 /= num4 - num3;
-			num11 /= num4 - num3;
-		}
-		for (int n = num3; n < num4; n++)
-		{
-			int num12 = (num9 << 16) + (num10 << 8) + num11;
-			SetPixel(n, num2, 1140850688 + num12);
-		}
-		int num13 = 0;
-		int num14 = 0;
-		int num15 = 0;
-		for (int num16 = num; num16 < num2; num16++)
+		int bottomRed = 0;
+		int bottomGreen = 0;
+		int bottomBlue = 0;
+		for (int x = left; x < right; x++)
 		{
 			int c = 1140850688;
 			try
 			{
-				c = GetPixel(num3, num16);
+				c = GetPixel(x, bottom);
 			}
 			catch
 			{
 			}
-			num13 += (c >> 16) & 0xFF;
-			num14 += (c >> 8) & 0xFF;
-			num15 += c & 0xFF;
+			bottomRed += (c >> 16) & 0xFF;
+			bottomGreen += (c >> 8) & 0xFF;
+			bottomBlue += c & 0xFF;
 		}
-		if (num2 - num != 0)
+		if (right - left != 0)
 		{
-			num13 /= num2 - num;
-			num14 /= num2 - num;
-			num15 /= num2 - num;
+			bottomRed /= right - left;
+			bottomGreen /= right - left;
+			bottomBlue /= right - left;
 		}
-		for (int num17 = num; num17 < num2; num17++)
+		for (int x = left; x < right; x++)
 		{
-			int num18 = (num13 << 16) + (num14 << 8) + num15;
-			SetPixel(num3, num17, 1140850688 + num18);
+			int bottomColor = (bottomRed << 16) + (bottomGreen << 8) + bottomBlue;
+			SetPixel(x, bottom, 1140850688 + bottomColor);
 		}
-		int num19 = 0;
-		int num20 = 0;
-		int num21 = 0;
-		for (int num22 = num; num22 < num2; num22++)
+		int leftRed = 0;
+		int leftGreen = 0;
+		int leftBlue = 0;
+		for (int y = top; y < bottom; y++)
 		{
 			int c = 1140850688;
 			try
 			{
-				c = GetPixel(num4, num22);
+				c = GetPixel(left, y);
 			}
 			catch
 			{
 			}
-			num19 += (c >> 16) & 0xFF;
-			num20 += (c >> 8) & 0xFF;
-			num21 += c & 0xFF;
+			leftRed += (c >> 16) & 0xFF;
+			leftGreen += (c >> 8) & 0xFF;
+			leftBlue += c & 0xFF;
 		}
-		if (num2 - num != 0)
+		if (bottom - top != 0)
 		{
-			num19 /= num2 - num;
-			num20 /= num2 - num;
-			num21 /= num2 - num;
+			leftRed /= bottom - top;
+			leftGreen /= bottom - top;
+			leftBlue /= bottom - top;
 		}
-		for (int num23 = num; num23 < num2; num23++)
+		for (int y = top; y < bottom; y++)
 		{
-			int num24 = (num19 << 16) + (num20 << 8) + num21;
-			SetPixel(num4, num23, 1140850688 + num24);
+			int leftColor = (leftRed << 16) + (leftGreen << 8) + leftBlue;
+			SetPixel(left, y, 1140850688 + leftColor);
 		}
-		int num25 = width;
+		int rightRed = 0;
+		int rightGreen = 0;
+		int rightBlue = 0;
+		for (int y = top; y < bottom; y++)
+		{
+			int c = 1140850688;
+			try
+			{
+				c = GetPixel(right, y);
+			}
+			catch
+			{
+			}
+			rightRed += (c >> 16) & 0xFF;
+			rightGreen += (c >> 8) & 0xFF;
+			rightBlue += c & 0xFF;
+		}
+		if (bottom - top != 0)
+		{
+			rightRed /= bottom - top;
+			rightGreen /= bottom - top;
+			rightBlue /= bottom - top;
+		}
+		for (int y = top; y < bottom; y++)
+		{
+			int rightColor = (rightRed << 16) + (rightGreen << 8) + rightBlue;
+			SetPixel(right, y, 1140850688 + rightColor);
+		}
+		int rowWidth = width;
 		ParallelProcessScanlines(0, height - 1, delegate(int y)
 		{
-			int num26 = y * stride;
-			for (int i = 0; i < num25; i++)
+			int rowOffset = y * stride;
+			for (int i = 0; i < rowWidth; i++)
 			{
-				uint num27 = (uint)Marshal.ReadInt32(Bits + num26 + i * 4);
-				uint num28 = 4278190080u & num27;
-				if (num28 >> 24 < 128)
+				uint pixel = (uint)Marshal.ReadInt32(Bits + rowOffset + i * 4);
+				uint alphaBits = 4278190080u & pixel;
+				if (alphaBits >> 24 < 128)
 				{
-					Marshal.WriteInt32(Bits + y * stride + i * 4, (int)((num28 << 1) | (num27 & 0xFFFFFF)));
+					Marshal.WriteInt32(Bits + y * stride + i * 4, (int)((alphaBits << 1) | (pixel & 0xFFFFFF)));
 				}
 			}
 		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 32 : 16));
@@ -1848,42 +1848,42 @@ public partial class EditableBitmap : IDisposable, IComparable
 		{
 			if (y >= 1)
 			{
-				int num = y * stride;
+				int rowOffset = y * stride;
 				for (int i = 1; i < nWidth - 1; i++)
 				{
 					if (i >= 1)
 					{
-						int num2 = num + i * pixelFormatSize;
-						int num3 = num2 + stride2;
-						int num4 = num3 + pixelFormatSize;
-						int num5 = num2 - stride2;
-						int num6 = num5 - pixelFormatSize;
-						float num7 = (float)(Marshal.ReadInt32(bSrc.Bits + num4 - twoPixelFormatSize) & 0xFFFFFF) / 16711680f;
-						float num8 = (float)(Marshal.ReadInt32(bSrc.Bits + num3) & 0xFFFFFF) / 16711680f;
-						float num9 = (float)(Marshal.ReadInt32(bSrc.Bits + num4) & 0xFFFFFF) / 16711680f;
-						float num10 = (float)(Marshal.ReadInt32(bSrc.Bits + num2 - pixelFormatSize) & 0xFFFFFF) / 16711680f;
-						float num12 = (float)(Marshal.ReadInt32(bSrc.Bits + num6) & 0xFFFFFF) / 16711680f;
-						float num13 = (float)(Marshal.ReadInt32(bSrc.Bits + num6 + twoPixelFormatSize) & 0xFFFFFF) / 16711680f;
-						float num14 = (float)(Marshal.ReadInt32(bSrc.Bits + num2 + pixelFormatSize) & 0xFFFFFF) / 16711680f;
-						float num15 = (float)(Marshal.ReadInt32(bSrc.Bits + num5) & 0xFFFFFF) / 16711680f;
-						float num18 = m.TopLeft * num12 + m.MidTop * num15 + m.TopRight * num13 + m.MidLeft * num10 + m.Pixel * (float)(Marshal.ReadInt32(Bits + y * stride + i * 4) & 0xFFFFFF) / 16711680f + m.MidRight * num14 + m.BottomLeft * num7 + m.MidBottom * num8 + m.BottomRight * num9;
-						num18 /= m.Factor;
-						num18 += m.Offset;
-						if (num18 < 0f)
+						int centreOffset = rowOffset + i * pixelFormatSize;
+						int belowOffset = centreOffset + stride2;
+						int belowRightOffset = belowOffset + pixelFormatSize;
+						int aboveOffset = centreOffset - stride2;
+						int aboveLeftOffset = aboveOffset - pixelFormatSize;
+						float belowLeft = (float)(Marshal.ReadInt32(bSrc.Bits + belowRightOffset - twoPixelFormatSize) & 0xFFFFFF) / 16711680f;
+						float below = (float)(Marshal.ReadInt32(bSrc.Bits + belowOffset) & 0xFFFFFF) / 16711680f;
+						float belowRight = (float)(Marshal.ReadInt32(bSrc.Bits + belowRightOffset) & 0xFFFFFF) / 16711680f;
+						float left = (float)(Marshal.ReadInt32(bSrc.Bits + centreOffset - pixelFormatSize) & 0xFFFFFF) / 16711680f;
+						float aboveLeft = (float)(Marshal.ReadInt32(bSrc.Bits + aboveLeftOffset) & 0xFFFFFF) / 16711680f;
+						float aboveRight = (float)(Marshal.ReadInt32(bSrc.Bits + aboveLeftOffset + twoPixelFormatSize) & 0xFFFFFF) / 16711680f;
+						float right = (float)(Marshal.ReadInt32(bSrc.Bits + centreOffset + pixelFormatSize) & 0xFFFFFF) / 16711680f;
+						float above = (float)(Marshal.ReadInt32(bSrc.Bits + aboveOffset) & 0xFFFFFF) / 16711680f;
+						float sum = m.TopLeft * aboveLeft + m.MidTop * above + m.TopRight * aboveRight + m.MidLeft * left + m.Pixel * (float)(Marshal.ReadInt32(Bits + y * stride + i * 4) & 0xFFFFFF) / 16711680f + m.MidRight * right + m.BottomLeft * belowLeft + m.MidBottom * below + m.BottomRight * belowRight;
+						sum /= m.Factor;
+						sum += m.Offset;
+						if (sum < 0f)
 						{
-							num18 = 0f;
+							sum = 0f;
 						}
-						int num19 = (int)(*(uint*)(void*)(bSrc.Bits + num2));
-						uint num20 = (uint)(((num19 >> 16) & 0xFF) + num18 * 65535f);
-						uint num21 = (uint)(((num19 >> 8) & 0xFF) + num18 * 65535f);
-						uint num22 = (uint)((num19 & 0xFF) + num18 * 65535f);
+						int centrePixel = (int)(*(uint*)(void*)(bSrc.Bits + centreOffset));
+						uint red = (uint)(((centrePixel >> 16) & 0xFF) + sum * 65535f);
+						uint green = (uint)(((centrePixel >> 8) & 0xFF) + sum * 65535f);
+						uint blue = (uint)((centrePixel & 0xFF) + sum * 65535f);
 						// A source pixel of exactly 0x7F000000 stops processing for the rest of
 						// that row.
-						if (*(uint*)(void*)(bSrc.Bits + num2) == 2130706432)
+						if (*(uint*)(void*)(bSrc.Bits + centreOffset) == 2130706432)
 						{
 							return;
 						}
-						Marshal.WriteInt32(Bits + num2, -16777216 | ((num20 > 255) ? 16711680 : ((int)num20 << 16)) | ((num21 > 255) ? 65280 : ((int)num21 << 8)) | ((num22 > 255) ? 255 : ((int)num22)));
+						Marshal.WriteInt32(Bits + centreOffset, -16777216 | ((red > 255) ? 16711680 : ((int)red << 16)) | ((green > 255) ? 65280 : ((int)green << 8)) | ((blue > 255) ? 255 : ((int)blue)));
 					}
 				}
 			}
@@ -1907,19 +1907,19 @@ public partial class EditableBitmap : IDisposable, IComparable
 		{
 			return -1;
 		}
-		EditableBitmap editableBitmap = (EditableBitmap)obj;
-		if (editableBitmap.PixelFormatSize != pixelFormatSize || editableBitmap.Width != width || editableBitmap.Height != height)
+		EditableBitmap other = (EditableBitmap)obj;
+		if (other.PixelFormatSize != pixelFormatSize || other.Width != width || other.Height != height)
 		{
 			return -1;
 		}
 		int rowLength = width * pixelFormatSize;
 		for (int y = 0; y < height; y++)
 		{
-			int num = startOffset + y * stride;
-			int num2 = editableBitmap.StartOffset + y * editableBitmap.Stride;
+			int rowOffset = startOffset + y * stride;
+			int otherRowOffset = other.StartOffset + y * other.Stride;
 			for (int i = 0; i < rowLength; i++)
 			{
-				if (Marshal.ReadByte(Bits + num + i) != Marshal.ReadByte(editableBitmap.Bits + num2 + i))
+				if (Marshal.ReadByte(Bits + rowOffset + i) != Marshal.ReadByte(other.Bits + otherRowOffset + i))
 				{
 					return -1;
 				}
@@ -1935,20 +1935,19 @@ public partial class EditableBitmap : IDisposable, IComparable
 	/// </summary>
 	public int CompareTo(EditableBitmap ebmp, int channelTolerance)
 	{
-		EditableBitmap editableBitmap = ebmp;
 		EditableBitmap thisderefComp = this;
 		int left = 0;
-		int right = Math.Min(width, editableBitmap.Width);
-		int channels = Math.Min(pixelFormatSize, editableBitmap.PixelFormatSize);
-		bool goombah = false;
-		ParallelProcessScanlines(0, Math.Min(height, editableBitmap.Height) - 1, delegate(int y)
+		int right = Math.Min(width, ebmp.Width);
+		int channels = Math.Min(pixelFormatSize, ebmp.PixelFormatSize);
+		bool differenceFound = false;
+		ParallelProcessScanlines(0, Math.Min(height, ebmp.Height) - 1, delegate(int y)
 		{
-			if (goombah)
+			if (differenceFound)
 			{
 				return;
 			}
-			int num = y * stride;
-			int num2 = y * editableBitmap.Stride;
+			int rowOffset = y * stride;
+			int otherRowOffset = y * ebmp.Stride;
 			for (int i = left; i < right; i++)
 			{
 				if (thisderefComp.OwnerTrim != Rectangle.Empty)
@@ -1965,16 +1964,16 @@ public partial class EditableBitmap : IDisposable, IComparable
 				}
 				for (int j = 0; j < channels; j++)
 				{
-					int num5 = Math.Abs(Marshal.ReadByte(thisderefComp.Bits + num + i * pixelFormatSize + j) - Marshal.ReadByte(editableBitmap.Bits + num2 + i * editableBitmap.PixelFormatSize + j));
-					if (num5 > channelTolerance)
+					int difference = Math.Abs(Marshal.ReadByte(thisderefComp.Bits + rowOffset + i * pixelFormatSize + j) - Marshal.ReadByte(ebmp.Bits + otherRowOffset + i * ebmp.PixelFormatSize + j));
+					if (difference > channelTolerance)
 					{
-						goombah = true;
+						differenceFound = true;
 						return;
 					}
 				}
 			}
 		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 64 : 32));
-		if (goombah)
+		if (differenceFound)
 		{
 			return -1;
 		}
