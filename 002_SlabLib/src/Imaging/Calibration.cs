@@ -38,7 +38,7 @@ namespace Imaging
         private List<List<Point>> traces;
         private List<List<Point>> badTraces;
 
-        private int calcuatedThreshold;
+        private int calculatedThreshold;
         private int thresholdOverride;
 
         private bool disposed;
@@ -48,7 +48,7 @@ namespace Imaging
         /// </summary>
         public int CalculatedThreshold
         {
-            get { return calcuatedThreshold; }
+            get { return calculatedThreshold; }
         }
 
         /// <summary>
@@ -60,7 +60,7 @@ namespace Imaging
         {
             // Adding 0.5 before the int cast rounds to nearest. GetWhites truncates instead, so
             // for the same multiplier the two results can differ by one.
-            return (int)((float)calcuatedThreshold * NormalWhiteMultiplier + 0.5f);
+            return (int)((float)calculatedThreshold * NormalWhiteMultiplier + 0.5f);
         }
 
         /// <summary>
@@ -69,9 +69,9 @@ namespace Imaging
         public void GetWhites(out int high, out int low, out int normal)
         {
             // The casts truncate, e.g. threshold 100 with multiplier 1.57 gives 157.
-            high = (int)((float)calcuatedThreshold * HiWhiteMultiplier );
-            low = (int)((float)calcuatedThreshold * LoWhiteMultiplier );
-            normal = (int)((float)calcuatedThreshold * NormalWhiteMultiplier );
+            high = (int)((float)calculatedThreshold * HiWhiteMultiplier );
+            low = (int)((float)calculatedThreshold * LoWhiteMultiplier );
+            normal = (int)((float)calculatedThreshold * NormalWhiteMultiplier );
         }
 
 
@@ -188,9 +188,9 @@ namespace Imaging
                 // Any positive override wins. Zero or a negative value falls back to the
                 // histogram's 90 percent gray.
                 if (thresholdOverride > 0)
-                    calcuatedThreshold = thresholdOverride;
+                    calculatedThreshold = thresholdOverride;
                 else
-                    calcuatedThreshold = histogram.MinGray90Percent;
+                    calculatedThreshold = histogram.MinGray90Percent;
                 image = blurred;
             }
 
@@ -203,7 +203,7 @@ namespace Imaging
             bool hasDropout = false;
             // Each column's topmost pixel brighter than the threshold (green channel) is compared
             // with the previous column's. A jump of more than four rows downward marks a dropout.
-            foreach (var col in image.Find(c => c.G > calcuatedThreshold))
+            foreach (var col in image.Find(c => c.G > calculatedThreshold))
             {
                 int y = col.Min(p => p.Y);
                 if (y > height + 4)
@@ -216,7 +216,7 @@ namespace Imaging
                 // Four bytes per row; only the first byte of each group is used, as a flag for the
                 // rows where some column's bright area begins.
                 byte[] pixels = new byte[image.Height * 4];
-                foreach (var col in image.Find(c => c.G > calcuatedThreshold))
+                foreach (var col in image.Find(c => c.G > calculatedThreshold))
                     pixels[col.Min(p => p.Y) * 4] = 255;
 
                 statusFunc("Cutting out lighting dead zones...", 4, 4);
@@ -341,17 +341,16 @@ namespace Imaging
             statusFunc("Creating distortion map...", 4, 1);
             var distortionPoints = GetGridCorners(image);
 
-            bool t = ignoreExposureErrors;
             Grid distortionMap;
 
             // filterNeeded runs first on every path, so traces and badTraces are always this
             // run's; with exposure errors ignored the unfiltered traces are used.
-            if (( filterNeeded(out traces, out badTraces) == false ) || ( t == true ))
+            if (( filterNeeded(out traces, out badTraces) == false ) || ( ignoreExposureErrors == true ))
             {
-                CreateDistortionMap(traces, distortionPoints, out distortionMap, out gridErrors, out exposureErrors, t);
+                CreateDistortionMap(traces, distortionPoints, out distortionMap, out gridErrors, out exposureErrors, ignoreExposureErrors);
             }
             else
-                CreateDistortionMap(badTraces, distortionPoints, out distortionMap, out gridErrors, out exposureErrors, t);
+                CreateDistortionMap(badTraces, distortionPoints, out distortionMap, out gridErrors, out exposureErrors, ignoreExposureErrors);
 
 
             statusFunc("Creating undistorted image...", 4, 2);
@@ -444,16 +443,16 @@ namespace Imaging
 
         private static List<List<Point>> TraceDots(OutlineTracer.UpdateStatus statusFunc, EditableBitmap source)
         {
-            OutlineTracer tracerHack = new OutlineTracer(source);
-            tracerHack.BuildContour(Color.Black, statusFunc);
-            return tracerHack.Trace;
+            OutlineTracer tracer = new OutlineTracer(source);
+            tracer.BuildContour(Color.Black, statusFunc);
+            return tracer.Trace;
         }
 
         /// <summary>
         /// Same steps as IsolateGrid but with offsets 42, 40 and 22, followed by tracing. It also
         /// changes the source in place.
         /// </summary>
-        private static List<List<Point>> IsolateAndTraceGrid(EditableBitmap source, Point lt, Point rt, Point lb, Point rb, OutlineTracer.UpdateStatus utl, int erode)
+        private static List<List<Point>> IsolateAndTraceGrid(EditableBitmap source, Point lt, Point rt, Point lb, Point rb, OutlineTracer.UpdateStatus outlineStatusFunc, int erode)
         {
             var grayAverage = GetHistogram(source, new RectangleF(0, 0, source.Width, source.Height)).GetAverageGray();
 
@@ -502,9 +501,9 @@ namespace Imaging
             source.Invert();
 
 
-            OutlineTracer tracerHack = new OutlineTracer(source);
-            tracerHack.BuildContour(Color.Black, utl);
-            return tracerHack.Trace;
+            OutlineTracer tracer = new OutlineTracer(source);
+            tracer.BuildContour(Color.Black, outlineStatusFunc);
+            return tracer.Trace;
         }
 
         /// <summary>
@@ -549,9 +548,7 @@ namespace Imaging
         {
             // Each centre is the integer mean of a trace's points. An empty trace would divide by
             // zero.
-            var traces = this.traces;
-            var trace_list = new List<Point>(traces.Select(trace => new Point(trace.Sum(p => p.X) / trace.Count, trace.Sum(p => p.Y) / trace.Count)));
-            return trace_list;
+            return new List<Point>(traces.Select(trace => new Point(trace.Sum(p => p.X) / trace.Count, trace.Sum(p => p.Y) / trace.Count)));
         }
 
         /// <summary>
