@@ -44,7 +44,6 @@ namespace Imaging
         {
             if (kernel == null)
                 Init();
-            var kernelSize = kernel.Length;
             int width = src.Width, height = src.Height;
 
             EditableBitmap dest = new EditableBitmap(width, height);
@@ -62,17 +61,17 @@ namespace Imaging
 
                     for (int y = start; y < end; y++)
                     {
-                        var wOffset0 = y * width;
-                        var wOffset1 = y * srcWidth * 4;
+                        var planeOffset = y * width;
+                        var byteOffset = y * srcWidth * 4;
 
                         for (int x = 0; x < srcWidth; x++)
                         {
-                            var color = wOffset1 + (x * 4);
+                            var byteIndex = byteOffset + (x * 4);
 
-                            b[wOffset0 + x] = src.argb[color];
-                            g[wOffset0 + x] = src.argb[color + 1];
-                            r[wOffset0 + x] = src.argb[color + 2];
-                            a[wOffset0 + x] = src.argb[color + 3];
+                            b[planeOffset + x] = src.argb[byteIndex];
+                            g[planeOffset + x] = src.argb[byteIndex + 1];
+                            r[planeOffset + x] = src.argb[byteIndex + 2];
+                            a[planeOffset + x] = src.argb[byteIndex + 3];
                         }
                     }
                 }
@@ -94,12 +93,12 @@ namespace Imaging
                                 {
                                     // Rows past the edges repeat the edge row.
                                     var xOffset = Math.Min(Math.Max(x + k, 0), srcHeight - 1) * srcWidth + y;
-                                    var kKz = k + radius;
+                                    var tap = k + radius;
 
-                                    rb += rowCache[kKz, b[xOffset]];
-                                    rg += rowCache[kKz, g[xOffset]];
-                                    rr += rowCache[kKz, r[xOffset]];
-                                    ra += rowCache[kKz, a[xOffset]];
+                                    rb += rowCache[tap, b[xOffset]];
+                                    rg += rowCache[tap, g[xOffset]];
+                                    rr += rowCache[tap, r[xOffset]];
+                                    ra += rowCache[tap, a[xOffset]];
                                 }
                             }
 
@@ -118,16 +117,16 @@ namespace Imaging
 
                     for (int y = start; y < end; y++)
                     {
-                        var wOffset0 = y * width;
-                        var wOffset1 = y * srcWidth * 4;
+                        var planeOffset = y * width;
+                        var byteOffset = y * srcWidth * 4;
 
                         for (int x = 0; x < srcWidth; x++)
                         {
-                            var color = wOffset1 + (x * 4);
-                            dest.argb[color] = (byte)b2[wOffset0 + x];
-                            dest.argb[color + 1] = (byte)g2[wOffset0 + x];
-                            dest.argb[color + 2] = (byte)r2[wOffset0 + x];
-                            dest.argb[color + 3] = (byte)a2[wOffset0 + x];
+                            var byteIndex = byteOffset + (x * 4);
+                            dest.argb[byteIndex] = (byte)b2[planeOffset + x];
+                            dest.argb[byteIndex + 1] = (byte)g2[planeOffset + x];
+                            dest.argb[byteIndex + 2] = (byte)r2[planeOffset + x];
+                            dest.argb[byteIndex + 3] = (byte)a2[planeOffset + x];
                         }
                     }
                 }
@@ -144,7 +143,6 @@ namespace Imaging
         {
             if (kernel == null)
                 Init();
-            var kernelSize = kernel.Length;
             int width = src.Width, height = src.Height;
 
             EditableBitmap dest = new EditableBitmap(width, height);
@@ -160,13 +158,13 @@ namespace Imaging
 
                     for (int y = start; y < end; y++)
                     {
-                        var wOffset0 = y * width;
-                        var wOffset1 = y * srcWidth * 4;
+                        var planeOffset = y * width;
+                        var byteOffset = y * srcWidth * 4;
 
                         for (int x = 0; x < srcWidth; x++)
                         {
-                            var color = wOffset1 + (x * 4);
-                            g[wOffset0 + x] = src.argb[color + 1];
+                            var byteIndex = byteOffset + (x * 4);
+                            g[planeOffset + x] = src.argb[byteIndex + 1];
                         }
                     }
                 }
@@ -184,9 +182,9 @@ namespace Imaging
                                 for (int k = -radius; k <= radius; ++k)
                                 {
                                     var xOffset = Math.Min(Math.Max(x + k, 0), srcHeight - 1) * srcWidth + y;
-                                    var kKz = k + radius;
+                                    var tap = k + radius;
 
-                                    rg += rowCache[kKz, g[xOffset]];
+                                    rg += rowCache[tap, g[xOffset]];
                                 }
                             }
 
@@ -200,15 +198,15 @@ namespace Imaging
 
                     for (int y = start; y < end; y++)
                     {
-                        var wOffset0 = y * width;
-                        var wOffset1 = y * srcWidth * 4;
+                        var planeOffset = y * width;
+                        var byteOffset = y * srcWidth * 4;
 
                         for (int x = 0; x < srcWidth; x++)
                         {
-                            var color = wOffset1 + (x * 4);
-                            dest.argb[color + 0] = (byte)g2[wOffset0 + x];
-                            dest.argb[color + 1] = (byte)g2[wOffset0 + x];
-                            dest.argb[color + 2] = (byte)g2[wOffset0 + x];
+                            var byteIndex = byteOffset + (x * 4);
+                            dest.argb[byteIndex + 0] = (byte)g2[planeOffset + x];
+                            dest.argb[byteIndex + 1] = (byte)g2[planeOffset + x];
+                            dest.argb[byteIndex + 2] = (byte)g2[planeOffset + x];
                         }
                     }
                 }
