@@ -54,9 +54,9 @@ namespace Imaging
 
 
                                 int blur = (int) blurred[pos + i];
-                                int value = (int) AdjustValue(
+                                int value = AdjustValue(
                                     original,
-                                    controlPressed ? UnsharpMask.histogram.ToRGBA(original, (int) blur, amount) : original +
+                                    controlPressed ? UnsharpMask.histogram.ToRGBA(original, blur, amount) : original +
                                     (int) ((original - blur)*amount), amount);
                                 if (value > 255) value = 255;
                                 if (value < 0) value = 0;
