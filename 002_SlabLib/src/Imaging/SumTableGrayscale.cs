@@ -47,13 +47,13 @@ namespace Imaging
         /// <summary>
         /// Extract the row and column index
         /// </summary>
-        /// <param name="a">array index</param>
+        /// <param name="index">array index</param>
         /// <param name="x">x-index</param>
         /// <param name="y">y-index</param>
-        void IndexToPair(int a, out int x, out int y)
+        void IndexToPair(int index, out int x, out int y)
         {
-            y = a / this.Width;
-            x = a % this.Width;
+            y = index / this.Width;
+            x = index % this.Width;
         }
 
         /// <summary>
@@ -84,12 +84,11 @@ namespace Imaging
             int i11 = PairToIndex(right, bottom);
             int i01 = PairToIndex(right, top);
             int i10 = PairToIndex(left, bottom);
-            var result = (int)
+            return (int)
                 (this[i00] +
                 this[i11] -
                 this[i01] -
                 this[i10]);
-            return result;
         }
 
         /// <summary>
