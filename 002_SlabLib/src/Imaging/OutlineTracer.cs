@@ -62,7 +62,7 @@ namespace Imaging
         Point startP;
         Color background = Color.Black, color = Color.White, offscreen, greyscale;
         int width, height;
-        TraceState curMC = TraceState.goRight;
+        TraceState heading = TraceState.goRight;
 
         // Absolute directions
         Point North = new Point(0, +1);
@@ -95,8 +95,8 @@ namespace Imaging
             // Upper bound on trace steps: four per pixel, including a one-pixel border. A 10x10
             // image allows 4*12*12 = 576.
             this.stepLimit = 4 * (width + 2) * (height + 2);
-            curMC = TraceState.goRight;
-            // A zero turn only makes forward match curMC.
+            heading = TraceState.goRight;
+            // A zero turn only makes forward match heading.
             turn(0);
             outerTraces = new List<TraceSegment>();
         }
@@ -106,9 +106,9 @@ namespace Imaging
         {
             contour = new List<Point>();
             curMarchStepPixel = startP;
-            curMC = TraceState.goRight;
+            heading = TraceState.goRight;
             turn(0);
-            TraceState startMC = curMC;
+            TraceState startHeading = heading;
             int steps = 0;
             do
             {
@@ -117,7 +117,7 @@ namespace Imaging
                 else turnAndStep(1);
                 steps++;
             }
-            while ((curMarchStepPixel != startP || curMC != startMC) && steps < stepLimit);
+            while ((curMarchStepPixel != startP || heading != startHeading) && steps < stepLimit);
             // Outlines with two or fewer distinct points are discarded.
             return contour.Count > 2;
         }
@@ -135,15 +135,15 @@ namespace Imaging
             int turns = ((quarterTurns % 4) + 4) % 4;
             for (int t = 0; t < turns; t++)
             {
-                switch (curMC)
+                switch (heading)
                 {
-                    case TraceState.goUp: curMC = TraceState.goRight; break;
-                    case TraceState.goRight: curMC = TraceState.goDown; break;
-                    case TraceState.goDown: curMC = TraceState.goLeft; break;
-                    default: curMC = TraceState.goUp; break;
+                    case TraceState.goUp: heading = TraceState.goRight; break;
+                    case TraceState.goRight: heading = TraceState.goDown; break;
+                    case TraceState.goDown: heading = TraceState.goLeft; break;
+                    default: heading = TraceState.goUp; break;
                 }
             }
-            switch (curMC)
+            switch (heading)
             {
                 case TraceState.goUp: forward = North; break;
                 case TraceState.goRight: forward = East; break;
