@@ -125,14 +125,14 @@ namespace SwimErrorLog
 		public string ToTaggedString()
 		{
 			string value = Type >= 2 && Type <= 5 ? ToString() : UnicodeValue();
-			string text;
+			string name;
 			// A missing key and a key mapped to null both fall back to the same placeholder name.
 			// This keeps the concatenation below from ever receiving a null name.
-			if (!tagNames.TryGetValue(Id, out text) || text == null)
+			if (!tagNames.TryGetValue(Id, out name) || name == null)
 			{
-				text = ProtectedStrings.StringTable.Get(137854);
+				name = ProtectedStrings.StringTable.Get(137854);
 			}
-			return ProtectedStrings.StringTable.Get(143432) + text + ProtectedStrings.StringTable.Get(143452) + value + ProtectedStrings.StringTable.Get(143466);
+			return ProtectedStrings.StringTable.Get(143432) + name + ProtectedStrings.StringTable.Get(143452) + value + ProtectedStrings.StringTable.Get(143466);
 		}
 
 		/// <summary>
