@@ -31,9 +31,9 @@ namespace Thresholding
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override void Composite(ValtaVel.RenderLayerTarget target, bool isSecundaryComposition)
         {
-            var ttarget = target as ThresholdTarget;
-            if (ttarget != null)
-                ttarget.Threshold = Threshold;
+            var thresholdTarget = target as ThresholdTarget;
+            if (thresholdTarget != null)
+                thresholdTarget.Threshold = Threshold;
         }
     }
 }
