@@ -1840,7 +1840,7 @@ public partial class EditableBitmap : IDisposable, IComparable
 		}
 		// Neighbours are read from this copy, so values already written in this pass don't feed
 		// into later pixels.
-		EditableBitmap bSrc = new EditableBitmap(this, PixelFormat);
+		EditableBitmap sourceCopy = new EditableBitmap(this, PixelFormat);
 		int nWidth = width;
 		int stride2 = stride;
 		int twoPixelFormatSize = pixelFormatSize * 2;
@@ -1858,14 +1858,14 @@ public partial class EditableBitmap : IDisposable, IComparable
 						int belowRightOffset = belowOffset + pixelFormatSize;
 						int aboveOffset = centreOffset - stride2;
 						int aboveLeftOffset = aboveOffset - pixelFormatSize;
-						float belowLeft = (float)(Marshal.ReadInt32(bSrc.Bits + belowRightOffset - twoPixelFormatSize) & 0xFFFFFF) / 16711680f;
-						float below = (float)(Marshal.ReadInt32(bSrc.Bits + belowOffset) & 0xFFFFFF) / 16711680f;
-						float belowRight = (float)(Marshal.ReadInt32(bSrc.Bits + belowRightOffset) & 0xFFFFFF) / 16711680f;
-						float left = (float)(Marshal.ReadInt32(bSrc.Bits + centreOffset - pixelFormatSize) & 0xFFFFFF) / 16711680f;
-						float aboveLeft = (float)(Marshal.ReadInt32(bSrc.Bits + aboveLeftOffset) & 0xFFFFFF) / 16711680f;
-						float aboveRight = (float)(Marshal.ReadInt32(bSrc.Bits + aboveLeftOffset + twoPixelFormatSize) & 0xFFFFFF) / 16711680f;
-						float right = (float)(Marshal.ReadInt32(bSrc.Bits + centreOffset + pixelFormatSize) & 0xFFFFFF) / 16711680f;
-						float above = (float)(Marshal.ReadInt32(bSrc.Bits + aboveOffset) & 0xFFFFFF) / 16711680f;
+						float belowLeft = (float)(Marshal.ReadInt32(sourceCopy.Bits + belowRightOffset - twoPixelFormatSize) & 0xFFFFFF) / 16711680f;
+						float below = (float)(Marshal.ReadInt32(sourceCopy.Bits + belowOffset) & 0xFFFFFF) / 16711680f;
+						float belowRight = (float)(Marshal.ReadInt32(sourceCopy.Bits + belowRightOffset) & 0xFFFFFF) / 16711680f;
+						float left = (float)(Marshal.ReadInt32(sourceCopy.Bits + centreOffset - pixelFormatSize) & 0xFFFFFF) / 16711680f;
+						float aboveLeft = (float)(Marshal.ReadInt32(sourceCopy.Bits + aboveLeftOffset) & 0xFFFFFF) / 16711680f;
+						float aboveRight = (float)(Marshal.ReadInt32(sourceCopy.Bits + aboveLeftOffset + twoPixelFormatSize) & 0xFFFFFF) / 16711680f;
+						float right = (float)(Marshal.ReadInt32(sourceCopy.Bits + centreOffset + pixelFormatSize) & 0xFFFFFF) / 16711680f;
+						float above = (float)(Marshal.ReadInt32(sourceCopy.Bits + aboveOffset) & 0xFFFFFF) / 16711680f;
 						float sum = m.TopLeft * aboveLeft + m.MidTop * above + m.TopRight * aboveRight + m.MidLeft * left + m.Pixel * (float)(Marshal.ReadInt32(Bits + y * stride + i * 4) & 0xFFFFFF) / 16711680f + m.MidRight * right + m.BottomLeft * belowLeft + m.MidBottom * below + m.BottomRight * belowRight;
 						sum /= m.Factor;
 						sum += m.Offset;
@@ -1873,13 +1873,13 @@ public partial class EditableBitmap : IDisposable, IComparable
 						{
 							sum = 0f;
 						}
-						int centrePixel = (int)(*(uint*)(void*)(bSrc.Bits + centreOffset));
+						int centrePixel = (int)(*(uint*)(void*)(sourceCopy.Bits + centreOffset));
 						uint red = (uint)(((centrePixel >> 16) & 0xFF) + sum * 65535f);
 						uint green = (uint)(((centrePixel >> 8) & 0xFF) + sum * 65535f);
 						uint blue = (uint)((centrePixel & 0xFF) + sum * 65535f);
 						// A source pixel of exactly 0x7F000000 stops processing for the rest of
 						// that row.
-						if (*(uint*)(void*)(bSrc.Bits + centreOffset) == 2130706432)
+						if (*(uint*)(void*)(sourceCopy.Bits + centreOffset) == 2130706432)
 						{
 							return;
 						}
@@ -1888,7 +1888,7 @@ public partial class EditableBitmap : IDisposable, IComparable
 				}
 			}
 		});
-		bSrc.Dispose();
+		sourceCopy.Dispose();
 		return true;
 	}
 
