@@ -143,8 +143,8 @@ namespace Imaging
                 for (var y = 0; y != source.Height; ++y)
                 {
                     int index = x + y*source.Width;
-                    var a = source.GetPixelAsColor(x, y);
-                    var p = a.R;
+                    var color = source.GetPixelAsColor(x, y);
+                    var p = color.R;
                     // At x==0 or y==0 the missing neighbour is replaced by index 0 instead of
                     // being skipped. This is exact only while cell 0 is still zero, that is when x
                     // and y are both 0.
