@@ -664,7 +664,7 @@ public partial class EditableBitmap : IDisposable, IComparable
 	{
 		int count = 0;
 		int pixel = GetPixel(x, y);
-		int a = (pixel >> 24) & 0xFF;
+		int alpha = (pixel >> 24) & 0xFF;
 		int left = Math.Max(0, x - diameter / 2);
 		int right = Math.Min(width - 1, x + diameter / 2);
 		int top = Math.Max(0, y - diameter / 2);
@@ -684,17 +684,17 @@ public partial class EditableBitmap : IDisposable, IComparable
 				b += color.B;
 			}
 		}
-		return Color.FromArgb(a, r / count, g / count, b / count);
+		return Color.FromArgb(alpha, r / count, g / count, b / count);
 	}
 
 	public void SplitImage(out MemoryStream jpgMem, out MemoryStream pngMem)
 	{
 		Rectangle viewArea = new Rectangle(0, 0, width, height);
-		EditableBitmap editableBitmap = new EditableBitmap(this, viewArea);
+		EditableBitmap view = new EditableBitmap(this, viewArea);
 		jpgMem = new MemoryStream();
-		editableBitmap.SaveJPG(jpgMem, 50);
+		view.SaveJPG(jpgMem, 50);
 		jpgMem.Seek(0L, SeekOrigin.Begin);
-		editableBitmap.Dispose();
+		view.Dispose();
 		Bitmap bitmap = new Bitmap(this.bitmap.Width, this.bitmap.Height, PixelFormat.Format32bppArgb);
 		Graphics graphics = Graphics.FromImage(bitmap);
 		graphics.CompositingMode = CompositingMode.SourceCopy;
@@ -885,7 +885,7 @@ public partial class EditableBitmap : IDisposable, IComparable
 				{
 					if (setBW)
 					{
-						byte[] bits = new byte[3]
+						byte[] rgb = new byte[3]
 						{
 							byte.MaxValue,
 							byte.MaxValue,
@@ -893,17 +893,17 @@ public partial class EditableBitmap : IDisposable, IComparable
 						};
 						if ((icolor & 0xF800) != 0)
 						{
-							bits[0] = 0;
+							rgb[0] = 0;
 						}
 						if ((icolor & 0x7E0) != 0)
 						{
-							bits[1] = 0;
+							rgb[1] = 0;
 						}
 						if ((icolor & 0x1F) != 0)
 						{
-							bits[2] = 0;
+							rgb[2] = 0;
 						}
-						Win32Stuff.SetPixels(this, bits, i, y);
+						Win32Stuff.SetPixels(this, rgb, i, y);
 					}
 					else
 					{
@@ -1269,10 +1269,10 @@ public partial class EditableBitmap : IDisposable, IComparable
 	{
 		if (PixelFormat != PixelFormat.Format32bppArgb)
 		{
-			EditableBitmap editableBitmap = new EditableBitmap(width, height, PixelFormat.Format32bppArgb);
-			CopyTo(GetFullRectangle(), editableBitmap);
-			ReplaceWith(editableBitmap.CreateBitmapClone());
-			editableBitmap.Dispose();
+			EditableBitmap promoted = new EditableBitmap(width, height, PixelFormat.Format32bppArgb);
+			CopyTo(GetFullRectangle(), promoted);
+			ReplaceWith(promoted.CreateBitmapClone());
+			promoted.Dispose();
 		}
 	}
 
@@ -1321,10 +1321,10 @@ public partial class EditableBitmap : IDisposable, IComparable
 	{
 		if (dest.PixelFormat != PixelFormat.Format32bppArgb)
 		{
-			EditableBitmap editableBitmap = new EditableBitmap(dest.width, dest.height, PixelFormat.Format32bppArgb);
-			ScaleTo(editableBitmap);
-			editableBitmap.CopyTo(dest);
-			editableBitmap.Dispose();
+			EditableBitmap scaled = new EditableBitmap(dest.width, dest.height, PixelFormat.Format32bppArgb);
+			ScaleTo(scaled);
+			scaled.CopyTo(dest);
+			scaled.Dispose();
 			return;
 		}
 		bool makeOpaque = PixelFormat != PixelFormat.Format32bppArgb;
