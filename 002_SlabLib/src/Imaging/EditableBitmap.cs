@@ -91,7 +91,7 @@ public partial class EditableBitmap : IDisposable, IComparable
 						}
 					}
 				}
-				if (!(underflow | (sigma / (float)i < 0.01f)))
+				if (!(underflow | (sigma / i < 0.01f)))
 				{
 					break;
 				}
@@ -291,14 +291,14 @@ public partial class EditableBitmap : IDisposable, IComparable
 	{
 		double thumbWidth;
 		double thumbHeight;
-		if ((double)width >= (double)height)
+		if (width >= height)
 		{
 			thumbWidth = thumbnailSize;
-			thumbHeight = Math.Floor((double)thumbnailSize * ((double)height / (double)width));
+			thumbHeight = Math.Floor(thumbnailSize * ((double)height / width));
 		}
 		else
 		{
-			thumbWidth = Math.Floor((double)thumbnailSize * ((double)width / (double)height));
+			thumbWidth = Math.Floor(thumbnailSize * ((double)width / height));
 			thumbHeight = thumbnailSize;
 		}
 		MemoryStream memoryStream = new MemoryStream();
@@ -311,7 +311,7 @@ public partial class EditableBitmap : IDisposable, IComparable
 		PixelOffsetMode pixelOffsetMode = PixelOffsetMode.HighQuality;
 		// When shrinking by more than half on either axis, HighQualityBicubic with the default
 		// pixel offset is used.
-		if (thumbWidth * 2.0 < (double)width || thumbHeight * 2.0 < (double)height)
+		if (thumbWidth * 2.0 < width || thumbHeight * 2.0 < height)
 		{
 			interpolationMode = InterpolationMode.HighQualityBicubic;
 			pixelOffsetMode = PixelOffsetMode.Default;
@@ -335,14 +335,14 @@ public partial class EditableBitmap : IDisposable, IComparable
 	/// </summary>
 	public EditableBitmap CreateReducedResolutionBitmap(int targetWidth, int targetHeight)
 	{
-		if ((float)targetWidth * 3f <= (float)width || (float)targetHeight * 3f <= (float)height)
+		if (targetWidth * 3f <= width || targetHeight * 3f <= height)
 		{
 			// The factor is capped at 2, so the intermediate image is at most twice the target on
 			// each axis.
-			float scaleX = Math.Min(2f, (float)width / (float)targetWidth);
-			float scaleY = Math.Min(2f, (float)height / (float)targetHeight);
-			int cropWidth = (int)((float)targetWidth * scaleX);
-			int cropHeight = (int)((float)targetHeight * scaleY);
+			float scaleX = Math.Min(2f, (float)width / targetWidth);
+			float scaleY = Math.Min(2f, (float)height / targetHeight);
+			int cropWidth = (int)(targetWidth * scaleX);
+			int cropHeight = (int)(targetHeight * scaleY);
 			Rectangle crop = Rectangle.FromLTRB((width - cropWidth) / 2, (height - cropHeight) / 2, (cropWidth + width) / 2, (cropHeight + height) / 2);
 			Bitmap working = CreateBitmapClone();
 			Bitmap resized;
@@ -399,7 +399,7 @@ public partial class EditableBitmap : IDisposable, IComparable
 
 	public void RenderToScaled(Graphics g, RectangleF target)
 	{
-		g.DrawImage(bitmap, (int)target.X, (int)target.Y, (int)((float)bitmap.Width * target.Width), (int)((float)bitmap.Height * target.Height));
+		g.DrawImage(bitmap, (int)target.X, (int)target.Y, (int)(bitmap.Width * target.Width), (int)(bitmap.Height * target.Height));
 	}
 
 	public void RenderTo(Graphics g, Rectangle clipRectangle)
@@ -504,10 +504,10 @@ public partial class EditableBitmap : IDisposable, IComparable
 			right = Math.Max(Math.Max(rightTop.X, rightBottom.X), right);
 			top = Math.Min(Math.Min(leftTop.Y, rightTop.Y), top);
 			bottom = Math.Max(Math.Max(leftBottom.Y, rightBottom.Y), bottom);
-			FillEllipse(Color.White, CompositingMode.SourceCopy, new RectangleF(new PointF((float)left - 12f, (float)top - 12f), new SizeF(24f, 24f)));
-			FillEllipse(Color.White, CompositingMode.SourceCopy, new RectangleF(new PointF((float)right - 12f, (float)top - 12f), new SizeF(24f, 24f)));
-			FillEllipse(Color.White, CompositingMode.SourceCopy, new RectangleF(new PointF((float)left - 12f, (float)bottom - 12f), new SizeF(24f, 24f)));
-			FillEllipse(Color.White, CompositingMode.SourceCopy, new RectangleF(new PointF((float)right - 12f, (float)bottom - 12f), new SizeF(24f, 24f)));
+			FillEllipse(Color.White, CompositingMode.SourceCopy, new RectangleF(new PointF(left - 12f, top - 12f), new SizeF(24f, 24f)));
+			FillEllipse(Color.White, CompositingMode.SourceCopy, new RectangleF(new PointF(right - 12f, top - 12f), new SizeF(24f, 24f)));
+			FillEllipse(Color.White, CompositingMode.SourceCopy, new RectangleF(new PointF(left - 12f, bottom - 12f), new SizeF(24f, 24f)));
+			FillEllipse(Color.White, CompositingMode.SourceCopy, new RectangleF(new PointF(right - 12f, bottom - 12f), new SizeF(24f, 24f)));
 		}
 	}
 
@@ -736,7 +736,7 @@ public partial class EditableBitmap : IDisposable, IComparable
 				}
 				else if (grey >= grayHistogram.Median && grey <= grayHistogram.Maximum)
 				{
-					grey = (int)((float)grey * (float)(255 - grayHistogram.Median) / (float)grayHistogram.Maximum + (255f - (float)grayHistogram.Maximum) / 2f + 6f);
+					grey = (int)(grey * (float)(255 - grayHistogram.Median) / grayHistogram.Maximum + (255f - grayHistogram.Maximum) / 2f + 6f);
 				}
 				// Pixels made transparent above get white colour channels.
 				if (alpha == 0)
@@ -816,7 +816,7 @@ public partial class EditableBitmap : IDisposable, IComparable
 
 	public Color GetPixelAsColor(float x, float y)
 	{
-		if (x < 0f || x >= (float)width || y < 0f || y >= (float)height)
+		if (x < 0f || x >= width || y < 0f || y >= height)
 		{
 			return Color.Black;
 		}
@@ -943,9 +943,9 @@ public partial class EditableBitmap : IDisposable, IComparable
 		// difference up to 0.01 degrees, and saturation and brightness differences up to 0.1.
 		if (toleranceIsHueSaturation)
 		{
-			hueTolerance = (float)channelTolerance / 360000f;
-			saturationTolerance = (float)channelTolerance / 3600f;
-			brightnessTolerance = (float)channelTolerance / 3600f;
+			hueTolerance = channelTolerance / 360000f;
+			saturationTolerance = channelTolerance / 3600f;
+			brightnessTolerance = channelTolerance / 3600f;
 		}
 		ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
 		{
@@ -1331,13 +1331,13 @@ public partial class EditableBitmap : IDisposable, IComparable
 		ParallelProcessScanlines(0, dest.Height - 1, delegate(int y)
 		{
 			// Both ratios are per-row constants, recomputed inside each row.
-			float scaleY = (float)height / (float)dest.height;
-			float scaleX = (float)width / (float)dest.width;
-			int sourceRow = (int)((float)y * scaleY) * stride;
+			float scaleY = (float)height / dest.height;
+			float scaleX = (float)width / dest.width;
+			int sourceRow = (int)(y * scaleY) * stride;
 			int destRow = y * dest.stride;
 			for (int i = 0; i < dest.width; i++)
 			{
-				int sourceX = (int)((float)i * scaleX);
+				int sourceX = (int)(i * scaleX);
 				int pixel = Marshal.ReadInt32(Bits + sourceRow + sourceX * pixelFormatSize);
 				if (makeOpaque)
 				{
@@ -1858,14 +1858,14 @@ public partial class EditableBitmap : IDisposable, IComparable
 						int belowRightOffset = belowOffset + pixelFormatSize;
 						int aboveOffset = centreOffset - stride2;
 						int aboveLeftOffset = aboveOffset - pixelFormatSize;
-						float belowLeft = (float)(Marshal.ReadInt32(sourceCopy.Bits + belowRightOffset - twoPixelFormatSize) & 0xFFFFFF) / 16711680f;
-						float below = (float)(Marshal.ReadInt32(sourceCopy.Bits + belowOffset) & 0xFFFFFF) / 16711680f;
-						float belowRight = (float)(Marshal.ReadInt32(sourceCopy.Bits + belowRightOffset) & 0xFFFFFF) / 16711680f;
-						float left = (float)(Marshal.ReadInt32(sourceCopy.Bits + centreOffset - pixelFormatSize) & 0xFFFFFF) / 16711680f;
-						float aboveLeft = (float)(Marshal.ReadInt32(sourceCopy.Bits + aboveLeftOffset) & 0xFFFFFF) / 16711680f;
-						float aboveRight = (float)(Marshal.ReadInt32(sourceCopy.Bits + aboveLeftOffset + twoPixelFormatSize) & 0xFFFFFF) / 16711680f;
-						float right = (float)(Marshal.ReadInt32(sourceCopy.Bits + centreOffset + pixelFormatSize) & 0xFFFFFF) / 16711680f;
-						float above = (float)(Marshal.ReadInt32(sourceCopy.Bits + aboveOffset) & 0xFFFFFF) / 16711680f;
+						float belowLeft = (Marshal.ReadInt32(sourceCopy.Bits + belowRightOffset - twoPixelFormatSize) & 0xFFFFFF) / 16711680f;
+						float below = (Marshal.ReadInt32(sourceCopy.Bits + belowOffset) & 0xFFFFFF) / 16711680f;
+						float belowRight = (Marshal.ReadInt32(sourceCopy.Bits + belowRightOffset) & 0xFFFFFF) / 16711680f;
+						float left = (Marshal.ReadInt32(sourceCopy.Bits + centreOffset - pixelFormatSize) & 0xFFFFFF) / 16711680f;
+						float aboveLeft = (Marshal.ReadInt32(sourceCopy.Bits + aboveLeftOffset) & 0xFFFFFF) / 16711680f;
+						float aboveRight = (Marshal.ReadInt32(sourceCopy.Bits + aboveLeftOffset + twoPixelFormatSize) & 0xFFFFFF) / 16711680f;
+						float right = (Marshal.ReadInt32(sourceCopy.Bits + centreOffset + pixelFormatSize) & 0xFFFFFF) / 16711680f;
+						float above = (Marshal.ReadInt32(sourceCopy.Bits + aboveOffset) & 0xFFFFFF) / 16711680f;
 						float sum = m.TopLeft * aboveLeft + m.MidTop * above + m.TopRight * aboveRight + m.MidLeft * left + m.Pixel * (float)(Marshal.ReadInt32(Bits + y * stride + i * 4) & 0xFFFFFF) / 16711680f + m.MidRight * right + m.BottomLeft * belowLeft + m.MidBottom * below + m.BottomRight * belowRight;
 						sum /= m.Factor;
 						sum += m.Offset;
