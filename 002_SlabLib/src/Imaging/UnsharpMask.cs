@@ -50,10 +50,10 @@ namespace Imaging
                             int pos = (x + y * sourceWidth) * sourcePixelFormatSize;
                             for (int i = 0; i < sourcePixelFormatSize; ++i)
                             {
-                                int original = (int) source[pos + i];
+                                int original = source[pos + i];
 
 
-                                int blur = (int) blurred[pos + i];
+                                int blur = blurred[pos + i];
                                 int value = AdjustValue(
                                     original,
                                     controlPressed ? UnsharpMask.histogram.ToRGBA(original, blur, amount) : original +
