@@ -213,11 +213,10 @@ namespace Imaging
 
         EditableBitmap BuildConvolved()
         {
-            var result = new EditableBitmap();
             var source = this.SourceImage;
             // Works on a clone because each step below disposes its input; the caller's
             // SourceImage is left untouched.
-            result = source.Clone();
+            var result = source.Clone();
             // Apply the constrast first
             if (contrast > -1)
             {
