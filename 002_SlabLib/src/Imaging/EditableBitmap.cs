@@ -579,15 +579,14 @@ public partial class EditableBitmap : IDisposable, IComparable
 	/// </summary>
 	private void Construct(int newWidth, int newHeight, PixelFormat format)
 	{
-		PixelFormat pixelFormat = format;
 		width = newWidth;
 		height = newHeight;
-		PixelFormat = pixelFormat;
+		PixelFormat = format;
 		// The size is in bytes per pixel: 4 for 32bpp ARGB and 3 for 24bpp.
-		pixelFormatSize = Image.GetPixelFormatSize(pixelFormat) / 8;
-		bitmap = new Bitmap(width, height, pixelFormat);
+		pixelFormatSize = Image.GetPixelFormatSize(format) / 8;
+		bitmap = new Bitmap(width, height, format);
 		Rectangle rect = new Rectangle(0, 0, width, height);
-		BitmapData bitmapData = bitmap.LockBits(rect, ImageLockMode.ReadWrite, pixelFormat);
+		BitmapData bitmapData = bitmap.LockBits(rect, ImageLockMode.ReadWrite, format);
 		stride = bitmapData.Stride;
 		byteArray = FENDETOMemoryPool.Instance.GetPinnedByteArray(bitmap.Height * stride, owner: true, 0);
 		startOffset = 0;
@@ -597,7 +596,7 @@ public partial class EditableBitmap : IDisposable, IComparable
 		Marshal.Copy(data, 0, byteArray.Bits, data.Length);
 		bitmap.UnlockBits(bitmapData);
 		bitmap.Dispose();
-		bitmap = new Bitmap(width, height, stride, BufferFormat(pixelFormat), byteArray.Bits);
+		bitmap = new Bitmap(width, height, stride, BufferFormat(format), byteArray.Bits);
 		// The resolution is fixed at 96 DPI, so GDI+ drawing maps one pixel to one unit.
 		bitmap.SetResolution(96f, 96f);
 	}
@@ -811,7 +810,7 @@ public partial class EditableBitmap : IDisposable, IComparable
 		}
 		// Reads four bytes even for 3-byte formats, so the top byte then belongs to the next
 		// pixel.
-		return Marshal.ReadInt32(Bits + (0 + startOffset) + x * pixelFormatSize + y * stride);
+		return Marshal.ReadInt32(Bits + startOffset + x * pixelFormatSize + y * stride);
 	}
 
 	public Color GetPixelAsColor(float x, float y)
