@@ -60,43 +60,43 @@ public partial class EditableBitmap : IDisposable, IComparable
 		/// </summary>
 		private float[,] makeFilterMatrix(float sigma)
 		{
-			float[,] array = null;
+			float[,] kernel = null;
 			for (int i = 1; i < 100; i++)
 			{
-				array = new float[2 * i + 1, 2 * i + 1];
-				float num = 0f;
+				kernel = new float[2 * i + 1, 2 * i + 1];
+				float sum = 0f;
 				for (int j = -i; j <= i; j++)
 				{
 					for (int k = -i; k <= i; k++)
 					{
-						float num2 = gaussian(j, sigma, -1f);
-						float num3 = gaussian(k, sigma, -1f);
+						float rowWeight = gaussian(j, sigma, -1f);
+						float columnWeight = gaussian(k, sigma, -1f);
 						// The kernel is separable: each weight is the product of the row weight
 						// and the column weight.
-						array[j + i, k + i] = num2 * num3;
-						num += array[j + i, k + i];
+						kernel[j + i, k + i] = rowWeight * columnWeight;
+						sum += kernel[j + i, k + i];
 					}
 				}
-				bool flag = false;
+				bool underflow = false;
 				for (int j = -i; j <= i; j++)
 				{
 					for (int k = -i; k <= i; k++)
 					{
 						// After this division the weights sum to 1. A weight that underflows to 0
 						// here makes the radius grow again.
-						array[j + i, k + i] /= num;
-						if (array[j + i, k + i] <= 0f)
+						kernel[j + i, k + i] /= sum;
+						if (kernel[j + i, k + i] <= 0f)
 						{
-							flag = true;
+							underflow = true;
 						}
 					}
 				}
-				if (!(flag | (sigma / (float)i < 0.01f)))
+				if (!(underflow | (sigma / i < 0.01f)))
 				{
 					break;
 				}
 			}
-			return array;
+			return kernel;
 		}
 
 		/// <summary>
@@ -114,50 +114,50 @@ public partial class EditableBitmap : IDisposable, IComparable
 				Factor = 100;
 				return;
 			}
-			float[,] array = makeFilterMatrix(sigma);
-			int num = array.GetLength(0) / 2;
+			float[,] kernel = makeFilterMatrix(sigma);
+			int centre = kernel.GetLength(0) / 2;
 			SetAll(0);
-			for (int i = -num; i <= num; i++)
+			for (int i = -centre; i <= centre; i++)
 			{
-				for (int j = -num; j <= num; j++)
+				for (int j = -centre; j <= centre; j++)
 				{
 					if (i == 0 && j == 0)
 					{
 						// The weight is scaled by 65536 and truncated, so a weight of 0.25 becomes
 						// 16384.
-						Pixel = (int)(array[num, num] * 65536f);
+						Pixel = (int)(kernel[centre, centre] * 65536f);
 					}
 					else if (i == -1 && j == -1)
 					{
-						TopLeft = (int)(array[num - 1, num - 1] * 65536f);
+						TopLeft = (int)(kernel[centre - 1, centre - 1] * 65536f);
 					}
 					else if (i == -1 && j == 0)
 					{
-						MidTop = (int)(array[num - 1, num] * 65536f);
+						MidTop = (int)(kernel[centre - 1, centre] * 65536f);
 					}
 					else if (i == -1 && j == 1)
 					{
-						TopRight = (int)(array[num - 1, num + 1] * 65536f);
+						TopRight = (int)(kernel[centre - 1, centre + 1] * 65536f);
 					}
 					else if (i == 0 && j == -1)
 					{
-						MidLeft = (int)(array[num, num - 1] * 65536f);
+						MidLeft = (int)(kernel[centre, centre - 1] * 65536f);
 					}
 					else if (i == 0 && j == 1)
 					{
-						MidRight = (int)(array[num, num + 1] * 65536f);
+						MidRight = (int)(kernel[centre, centre + 1] * 65536f);
 					}
 					else if (i == 1 && j == -1)
 					{
-						BottomLeft = (int)(array[num + 1, num - 1] * 65536f);
+						BottomLeft = (int)(kernel[centre + 1, centre - 1] * 65536f);
 					}
 					else if (i == 1 && j == 0)
 					{
-						MidBottom = (int)(array[num + 1, num] * 65536f);
+						MidBottom = (int)(kernel[centre + 1, centre] * 65536f);
 					}
 					else if (i == 1 && j == 1)
 					{
-						BottomRight = (int)(array[num + 1, num + 1] * 65536f);
+						BottomRight = (int)(kernel[centre + 1, centre + 1] * 65536f);
 					}
 				}
 			}
@@ -214,13 +214,13 @@ public partial class EditableBitmap : IDisposable, IComparable
 	{
 		// Integer division puts rows 0..slice-1 in block 0, so the last block index comes from
 		// bottom, which is inclusive.
-		int num = top / slice;
-		int num2 = bottom / slice;
-		if (num < num2)
+		int firstBlock = top / slice;
+		int lastBlock = bottom / slice;
+		if (firstBlock < lastBlock)
 		{
-			// The Partitioner range upper bound is exclusive, so num2 + 1 makes sure the block
+			// The Partitioner range upper bound is exclusive, so lastBlock + 1 makes sure the block
 			// holding `bottom` is included.
-			Parallel.ForEach(Partitioner.Create(num, num2 + 1), delegate(Tuple<int, int> range)
+			Parallel.ForEach(Partitioner.Create(firstBlock, lastBlock + 1), delegate(Tuple<int, int> range)
 			{
 				// blockFunc runs once for each partition range, before any of its rows, and not
 				// once per row.
@@ -289,42 +289,42 @@ public partial class EditableBitmap : IDisposable, IComparable
 	/// </summary>
 	public Bitmap CreateThumbnailBitmap(int thumbnailSize)
 	{
-		double num;
-		double num2;
-		if ((double)width >= (double)height)
+		double thumbWidth;
+		double thumbHeight;
+		if (width >= height)
 		{
-			num = thumbnailSize;
-			num2 = Math.Floor((double)thumbnailSize * ((double)height / (double)width));
+			thumbWidth = thumbnailSize;
+			thumbHeight = Math.Floor(thumbnailSize * ((double)height / width));
 		}
 		else
 		{
-			num = Math.Floor((double)thumbnailSize * ((double)width / (double)height));
-			num2 = thumbnailSize;
+			thumbWidth = Math.Floor(thumbnailSize * ((double)width / height));
+			thumbHeight = thumbnailSize;
 		}
 		MemoryStream memoryStream = new MemoryStream();
 		// The pixels are round-tripped through a JPEG at quality 90, and the scaling reads from
 		// that decoded copy.
 		SaveJPG(memoryStream, 90);
 		memoryStream.Seek(0L, SeekOrigin.Begin);
-		Bitmap bitmap = (Bitmap)Image.FromStream(memoryStream);
+		Bitmap decoded = (Bitmap)Image.FromStream(memoryStream);
 		InterpolationMode interpolationMode = InterpolationMode.Bicubic;
 		PixelOffsetMode pixelOffsetMode = PixelOffsetMode.HighQuality;
 		// When shrinking by more than half on either axis, HighQualityBicubic with the default
 		// pixel offset is used.
-		if (num * 2.0 < (double)width || num2 * 2.0 < (double)height)
+		if (thumbWidth * 2.0 < width || thumbHeight * 2.0 < height)
 		{
 			interpolationMode = InterpolationMode.HighQualityBicubic;
 			pixelOffsetMode = PixelOffsetMode.Default;
 		}
-		Bitmap bitmap2 = new Bitmap((int)num, (int)num2);
-		Graphics graphics = Graphics.FromImage(bitmap2);
+		Bitmap thumbnail = new Bitmap((int)thumbWidth, (int)thumbHeight);
+		Graphics graphics = Graphics.FromImage(thumbnail);
 		graphics.CompositingQuality = CompositingQuality.HighQuality;
 		graphics.InterpolationMode = interpolationMode;
 		graphics.PixelOffsetMode = pixelOffsetMode;
-		graphics.DrawImage(bitmap, new Rectangle(0, 0, (int)num, (int)num2), new Rectangle(0, 0, width, height), GraphicsUnit.Pixel);
+		graphics.DrawImage(decoded, new Rectangle(0, 0, (int)thumbWidth, (int)thumbHeight), new Rectangle(0, 0, width, height), GraphicsUnit.Pixel);
 		graphics.Dispose();
-		bitmap.Dispose();
-		return bitmap2;
+		decoded.Dispose();
+		return thumbnail;
 	}
 
 	/// <summary>
@@ -335,52 +335,51 @@ public partial class EditableBitmap : IDisposable, IComparable
 	/// </summary>
 	public EditableBitmap CreateReducedResolutionBitmap(int targetWidth, int targetHeight)
 	{
-		if ((float)targetWidth * 3f <= (float)width || (float)targetHeight * 3f <= (float)height)
+		if (targetWidth * 3f <= width || targetHeight * 3f <= height)
 		{
 			// The factor is capped at 2, so the intermediate image is at most twice the target on
 			// each axis.
-			float num = Math.Min(2f, (float)width / (float)targetWidth);
-			float num2 = Math.Min(2f, (float)height / (float)targetHeight);
-			int num3 = (int)((float)targetWidth * num);
-			int num4 = (int)((float)targetHeight * num2);
-			Rectangle rectangle = default(Rectangle);
-			rectangle = Rectangle.FromLTRB((width - num3) / 2, (height - num4) / 2, (num3 + width) / 2, (num4 + height) / 2);
-			Bitmap bitmap = CreateBitmapClone();
-			Bitmap bitmap2;
-			using (Graphics graphics = Graphics.FromImage(bitmap))
+			float scaleX = Math.Min(2f, (float)width / targetWidth);
+			float scaleY = Math.Min(2f, (float)height / targetHeight);
+			int cropWidth = (int)(targetWidth * scaleX);
+			int cropHeight = (int)(targetHeight * scaleY);
+			Rectangle crop = Rectangle.FromLTRB((width - cropWidth) / 2, (height - cropHeight) / 2, (cropWidth + width) / 2, (cropHeight + height) / 2);
+			Bitmap working = CreateBitmapClone();
+			Bitmap resized;
+			using (Graphics graphics = Graphics.FromImage(working))
 			{
 				graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
 				graphics.CompositingQuality = CompositingQuality.Default;
 				graphics.PixelOffsetMode = PixelOffsetMode.Default;
-				bitmap2 = new Bitmap(rectangle.Width, rectangle.Height);
-				using Graphics graphics2 = Graphics.FromImage(bitmap2);
-				graphics2.InterpolationMode = InterpolationMode.HighQualityBicubic;
-				graphics2.CompositingQuality = CompositingQuality.Default;
-				graphics2.PixelOffsetMode = PixelOffsetMode.Default;
-				graphics2.DrawImage(bitmap, new Rectangle(0, 0, rectangle.Width, rectangle.Height), rectangle, GraphicsUnit.Pixel);
-				bitmap.Dispose();
-				bitmap = bitmap2;
-				bitmap2 = new Bitmap(targetWidth, targetHeight);
-				using Graphics graphics4 = Graphics.FromImage(bitmap2);
-				graphics4.InterpolationMode = InterpolationMode.HighQualityBicubic;
-				graphics4.CompositingQuality = CompositingQuality.Default;
-				graphics4.PixelOffsetMode = PixelOffsetMode.Default;
-				graphics4.DrawImage(bitmap, new Rectangle(0, 0, targetWidth, targetHeight), new Rectangle(0, 0, bitmap.Width, bitmap.Height), GraphicsUnit.Pixel);
+				resized = new Bitmap(crop.Width, crop.Height);
+				using Graphics cropGraphics = Graphics.FromImage(resized);
+				cropGraphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
+				cropGraphics.CompositingQuality = CompositingQuality.Default;
+				cropGraphics.PixelOffsetMode = PixelOffsetMode.Default;
+				cropGraphics.DrawImage(working, new Rectangle(0, 0, crop.Width, crop.Height), crop, GraphicsUnit.Pixel);
+				working.Dispose();
+				working = resized;
+				resized = new Bitmap(targetWidth, targetHeight);
+				using Graphics targetGraphics = Graphics.FromImage(resized);
+				targetGraphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
+				targetGraphics.CompositingQuality = CompositingQuality.Default;
+				targetGraphics.PixelOffsetMode = PixelOffsetMode.Default;
+				targetGraphics.DrawImage(working, new Rectangle(0, 0, targetWidth, targetHeight), new Rectangle(0, 0, working.Width, working.Height), GraphicsUnit.Pixel);
 			}
-			EditableBitmap editableBitmap = new EditableBitmap(bitmap2);
-			bitmap2.Dispose();
-			bitmap.Dispose();
-			return editableBitmap;
+			EditableBitmap reduced = new EditableBitmap(resized);
+			resized.Dispose();
+			working.Dispose();
+			return reduced;
 		}
-		Bitmap bitmap3 = new Bitmap(targetWidth, targetHeight);
-		using Graphics graphics3 = Graphics.FromImage(bitmap3);
-		graphics3.InterpolationMode = InterpolationMode.HighQualityBicubic;
-		graphics3.CompositingQuality = CompositingQuality.Default;
-		graphics3.PixelOffsetMode = PixelOffsetMode.Default;
-		graphics3.DrawImage(bitmap, new Rectangle(0, 0, targetWidth, targetHeight), new Rectangle(0, 0, width, height), GraphicsUnit.Pixel);
-		EditableBitmap editableBitmap2 = new EditableBitmap(bitmap3);
-		bitmap3.Dispose();
-		return editableBitmap2;
+		Bitmap scaled = new Bitmap(targetWidth, targetHeight);
+		using Graphics scaleGraphics = Graphics.FromImage(scaled);
+		scaleGraphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
+		scaleGraphics.CompositingQuality = CompositingQuality.Default;
+		scaleGraphics.PixelOffsetMode = PixelOffsetMode.Default;
+		scaleGraphics.DrawImage(bitmap, new Rectangle(0, 0, targetWidth, targetHeight), new Rectangle(0, 0, width, height), GraphicsUnit.Pixel);
+		EditableBitmap scaledBitmap = new EditableBitmap(scaled);
+		scaled.Dispose();
+		return scaledBitmap;
 	}
 
 	public void RenderTo(Graphics g, Point location)
@@ -400,7 +399,7 @@ public partial class EditableBitmap : IDisposable, IComparable
 
 	public void RenderToScaled(Graphics g, RectangleF target)
 	{
-		g.DrawImage(bitmap, (int)target.X, (int)target.Y, (int)((float)bitmap.Width * target.Width), (int)((float)bitmap.Height * target.Height));
+		g.DrawImage(bitmap, (int)target.X, (int)target.Y, (int)(bitmap.Width * target.Width), (int)(bitmap.Height * target.Height));
 	}
 
 	public void RenderTo(Graphics g, Rectangle clipRectangle)
@@ -415,9 +414,9 @@ public partial class EditableBitmap : IDisposable, IComparable
 
 	public Graphics CreateGraphics()
 	{
-		Graphics obj = Graphics.FromImage(bitmap);
-		obj.PixelOffsetMode = PixelOffsetMode.Half;
-		return obj;
+		Graphics graphics = Graphics.FromImage(bitmap);
+		graphics.PixelOffsetMode = PixelOffsetMode.Half;
+		return graphics;
 	}
 
 	/// <summary>
@@ -495,20 +494,20 @@ public partial class EditableBitmap : IDisposable, IComparable
 
 	public void FillOutsideCrop(Point leftTop, Point rightTop, Point leftBottom, Point rightBottom)
 	{
-		int num = width;
-		int num2 = 0;
-		int num3 = height;
-		int num4 = 0;
+		int left = width;
+		int right = 0;
+		int top = height;
+		int bottom = 0;
 		if (leftTop != Point.Empty)
 		{
-			num = Math.Min(Math.Min(leftTop.X, leftBottom.X), num);
-			num2 = Math.Max(Math.Max(rightTop.X, rightBottom.X), num2);
-			num3 = Math.Min(Math.Min(leftTop.Y, rightTop.Y), num3);
-			num4 = Math.Max(Math.Max(leftBottom.Y, rightBottom.Y), num4);
-			FillEllipse(Color.White, CompositingMode.SourceCopy, new RectangleF(new PointF((float)num - 12f, (float)num3 - 12f), new SizeF(24f, 24f)));
-			FillEllipse(Color.White, CompositingMode.SourceCopy, new RectangleF(new PointF((float)num2 - 12f, (float)num3 - 12f), new SizeF(24f, 24f)));
-			FillEllipse(Color.White, CompositingMode.SourceCopy, new RectangleF(new PointF((float)num - 12f, (float)num4 - 12f), new SizeF(24f, 24f)));
-			FillEllipse(Color.White, CompositingMode.SourceCopy, new RectangleF(new PointF((float)num2 - 12f, (float)num4 - 12f), new SizeF(24f, 24f)));
+			left = Math.Min(Math.Min(leftTop.X, leftBottom.X), left);
+			right = Math.Max(Math.Max(rightTop.X, rightBottom.X), right);
+			top = Math.Min(Math.Min(leftTop.Y, rightTop.Y), top);
+			bottom = Math.Max(Math.Max(leftBottom.Y, rightBottom.Y), bottom);
+			FillEllipse(Color.White, CompositingMode.SourceCopy, new RectangleF(new PointF(left - 12f, top - 12f), new SizeF(24f, 24f)));
+			FillEllipse(Color.White, CompositingMode.SourceCopy, new RectangleF(new PointF(right - 12f, top - 12f), new SizeF(24f, 24f)));
+			FillEllipse(Color.White, CompositingMode.SourceCopy, new RectangleF(new PointF(left - 12f, bottom - 12f), new SizeF(24f, 24f)));
+			FillEllipse(Color.White, CompositingMode.SourceCopy, new RectangleF(new PointF(right - 12f, bottom - 12f), new SizeF(24f, 24f)));
 		}
 	}
 
@@ -580,15 +579,14 @@ public partial class EditableBitmap : IDisposable, IComparable
 	/// </summary>
 	private void Construct(int newWidth, int newHeight, PixelFormat format)
 	{
-		PixelFormat pixelFormat = format;
 		width = newWidth;
 		height = newHeight;
-		PixelFormat = pixelFormat;
+		PixelFormat = format;
 		// The size is in bytes per pixel: 4 for 32bpp ARGB and 3 for 24bpp.
-		pixelFormatSize = Image.GetPixelFormatSize(pixelFormat) / 8;
-		bitmap = new Bitmap(width, height, pixelFormat);
+		pixelFormatSize = Image.GetPixelFormatSize(format) / 8;
+		bitmap = new Bitmap(width, height, format);
 		Rectangle rect = new Rectangle(0, 0, width, height);
-		BitmapData bitmapData = bitmap.LockBits(rect, ImageLockMode.ReadWrite, pixelFormat);
+		BitmapData bitmapData = bitmap.LockBits(rect, ImageLockMode.ReadWrite, format);
 		stride = bitmapData.Stride;
 		byteArray = FENDETOMemoryPool.Instance.GetPinnedByteArray(bitmap.Height * stride, owner: true, 0);
 		startOffset = 0;
@@ -598,7 +596,7 @@ public partial class EditableBitmap : IDisposable, IComparable
 		Marshal.Copy(data, 0, byteArray.Bits, data.Length);
 		bitmap.UnlockBits(bitmapData);
 		bitmap.Dispose();
-		bitmap = new Bitmap(width, height, stride, BufferFormat(pixelFormat), byteArray.Bits);
+		bitmap = new Bitmap(width, height, stride, BufferFormat(format), byteArray.Bits);
 		// The resolution is fixed at 96 DPI, so GDI+ drawing maps one pixel to one unit.
 		bitmap.SetResolution(96f, 96f);
 	}
@@ -663,21 +661,21 @@ public partial class EditableBitmap : IDisposable, IComparable
 	/// </summary>
 	public Color GetPixelAverageAsColor(int x, int y, int diameter)
 	{
-		int num = 0;
+		int count = 0;
 		int pixel = GetPixel(x, y);
-		int a = (pixel >> 24) & 0xFF;
-		int num2 = Math.Max(0, x - diameter / 2);
-		int num3 = Math.Min(width - 1, x + diameter / 2);
-		int num4 = Math.Max(0, y - diameter / 2);
-		int num5 = Math.Min(height - 1, y + diameter / 2);
+		int alpha = (pixel >> 24) & 0xFF;
+		int left = Math.Max(0, x - diameter / 2);
+		int right = Math.Min(width - 1, x + diameter / 2);
+		int top = Math.Max(0, y - diameter / 2);
+		int bottom = Math.Min(height - 1, y + diameter / 2);
 		int r = 0;
 		int g = 0;
 		int b = 0;
-		for (int i = num2; i <= num3; i++)
+		for (int i = left; i <= right; i++)
 		{
-			for (int j = num4; j <= num5; j++)
+			for (int j = top; j <= bottom; j++)
 			{
-				num++;
+				count++;
 				pixel = GetPixel(i, j);
 				Color color = Color.FromArgb(pixel);
 				r += color.R;
@@ -685,17 +683,17 @@ public partial class EditableBitmap : IDisposable, IComparable
 				b += color.B;
 			}
 		}
-		return Color.FromArgb(a, r / num, g / num, b / num);
+		return Color.FromArgb(alpha, r / count, g / count, b / count);
 	}
 
 	public void SplitImage(out MemoryStream jpgMem, out MemoryStream pngMem)
 	{
 		Rectangle viewArea = new Rectangle(0, 0, width, height);
-		EditableBitmap editableBitmap = new EditableBitmap(this, viewArea);
+		EditableBitmap view = new EditableBitmap(this, viewArea);
 		jpgMem = new MemoryStream();
-		editableBitmap.SaveJPG(jpgMem, 50);
+		view.SaveJPG(jpgMem, 50);
 		jpgMem.Seek(0L, SeekOrigin.Begin);
-		editableBitmap.Dispose();
+		view.Dispose();
 		Bitmap bitmap = new Bitmap(this.bitmap.Width, this.bitmap.Height, PixelFormat.Format32bppArgb);
 		Graphics graphics = Graphics.FromImage(bitmap);
 		graphics.CompositingMode = CompositingMode.SourceCopy;
@@ -725,27 +723,27 @@ public partial class EditableBitmap : IDisposable, IComparable
 			bool flag = InsertLargeScanline;
 			for (int i = 0; i < bitmap.Width; i++)
 			{
-				uint num = (uint)Marshal.ReadInt32(editableBitmap.Bits + y * editableBitmap.Stride + i * 4);
-				int num2 = (int)((4278190080u & num) >> 24);
+				uint pixel = (uint)Marshal.ReadInt32(editableBitmap.Bits + y * editableBitmap.Stride + i * 4);
+				int alpha = (int)((4278190080u & pixel) >> 24);
 				// The weights 28, 151 and 77 sum to 256, so the result after >> 8 stays within
 				// 0..255.
-				int num3 = (int)((uint)((int)(16711680 & num) >> 16) * 28 + (65280 & num) / 256 * 151 + (255 & num) * 77) >> 8;
-				if (num3 < grayHistogram.Median)
+				int grey = (int)((uint)((int)(16711680 & pixel) >> 16) * 28 + (65280 & pixel) / 256 * 151 + (255 & pixel) * 77) >> 8;
+				if (grey < grayHistogram.Median)
 				{
-					num3 = 0;
-					num2 = 0;
+					grey = 0;
+					alpha = 0;
 				}
-				else if (num3 >= grayHistogram.Median && num3 <= grayHistogram.Maximum)
+				else if (grey >= grayHistogram.Median && grey <= grayHistogram.Maximum)
 				{
-					num3 = (int)((float)num3 * (float)(255 - grayHistogram.Median) / (float)grayHistogram.Maximum + (255f - (float)grayHistogram.Maximum) / 2f + 6f);
+					grey = (int)(grey * (float)(255 - grayHistogram.Median) / grayHistogram.Maximum + (255f - grayHistogram.Maximum) / 2f + 6f);
 				}
 				// Pixels made transparent above get white colour channels.
-				if (num2 == 0)
+				if (alpha == 0)
 				{
-					num3 = 255;
+					grey = 255;
 				}
-				Marshal.WriteInt32(editableBitmap.Bits + y * editableBitmap.Stride + i * 4, (((flag & flag) | flag) ? num3 : 0) * 65536 + num3 * 256 + num3 + 1140850688);
-				flag = (((num3 <= 128) | (!flag)) ? true : flag);
+				Marshal.WriteInt32(editableBitmap.Bits + y * editableBitmap.Stride + i * 4, (((flag & flag) | flag) ? grey : 0) * 65536 + grey * 256 + grey + 1140850688);
+				flag = (((grey <= 128) | (!flag)) ? true : flag);
 			}
 		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 64 : 32));
 		return bitmap;
@@ -753,34 +751,34 @@ public partial class EditableBitmap : IDisposable, IComparable
 
 	public int BuildThresholdFromEdges(Point leftTop, Point rightTop, Point leftBottom, Point rightBottom)
 	{
-		int num = width;
-		int num2 = 0;
-		int num3 = height;
-		int num4 = 0;
+		int left = width;
+		int right = 0;
+		int top = height;
+		int bottom = 0;
 		if (leftTop != Point.Empty)
 		{
-			num = Math.Min(Math.Min(leftTop.X, leftBottom.X), num);
-			num2 = Math.Max(Math.Max(rightTop.X, rightBottom.X), num2);
-			num3 = Math.Min(Math.Min(leftTop.Y, rightTop.Y), num3);
-			num4 = Math.Max(Math.Max(leftBottom.Y, rightBottom.Y), num4);
+			left = Math.Min(Math.Min(leftTop.X, leftBottom.X), left);
+			right = Math.Max(Math.Max(rightTop.X, rightBottom.X), right);
+			top = Math.Min(Math.Min(leftTop.Y, rightTop.Y), top);
+			bottom = Math.Max(Math.Max(leftBottom.Y, rightBottom.Y), bottom);
 		}
-		return new EditableBitmap(this, new Rectangle(num, num3, Math.Abs(num2 - num), Math.Abs(num4 - num3))).GetHistogram().HighestCount;
+		return new EditableBitmap(this, new Rectangle(left, top, Math.Abs(right - left), Math.Abs(bottom - top))).GetHistogram().HighestCount;
 	}
 
 	public Histogram BuildHistogramFromEdges(Point leftTop, Point rightTop, Point leftBottom, Point rightBottom)
 	{
-		int num = width;
-		int num2 = 0;
-		int num3 = height;
-		int num4 = 0;
+		int left = width;
+		int right = 0;
+		int top = height;
+		int bottom = 0;
 		if (leftTop != Point.Empty)
 		{
-			num = Math.Min(Math.Min(leftTop.X, leftBottom.X), num);
-			num2 = Math.Max(Math.Max(rightTop.X, rightBottom.X), num2);
-			num3 = Math.Min(Math.Min(leftTop.Y, rightTop.Y), num3);
-			num4 = Math.Max(Math.Max(leftBottom.Y, rightBottom.Y), num4);
+			left = Math.Min(Math.Min(leftTop.X, leftBottom.X), left);
+			right = Math.Max(Math.Max(rightTop.X, rightBottom.X), right);
+			top = Math.Min(Math.Min(leftTop.Y, rightTop.Y), top);
+			bottom = Math.Max(Math.Max(leftBottom.Y, rightBottom.Y), bottom);
 		}
-		return new EditableBitmap(this, new Rectangle(num, num3, Math.Abs(num2 - num), Math.Abs(num4 - num3))).GetHistogram();
+		return new EditableBitmap(this, new Rectangle(left, top, Math.Abs(right - left), Math.Abs(bottom - top))).GetHistogram();
 	}
 
 	/// <summary>
@@ -812,12 +810,12 @@ public partial class EditableBitmap : IDisposable, IComparable
 		}
 		// Reads four bytes even for 3-byte formats, so the top byte then belongs to the next
 		// pixel.
-		return Marshal.ReadInt32(Bits + (0 + startOffset) + x * pixelFormatSize + y * stride);
+		return Marshal.ReadInt32(Bits + startOffset + x * pixelFormatSize + y * stride);
 	}
 
 	public Color GetPixelAsColor(float x, float y)
 	{
-		if (x < 0f || x >= (float)width || y < 0f || y >= (float)height)
+		if (x < 0f || x >= width || y < 0f || y >= height)
 		{
 			return Color.Black;
 		}
@@ -886,7 +884,7 @@ public partial class EditableBitmap : IDisposable, IComparable
 				{
 					if (setBW)
 					{
-						byte[] bits = new byte[3]
+						byte[] rgb = new byte[3]
 						{
 							byte.MaxValue,
 							byte.MaxValue,
@@ -894,17 +892,17 @@ public partial class EditableBitmap : IDisposable, IComparable
 						};
 						if ((icolor & 0xF800) != 0)
 						{
-							bits[0] = 0;
+							rgb[0] = 0;
 						}
 						if ((icolor & 0x7E0) != 0)
 						{
-							bits[1] = 0;
+							rgb[1] = 0;
 						}
 						if ((icolor & 0x1F) != 0)
 						{
-							bits[2] = 0;
+							rgb[2] = 0;
 						}
-						Win32Stuff.SetPixels(this, bits, i, y);
+						Win32Stuff.SetPixels(this, rgb, i, y);
 					}
 					else
 					{
@@ -929,33 +927,31 @@ public partial class EditableBitmap : IDisposable, IComparable
 	{
 		int left = area.Left;
 		int right = area.Right - 1;
-		int searchColor = search.ToArgb();
 		int replaceColor = replace.ToArgb();
-		bool flag = search.A == 0;
+		bool matchTransparent = search.A == 0;
 		int searchB = search.B;
 		int searchG = search.G;
 		int searchR = search.R;
 		float searchH = search.GetHue();
 		float searchS = search.GetSaturation();
 		float searchL = search.GetBrightness();
-		float num = 255f;
-		float num2 = 255f;
-		float num3 = 255f;
+		float hueTolerance = 255f;
+		float saturationTolerance = 255f;
+		float brightnessTolerance = 255f;
 		// In hue/saturation mode, squared differences are compared. Tolerance 36 allows a hue
 		// difference up to 0.01 degrees, and saturation and brightness differences up to 0.1.
 		if (toleranceIsHueSaturation)
 		{
-			num = (float)channelTolerance / 360000f;
-			num2 = (float)channelTolerance / 3600f;
-			num3 = (float)channelTolerance / 3600f;
+			hueTolerance = channelTolerance / 360000f;
+			saturationTolerance = channelTolerance / 3600f;
+			brightnessTolerance = channelTolerance / 3600f;
 		}
-		float tol = (float)channelTolerance / 360000f;
 		ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
 		{
-			int num4 = y * stride;
+			int rowOffset = y * stride;
 			for (int i = left; i <= right; i++)
 			{
-				if (flag)
+				if (matchTransparent)
 				{
 					try
 					{
@@ -973,42 +969,42 @@ public partial class EditableBitmap : IDisposable, IComparable
 				int pixel = GetPixel(i, y);
 				if (!toleranceIsHueSaturation)
 				{
-					int num5 = (pixel >> 16) & 0xFF;
-					int num6 = (pixel >> 8) & 0xFF;
-					int num7 = pixel & 0xFF;
+					int red = (pixel >> 16) & 0xFF;
+					int green = (pixel >> 8) & 0xFF;
+					int blue = pixel & 0xFF;
 					// In channel mode, a pixel matches only when all three channels are within the
 					// tolerance; 0 means an exact match.
-					if ((Math.Abs(searchR - num5) <= channelTolerance) & (Math.Abs(searchG - num6) <= channelTolerance) & (Math.Abs(searchB - num7) <= channelTolerance))
+					if ((Math.Abs(searchR - red) <= channelTolerance) & (Math.Abs(searchG - green) <= channelTolerance) & (Math.Abs(searchB - blue) <= channelTolerance))
 					{
-						int num8 = (pixel & -16777216) + (replaceColor & 0xFFFFFF);
+						int replaced = (pixel & -16777216) + (replaceColor & 0xFFFFFF);
 						if (InsertLargeScanline)
 						{
-							Marshal.WriteInt32(Bits + num4 + i * 4, num8);
+							Marshal.WriteInt32(Bits + rowOffset + i * 4, replaced);
 						}
 						else
 						{
-							SetPixel(i, y, num8);
+							SetPixel(i, y, replaced);
 						}
 					}
 				}
 				else
 				{
-					float num9 = Color.FromArgb(pixel).GetHue() - searchH;
-					float num10 = Color.FromArgb(pixel).GetSaturation() - searchS;
-					float num11 = Color.FromArgb(pixel).GetBrightness() - searchL;
-					num9 *= num9;
-					num10 *= num10;
-					num11 *= num11;
-					if ((num9 <= num) & (num10 <= num2) & (num11 <= num3))
+					float hueDiff = Color.FromArgb(pixel).GetHue() - searchH;
+					float saturationDiff = Color.FromArgb(pixel).GetSaturation() - searchS;
+					float brightnessDiff = Color.FromArgb(pixel).GetBrightness() - searchL;
+					hueDiff *= hueDiff;
+					saturationDiff *= saturationDiff;
+					brightnessDiff *= brightnessDiff;
+					if ((hueDiff <= hueTolerance) & (saturationDiff <= saturationTolerance) & (brightnessDiff <= brightnessTolerance))
 					{
-						int num5 = (pixel & -16777216) + (replaceColor & 0xFFFFFF);
+						int replaced = (pixel & -16777216) + (replaceColor & 0xFFFFFF);
 						if (InsertLargeScanline)
 						{
-							Marshal.WriteInt32(Bits + num4 + i * 4, num5);
+							Marshal.WriteInt32(Bits + rowOffset + i * 4, replaced);
 						}
 						else
 						{
-							SetPixel(i, y, num5);
+							SetPixel(i, y, replaced);
 						}
 					}
 				}
@@ -1038,31 +1034,31 @@ public partial class EditableBitmap : IDisposable, IComparable
 			{
 				ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
 				{
-					int num = y * stride;
+					int rowOffset = y * stride;
 					for (int i = left; i < right; i++)
 					{
-						int num2 = Marshal.ReadInt32(Bits + num + i * 4) & 0xFFFFFF;
+						int rgb = Marshal.ReadInt32(Bits + rowOffset + i * 4) & 0xFFFFFF;
 						// Value is shifted into the top byte, so it must be 0..255 or it corrupts
 						// the colour bits.
-						Marshal.WriteInt32(Bits + num + i * 4, num2 + (value << 24));
+						Marshal.WriteInt32(Bits + rowOffset + i * 4, rgb + (value << 24));
 					}
 				}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 64 : 32));
 				return;
 			}
 			ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
 			{
-				int num2 = y * stride;
+				int rowOffset = y * stride;
 				for (int i = left; i < right; i++)
 				{
-					int num3 = Marshal.ReadInt32(Bits + num2 + i * 4) & 0xFFFFFF;
-					int num4 = (int)((uint)Marshal.ReadInt32(Bits + num2 + i * 4) >> 24);
-					if (num4 == 0 && num3 == 0)
+					int rgb = Marshal.ReadInt32(Bits + rowOffset + i * 4) & 0xFFFFFF;
+					int alpha = (int)((uint)Marshal.ReadInt32(Bits + rowOffset + i * 4) >> 24);
+					if (alpha == 0 && rgb == 0)
 					{
-						Marshal.WriteInt32(Bits + num2 + i * 4, value << 24);
+						Marshal.WriteInt32(Bits + rowOffset + i * 4, value << 24);
 					}
-					else if (num4 > value)
+					else if (alpha > value)
 					{
-						Marshal.WriteInt32(Bits + num2 + i * 4, num3 + (value << 24));
+						Marshal.WriteInt32(Bits + rowOffset + i * 4, rgb + (value << 24));
 					}
 				}
 			}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 64 : 32));
@@ -1088,19 +1084,19 @@ public partial class EditableBitmap : IDisposable, IComparable
 		int right = area.Right;
 		ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
 		{
-			int num = y * stride;
+			int rowOffset = y * stride;
 			for (int i = left; i < right; i++)
 			{
-				int num2 = Marshal.ReadInt32(Bits + num + i * 4);
-				int alpha = ((num2 >> 24) & 0xFF) + a;
-				int red = ((num2 >> 16) & 0xFF) + r;
-				int green = ((num2 >> 8) & 0xFF) + g;
-				int blue = (num2 & 0xFF) + b;
-				alpha = (alpha < 0) ? 0 : ((alpha > 255) ? ((num2 >> 24) & 0xFF) : alpha);
-				red = (red < 0) ? 0 : ((red > 255) ? ((num2 >> 16) & 0xFF) : red);
-				green = (green < 0) ? 0 : ((green > 255) ? ((num2 >> 8) & 0xFF) : green);
-				blue = (blue < 0) ? 0 : ((blue > 255) ? (num2 & 0xFF) : blue);
-				Marshal.WriteInt32(Bits + num + i * 4, (alpha << 24) | (red << 16) | (green << 8) | blue);
+				int pixel = Marshal.ReadInt32(Bits + rowOffset + i * 4);
+				int alpha = ((pixel >> 24) & 0xFF) + a;
+				int red = ((pixel >> 16) & 0xFF) + r;
+				int green = ((pixel >> 8) & 0xFF) + g;
+				int blue = (pixel & 0xFF) + b;
+				alpha = (alpha < 0) ? 0 : ((alpha > 255) ? ((pixel >> 24) & 0xFF) : alpha);
+				red = (red < 0) ? 0 : ((red > 255) ? ((pixel >> 16) & 0xFF) : red);
+				green = (green < 0) ? 0 : ((green > 255) ? ((pixel >> 8) & 0xFF) : green);
+				blue = (blue < 0) ? 0 : ((blue > 255) ? (pixel & 0xFF) : blue);
+				Marshal.WriteInt32(Bits + rowOffset + i * 4, (alpha << 24) | (red << 16) | (green << 8) | blue);
 			}
 		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 64 : 32));
 	}
@@ -1157,9 +1153,9 @@ public partial class EditableBitmap : IDisposable, IComparable
 
 	public unsafe void SetPixel(int x, int y, ref EditableBitmap from, int fromX, int fromY)
 	{
-		uint* ptr = (uint*)(void*)(Bits + x * 4 + y * stride);
-		uint* ptr2 = (uint*)(void*)(from.Bits + fromX * 4 + fromY * from.Stride);
-		*ptr = *ptr2;
+		uint* target = (uint*)(void*)(Bits + x * 4 + y * stride);
+		uint* source = (uint*)(void*)(from.Bits + fromX * 4 + fromY * from.Stride);
+		*target = *source;
 	}
 
 	public void BinaryThreshold(int level)
@@ -1177,17 +1173,17 @@ public partial class EditableBitmap : IDisposable, IComparable
 		int right = area.Right;
 		ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
 		{
-			int num = y * stride;
+			int rowOffset = y * stride;
 			for (int i = left; i < right; i++)
 			{
-				int num2 = Marshal.ReadInt32(Bits + num + i * 4);
-				if (((num2 & 0xFF0000) >> 16) * 30 + ((uint)((num2 & 0xFF00) >> 8) * 59u) + ((num2 & 0xFF) * 11) < level * 100)
+				int pixel = Marshal.ReadInt32(Bits + rowOffset + i * 4);
+				if (((pixel & 0xFF0000) >> 16) * 30 + ((uint)((pixel & 0xFF00) >> 8) * 59u) + ((pixel & 0xFF) * 11) < level * 100)
 				{
-					Marshal.WriteInt32(Bits + num + i * 4, num2 & -16777216);
+					Marshal.WriteInt32(Bits + rowOffset + i * 4, pixel & -16777216);
 				}
 				else
 				{
-					Marshal.WriteInt32(Bits + num + i * 4, num2 | 0xFFFFFF);
+					Marshal.WriteInt32(Bits + rowOffset + i * 4, pixel | 0xFFFFFF);
 				}
 			}
 		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 64 : 32));
@@ -1208,11 +1204,11 @@ public partial class EditableBitmap : IDisposable, IComparable
 		ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
 		{
 			// Offset +3 is the alpha byte of a little-endian 32bpp ARGB pixel.
-			IntPtr intPtr3 = Bits + y * stride + left * 4 + 3;
+			IntPtr alphaByte = Bits + y * stride + left * 4 + 3;
 			for (int i = left; i < right; i++)
 			{
-				Marshal.WriteByte(intPtr3, (byte)((Marshal.ReadByte(intPtr3) < 128) ? 1 : 255));
-				intPtr3 += 4;
+				Marshal.WriteByte(alphaByte, (byte)((Marshal.ReadByte(alphaByte) < 128) ? 1 : 255));
+				alphaByte += 4;
 			}
 		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 64 : 32));
 	}
@@ -1223,45 +1219,45 @@ public partial class EditableBitmap : IDisposable, IComparable
 	/// </summary>
 	public Bitmap Build1BPPBitmap()
 	{
-		int num = (width % 8 == 0) ? (width / 8) : (width / 8 + 1);
+		int rowBytes = (width % 8 == 0) ? (width / 8) : (width / 8 + 1);
 		Bitmap bitmap = new Bitmap(width, height, PixelFormat.Format1bppIndexed);
 		bitmap.SetResolution(96f, 96f);
 		BitmapData bitmapData = bitmap.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadWrite, bitmap.PixelFormat);
-		SharedPinnedByteArray pinnedByteArray = FENDETOMemoryPool.Instance.GetPinnedByteArray(height * num, owner: true, 0);
+		SharedPinnedByteArray pinnedByteArray = FENDETOMemoryPool.Instance.GetPinnedByteArray(height * rowBytes, owner: true, 0);
 		if (PixelFormat == PixelFormat.Format1bppIndexed)
 		{
-			for (int i = 0; i < height; i++)
+			for (int y = 0; y < height; y++)
 			{
-				for (int j = 0; j < num; j++)
+				for (int byteIndex = 0; byteIndex < rowBytes; byteIndex++)
 				{
 					// A 1bpp source is copied as packed bytes without conversion.
-					Marshal.WriteByte(pinnedByteArray.Bits + i * num + j, Marshal.ReadByte(Bits + startOffset + i * stride + j));
+					Marshal.WriteByte(pinnedByteArray.Bits + y * rowBytes + byteIndex, Marshal.ReadByte(Bits + startOffset + y * stride + byteIndex));
 				}
 			}
 		}
 		else
 		{
-			byte[] array = new byte[num];
-			for (int k = 0; k < height; k++)
+			byte[] row = new byte[rowBytes];
+			for (int y = 0; y < height; y++)
 			{
-				Array.Clear(array, 0, num);
-				for (int l = 0; l < width; l++)
+				Array.Clear(row, 0, rowBytes);
+				for (int x = 0; x < width; x++)
 				{
-					if ((uint)Marshal.ReadInt32(Bits + l * 4 + k * stride) > 16777215u)
+					if ((uint)Marshal.ReadInt32(Bits + x * 4 + y * stride) > 16777215u)
 					{
-						array[l / 8] = (byte)(array[l / 8] | (128 >> (l % 8)));
+						row[x / 8] = (byte)(row[x / 8] | (128 >> (x % 8)));
 					}
 				}
-				Marshal.Copy(array, 0, pinnedByteArray.Bits + k * num, array.Length);
+				Marshal.Copy(row, 0, pinnedByteArray.Bits + y * rowBytes, row.Length);
 			}
 		}
 		byte[] data = new byte[pinnedByteArray.ByteLength];
 		Marshal.Copy(pinnedByteArray.Bits, data, 0, data.Length);
-		for (int m = 0; m < height; m++)
+		for (int y = 0; y < height; y++)
 		{
 			// Rows are copied one at a time because the 1bpp bitmap's stride is padded, and may be
-			// wider than num.
-			Marshal.Copy(data, m * num, bitmapData.Scan0 + m * bitmapData.Stride, num);
+			// wider than rowBytes.
+			Marshal.Copy(data, y * rowBytes, bitmapData.Scan0 + y * bitmapData.Stride, rowBytes);
 		}
 		bitmap.UnlockBits(bitmapData);
 		pinnedByteArray.Dispose();
@@ -1272,10 +1268,10 @@ public partial class EditableBitmap : IDisposable, IComparable
 	{
 		if (PixelFormat != PixelFormat.Format32bppArgb)
 		{
-			EditableBitmap editableBitmap = new EditableBitmap(width, height, PixelFormat.Format32bppArgb);
-			CopyTo(GetFullRectangle(), editableBitmap);
-			ReplaceWith(editableBitmap.CreateBitmapClone());
-			editableBitmap.Dispose();
+			EditableBitmap promoted = new EditableBitmap(width, height, PixelFormat.Format32bppArgb);
+			CopyTo(GetFullRectangle(), promoted);
+			ReplaceWith(promoted.CreateBitmapClone());
+			promoted.Dispose();
 		}
 	}
 
@@ -1292,22 +1288,22 @@ public partial class EditableBitmap : IDisposable, IComparable
 			{
 				PromoteTo32bpp();
 			}
-			EditableBitmap editableBitmap = new EditableBitmap(mask1BPP.bitmap, PixelFormat.Format32bppArgb);
+			EditableBitmap mask = new EditableBitmap(mask1BPP.bitmap, PixelFormat.Format32bppArgb);
 			ParallelProcessScanlines(0, height - 1, delegate(int y)
 			{
-				int num = y * stride;
-				int num2 = y * editableBitmap.Stride;
+				int rowOffset = y * stride;
+				int maskRowOffset = y * mask.Stride;
 				for (int i = 0; i < width; i++)
 				{
-					IntPtr intPtr = editableBitmap.Bits + num2 + i * 4;
-					if ((Marshal.ReadInt32(intPtr) & 0xFF000000u) == 4278190080u)
+					IntPtr maskPixel = mask.Bits + maskRowOffset + i * 4;
+					if ((Marshal.ReadInt32(maskPixel) & 0xFF000000u) == 4278190080u)
 					{
-						Marshal.WriteInt32(intPtr, 16777215);
+						Marshal.WriteInt32(maskPixel, 16777215);
 					}
-					Marshal.WriteInt32(Bits + num + i * 4, (Marshal.ReadInt32(intPtr) & -16777216) | (Marshal.ReadInt32(Bits + num + i * 4) & 0xFFFFFF));
+					Marshal.WriteInt32(Bits + rowOffset + i * 4, (Marshal.ReadInt32(maskPixel) & -16777216) | (Marshal.ReadInt32(Bits + rowOffset + i * 4) & 0xFFFFFF));
 				}
 			}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 64 : 32));
-			editableBitmap.Dispose();
+			mask.Dispose();
 		}
 		catch (Exception ex)
 		{
@@ -1324,29 +1320,29 @@ public partial class EditableBitmap : IDisposable, IComparable
 	{
 		if (dest.PixelFormat != PixelFormat.Format32bppArgb)
 		{
-			EditableBitmap editableBitmap = new EditableBitmap(dest.width, dest.height, PixelFormat.Format32bppArgb);
-			ScaleTo(editableBitmap);
-			editableBitmap.CopyTo(dest);
-			editableBitmap.Dispose();
+			EditableBitmap scaled = new EditableBitmap(dest.width, dest.height, PixelFormat.Format32bppArgb);
+			ScaleTo(scaled);
+			scaled.CopyTo(dest);
+			scaled.Dispose();
 			return;
 		}
-		bool flag = PixelFormat != PixelFormat.Format32bppArgb;
+		bool makeOpaque = PixelFormat != PixelFormat.Format32bppArgb;
 		ParallelProcessScanlines(0, dest.Height - 1, delegate(int y)
 		{
 			// Both ratios are per-row constants, recomputed inside each row.
-			float num = (float)height / (float)dest.height;
-			float num2 = (float)width / (float)dest.width;
-			int num3 = (int)((float)y * num) * stride;
-			int num4 = y * dest.stride;
+			float scaleY = (float)height / dest.height;
+			float scaleX = (float)width / dest.width;
+			int sourceRow = (int)(y * scaleY) * stride;
+			int destRow = y * dest.stride;
 			for (int i = 0; i < dest.width; i++)
 			{
-				int num5 = (int)((float)i * num2);
-				int num6 = Marshal.ReadInt32(Bits + num3 + num5 * pixelFormatSize);
-				if (flag)
+				int sourceX = (int)(i * scaleX);
+				int pixel = Marshal.ReadInt32(Bits + sourceRow + sourceX * pixelFormatSize);
+				if (makeOpaque)
 				{
-					num6 |= -16777216;
+					pixel |= -16777216;
 				}
-				Marshal.WriteInt32(dest.Bits + num4 + i * 4, num6);
+				Marshal.WriteInt32(dest.Bits + destRow + i * 4, pixel);
 			}
 		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 64 : 32));
 	}
@@ -1374,18 +1370,18 @@ public partial class EditableBitmap : IDisposable, IComparable
 		{
 			ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
 			{
-				byte* dest2 = (byte*)(void*)(dest.Bits + y * dest.Stride + left * 4);
+				byte* destPixel = (byte*)(void*)(dest.Bits + y * dest.Stride + left * 4);
 				byte* source = (byte*)(void*)(Bits + y * stride + left * 4);
 				for (int i = left; i < right; i++)
 				{
 					// The pointer is advanced first, so the writes that follow use negative
 					// offsets back into the current pixel.
-					dest2 += 4;
-					int num = *source;
+					destPixel += 4;
+					int value = *source;
 					source += 4;
-					*(dest2 - 4) = (byte)num;
-					*(dest2 - 3) = (byte)num;
-					*(dest2 - 2) = (byte)num;
+					*(destPixel - 4) = (byte)value;
+					*(destPixel - 3) = (byte)value;
+					*(destPixel - 2) = (byte)value;
 				}
 			}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 32 : 16));
 			return;
@@ -1395,31 +1391,31 @@ public partial class EditableBitmap : IDisposable, IComparable
 		bool formatSize4 = pixelFormatSize == 4;
 		ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
 		{
-			byte* dest2 = (byte*)(void*)(dest.Bits + y * dest.Stride + left * dest.PixelFormatSize);
+			byte* destPixel = (byte*)(void*)(dest.Bits + y * dest.Stride + left * dest.PixelFormatSize);
 			byte* source = (byte*)(void*)(Bits + y * stride + left * pixelFormatSize + Math.Max(channel, 0));
 			for (int i = left; i < right; i++)
 			{
-				int num = *source;
+				int value = *source;
 				if (channel == -1)
 				{
 					// The colour is copied; a 24bpp source gives an opaque 32bpp pixel.
-					dest2[0] = source[0];
-					dest2[1] = source[1];
-					dest2[2] = source[2];
+					destPixel[0] = source[0];
+					destPixel[1] = source[1];
+					destPixel[2] = source[2];
 					if (dest.PixelFormatSize == 4)
 					{
-						dest2[3] = formatSize34 ? byte.MaxValue : source[3];
+						destPixel[3] = formatSize34 ? byte.MaxValue : source[3];
 					}
 				}
 				else if (formatSize3 || formatSize34)
 				{
-					*dest2 = byte.MaxValue;
+					*destPixel = byte.MaxValue;
 				}
-				else if (formatSize4 && num > *dest2)
+				else if (formatSize4 && value > *destPixel)
 				{
-					*dest2 = (byte)num;
+					*destPixel = (byte)value;
 				}
-				dest2 += dest.PixelFormatSize;
+				destPixel += dest.PixelFormatSize;
 				source += pixelFormatSize;
 			}
 		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 32 : 16));
@@ -1448,15 +1444,15 @@ public partial class EditableBitmap : IDisposable, IComparable
 				}
 				try
 				{
-					int num = y * stride;
-					int num2 = y * blendTarget.Stride;
+					int rowOffset = y * stride;
+					int targetRowOffset = y * blendTarget.Stride;
 					for (int i = left; i < right; i++)
 					{
 						// Rows beyond either buffer's length are skipped. This guards a
 						// blendTarget shorter than this image.
-						if (num2 < blendTarget.BitsLength && num < blendSource.BitsLength)
+						if (targetRowOffset < blendTarget.BitsLength && rowOffset < blendSource.BitsLength)
 						{
-							PixelBlend(ref *(uint*)(void*)(blendSource.Bits + num + i * 4), (uint)Marshal.ReadInt32(blendTarget.Bits + num2 + i * 4));
+							PixelBlend(ref *(uint*)(void*)(blendSource.Bits + rowOffset + i * 4), (uint)Marshal.ReadInt32(blendTarget.Bits + targetRowOffset + i * 4));
 						}
 					}
 				}
@@ -1485,13 +1481,13 @@ public partial class EditableBitmap : IDisposable, IComparable
 			{
 				if (!(blendTarget.Bits == IntPtr.Zero) || !blendTarget.ByteArray.Bits.Equals(IntPtr.Zero))
 				{
-					int num = y * stride;
-					int num2 = y * blendTarget.Stride;
+					int rowOffset = y * stride;
+					int targetRowOffset = y * blendTarget.Stride;
 					for (int i = left; i < right; i++)
 					{
-						if (num2 < blendTarget.BitsLength && num < blendSource.BitsLength)
+						if (targetRowOffset < blendTarget.BitsLength && rowOffset < blendSource.BitsLength)
 						{
-							PixelBlend(ref *(uint*)(void*)(blendSource.Bits + num + i * 4), (uint)Marshal.ReadInt32(blendTarget.Bits + num2 + i * 4));
+							PixelBlend(ref *(uint*)(void*)(blendSource.Bits + rowOffset + i * 4), (uint)Marshal.ReadInt32(blendTarget.Bits + targetRowOffset + i * 4));
 						}
 					}
 				}
@@ -1520,14 +1516,14 @@ public partial class EditableBitmap : IDisposable, IComparable
 		int right = width;
 		ParallelProcessScanlines(0, height - 1, delegate(int y)
 		{
-			int num = y * stride;
-			int num2 = y * derefDiff.Stride;
-			int num3 = y * target.Stride;
+			int rowOffset = y * stride;
+			int diffRowOffset = y * derefDiff.Stride;
+			int targetRowOffset = y * target.Stride;
 			for (int i = left; i < right; i++)
 			{
-				int num4 = Marshal.ReadInt32(Bits + num + i * 4);
-				int num5 = Marshal.ReadInt32(target.Bits + num3 + i * 4);
-				Marshal.WriteInt32(derefDiff.Bits + num2 + i * 4, Math.Abs(((num4 >> 16) & 0xFF) - ((num5 >> 16) & 0xFF)));
+				int pixel = Marshal.ReadInt32(Bits + rowOffset + i * 4);
+				int targetPixel = Marshal.ReadInt32(target.Bits + targetRowOffset + i * 4);
+				Marshal.WriteInt32(derefDiff.Bits + diffRowOffset + i * 4, Math.Abs(((pixel >> 16) & 0xFF) - ((targetPixel >> 16) & 0xFF)));
 			}
 		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 32 : 16));
 	}
@@ -1544,14 +1540,14 @@ public partial class EditableBitmap : IDisposable, IComparable
 		{
 			ParallelProcessScanlines(0, height - 1, delegate(int y)
 			{
-				int num = y * stride;
-				int num2 = y * derefDiff.Stride;
-				int num3 = y * target.Stride;
+				int rowOffset = y * stride;
+				int diffRowOffset = y * derefDiff.Stride;
+				int targetRowOffset = y * target.Stride;
 				for (int i = left; i < right; i++)
 				{
-					int num4 = Marshal.ReadInt32(Bits + num + i * 4);
-					int num5 = Marshal.ReadInt32(target.Bits + num3 + i * 4);
-					Marshal.WriteInt32(derefDiff.Bits + num2 + i * 4, Math.Abs(((num4 >> 16) & 0xFF) - ((num5 >> 16) & 0xFF)));
+					int pixel = Marshal.ReadInt32(Bits + rowOffset + i * 4);
+					int targetPixel = Marshal.ReadInt32(target.Bits + targetRowOffset + i * 4);
+					Marshal.WriteInt32(derefDiff.Bits + diffRowOffset + i * 4, Math.Abs(((pixel >> 16) & 0xFF) - ((targetPixel >> 16) & 0xFF)));
 				}
 			}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 32 : 16));
 		}
@@ -1569,34 +1565,34 @@ public partial class EditableBitmap : IDisposable, IComparable
 	/// </summary>
 	public Histogram GetHistogram(Rectangle area)
 	{
-		Histogram[] ret = new Histogram[Environment.ProcessorCount];
+		Histogram[] partials = new Histogram[Environment.ProcessorCount];
 		Histogram grayHistogram = new Histogram(promotedHistogram: false);
 		int left = area.Left;
 		int right = area.Right;
 		ParallelProcessScanlines(area.Top, area.Bottom - 1, delegate(int y)
 		{
-			int num = (int)GlobalState.ThreadId % ret.Length;
+			int slot = GlobalState.ThreadId % partials.Length;
 			// Threads whose ids share a slot share its histogram, so the slot is claimed and
 			// counted atomically.
-			if (System.Threading.Volatile.Read(ref ret[num]) == null)
-				System.Threading.Interlocked.CompareExchange(ref ret[num], new Histogram(promotedHistogram: false), null);
-			Histogram histogram = ret[num];
-			int num2 = y * stride;
+			if (System.Threading.Volatile.Read(ref partials[slot]) == null)
+				System.Threading.Interlocked.CompareExchange(ref partials[slot], new Histogram(promotedHistogram: false), null);
+			Histogram histogram = partials[slot];
+			int rowOffset = y * stride;
 			for (int i = left; i < right; i++)
 			{
-				uint num3 = (uint)Marshal.ReadInt32(BitPtr + num2 + i * 4);
-				// The weights 151, 28 and 77 sum to 256, so index num4 stays within 0..255.
-				int num4 = (int)((float)((int)((65280 & num3) >> 8) * 151 + ((int)((16711680 & num3) >> 16) * 28 + (255 & num3) * 77)) / 256f);
-				System.Threading.Interlocked.Increment(ref histogram.Values[num4]);
+				uint pixel = (uint)Marshal.ReadInt32(BitPtr + rowOffset + i * 4);
+				// The weights 151, 28 and 77 sum to 256, so grey stays within 0..255.
+				int grey = (int)((float)((int)((65280 & pixel) >> 8) * 151 + ((int)((16711680 & pixel) >> 16) * 28 + (255 & pixel) * 77)) / 256f);
+				System.Threading.Interlocked.Increment(ref histogram.Values[grey]);
 			}
 		});
-		for (int i = 0; i < ret.Length; i++)
+		for (int i = 0; i < partials.Length; i++)
 		{
-			if (ret[i] != null)
+			if (partials[i] != null)
 			{
 				for (int j = 0; j < 256; j++)
 				{
-					grayHistogram.Values[j] += ret[i].Values[j];
+					grayHistogram.Values[j] += partials[i].Values[j];
 				}
 			}
 		}
@@ -1641,10 +1637,10 @@ public partial class EditableBitmap : IDisposable, IComparable
 		{
 			if (Bits != IntPtr.Zero)
 			{
-				int num = y * stride;
+				int rowOffset = y * stride;
 				for (int i = left; i < right; i++)
 				{
-					Marshal.WriteInt32(Bits + num + i * 4, ifill);
+					Marshal.WriteInt32(Bits + rowOffset + i * 4, ifill);
 				}
 			}
 		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 32 : 16));
@@ -1654,8 +1650,8 @@ public partial class EditableBitmap : IDisposable, IComparable
 	{
 		Rectangle area = new Rectangle(x, y, areaWidth, areaHeight);
 		ClampArea(area, out var left, out var right, out var top, out var bottom);
-		Rectangle area2 = new Rectangle(left, top, right - left, bottom - top);
-		Fill(area2, Color.Transparent);
+		Rectangle clamped = new Rectangle(left, top, right - left, bottom - top);
+		Fill(clamped, Color.Transparent);
 	}
 
 	/// <summary>
@@ -1690,142 +1686,142 @@ public partial class EditableBitmap : IDisposable, IComparable
 	/// </summary>
 	public void ExtractRectAndInterpolate(Rectangle rect)
 	{
-		int num = rect.Top + 1;
-		int num2 = rect.Bottom - 1;
-		int num3 = rect.Left + 1;
-		int num4 = rect.Right - 1;
-		for (int i = num; i < num2; i++)
+		int top = rect.Top + 1;
+		int bottom = rect.Bottom - 1;
+		int left = rect.Left + 1;
+		int right = rect.Right - 1;
+		for (int y = top; y < bottom; y++)
 		{
-			for (int j = num3; j < num4; j++)
+			for (int x = left; x < right; x++)
 			{
 				int c = 1140850688;
-				SetPixel(j, i, c);
+				SetPixel(x, y, c);
 			}
 		}
-		int num5 = 0;
-		int num6 = 0;
-		int num7 = 0;
-		for (int k = num3; k < num4; k++)
+		int topRed = 0;
+		int topGreen = 0;
+		int topBlue = 0;
+		for (int x = left; x < right; x++)
 		{
 			int c = 1140850688;
 			try
 			{
-				c = GetPixel(k, num);
+				c = GetPixel(x, top);
 			}
 			catch
 			{
 			}
-			num5 += (c >> 16) & 0xFF;
-			num6 += (c >> 8) & 0xFF;
-			num7 += c & 0xFF;
+			topRed += (c >> 16) & 0xFF;
+			topGreen += (c >> 8) & 0xFF;
+			topBlue += c & 0xFF;
 		}
 		// Guards the division when the inset width is zero.
-		if (num4 - num3 != 0)
+		if (right - left != 0)
 		{
-			num5 /= num4 - num3;
-			num6 /= num4 - num3;
-			num7 /= num4 - num3;
+			topRed /= right - left;
+			topGreen /= right - left;
+			topBlue /= right - left;
 		}
-		for (int l = num3; l < num4; l++)
+		for (int x = left; x < right; x++)
 		{
-			int num8 = (num5 << 16) + (num6 << 8) + num7;
-			SetPixel(l, num, 1140850688 + num8);
+			int topColor = (topRed << 16) + (topGreen << 8) + topBlue;
+			SetPixel(x, top, 1140850688 + topColor);
 		}
-		int num9 = 0;
-		int num10 = 0;
-		int num11 = 0;
-		for (int m = num3; m < num4; m++)
-		{
-			int c = 1140850688;
-			try
-			{
-				c = GetPixel(m, num2);
-			}
-			catch
-			{
-			}
-			num9 += (c >> 16) & 0xFF;
-			num10 += (c >> 8) & 0xFF;
-			num11 += c & 0xFF;
-		}
-		if (num4 - num3 != 0)
-		{
-			num9 /= num4 - num3;
-			num10 /= num4 - num3;
-			num11 /= num4 - num3;
-		}
-		for (int n = num3; n < num4; n++)
-		{
-			int num12 = (num9 << 16) + (num10 << 8) + num11;
-			SetPixel(n, num2, 1140850688 + num12);
-		}
-		int num13 = 0;
-		int num14 = 0;
-		int num15 = 0;
-		for (int num16 = num; num16 < num2; num16++)
+		int bottomRed = 0;
+		int bottomGreen = 0;
+		int bottomBlue = 0;
+		for (int x = left; x < right; x++)
 		{
 			int c = 1140850688;
 			try
 			{
-				c = GetPixel(num3, num16);
+				c = GetPixel(x, bottom);
 			}
 			catch
 			{
 			}
-			num13 += (c >> 16) & 0xFF;
-			num14 += (c >> 8) & 0xFF;
-			num15 += c & 0xFF;
+			bottomRed += (c >> 16) & 0xFF;
+			bottomGreen += (c >> 8) & 0xFF;
+			bottomBlue += c & 0xFF;
 		}
-		if (num2 - num != 0)
+		if (right - left != 0)
 		{
-			num13 /= num2 - num;
-			num14 /= num2 - num;
-			num15 /= num2 - num;
+			bottomRed /= right - left;
+			bottomGreen /= right - left;
+			bottomBlue /= right - left;
 		}
-		for (int num17 = num; num17 < num2; num17++)
+		for (int x = left; x < right; x++)
 		{
-			int num18 = (num13 << 16) + (num14 << 8) + num15;
-			SetPixel(num3, num17, 1140850688 + num18);
+			int bottomColor = (bottomRed << 16) + (bottomGreen << 8) + bottomBlue;
+			SetPixel(x, bottom, 1140850688 + bottomColor);
 		}
-		int num19 = 0;
-		int num20 = 0;
-		int num21 = 0;
-		for (int num22 = num; num22 < num2; num22++)
+		int leftRed = 0;
+		int leftGreen = 0;
+		int leftBlue = 0;
+		for (int y = top; y < bottom; y++)
 		{
 			int c = 1140850688;
 			try
 			{
-				c = GetPixel(num4, num22);
+				c = GetPixel(left, y);
 			}
 			catch
 			{
 			}
-			num19 += (c >> 16) & 0xFF;
-			num20 += (c >> 8) & 0xFF;
-			num21 += c & 0xFF;
+			leftRed += (c >> 16) & 0xFF;
+			leftGreen += (c >> 8) & 0xFF;
+			leftBlue += c & 0xFF;
 		}
-		if (num2 - num != 0)
+		if (bottom - top != 0)
 		{
-			num19 /= num2 - num;
-			num20 /= num2 - num;
-			num21 /= num2 - num;
+			leftRed /= bottom - top;
+			leftGreen /= bottom - top;
+			leftBlue /= bottom - top;
 		}
-		for (int num23 = num; num23 < num2; num23++)
+		for (int y = top; y < bottom; y++)
 		{
-			int num24 = (num19 << 16) + (num20 << 8) + num21;
-			SetPixel(num4, num23, 1140850688 + num24);
+			int leftColor = (leftRed << 16) + (leftGreen << 8) + leftBlue;
+			SetPixel(left, y, 1140850688 + leftColor);
 		}
-		int num25 = width;
+		int rightRed = 0;
+		int rightGreen = 0;
+		int rightBlue = 0;
+		for (int y = top; y < bottom; y++)
+		{
+			int c = 1140850688;
+			try
+			{
+				c = GetPixel(right, y);
+			}
+			catch
+			{
+			}
+			rightRed += (c >> 16) & 0xFF;
+			rightGreen += (c >> 8) & 0xFF;
+			rightBlue += c & 0xFF;
+		}
+		if (bottom - top != 0)
+		{
+			rightRed /= bottom - top;
+			rightGreen /= bottom - top;
+			rightBlue /= bottom - top;
+		}
+		for (int y = top; y < bottom; y++)
+		{
+			int rightColor = (rightRed << 16) + (rightGreen << 8) + rightBlue;
+			SetPixel(right, y, 1140850688 + rightColor);
+		}
+		int rowWidth = width;
 		ParallelProcessScanlines(0, height - 1, delegate(int y)
 		{
-			int num26 = y * stride;
-			for (int i = 0; i < num25; i++)
+			int rowOffset = y * stride;
+			for (int i = 0; i < rowWidth; i++)
 			{
-				uint num27 = (uint)Marshal.ReadInt32(Bits + num26 + i * 4);
-				uint num28 = 4278190080u & num27;
-				if (num28 >> 24 < 128)
+				uint pixel = (uint)Marshal.ReadInt32(Bits + rowOffset + i * 4);
+				uint alphaBits = 4278190080u & pixel;
+				if (alphaBits >> 24 < 128)
 				{
-					Marshal.WriteInt32(Bits + y * stride + i * 4, (int)((num28 << 1) | (num27 & 0xFFFFFF)));
+					Marshal.WriteInt32(Bits + y * stride + i * 4, (int)((alphaBits << 1) | (pixel & 0xFFFFFF)));
 				}
 			}
 		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 32 : 16));
@@ -1843,7 +1839,7 @@ public partial class EditableBitmap : IDisposable, IComparable
 		}
 		// Neighbours are read from this copy, so values already written in this pass don't feed
 		// into later pixels.
-		EditableBitmap bSrc = new EditableBitmap(this, PixelFormat);
+		EditableBitmap sourceCopy = new EditableBitmap(this, PixelFormat);
 		int nWidth = width;
 		int stride2 = stride;
 		int twoPixelFormatSize = pixelFormatSize * 2;
@@ -1851,47 +1847,47 @@ public partial class EditableBitmap : IDisposable, IComparable
 		{
 			if (y >= 1)
 			{
-				int num = y * stride;
+				int rowOffset = y * stride;
 				for (int i = 1; i < nWidth - 1; i++)
 				{
 					if (i >= 1)
 					{
-						int num2 = num + i * pixelFormatSize;
-						int num3 = num2 + stride2;
-						int num4 = num3 + pixelFormatSize;
-						int num5 = num2 - stride2;
-						int num6 = num5 - pixelFormatSize;
-						float num7 = (float)(Marshal.ReadInt32(bSrc.Bits + num4 - twoPixelFormatSize) & 0xFFFFFF) / 16711680f;
-						float num8 = (float)(Marshal.ReadInt32(bSrc.Bits + num3) & 0xFFFFFF) / 16711680f;
-						float num9 = (float)(Marshal.ReadInt32(bSrc.Bits + num4) & 0xFFFFFF) / 16711680f;
-						float num10 = (float)(Marshal.ReadInt32(bSrc.Bits + num2 - pixelFormatSize) & 0xFFFFFF) / 16711680f;
-						float num12 = (float)(Marshal.ReadInt32(bSrc.Bits + num6) & 0xFFFFFF) / 16711680f;
-						float num13 = (float)(Marshal.ReadInt32(bSrc.Bits + num6 + twoPixelFormatSize) & 0xFFFFFF) / 16711680f;
-						float num14 = (float)(Marshal.ReadInt32(bSrc.Bits + num2 + pixelFormatSize) & 0xFFFFFF) / 16711680f;
-						float num15 = (float)(Marshal.ReadInt32(bSrc.Bits + num5) & 0xFFFFFF) / 16711680f;
-						float num18 = m.TopLeft * num12 + m.MidTop * num15 + m.TopRight * num13 + m.MidLeft * num10 + m.Pixel * (float)(Marshal.ReadInt32(Bits + y * stride + i * 4) & 0xFFFFFF) / 16711680f + m.MidRight * num14 + m.BottomLeft * num7 + m.MidBottom * num8 + m.BottomRight * num9;
-						num18 /= m.Factor;
-						num18 += m.Offset;
-						if (num18 < 0f)
+						int centreOffset = rowOffset + i * pixelFormatSize;
+						int belowOffset = centreOffset + stride2;
+						int belowRightOffset = belowOffset + pixelFormatSize;
+						int aboveOffset = centreOffset - stride2;
+						int aboveLeftOffset = aboveOffset - pixelFormatSize;
+						float belowLeft = (Marshal.ReadInt32(sourceCopy.Bits + belowRightOffset - twoPixelFormatSize) & 0xFFFFFF) / 16711680f;
+						float below = (Marshal.ReadInt32(sourceCopy.Bits + belowOffset) & 0xFFFFFF) / 16711680f;
+						float belowRight = (Marshal.ReadInt32(sourceCopy.Bits + belowRightOffset) & 0xFFFFFF) / 16711680f;
+						float left = (Marshal.ReadInt32(sourceCopy.Bits + centreOffset - pixelFormatSize) & 0xFFFFFF) / 16711680f;
+						float aboveLeft = (Marshal.ReadInt32(sourceCopy.Bits + aboveLeftOffset) & 0xFFFFFF) / 16711680f;
+						float aboveRight = (Marshal.ReadInt32(sourceCopy.Bits + aboveLeftOffset + twoPixelFormatSize) & 0xFFFFFF) / 16711680f;
+						float right = (Marshal.ReadInt32(sourceCopy.Bits + centreOffset + pixelFormatSize) & 0xFFFFFF) / 16711680f;
+						float above = (Marshal.ReadInt32(sourceCopy.Bits + aboveOffset) & 0xFFFFFF) / 16711680f;
+						float sum = m.TopLeft * aboveLeft + m.MidTop * above + m.TopRight * aboveRight + m.MidLeft * left + m.Pixel * (float)(Marshal.ReadInt32(Bits + y * stride + i * 4) & 0xFFFFFF) / 16711680f + m.MidRight * right + m.BottomLeft * belowLeft + m.MidBottom * below + m.BottomRight * belowRight;
+						sum /= m.Factor;
+						sum += m.Offset;
+						if (sum < 0f)
 						{
-							num18 = 0f;
+							sum = 0f;
 						}
-						int num19 = (int)(*(uint*)(void*)(bSrc.Bits + num2));
-						uint num20 = (uint)(((num19 >> 16) & 0xFF) + num18 * 65535f);
-						uint num21 = (uint)(((num19 >> 8) & 0xFF) + num18 * 65535f);
-						uint num22 = (uint)((num19 & 0xFF) + num18 * 65535f);
+						int centrePixel = (int)(*(uint*)(void*)(sourceCopy.Bits + centreOffset));
+						uint red = (uint)(((centrePixel >> 16) & 0xFF) + sum * 65535f);
+						uint green = (uint)(((centrePixel >> 8) & 0xFF) + sum * 65535f);
+						uint blue = (uint)((centrePixel & 0xFF) + sum * 65535f);
 						// A source pixel of exactly 0x7F000000 stops processing for the rest of
 						// that row.
-						if (*(uint*)(void*)(bSrc.Bits + num2) == 2130706432)
+						if (*(uint*)(void*)(sourceCopy.Bits + centreOffset) == 2130706432)
 						{
 							return;
 						}
-						Marshal.WriteInt32(Bits + num2, -16777216 | ((num20 > 255) ? 16711680 : ((int)num20 << 16)) | ((num21 > 255) ? 65280 : ((int)num21 << 8)) | ((num22 > 255) ? 255 : ((int)num22)));
+						Marshal.WriteInt32(Bits + centreOffset, -16777216 | ((red > 255) ? 16711680 : ((int)red << 16)) | ((green > 255) ? 65280 : ((int)green << 8)) | ((blue > 255) ? 255 : ((int)blue)));
 					}
 				}
 			}
 		});
-		bSrc.Dispose();
+		sourceCopy.Dispose();
 		return true;
 	}
 
@@ -1910,19 +1906,19 @@ public partial class EditableBitmap : IDisposable, IComparable
 		{
 			return -1;
 		}
-		EditableBitmap editableBitmap = (EditableBitmap)obj;
-		if (editableBitmap.PixelFormatSize != pixelFormatSize || editableBitmap.Width != width || editableBitmap.Height != height)
+		EditableBitmap other = (EditableBitmap)obj;
+		if (other.PixelFormatSize != pixelFormatSize || other.Width != width || other.Height != height)
 		{
 			return -1;
 		}
 		int rowLength = width * pixelFormatSize;
 		for (int y = 0; y < height; y++)
 		{
-			int num = startOffset + y * stride;
-			int num2 = editableBitmap.StartOffset + y * editableBitmap.Stride;
+			int rowOffset = startOffset + y * stride;
+			int otherRowOffset = other.StartOffset + y * other.Stride;
 			for (int i = 0; i < rowLength; i++)
 			{
-				if (Marshal.ReadByte(Bits + num + i) != Marshal.ReadByte(editableBitmap.Bits + num2 + i))
+				if (Marshal.ReadByte(Bits + rowOffset + i) != Marshal.ReadByte(other.Bits + otherRowOffset + i))
 				{
 					return -1;
 				}
@@ -1938,20 +1934,19 @@ public partial class EditableBitmap : IDisposable, IComparable
 	/// </summary>
 	public int CompareTo(EditableBitmap ebmp, int channelTolerance)
 	{
-		EditableBitmap editableBitmap = ebmp;
 		EditableBitmap thisderefComp = this;
 		int left = 0;
-		int right = Math.Min(width, editableBitmap.Width);
-		int channels = Math.Min(pixelFormatSize, editableBitmap.PixelFormatSize);
-		bool goombah = false;
-		ParallelProcessScanlines(0, Math.Min(height, editableBitmap.Height) - 1, delegate(int y)
+		int right = Math.Min(width, ebmp.Width);
+		int channels = Math.Min(pixelFormatSize, ebmp.PixelFormatSize);
+		bool differenceFound = false;
+		ParallelProcessScanlines(0, Math.Min(height, ebmp.Height) - 1, delegate(int y)
 		{
-			if (goombah)
+			if (differenceFound)
 			{
 				return;
 			}
-			int num = y * stride;
-			int num2 = y * editableBitmap.Stride;
+			int rowOffset = y * stride;
+			int otherRowOffset = y * ebmp.Stride;
 			for (int i = left; i < right; i++)
 			{
 				if (thisderefComp.OwnerTrim != Rectangle.Empty)
@@ -1968,16 +1963,16 @@ public partial class EditableBitmap : IDisposable, IComparable
 				}
 				for (int j = 0; j < channels; j++)
 				{
-					int num5 = Math.Abs(Marshal.ReadByte(thisderefComp.Bits + num + i * pixelFormatSize + j) - Marshal.ReadByte(editableBitmap.Bits + num2 + i * editableBitmap.PixelFormatSize + j));
-					if (num5 > channelTolerance)
+					int difference = Math.Abs(Marshal.ReadByte(thisderefComp.Bits + rowOffset + i * pixelFormatSize + j) - Marshal.ReadByte(ebmp.Bits + otherRowOffset + i * ebmp.PixelFormatSize + j));
+					if (difference > channelTolerance)
 					{
-						goombah = true;
+						differenceFound = true;
 						return;
 					}
 				}
 			}
 		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 64 : 32));
-		if (goombah)
+		if (differenceFound)
 		{
 			return -1;
 		}

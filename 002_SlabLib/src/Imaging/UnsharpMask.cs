@@ -50,13 +50,13 @@ namespace Imaging
                             int pos = (x + y * sourceWidth) * sourcePixelFormatSize;
                             for (int i = 0; i < sourcePixelFormatSize; ++i)
                             {
-                                int original = (int) source[pos + i];
+                                int original = source[pos + i];
 
 
-                                int blur = (int) blurred[pos + i];
-                                int value = (int) AdjustValue(
+                                int blur = blurred[pos + i];
+                                int value = AdjustValue(
                                     original,
-                                    controlPressed ? UnsharpMask.histogram.ToRGBA(original, (int) blur, amount) : original +
+                                    controlPressed ? UnsharpMask.histogram.ToRGBA(original, blur, amount) : original +
                                     (int) ((original - blur)*amount), amount);
                                 if (value > 255) value = 255;
                                 if (value < 0) value = 0;
