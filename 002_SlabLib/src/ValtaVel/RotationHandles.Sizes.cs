@@ -10,7 +10,7 @@ namespace ValtaVel
         /// <summary>
         /// Arm length of the translation arrows: a quarter of the box's diagonal.
         /// </summary>
-        double _largeValue
+        double translationArmLength
         {
             get { return topleft.Distance(bottomright) / 4; }
         }
@@ -18,9 +18,9 @@ namespace ValtaVel
         /// <summary>
         /// Arm length of the rotation cross: a quarter of the translation arrows'.
         /// </summary>
-        double _tinyValue
+        double rotationArmLength
         {
-            get { return _largeValue / 4; }
+            get { return translationArmLength / 4; }
         }
     }
 }

@@ -14,12 +14,12 @@ namespace ValtaVel
         public GarviZo.Unit.Degree RotAmount { get { return rotAmount; } }
         public GarviZo.BasicMatrix Rotation { get { return rotationMatrix; } }
         /// <summary>
-        /// Subscribers are kept in onOverRotationCenterSplitter and called by timer_Tick.
+        /// Subscribers are kept in onOverRotationCenter and called by timer_Tick.
         /// </summary>
         public event OnOverRotationCenterHandle OnOverRotationCenter
         {
-            add { onOverRotationCenterSplitter += value; }
-            remove { onOverRotationCenterSplitter -= value; }
+            add { onOverRotationCenter += value; }
+            remove { onOverRotationCenter -= value; }
         }
         public GarviZo.BasicPoint RotationCenter { get { return rotCenter; } }
         public bool Grabbed { get { return grabbed; } }
@@ -29,7 +29,7 @@ namespace ValtaVel
             set { groupActive = value; }
         }
 
-        OnOverRotationCenterHandle onOverRotationCenterSplitter;                    
+        OnOverRotationCenterHandle onOverRotationCenter;                    
         System.Windows.Forms.Timer timer;                                           
 
         /// <summary>
@@ -72,10 +72,10 @@ namespace ValtaVel
                 // timer stops after one such tick whether or not a listener exists.
                 if(mouseDownOnRotCenter == true && buttonGiven == HandleMode.RotateCenter) 
             {
-                if(onOverRotationCenterSplitter != null)                        
+                if(onOverRotationCenter != null)                        
                 {
                     buttonGiven = HandleMode.RotateObject;             
-                    onOverRotationCenterSplitter(this, EventArgs.Empty);
+                    onOverRotationCenter(this, EventArgs.Empty);
 
                 }
                 timer.Stop();
@@ -236,23 +236,23 @@ namespace ValtaVel
             BasicPoint translatedCenter = rotCenter;
             // Each axis is drawn thick and coloured first, then thin and white over it. That order
             // gives a white core with a coloured outline.
-            device.RenderLine(translatedCenter, translatedCenter + BasicMath.UnitVectorY * _tinyValue, 6.0, Color.FromArgb(0xFF, 0xDD, 0, 0));
-            device.RenderLine(translatedCenter, translatedCenter - BasicMath.UnitVectorY * _tinyValue, 6.0, Color.FromArgb(0xFF, 0xDD, 0, 0));
+            device.RenderLine(translatedCenter, translatedCenter + BasicMath.UnitVectorY * rotationArmLength, 6.0, Color.FromArgb(0xFF, 0xDD, 0, 0));
+            device.RenderLine(translatedCenter, translatedCenter - BasicMath.UnitVectorY * rotationArmLength, 6.0, Color.FromArgb(0xFF, 0xDD, 0, 0));
 
-            device.RenderLine(translatedCenter, translatedCenter + BasicMath.UnitVectorX * _tinyValue, 6.0, Color.FromArgb(0xFF, 0, 0xDD, 0));
-            device.RenderLine(translatedCenter, translatedCenter - BasicMath.UnitVectorX * _tinyValue, 6.0, Color.FromArgb(0xFF, 0, 0xDD, 0));
+            device.RenderLine(translatedCenter, translatedCenter + BasicMath.UnitVectorX * rotationArmLength, 6.0, Color.FromArgb(0xFF, 0, 0xDD, 0));
+            device.RenderLine(translatedCenter, translatedCenter - BasicMath.UnitVectorX * rotationArmLength, 6.0, Color.FromArgb(0xFF, 0, 0xDD, 0));
 
-            device.RenderLine(translatedCenter, translatedCenter + BasicMath.UnitVectorY * _tinyValue, 2.0, Color.FromArgb(0xFF, 0xFF, 0xFF, 0xFF));
-            device.RenderLine(translatedCenter, translatedCenter - BasicMath.UnitVectorY * _tinyValue, 2.0, Color.FromArgb(0xFF, 0xFF, 0xFF, 0xFF));
+            device.RenderLine(translatedCenter, translatedCenter + BasicMath.UnitVectorY * rotationArmLength, 2.0, Color.FromArgb(0xFF, 0xFF, 0xFF, 0xFF));
+            device.RenderLine(translatedCenter, translatedCenter - BasicMath.UnitVectorY * rotationArmLength, 2.0, Color.FromArgb(0xFF, 0xFF, 0xFF, 0xFF));
 
-            device.RenderLine(translatedCenter, translatedCenter + BasicMath.UnitVectorX * _tinyValue, 2.0, Color.FromArgb(0xFF, 0xFF, 0xFF, 0xFF));
-            device.RenderLine(translatedCenter, translatedCenter - BasicMath.UnitVectorX * _tinyValue, 2.0, Color.FromArgb(0xFF, 0xFF, 0xFF, 0xFF));
+            device.RenderLine(translatedCenter, translatedCenter + BasicMath.UnitVectorX * rotationArmLength, 2.0, Color.FromArgb(0xFF, 0xFF, 0xFF, 0xFF));
+            device.RenderLine(translatedCenter, translatedCenter - BasicMath.UnitVectorX * rotationArmLength, 2.0, Color.FromArgb(0xFF, 0xFF, 0xFF, 0xFF));
 
-            device.RenderLine(translatedCenter, translatedCenter + BasicMath.UnitVectorXY * _tinyValue, 6.0, Color.FromArgb(0xFF, 0, 0, 0xDD));
-            device.RenderLine(translatedCenter, translatedCenter - BasicMath.UnitVectorXY * _tinyValue, 6.0, Color.FromArgb(0xFF, 0, 0, 0xDD));
+            device.RenderLine(translatedCenter, translatedCenter + BasicMath.UnitVectorXY * rotationArmLength, 6.0, Color.FromArgb(0xFF, 0, 0, 0xDD));
+            device.RenderLine(translatedCenter, translatedCenter - BasicMath.UnitVectorXY * rotationArmLength, 6.0, Color.FromArgb(0xFF, 0, 0, 0xDD));
 
-            device.RenderLine(translatedCenter, translatedCenter + BasicMath.UnitVectorXY * _tinyValue, 2.0, Color.FromArgb(0xFF, 0xFF, 0xFF, 0xFF));
-            device.RenderLine(translatedCenter, translatedCenter - BasicMath.UnitVectorXY * _tinyValue, 2.0, Color.FromArgb(0xFF, 0xFF, 0xFF, 0xFF));
+            device.RenderLine(translatedCenter, translatedCenter + BasicMath.UnitVectorXY * rotationArmLength, 2.0, Color.FromArgb(0xFF, 0xFF, 0xFF, 0xFF));
+            device.RenderLine(translatedCenter, translatedCenter - BasicMath.UnitVectorXY * rotationArmLength, 2.0, Color.FromArgb(0xFF, 0xFF, 0xFF, 0xFF));
 
         }
 
@@ -261,23 +261,23 @@ namespace ValtaVel
         {
             // Here all thick coloured lines are drawn before any white one, so the white cores lie
             // on top of every outline.
-            device.RenderLine(translatedCenter, translatedCenter + BasicMath.UnitVectorY * _largeValue, 6.0, Color.FromArgb(0xFF, 0xDD, 0, 0));
-            device.RenderLine(translatedCenter, translatedCenter - BasicMath.UnitVectorY * _largeValue, 6.0, Color.FromArgb(0xFF, 0xDD, 0, 0));
+            device.RenderLine(translatedCenter, translatedCenter + BasicMath.UnitVectorY * translationArmLength, 6.0, Color.FromArgb(0xFF, 0xDD, 0, 0));
+            device.RenderLine(translatedCenter, translatedCenter - BasicMath.UnitVectorY * translationArmLength, 6.0, Color.FromArgb(0xFF, 0xDD, 0, 0));
 
-            device.RenderLine(translatedCenter, translatedCenter + BasicMath.UnitVectorX * _largeValue, 6.0, Color.FromArgb(0xFF, 0, 0xDD, 0));
-            device.RenderLine(translatedCenter, translatedCenter - BasicMath.UnitVectorX * _largeValue, 6.0, Color.FromArgb(0xFF, 0, 0xDD, 0));
+            device.RenderLine(translatedCenter, translatedCenter + BasicMath.UnitVectorX * translationArmLength, 6.0, Color.FromArgb(0xFF, 0, 0xDD, 0));
+            device.RenderLine(translatedCenter, translatedCenter - BasicMath.UnitVectorX * translationArmLength, 6.0, Color.FromArgb(0xFF, 0, 0xDD, 0));
 
-            device.RenderLine(translatedCenter, translatedCenter + BasicMath.UnitVectorXY * _largeValue, 6.0, Color.FromArgb(0xFF, 0, 0, 0xDD));
-            device.RenderLine(translatedCenter, translatedCenter - BasicMath.UnitVectorXY * _largeValue, 6.0, Color.FromArgb(0xFF, 0, 0, 0xDD));
+            device.RenderLine(translatedCenter, translatedCenter + BasicMath.UnitVectorXY * translationArmLength, 6.0, Color.FromArgb(0xFF, 0, 0, 0xDD));
+            device.RenderLine(translatedCenter, translatedCenter - BasicMath.UnitVectorXY * translationArmLength, 6.0, Color.FromArgb(0xFF, 0, 0, 0xDD));
 
-            device.RenderLine(translatedCenter, translatedCenter + BasicMath.UnitVectorY * _largeValue, 2.0, Color.FromArgb(0xFF, 0xFF, 0xFF, 0xFF));
-            device.RenderLine(translatedCenter, translatedCenter - BasicMath.UnitVectorY * _largeValue, 2.0, Color.FromArgb(0xFF, 0xFF, 0xFF, 0xFF));
+            device.RenderLine(translatedCenter, translatedCenter + BasicMath.UnitVectorY * translationArmLength, 2.0, Color.FromArgb(0xFF, 0xFF, 0xFF, 0xFF));
+            device.RenderLine(translatedCenter, translatedCenter - BasicMath.UnitVectorY * translationArmLength, 2.0, Color.FromArgb(0xFF, 0xFF, 0xFF, 0xFF));
 
-            device.RenderLine(translatedCenter, translatedCenter + BasicMath.UnitVectorX * _largeValue, 2.0, Color.FromArgb(0xFF, 0xFF, 0xFF, 0xFF));
-            device.RenderLine(translatedCenter, translatedCenter - BasicMath.UnitVectorX * _largeValue, 2.0, Color.FromArgb(0xFF, 0xFF, 0xFF, 0xFF));
+            device.RenderLine(translatedCenter, translatedCenter + BasicMath.UnitVectorX * translationArmLength, 2.0, Color.FromArgb(0xFF, 0xFF, 0xFF, 0xFF));
+            device.RenderLine(translatedCenter, translatedCenter - BasicMath.UnitVectorX * translationArmLength, 2.0, Color.FromArgb(0xFF, 0xFF, 0xFF, 0xFF));
 
-            device.RenderLine(translatedCenter, translatedCenter + BasicMath.UnitVectorXY * _largeValue, 2.0, Color.FromArgb(0xFF, 0xFF, 0xFF, 0xFF));
-            device.RenderLine(translatedCenter, translatedCenter - BasicMath.UnitVectorXY * _largeValue, 2.0, Color.FromArgb(0xFF, 0xFF, 0xFF, 0xFF));
+            device.RenderLine(translatedCenter, translatedCenter + BasicMath.UnitVectorXY * translationArmLength, 2.0, Color.FromArgb(0xFF, 0xFF, 0xFF, 0xFF));
+            device.RenderLine(translatedCenter, translatedCenter - BasicMath.UnitVectorXY * translationArmLength, 2.0, Color.FromArgb(0xFF, 0xFF, 0xFF, 0xFF));
         }
 
         #region Dispose
