@@ -20,7 +20,7 @@ namespace ValtaVel
         /// <summary>
         /// Every texture, vertex buffer and child is created on this device.
         /// </summary>
-        Device _d3d2ddevice;
+        Device _d3dDevice;
 
         /// <summary>
         /// Each texture holds one TexWidth-wide column strip of the source bitmap, left to right.
@@ -48,7 +48,7 @@ namespace ValtaVel
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public LargeTexture(Device d3ddevice)
         {
-            _d3d2ddevice = d3ddevice;
+            _d3dDevice = d3ddevice;
         }
 
         /// <summary>
@@ -88,7 +88,7 @@ namespace ValtaVel
                 writer.Flush();
             }
 
-            quadVertexBuffer = new VertexBuffer(_d3d2ddevice, quadBuffer.Length, Usage.None, VertexFormat.Position | VertexFormat.Normal | VertexFormat.Texture2, Pool.Managed);
+            quadVertexBuffer = new VertexBuffer(_d3dDevice, quadBuffer.Length, Usage.None, VertexFormat.Position | VertexFormat.Normal | VertexFormat.Texture2, Pool.Managed);
 
             // Locking offset 0 with size 0 locks the whole buffer.
             using (DataStream ds = quadVertexBuffer.Lock(0, 0, LockFlags.None))
@@ -166,12 +166,12 @@ namespace ValtaVel
 
                 // Dithering, specular, lighting and fog are switched off so nothing alters texel
                 // colours when they are drawn, and Direct3D clipping is disabled.
-                _d3d2ddevice.SetRenderState(RenderState.DitherEnable, false);
-                _d3d2ddevice.SetRenderState(RenderState.SpecularEnable, false);
-                _d3d2ddevice.SetRenderState(RenderState.Clipping, false);
-                _d3d2ddevice.SetRenderState(RenderState.Lighting, false);
-                _d3d2ddevice.SetRenderState(RenderState.FogTableMode, FogMode.None);
-                _d3d2ddevice.SetRenderState(RenderState.FogVertexMode, FogMode.None);
+                _d3dDevice.SetRenderState(RenderState.DitherEnable, false);
+                _d3dDevice.SetRenderState(RenderState.SpecularEnable, false);
+                _d3dDevice.SetRenderState(RenderState.Clipping, false);
+                _d3dDevice.SetRenderState(RenderState.Lighting, false);
+                _d3dDevice.SetRenderState(RenderState.FogTableMode, FogMode.None);
+                _d3dDevice.SetRenderState(RenderState.FogVertexMode, FogMode.None);
 
                 // A bitmap taller than one band is drawn from its children's textures alone.
                 bool banded = target.Height > childEnlargementSize;
@@ -179,7 +179,7 @@ namespace ValtaVel
                 // TexWidth already covers the width, so this adds one texture for a non-empty
                 // bitmap and none for width 0.
                 while (!banded && textureList.Count * TexWidth < target.Width)
-                    textureList.Add(new Texture(_d3d2ddevice, TexWidth, TexHeight, 0, Usage.None, Format.A8R8G8B8, Pool.Managed));
+                    textureList.Add(new Texture(_d3dDevice, TexWidth, TexHeight, 0, Usage.None, Format.A8R8G8B8, Pool.Managed));
 
                 for (int yoffset = 0; !banded && yoffset < target.Height; yoffset += yshift)
                 {
@@ -218,10 +218,10 @@ namespace ValtaVel
                                     {
                                         unsafe
                                         {
-                                            int* TEXTUREDATA = (int*)(textureDataList[ti].Data.DataPointer);
+                                            int* textureData = (int*)(textureDataList[ti].Data.DataPointer);
                                             // The row index is absolute (yoffset + oy), using the
                                             // texture's own pitch in ints.
-                                            TEXTUREDATA[(yoffset + oy) * (textureDataList[ti].Pitch / sizeof(int)) + textureOffset] = blue | (green << 8) | (red << 16) | (alpha << 24);
+                                            textureData[(yoffset + oy) * (textureDataList[ti].Pitch / sizeof(int)) + textureOffset] = blue | (green << 8) | (red << 16) | (alpha << 24);
                                         }
                                     }
                                 }
@@ -240,7 +240,7 @@ namespace ValtaVel
                 // height 1000 and size 256 this gives four children, the last with 232 rows.
                 while (banded && children.Count * childEnlargementSize < target.Height)
                 {
-                    LargeTexture child = new LargeTexture(_d3d2ddevice);
+                    LargeTexture child = new LargeTexture(_d3dDevice);
 
                     Imaging.EditableBitmap bmp = new Imaging.EditableBitmap(target.CreateView(new Rectangle(0, children.Count * childEnlargementSize, target.Width, Math.Min(childEnlargementSize, target.Height - children.Count * childEnlargementSize))), PixelFormat.Format32bppArgb);
 
@@ -337,16 +337,16 @@ namespace ValtaVel
             splitList.Add(triangle);
             List<LargeTextureTriangle> output = new List<LargeTextureTriangle>();
 
-            int ycount = 0;
-            for (int NtexMaxHeightFromParent = triangle.p0.y.Floori(triangle.p1.y.Floori(triangle.p2.y.Floori(0, childEnlargementSize), childEnlargementSize), childEnlargementSize); NtexMaxHeightFromParent < hint.TexSize.Height; NtexMaxHeightFromParent += childEnlargementSize)
+            int bandBottom = 0;
+            for (int bandTop = triangle.p0.y.Floori(triangle.p1.y.Floori(triangle.p2.y.Floori(0, childEnlargementSize), childEnlargementSize), childEnlargementSize); bandTop < hint.TexSize.Height; bandTop += childEnlargementSize)
             {
                 // The band bottom is clamped to hint.TexSize.Height.
-                ycount = Math.Min(NtexMaxHeightFromParent + childEnlargementSize, hint.TexSize.Height);
+                bandBottom = Math.Min(bandTop + childEnlargementSize, hint.TexSize.Height);
 
                 for (int i = 0; i < splitList.Count;)
                 {
-                    // A piece is emitted when all three corners lie on or above ycount.
-                    if (splitList[i].p0.y <= ycount && splitList[i].p1.y <= ycount && splitList[i].p2.y <= ycount)
+                    // A piece is emitted when all three corners lie on or above bandBottom.
+                    if (splitList[i].p0.y <= bandBottom && splitList[i].p1.y <= bandBottom && splitList[i].p2.y <= bandBottom)
                     {
                         LargeTextureTriangle t = new LargeTextureTriangle(splitList[i]);
                         // A piece must be flat in z. Its depth is replaced by NestedTextureLevel *
@@ -361,9 +361,9 @@ namespace ValtaVel
                         // depth.
                         t.Transform(ref textureTransform);
                         // Band index; for example 600 with a band size of 256 gives 2.
-                        t.texture = NtexMaxHeightFromParent / childEnlargementSize;
+                        t.texture = bandTop / childEnlargementSize;
                         // v counts from the top of the band's texture.
-                        t.Transform(0, -NtexMaxHeightFromParent);
+                        t.Transform(0, -bandTop);
 
                         // The collision map gets the transformed positions.
                         setPrecalculatedCollisionSlot(t);
@@ -371,11 +371,11 @@ namespace ValtaVel
                         output.Add(t);
                         splitList.RemoveAt(i);
                     }
-                    else if (splitList[i].p0.y < ycount || splitList[i].p1.y < ycount || splitList[i].p2.y < ycount)
+                    else if (splitList[i].p0.y < bandBottom || splitList[i].p1.y < bandBottom || splitList[i].p2.y < bandBottom)
                     {
-                        // The piece crosses ycount and is split there; the pieces above it are
+                        // The piece crosses bandBottom and is split there; the pieces above it are
                         // emitted in this band, those below are tested again on the next band.
-                        SplitTriangle(splitList, new TextureSplitState(triangle, ycount), i, ycount);
+                        SplitTriangle(splitList, new TextureSplitState(triangle, bandBottom), i, bandBottom);
                     }
                     else
                         i++;
@@ -396,14 +396,14 @@ namespace ValtaVel
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         void SplitTriangle(List<BasicTriangle> splitList, TextureSplitState state, int index, int line)
         {
-            BasicTriangle buf = new BasicTriangle();
+            BasicTriangle rest = new BasicTriangle();
             // The upper half replaces the original in place and the lower half is inserted right
-            // after it. Where one side is a quadrilateral its second triangle comes back in buf.
-            var halves = splitList[index].SplitToTwoByHorizontalLine(line, ref buf);
+            // after it. Where one side is a quadrilateral its second triangle comes back in rest.
+            var halves = splitList[index].SplitToTwoByHorizontalLine(line, ref rest);
             splitList[index] = halves.Item1;
             splitList.Insert(index + 1, halves.Item2);
-            if (!buf.IsDegenerate())
-                splitList.Insert(index + 2, buf);
+            if (!rest.IsDegenerate())
+                splitList.Insert(index + 2, rest);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -416,8 +416,8 @@ namespace ValtaVel
             {
                 // Binds the texture for each triangle and draws them one at a time in
                 // guaranteedRenderOrder.
-                _d3d2ddevice.SetTexture(0, GetTexture(t.texture));
-                _d3d2ddevice.DrawUserPrimitives(PrimitiveType.TriangleList, 1, new BasicPoint[] { t.p0.p, t.p1.p, t.p2.p });
+                _d3dDevice.SetTexture(0, GetTexture(t.texture));
+                _d3dDevice.DrawUserPrimitives(PrimitiveType.TriangleList, 1, new BasicPoint[] { t.p0.p, t.p1.p, t.p2.p });
             }
         }
 
