@@ -93,8 +93,7 @@ namespace ValtaVel
 
             // A zero cross product, within DoubleEquals tolerance, means the corners are collinear
             // or coincide.
-            bool isDegenerate = BasicMath.DoubleEquals(crossProduct.x, 0.0) && BasicMath.DoubleEquals(crossProduct.y, 0.0) && BasicMath.DoubleEquals(crossProduct.z, 0.0);
-            return isDegenerate;
+            return BasicMath.DoubleEquals(crossProduct.x, 0.0) && BasicMath.DoubleEquals(crossProduct.y, 0.0) && BasicMath.DoubleEquals(crossProduct.z, 0.0);
         }
 
         /// <summary>
