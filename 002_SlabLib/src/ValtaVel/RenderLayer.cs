@@ -17,7 +17,7 @@ namespace ValtaVel
         #region Private Member Vars
 
 
-        CommandHistory fHistory;
+        CommandHistory history;
         StateTrackingList<SimpleStateChangeOriginator<BasicL2D>> l2ds;
         /// <summary>
         /// Static, so the cursors are shared by every layer instance rather than created per layer.
@@ -47,8 +47,8 @@ namespace ValtaVel
 
         public L2DLayer()
         {
-            fHistory = new CommandHistory();
-            l2ds = new StateTrackingList<SimpleStateChangeOriginator<BasicL2D>>(fHistory);
+            history = new CommandHistory();
+            l2ds = new StateTrackingList<SimpleStateChangeOriginator<BasicL2D>>(history);
             l2dIndex = -1;
             handleSize = 5;
             exclusionAreas_Basic = new List<List<BasicPoint>>();
@@ -188,7 +188,7 @@ namespace ValtaVel
             l2ds.EndTransaction();
             l2dIndex = -1;
             if (clearHistory)
-                fHistory.Clear();
+                history.Clear();
         }
 
         public bool SetCurrentL2D(int currentL2D, bool checkCollision)
@@ -545,8 +545,8 @@ namespace ValtaVel
         {
             if (buttons != MouseButtons.Left)
                 return false;
-            bool rectChanged = false;
-            currentHandle = hitTestList(cursorBitmapLocation, cursorBitmapLocation, ref rectChanged);
+            bool cursorChanged = false;
+            currentHandle = hitTestList(cursorBitmapLocation, cursorBitmapLocation, ref cursorChanged);
             return currentHandle != BasicRectangle2D.RectangleHit.NONE;
         }
 
@@ -567,7 +567,7 @@ namespace ValtaVel
             return true;
         }
 
-        private BasicRectangle2D.RectangleHit hitTestList(PointF cursorLocation, PointF first, ref bool rectChanged)
+        private BasicRectangle2D.RectangleHit hitTestList(PointF cursorLocation, PointF newLocation, ref bool cursorChanged)
         {
             // The topmost (last added) rectangle under the cursor is selected.
             for (int i = rectangles.Count - 1; i >= 0; i--)
@@ -582,12 +582,12 @@ namespace ValtaVel
             return BasicRectangle2D.RectangleHit.NONE;
         }
 
-        private void moveRect(PointF cursorLocation, PointF first, ref bool cursorChanged)
+        private void moveRect(PointF cursorLocation, PointF newLocation, ref bool cursorChanged)
         {
             // A corner is dragged with the opposite corner kept in place; an edge or the inside moves the
             // whole rectangle.
             BasicRectangle2D rect = rectangles[rectangleIndex];
-            BasicPoint delta = new BasicPoint(first.X - cursorLocation.X, first.Y - cursorLocation.Y);
+            BasicPoint delta = new BasicPoint(newLocation.X - cursorLocation.X, newLocation.Y - cursorLocation.Y);
             int corner = currentHandle == BasicRectangle2D.RectangleHit.P0 ? 0 : currentHandle == BasicRectangle2D.RectangleHit.P1 ? 1 : currentHandle == BasicRectangle2D.RectangleHit.P2 ? 2 : currentHandle == BasicRectangle2D.RectangleHit.P3 ? 3 : -1;
             if (corner < 0)
                 rect.Center = rect.Center + delta;
@@ -616,10 +616,10 @@ namespace ValtaVel
         {
         }
 
-        private void NotifyRectangleSelection(int cursor, BasicRectangle2D rect)
+        private void NotifyRectangleSelection(int index, BasicRectangle2D rect)
         {
             if (rectangleSelected != null)
-                rectangleSelected(cursor, rect);
+                rectangleSelected(index, rect);
         }
 
         private void moveHandle(ref BasicPoint point, Degree degree)
