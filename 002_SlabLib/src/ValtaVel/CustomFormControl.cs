@@ -125,10 +125,10 @@ namespace ValtaVel
         /// <summary>
         /// Writes the label, as filled, to an SVG file.
         /// </summary>
-        public void SaveAs(string text)
+        public void SaveAs(string filePath)
         {
-            svgPictureBox.Save(text);
-            fullSvgFilePath = text;
+            svgPictureBox.Save(filePath);
+            fullSvgFilePath = filePath;
         }
 
         public int NaturalWidth
