@@ -452,11 +452,11 @@ namespace RenveNex
     {
       get
       {
-        return this.personalTooltip.GetToolTip((Control)this);
+        return this.personalTooltip.GetToolTip(this);
       }
       set
       {
-        this.personalTooltip.SetToolTip((Control)this, value);
+        this.personalTooltip.SetToolTip(this, value);
         this.Invalidate();
       }
     }
@@ -465,27 +465,27 @@ namespace RenveNex
     /// Scales a position from pictureBox width to panel width with integer division. For example,
     /// 60 * 170 / 119 gives 85.
     /// </summary>
-    private int XlateX(int a)
+    private int XlateX(int x)
     {
-      return a * this._panel1.Width / this.pictureBox.Width;
+      return x * this._panel1.Width / this.pictureBox.Width;
     }
 
     /// <summary>
     /// The inverse of XlateSliderValue, in pictureBox pixels: the value's place in the range
     /// [minValue, maxValue] across the pictureBox width.
     /// </summary>
-    private double InvXlateSliderValue(int a)
+    private double InvXlateSliderValue(int value)
     {
-      return this.maxValue == this.minValue ? 0.0 : (double)(a - this.minValue) * this.pictureBox.Width / (this.maxValue - this.minValue);
+      return this.maxValue == this.minValue ? 0.0 : (double)(value - this.minValue) * this.pictureBox.Width / (this.maxValue - this.minValue);
     }
 
     /// <summary>
     /// Maps a panel pixel position to a value in the range [minValue, maxValue]. With the defaults
-    /// and a panel 170 wide, a = 85 gives 50.
+    /// and a panel 170 wide, x = 85 gives 50.
     /// </summary>
-    private double XlateSliderValue(int a)
+    private double XlateSliderValue(int x)
     {
-      return this.minValue + (double)a * (this.maxValue - this.minValue) / this._panel1.Width;
+      return this.minValue + (double)x * (this.maxValue - this.minValue) / this._panel1.Width;
     }
 
     [Category("Custom")]
@@ -527,7 +527,7 @@ namespace RenveNex
         this.sliderValue = value <= this.maxValue ? (value >= this.minValue ? value : this.minValue) : this.maxValue;
         // The thumb position is recomputed from the clamped value, so the drawing follows every
         // assignment.
-        this.xl = this.XlateX((int)this.InvXlateSliderValue(this.sliderValue));
+        this.thumbX = this.XlateX((int)this.InvXlateSliderValue(this.sliderValue));
         this.valueTextBox.Text = this.sliderValue.ToString(System.Globalization.CultureInfo.InvariantCulture);
         this.Invalidate();
         // PropertyChanged is raised only when there is a subscriber, naming TickValue.
@@ -548,25 +548,25 @@ namespace RenveNex
 
     /// <summary>
     /// The background is painted first, so the outline, thumb and text are drawn over it. While the
-    /// mouse is down, the thumb is drawn at xl only when xl lies inside the half-thumb margins;
-    /// otherwise at xl held inside those margins.
+    /// mouse is down, the thumb is drawn at thumbX only when thumbX lies inside the half-thumb margins;
+    /// otherwise at thumbX held inside those margins.
     /// </summary>
     private void slider_Paint(object sender, PaintEventArgs e)
     {
       this.DrawSliderBackground(e.Graphics);
-      if (this.xl > (double)(this.ThumbWidth / 2))
+      if (this.thumbX > (double)(this.ThumbWidth / 2))
         this.DrawHighLite(e.Graphics, (double)-(this.ThumbWidth / 2));
-      else if (this.xl < (double)(this.SliderPanelWidth - this.ThumbWidth / 2))
+      else if (this.thumbX < (double)(this.SliderPanelWidth - this.ThumbWidth / 2))
         this.DrawSliderOutline(e.Graphics, (double)(this.ThumbWidth / 2));
       else
         this.DrawSliderOutline(e.Graphics, (double)(this.SliderPanelWidth / 2));
       if (this.isMouseDown)
       {
-        if (this.xl > (double)(this.ThumbWidth / 2) && this.xl < (double)(this.SliderPanelWidth - this.ThumbWidth / 2))
-          this.DrawThumb(e.Graphics, this.xl);
+        if (this.thumbX > (double)(this.ThumbWidth / 2) && this.thumbX < (double)(this.SliderPanelWidth - this.ThumbWidth / 2))
+          this.DrawThumb(e.Graphics, this.thumbX);
       }
       else
-        this.DrawThumb(e.Graphics, System.Math.Min(System.Math.Max(this.xl, (double)(this.ThumbWidth / 2)), (double)(this.SliderPanelWidth - this.ThumbWidth / 2)));
+        this.DrawThumb(e.Graphics, System.Math.Min(System.Math.Max(this.thumbX, (double)(this.ThumbWidth / 2)), (double)(this.SliderPanelWidth - this.ThumbWidth / 2)));
       this.DrawSliderText(e.Graphics, this.sliderTextValue);
     }
 
@@ -576,11 +576,11 @@ namespace RenveNex
     /// </summary>
     private void DrawSliderBackground(Graphics g)
     {
-      Rectangle rectangle1 = new Rectangle(0, 0, this._panel1.Width, this._panel1.Height);
+      Rectangle panelRect = new Rectangle(0, 0, this._panel1.Width, this._panel1.Height);
       using Image image = new Bitmap(this.pictureBox.Width, this.pictureBox.Height);
       using Graphics graphics = Graphics.FromImage(image);
-      Rectangle rectangle2 = new Rectangle(0, 0, image.Width, image.Height);
-      using LinearGradientBrush linearGradientBrush = new LinearGradientBrush(rectangle2, this.backColor, this.backColor2, this.gradMode);
+      Rectangle imageRect = new Rectangle(0, 0, image.Width, image.Height);
+      using LinearGradientBrush linearGradientBrush = new LinearGradientBrush(imageRect, this.backColor, this.backColor2, this.gradMode);
       int num = 0;
       // A 111-stop blend from the start to the end colour. Stops in the ranges 24-37, 63-68 and
       // 81-95 are overridden. num always equals index, because both start at 0 and advance
@@ -604,19 +604,19 @@ namespace RenveNex
       }
       colorBlend.Colors = colors;
       linearGradientBrush.InterpolationColors = colorBlend;
-      graphics.FillRectangle((Brush)linearGradientBrush, rectangle2);
+      graphics.FillRectangle(linearGradientBrush, imageRect);
       layout.SetInnerRowHeight(0, tableLayoutPanel1.Height);
       layout.SetColumnWidth(0, tableLayoutPanel1.Width);
       using SolidBrush solidBrush = new SolidBrush(tableLayoutPanel1.BackColor);            
-      g.FillRectangle((Brush)solidBrush, rectangle1);
-      using (System.Drawing.Drawing2D.GraphicsPath path = RoundedRectangle(rectangle1, 5))
+      g.FillRectangle(solidBrush, panelRect);
+      using (System.Drawing.Drawing2D.GraphicsPath path = RoundedRectangle(panelRect, 5))
       {
         // The panel is clipped to a rounded rectangle with radius 5, so the corners outside the
         // path are not shown.
         this._panel1.Region = new Region(path);
         g.FillPath(solidBrush, path);
       }
-      g.DrawImage(image, rectangle1);
+      g.DrawImage(image, panelRect);
     }
 
     /// <summary>
@@ -654,14 +654,14 @@ namespace RenveNex
       switch (this.thumbType)
       {
         case Slider.ThumbStyle.Hairline:
-          using (Brush brush = (Brush)new LinearGradientBrush(new Rectangle(0, 0, this.pictureBox.Width, this.pictureBox.Height), this.thumbColor, this.thumbColor2, LinearGradientMode.BackwardDiagonal))
+          using (Brush brush = new LinearGradientBrush(new Rectangle(0, 0, this.pictureBox.Width, this.pictureBox.Height), this.thumbColor, this.thumbColor2, LinearGradientMode.BackwardDiagonal))
           {
             using Pen pen = new Pen(brush);
             g.DrawLine(pen, (float)posX, 0.0f, (float)posX, (float)this.SliderPanelHeight);
             break;
           }
         case Slider.ThumbStyle.ThickHairline:
-          using (Brush brush2 = (Brush)new LinearGradientBrush(new Rectangle(0, 0, this.pictureBox.Width, this.pictureBox.Height), this.thumbColor, this.thumbColor2, LinearGradientMode.BackwardDiagonal))
+          using (Brush brush2 = new LinearGradientBrush(new Rectangle(0, 0, this.pictureBox.Width, this.pictureBox.Height), this.thumbColor, this.thumbColor2, LinearGradientMode.BackwardDiagonal))
           {
                 using Pen pen1 = new Pen(brush2);
             using Pen pen2 = new Pen(Color.DarkGray);
@@ -670,13 +670,13 @@ namespace RenveNex
             break;
           }
         case Slider.ThumbStyle.Circle:
-          using (Brush brush3 = (Brush)new LinearGradientBrush(new Rectangle(0, 0, this.pictureBox.Width, this.pictureBox.Height), this.thumbColor, this.thumbColor2, LinearGradientMode.ForwardDiagonal))
+          using (Brush brush3 = new LinearGradientBrush(new Rectangle(0, 0, this.pictureBox.Width, this.pictureBox.Height), this.thumbColor, this.thumbColor2, LinearGradientMode.ForwardDiagonal))
           {
             using Pen pen = new Pen(brush3);
             // Width and height minus one keep the outline inside the thumb box. The ellipse is
             // centred on posX by subtracting half the thumb width.
             g.DrawEllipse(pen, (int)posX - this.ThumbWidth / 2, 0, this.ThumbWidth - 1, this.ThumbHeight - 1);
-            g.FillEllipse((Brush)brush3, (int)posX - this.ThumbWidth / 2, 0, this.ThumbWidth - 1, this.ThumbHeight - 1);
+            g.FillEllipse(brush3, (int)posX - this.ThumbWidth / 2, 0, this.ThumbWidth - 1, this.ThumbHeight - 1);
             break;
           }
       }
@@ -699,28 +699,28 @@ namespace RenveNex
     private void tbSliderLabel_MouseDown(object sender, MouseEventArgs e)
     {
       this.isMouseDown = true;
-      this.problem = this.isOverSlider(sender, e);
-      if (!this.problem && !this.plusButtonOveride)
+      this.pressedOverSlider = this.isOverSlider(sender, e);
+      if (!this.pressedOverSlider && !this.plusButtonOveride)
         return;
       this.plusButtonOveride = false;
       // Dragging stays on only when the thumb sits at or beyond either half-thumb margin.
-      this.isMouseDown = this.xl <= (double)(this.ThumbWidth / 2) || this.xl >= (double)(this.SliderPanelWidth - this.ThumbWidth / 2);
-      this.problem = false;
-      this.TickValue = (int)this.XlateSliderValue((int)this.xl);
+      this.isMouseDown = this.thumbX <= (double)(this.ThumbWidth / 2) || this.thumbX >= (double)(this.SliderPanelWidth - this.ThumbWidth / 2);
+      this.pressedOverSlider = false;
+      this.TickValue = (int)this.XlateSliderValue((int)this.thumbX);
     }
 
     private void liftF_MouseDown(object sender, MouseEventArgs e)
     {
       this.isMouseDown = false;
-      this.TickValue = (int)this.XlateSliderValue((int)this.xl);
+      this.TickValue = (int)this.XlateSliderValue((int)this.thumbX);
       this.valueTextBox.Text = this.TickValue.ToString((IFormatProvider)null);
     }
 
     private void pointF_MouseDown(object sender, MouseEventArgs e)
     {
       this.isMouseDown = false;
-      this.problem = false;
-      this.TickValue = (int)this.XlateSliderValue((int)this.xl);
+      this.pressedOverSlider = false;
+      this.TickValue = (int)this.XlateSliderValue((int)this.thumbX);
       this.valueTextBox.Text = this.TickValue.ToString((IFormatProvider)null);
     }
 
@@ -729,7 +729,7 @@ namespace RenveNex
     /// </summary>
     private void tbSliderLabel_Click(object sender, EventArgs e)
     {
-      this._panel1.Visible = this._panel1.Visible ? false : true;
+      this._panel1.Visible = !this._panel1.Visible;
     }
 
     /// <summary>
@@ -738,7 +738,7 @@ namespace RenveNex
     /// </summary>
     private void pictureBox_SizeChanged(object sender, EventArgs e)
     {
-      this.xl = this.XlateX((int)this.InvXlateSliderValue(this.sliderValue));
+      this.thumbX = this.XlateX((int)this.InvXlateSliderValue(this.sliderValue));
     }
 
     private void leftImageBox_MouseEnter(object sender, EventArgs e)
@@ -760,7 +760,7 @@ namespace RenveNex
     /// </summary>
     private void userControlDroneSlider_Load(object sender, EventArgs e)
     {
-      this.xl = this.XlateX((int)this.InvXlateSliderValue(this.sliderValue));
+      this.thumbX = this.XlateX((int)this.InvXlateSliderValue(this.sliderValue));
     }
 
     /// <summary>
@@ -782,11 +782,11 @@ namespace RenveNex
     {
       add
       {
-        this.propertyChanged = (PropertyChangedEventHandler) Delegate.Combine((Delegate) this.propertyChanged, (Delegate) value);
+        this.propertyChanged = (PropertyChangedEventHandler) Delegate.Combine(this.propertyChanged, value);
       }
       remove
       {
-        this.propertyChanged = (PropertyChangedEventHandler) Delegate.Remove((Delegate) this.propertyChanged, (Delegate) value);
+        this.propertyChanged = (PropertyChangedEventHandler) Delegate.Remove(this.propertyChanged, value);
       }
     }
 
@@ -814,7 +814,7 @@ namespace RenveNex
 
     private void InitializeComponent()
     {
-      this.components = (IContainer) new Container();
+      this.components = new Container();
       ComponentResourceManager resources = new ComponentResourceManager(typeof (Slider));
       this.leftImageBox = new PictureBox();
       this.valueTextBox = new TextBox();
@@ -893,7 +893,7 @@ namespace RenveNex
       this._panel1.MouseMove += new MouseEventHandler(this.panel1_MouseMove);
       this._panel1.MouseUp += new MouseEventHandler(this.panel1_MouseUp);
       this._panel1.Paint += new PaintEventHandler(this.slider_Paint);
-      this._panel1.Controls.Add((Control) this.tableLayoutPanel1);
+      this._panel1.Controls.Add(this.tableLayoutPanel1);
 
       // tbSliderLabel
       this.tbSliderLabel.AutoSize = true;
@@ -905,7 +905,7 @@ namespace RenveNex
       this.tbSliderLabel.Margin = new Padding(3, 5, 3, 5);
       this.tbSliderLabel.Name = "tbSliderLabel";
       this.tbSliderLabel.Size = new Size(92, 10);
-      this.personalTooltip.SetToolTip((Control) this.tbSliderLabel, "Label or button.");
+      this.personalTooltip.SetToolTip(this.tbSliderLabel, "Label or button.");
       this.tbSliderLabel.Click += new EventHandler(this.tbSliderLabel_Click);
       this.tbSliderLabel.MouseDown += new MouseEventHandler(this.tbSliderLabel_MouseDown);
 
@@ -930,11 +930,11 @@ namespace RenveNex
       this.Name = "UserControlDroneSlider";
       this.Size = new Size(170, 25);
       this.Load += new EventHandler(this.userControlDroneSlider_Load);
-      this.tableLayoutPanel1.Controls.Add((Control) leftImageBox, 0, 0);
-      this.tableLayoutPanel1.Controls.Add((Control) tbSliderLabel, 1, 0);
-      this.tableLayoutPanel1.Controls.Add((Control) rightImageBox, 2, 0);
-      this.Controls.Add((Control) this.valueTextBox);
-      this.Controls.Add((Control) this._panel1);
+      this.tableLayoutPanel1.Controls.Add(leftImageBox, 0, 0);
+      this.tableLayoutPanel1.Controls.Add(tbSliderLabel, 1, 0);
+      this.tableLayoutPanel1.Controls.Add(rightImageBox, 2, 0);
+      this.Controls.Add(this.valueTextBox);
+      this.Controls.Add(this._panel1);
       ((ISupportInitialize) this.leftImageBox).EndInit();
       ((ISupportInitialize) this.rightImageBox).EndInit();
       ((ISupportInitialize) this.pictureBox).EndInit();
