@@ -50,7 +50,7 @@ namespace RenveNex
             }
         }
 
-        private void HoverButton_MouseDouleClick(object sender, MouseEventArgs e)
+        private void HoverButton_MouseDoubleClick(object sender, MouseEventArgs e)
         {
             HoverButton_MouseClick(sender, e);
         }

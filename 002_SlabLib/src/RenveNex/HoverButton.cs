@@ -215,22 +215,22 @@ namespace RenveNex
         /// </summary>
         private void SetSubControlBehavior()
         {
-            foreach (Control C in this.Controls)
+            foreach (Control control in this.Controls)
             {
                 //set the behavior data
-                C.MouseEnter += new System.EventHandler(this.HoverButton_MouseEnter);
+                control.MouseEnter += new System.EventHandler(this.HoverButton_MouseEnter);
 
-                C.MouseLeave += new System.EventHandler(this.HoverButton_MouseLeave);
+                control.MouseLeave += new System.EventHandler(this.HoverButton_MouseLeave);
 
-                C.MouseDown += new MouseEventHandler(this.HoverButton_MouseDown);
+                control.MouseDown += new MouseEventHandler(this.HoverButton_MouseDown);
 
-                C.MouseUp += new MouseEventHandler(this.HoverButton_MouseUp);
+                control.MouseUp += new MouseEventHandler(this.HoverButton_MouseUp);
 
-                C.MouseMove += new MouseEventHandler(this.HoverButton_MouseMove);
+                control.MouseMove += new MouseEventHandler(this.HoverButton_MouseMove);
 
-                C.MouseClick += new MouseEventHandler(this.HoverButton_MouseClick);
+                control.MouseClick += new MouseEventHandler(this.HoverButton_MouseClick);
 
-                C.MouseDoubleClick += new MouseEventHandler(this.HoverButton_MouseDouleClick);
+                control.MouseDoubleClick += new MouseEventHandler(this.HoverButton_MouseDoubleClick);
             }
         }
 
@@ -263,7 +263,7 @@ namespace RenveNex
                 {
                     if (Click != null)
                     {
-                        Click((object)this, new EventArgs());
+                        Click(this, new EventArgs());
                     }
                 }
             }
