@@ -56,7 +56,7 @@ namespace RenveNex
         private System.Windows.Forms.TextBox alphaTextBox;
         private System.Windows.Forms.Label alphaLabel;
         private System.Windows.Forms.GroupBox rgbGroupBox;
-        private System.Windows.Forms.Panel huePanel;
+        private System.Windows.Forms.Panel alphaSliderPanel;
 
         /// <summary>
         /// Value handed to and read back from the caller of the dialog.
@@ -120,7 +120,7 @@ namespace RenveNex
             MoveAlphaPointer();
             hueSliderPanel.Invalidate();
             colorFieldPanel.Invalidate();
-            huePanel.Invalidate();
+            alphaSliderPanel.Invalidate();
         }
 
 		/// <summary>
@@ -134,27 +134,27 @@ namespace RenveNex
 		
 // Main functions
 		
-		void SetRed(int R)
+		void SetRed(int red)
 		{
 			Color c = SelectedColor;
-			SetColor(Color.FromArgb(c.A, R, c.G, c.B));
+			SetColor(Color.FromArgb(c.A, red, c.G, c.B));
 		}
 
-		void SetGreen(int G)
+		void SetGreen(int green)
 		{
 			Color c = SelectedColor;
-			SetColor(Color.FromArgb(c.A, c.R, G, c.B));
+			SetColor(Color.FromArgb(c.A, c.R, green, c.B));
 		}
 
-		void SetBlue(int B)
+		void SetBlue(int blue)
 		{
 			Color c = SelectedColor;
-			SetColor(Color.FromArgb(c.A, c.R, c.G, B));
+			SetColor(Color.FromArgb(c.A, c.R, c.G, blue));
 		}
 
-		void SetAlpha(int A)
+		void SetAlpha(int alpha)
 		{
-			hslColor.Alpha = A;
+			hslColor.Alpha = alpha;
 			SetColor(hslColor.ToColor());
 		}
 
@@ -203,7 +203,7 @@ namespace RenveNex
 		void AlphaSlider_MouseMove(object sender, MouseEventArgs e)
 		{
 			if (e.Button != MouseButtons.Left) return;
-			hslColor.Alpha = (int)System.Math.Round(Clamp(e.X, huePanel.Width - 1) * 255.0 / (huePanel.Width - 1));
+			hslColor.Alpha = (int)System.Math.Round(Clamp(e.X, alphaSliderPanel.Width - 1) * 255.0 / (alphaSliderPanel.Width - 1));
 			UpdateFromPanel(sender);
 		}
 
@@ -220,7 +220,7 @@ namespace RenveNex
 		
 		void MoveAlphaPointer()
 		{
-			alphaMarker.Left = (int)(hslColor.Alpha / 255.0 * (huePanel.Width - 1)) - alphaMarker.Width / 2;
+			alphaMarker.Left = (int)(hslColor.Alpha / 255.0 * (alphaSliderPanel.Width - 1)) - alphaMarker.Width / 2;
 		}
 // Local TextBoxes changes
 		void RedTextBox_TextChanged(object sender, EventArgs e)
@@ -268,11 +268,11 @@ namespace RenveNex
 		/// <summary>
 		/// The alpha slider: the colour from transparent to opaque.
 		/// </summary>
-		void HuePanel_Paint(object sender, PaintEventArgs e)
+		void AlphaSlider_Paint(object sender, PaintEventArgs e)
         {
             Color c = SelectedColor;
-            using (var brush = new LinearGradientBrush(huePanel.ClientRectangle, Color.FromArgb(0, c), Color.FromArgb(255, c), LinearGradientMode.Horizontal))
-                e.Graphics.FillRectangle(brush, huePanel.ClientRectangle);
+            using (var brush = new LinearGradientBrush(alphaSliderPanel.ClientRectangle, Color.FromArgb(0, c), Color.FromArgb(255, c), LinearGradientMode.Horizontal))
+                e.Graphics.FillRectangle(brush, alphaSliderPanel.ClientRectangle);
         }
 
 		void PreviewPanel_Paint(object sender, PaintEventArgs e)
@@ -283,22 +283,22 @@ namespace RenveNex
 		/// <summary>
 		/// The colour field of a hue: saturation across, lightness down.
 		/// </summary>
-		void PaintGradient(PaintEventArgs e, Panel p, double val)
+		void PaintGradient(PaintEventArgs e, Panel p, double hue)
         {
             int w = p.Width, h = p.Height;
             using (var bitmap = new Bitmap(w, h))
             {
                 for (int y = 0; y < h; y++)
                     for (int x = 0; x < w; x++)
-                        bitmap.SetPixel(x, y, new HSLColor(val, x / (double)(w - 1), 1 - y / (double)(h - 1)).ToColor());
+                        bitmap.SetPixel(x, y, new HSLColor(hue, x / (double)(w - 1), 1 - y / (double)(h - 1)).ToColor());
                 e.Graphics.DrawImage(bitmap, 0, 0);
             }
         }
 
-		void PaintPreview(PaintEventArgs e, Panel p, String h)
+		void PaintPreview(PaintEventArgs e, Panel p, String hex)
         {
-            if (!IsValidHex(h)) return;
-            using (var brush = new SolidBrush(Color.FromArgb(int.Parse(h, NumberStyles.HexNumber))))
+            if (!IsValidHex(hex)) return;
+            using (var brush = new SolidBrush(Color.FromArgb(int.Parse(hex, NumberStyles.HexNumber))))
                 e.Graphics.FillRectangle(brush, p.ClientRectangle);
         }
 // Set Text to Label
@@ -310,19 +310,19 @@ namespace RenveNex
             SelectedColor = ((Control)sender).BackColor;
         }
 //Hex validation
-		bool IsValidHex(String h)
+		bool IsValidHex(String hex)
         {
             int v;
-            return (h.Length == 6 || h.Length == 8) && int.TryParse(h, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out v);
+            return (hex.Length == 6 || hex.Length == 8) && int.TryParse(hex, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out v);
         }
 
 		/// <summary>
 		/// A whole number from 0 to 255.
 		/// </summary>
-		bool IsNumeric(String h)
+		bool IsNumeric(String text)
         {
             int v;
-            return int.TryParse(h, NumberStyles.None, CultureInfo.InvariantCulture, out v) && v <= 255;
+            return int.TryParse(text, NumberStyles.None, CultureInfo.InvariantCulture, out v) && v <= 255;
         }
 
 		protected override void Dispose(bool disposing)
@@ -364,12 +364,12 @@ namespace RenveNex
             this.colorFieldMarker = new Label { Size = new Size(5, 5), BackColor = Color.White, BorderStyle = BorderStyle.FixedSingle, Enabled = false };
             this.colorFieldPanel.Controls.Add(this.colorFieldMarker);
             this.alphaCaptionLabel = Caption(this, "Alpha", 8, 274);
-            this.huePanel = new Panel { Location = new Point(50, 272), Size = new Size(242, 16), BorderStyle = BorderStyle.FixedSingle };
-            this.huePanel.Paint += HuePanel_Paint;
-            this.huePanel.MouseDown += AlphaSlider_MouseDown;
-            this.huePanel.MouseMove += AlphaSlider_MouseMove;
+            this.alphaSliderPanel = new Panel { Location = new Point(50, 272), Size = new Size(242, 16), BorderStyle = BorderStyle.FixedSingle };
+            this.alphaSliderPanel.Paint += AlphaSlider_Paint;
+            this.alphaSliderPanel.MouseDown += AlphaSlider_MouseDown;
+            this.alphaSliderPanel.MouseMove += AlphaSlider_MouseMove;
             this.alphaMarker = new Label { Size = new Size(3, 16), BackColor = Color.Black, Enabled = false };
-            this.huePanel.Controls.Add(this.alphaMarker);
+            this.alphaSliderPanel.Controls.Add(this.alphaMarker);
             this.previewPanel = new Panel { Location = new Point(300, 8), Size = new Size(120, 50), BorderStyle = BorderStyle.FixedSingle };
             this.previewPanel.Paint += PreviewPanel_Paint;
 
@@ -403,7 +403,7 @@ namespace RenveNex
             var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(345, 296) };
             this.AcceptButton = ok;
             this.CancelButton = cancel;
-            this.Controls.AddRange(new Control[] { hueSliderPanel, colorFieldPanel, huePanel, previewPanel, rgbGroupBox, hexGroupBox, ok, cancel });
+            this.Controls.AddRange(new Control[] { hueSliderPanel, colorFieldPanel, alphaSliderPanel, previewPanel, rgbGroupBox, hexGroupBox, ok, cancel });
             this.ClientSize = new Size(428, 328);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
