@@ -16,7 +16,7 @@ namespace RenveNex
         private double opacityValue;
         private double opacityStep;
 
-        private static System.Threading.Thread thread1;
+        private static System.Threading.Thread splashThread;
         /// <summary>
         /// Chooses the display mode; DisplayForever makes the splash topmost, every other mode
         /// leaves it non-topmost.
@@ -72,9 +72,9 @@ namespace RenveNex
         /// </summary>
         public static void Shutdown()
         {
-            if (thread1 == null)
+            if (splashThread == null)
                 return;
-            for (int i = 0; i < 500 && thread1.IsAlive && (_splashSingleton == null || !_splashSingleton.IsHandleCreated); i++)
+            for (int i = 0; i < 500 && splashThread.IsAlive && (_splashSingleton == null || !_splashSingleton.IsHandleCreated); i++)
                 Thread.Sleep(10);
             Splash splash = _splashSingleton;
             if (splash != null && splash.IsHandleCreated)
@@ -83,8 +83,8 @@ namespace RenveNex
                 catch (ObjectDisposedException) { }
                 catch (InvalidOperationException) { }
             }
-            thread1.Join();
-            thread1 = null;
+            splashThread.Join();
+            splashThread = null;
         }
 
         private static void ExecuteStartProgram()
@@ -96,12 +96,12 @@ namespace RenveNex
         /// </summary>
         public static void CreateSplash()
         {
-            if (thread1 != null)
+            if (splashThread != null)
                 return;
-            thread1 = new Thread(parent != null ? new ThreadStart(ThreadProcCurve) : new ThreadStart(ThreadProc));
-            thread1.IsBackground = true;
-            thread1.SetApartmentState(ApartmentState.STA);
-            thread1.Start();
+            splashThread = new Thread(parent != null ? new ThreadStart(ThreadProcWithParent) : new ThreadStart(ThreadProc));
+            splashThread.IsBackground = true;
+            splashThread.SetApartmentState(ApartmentState.STA);
+            splashThread.Start();
         }
 
         Splash()
@@ -113,7 +113,7 @@ namespace RenveNex
         /// Thread entry that also raises the parent before the splash runs and sends it back once
         /// the splash's message loop ends.
         /// </summary>
-        private static void ThreadProcCurve()
+        private static void ThreadProcWithParent()
         {
 
             _splashSingleton = new Splash();
