@@ -153,11 +153,11 @@ namespace RenveNex
 
       // The device context must go back through ReleaseHdc before this Graphics object is used
       // again.
-      IntPtr num = e.Graphics.GetHdc();
+      IntPtr hdc = e.Graphics.GetHdc();
 
       FORMATRANGE formatrange = default(FORMATRANGE);
-      formatrange.hdcTarget = num;
-      formatrange.hdc = num;
+      formatrange.hdcTarget = hdc;
+      formatrange.hdc = hdc;
       formatrange.rcPage = rectToPrint;//page rect
       formatrange.rc = rectToPrint;//area to render
       formatrange.chrg.cpMin = charFrom;//Starting char point for printing
@@ -167,14 +167,14 @@ namespace RenveNex
       IntPtr wparam = new IntPtr(1);//If 0 doesn't do anything, else do
       IntPtr lparam = FormatRangeToPointer(formatrange);
       // 1081 is EM_FORMATRANGE (WM_USER + 57). Its result is the next character position.
-      IntPtr num2 = SendMessage(base.Handle, 1081, wparam, lparam);
+      IntPtr nextChar = SendMessage(base.Handle, 1081, wparam, lparam);
 
       // A null lParam frees the control's cached formatting information.
       SendMessage(base.Handle, 1081, new IntPtr(0), new IntPtr(0));
       Marshal.FreeCoTaskMem(lparam);
-      e.Graphics.ReleaseHdc(num);
+      e.Graphics.ReleaseHdc(hdc);
 
-      return num2.ToInt32();
+      return nextChar.ToInt32();
     }
 
     private void shiftF1ToolStripMenuItem_Click(object sender, EventArgs e)
