@@ -17,8 +17,7 @@ namespace RenveNex
         /// </summary>
         static public SizeF MeasureText(Control control)
         {
-            string text = control.Text;
-            return MeasureText(control, text);
+            return MeasureText(control, control.Text);
         }
 
         static public SizeF MeasureText(Control control, string text)
@@ -37,8 +36,7 @@ namespace RenveNex
         /// </summary>
         static public Size MeasureTextInt(Control control)
         {
-            string text = control.Text;
-            return MeasureTextInt(control, text);
+            return MeasureTextInt(control, control.Text);
         }
 
         static public Size MeasureTextInt(Control control, string text)

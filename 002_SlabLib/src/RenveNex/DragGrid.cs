@@ -163,8 +163,7 @@ namespace RenveNex
                 System.Drawing.Point p = PointToClient(new Point(e.X, e.Y));
 
                 //Get the index of the item the mouse is currently over.
-                int currRowIndex = HitTest(p.X, p.Y).RowIndex;
-                endDragRowIdx = currRowIndex;
+                endDragRowIdx = HitTest(p.X, p.Y).RowIndex;
 
                 //If the mouse position has not changed, do not bother painting the
                 //drag arrow.
