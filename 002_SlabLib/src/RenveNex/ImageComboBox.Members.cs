@@ -11,7 +11,7 @@ namespace RenveNex
     /// </summary>
     public partial class ImageComboBox
     {
-        private Font[] mFontMySize;
+        private Font[] mFonts;
 
         public event EventHandler SelectedIndexChanged;
 
@@ -102,7 +102,7 @@ namespace RenveNex
             this.comboBox.DrawItem += comboBox_DrawAnyItem;
             this.comboBox.SelectedIndexChanged += comboBox_SelectedIndexChanged;
             this.mItems = new List<CboxItem>();
-            this.mFontMySize = new[] { new Font(Font.FontFamily, 7), new Font(Font.FontFamily, 8), Font };
+            this.mFonts = new[] { new Font(Font.FontFamily, 7), new Font(Font.FontFamily, 8), Font };
             this.Controls.Add(this.comboBox);
             this.Size = new Size(200, 21);
         }

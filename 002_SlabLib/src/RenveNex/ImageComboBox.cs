@@ -59,51 +59,50 @@ namespace RenveNex
         {
             // enable SetPixel for faster color changing
             int i;
-            int Y_Axis, X_Axis = 0;
+            int y, x = 0;
             // A new 10 by 15 bitmap; only rows 7 to 12 are painted, so the rest stays as created.
-            Bitmap mNewImage = new Bitmap(10, 15);
-            Color mAimColor = new Color();
-            Color mShiftColor = new Color();
-            int mColorAlpha;
-            int mColorRed;
-            int mColorGreen;
-            int mColorBlue;
-            int mShiftAlpha;
-            int mShiftRed;
-            int mShiftGreen;
-            int mShiftBlue;
+            Bitmap headerImage = new Bitmap(10, 15);
+            Color sampleColor = new Color();
+            Color previousColor = new Color();
+            int alpha;
+            int red;
+            int green;
+            int blue;
+            int previousAlpha;
+            int previousRed;
+            int previousGreen;
+            int previousBlue;
             // Six rows, each one step darker than the last: at row 10 the shade is 3, so each
             // channel of the sample colour is lowered by 3.
-            for (Y_Axis = 7; Y_Axis < 13; Y_Axis++)// colors
+            for (y = 7; y < 13; y++)// colors
             {
 
-                var row = Y_Axis;
-                var shade = row - 7;
+                var shade = y - 7;
 
                 // Samples pixel (0, 12) of the first image, so the list must already contain an
                 // image at least 13 pixels tall.
-                mAimColor = ((Bitmap)imageList.Images[0]).GetPixel(0, 12);
+                sampleColor = ((Bitmap)imageList.Images[0]).GetPixel(0, 12);
 				
                 // A channel below the shade stays at 0.
-                mColorRed = System.Math.Max(0, mAimColor.R - shade);
-                mColorGreen = System.Math.Max(0, mAimColor.G - shade);
-                mColorBlue = System.Math.Max(0, mAimColor.B - shade);
-                mColorAlpha = mAimColor.A;
+                red = System.Math.Max(0, sampleColor.R - shade);
+                green = System.Math.Max(0, sampleColor.G - shade);
+                blue = System.Math.Max(0, sampleColor.B - shade);
+                alpha = sampleColor.A;
 
-                mShiftColor = mNewImage.GetPixel(0, Y_Axis);
-                mShiftRed = mShiftColor.R;
-                mShiftGreen = mShiftColor.G;
-                mShiftBlue = mShiftColor.B;
-                mShiftAlpha = mShiftColor.A;
+                previousColor = headerImage.GetPixel(0, y);
+                previousRed = previousColor.R;
+                previousGreen = previousColor.G;
+                previousBlue = previousColor.B;
+                previousAlpha = previousColor.A;
 
                 // Columns 0 to 8 are filled, so column 9 is left unpainted.
                 for (i = 0; i < 9; i++)
                 {
-                    mNewImage.SetPixel(i, Y_Axis,
-                        Color.FromArgb(mColorAlpha, mColorRed, mColorGreen, mColorBlue));
+                    headerImage.SetPixel(i, y,
+                        Color.FromArgb(alpha, red, green, blue));
                 }
             }
-            imageList.Images.Add(mNewImage);
+            imageList.Images.Add(headerImage);
         }
         #endregion
 
@@ -188,10 +187,10 @@ namespace RenveNex
                     extIndent = -5;
                 }
                 // Text is placed a quarter of the measured string height below the item top.
-                e.Graphics.DrawString((string)comboBox.Items[e.Index], new Font(mFontMySize[2], FontStyle.Regular)
+                e.Graphics.DrawString((string)comboBox.Items[e.Index], new Font(mFonts[2], FontStyle.Regular)
                    , Brushes.Black,
                   e.Bounds.X + 17 + mItems[e.Index].indent * 17 + 5 + extIndent,
-                  e.Bounds.Y + ControlUtils.CalculateStringSizeByPixel((string)comboBox.Items[e.Index], new Font(mFontMySize[2], FontStyle.Regular), e.Bounds.Width, e.Bounds.Height).Height / 4);
+                  e.Bounds.Y + ControlUtils.CalculateStringSizeByPixel((string)comboBox.Items[e.Index], new Font(mFonts[2], FontStyle.Regular), e.Bounds.Width, e.Bounds.Height).Height / 4);
 
             }
         }
