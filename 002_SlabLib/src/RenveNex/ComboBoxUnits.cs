@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 using GarviZo;
 using static GarviZo.Measurement;
-using GarviZo.ParsingLib;
 
 namespace RenveNex
 {

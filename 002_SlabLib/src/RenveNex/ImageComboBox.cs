@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Windows;
 
 using static GarviZo.Measurement;
-using FENDETOHelperLib;
 
 namespace RenveNex
 {
