@@ -28,7 +28,7 @@ namespace RenveNex
     private Color thumbColor = Color.White;
     private Color thumbColor2 = Color.Black;
     private string sliderTooltip = "Use the mouse to change the value.";
-    private bool plusButtonOveride = false;
+    private bool plusButtonOverride = false;
     private Point p1;
     private Point p2;
     private PropertyChangedEventHandler propertyChanged;
@@ -694,15 +694,15 @@ namespace RenveNex
 
     /// <summary>
     /// A press sets the dragging flag. The value is taken from the current thumb position only when
-    /// the press is over the slider or plusButtonOveride is set, and that override is consumed.
+    /// the press is over the slider or plusButtonOverride is set, and that override is consumed.
     /// </summary>
     private void tbSliderLabel_MouseDown(object sender, MouseEventArgs e)
     {
       this.isMouseDown = true;
       this.pressedOverSlider = this.isOverSlider(sender, e);
-      if (!this.pressedOverSlider && !this.plusButtonOveride)
+      if (!this.pressedOverSlider && !this.plusButtonOverride)
         return;
-      this.plusButtonOveride = false;
+      this.plusButtonOverride = false;
       // Dragging stays on only when the thumb sits at or beyond either half-thumb margin.
       this.isMouseDown = this.thumbX <= (double)(this.ThumbWidth / 2) || this.thumbX >= (double)(this.SliderPanelWidth - this.ThumbWidth / 2);
       this.pressedOverSlider = false;
