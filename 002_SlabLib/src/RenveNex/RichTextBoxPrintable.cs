@@ -112,7 +112,7 @@ namespace RenveNex
     /// Wired to EndPrint, so the position goes back to 0 when a job finishes and the next print or
     /// preview starts from the first character.
     /// </summary>
-    private void printDocument1_BeginPrint(object sender, PrintEventArgs e)//reset start of printer to 0.
+    private void printDocument1_EndPrint(object sender, PrintEventArgs e)//reset start of printer to 0.
     {
       this.m_PrintStartChar = 0;
     }
@@ -191,7 +191,7 @@ namespace RenveNex
     }
 
     /// <summary>
-    /// The preview runs the same BeginPrint/PrintPage handlers as a real print.
+    /// The preview runs the same EndPrint/PrintPage handlers as a real print.
     /// </summary>
     private void printPreviewToolStripMenuItem_Click(object sender, EventArgs e)
     {
@@ -260,7 +260,7 @@ namespace RenveNex
       this.printPreviewDialog1.Name = "printPreviewDialog1";
       this.printPreviewDialog1.Visible = false;
       this.printDocument1.DocumentName = "RTF Document";
-      this.printDocument1.EndPrint += this.printDocument1_BeginPrint;
+      this.printDocument1.EndPrint += this.printDocument1_EndPrint;
       this.printDocument1.PrintPage += this.printDocument1_PrintPage;
       this.shiftF1ToolStripMenuItem.Text = "Print";
       this.shiftF1ToolStripMenuItem.ShortcutKeys = Keys.Shift | Keys.F1;
