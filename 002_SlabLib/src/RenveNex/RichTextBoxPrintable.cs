@@ -112,7 +112,7 @@ namespace RenveNex
     /// Wired to EndPrint, so the position goes back to 0 when a job finishes and the next print or
     /// preview starts from the first character.
     /// </summary>
-    private void printDocument1_BeginPrint(object sender, PrintEventArgs e)//reset start of printer to 0.
+    private void printDocument1_EndPrint(object sender, PrintEventArgs e)//reset start of printer to 0.
     {
       this.m_PrintStartChar = 0;
     }
@@ -153,11 +153,11 @@ namespace RenveNex
 
       // The device context must go back through ReleaseHdc before this Graphics object is used
       // again.
-      IntPtr num = e.Graphics.GetHdc();
+      IntPtr hdc = e.Graphics.GetHdc();
 
       FORMATRANGE formatrange = default(FORMATRANGE);
-      formatrange.hdcTarget = num;
-      formatrange.hdc = num;
+      formatrange.hdcTarget = hdc;
+      formatrange.hdc = hdc;
       formatrange.rcPage = rectToPrint;//page rect
       formatrange.rc = rectToPrint;//area to render
       formatrange.chrg.cpMin = charFrom;//Starting char point for printing
@@ -167,14 +167,14 @@ namespace RenveNex
       IntPtr wparam = new IntPtr(1);//If 0 doesn't do anything, else do
       IntPtr lparam = FormatRangeToPointer(formatrange);
       // 1081 is EM_FORMATRANGE (WM_USER + 57). Its result is the next character position.
-      IntPtr num2 = SendMessage(base.Handle, 1081, wparam, lparam);
+      IntPtr nextChar = SendMessage(base.Handle, 1081, wparam, lparam);
 
       // A null lParam frees the control's cached formatting information.
       SendMessage(base.Handle, 1081, new IntPtr(0), new IntPtr(0));
       Marshal.FreeCoTaskMem(lparam);
-      e.Graphics.ReleaseHdc(num);
+      e.Graphics.ReleaseHdc(hdc);
 
-      return num2.ToInt32();
+      return nextChar.ToInt32();
     }
 
     private void shiftF1ToolStripMenuItem_Click(object sender, EventArgs e)
@@ -191,7 +191,7 @@ namespace RenveNex
     }
 
     /// <summary>
-    /// The preview runs the same BeginPrint/PrintPage handlers as a real print.
+    /// The preview runs the same EndPrint/PrintPage handlers as a real print.
     /// </summary>
     private void printPreviewToolStripMenuItem_Click(object sender, EventArgs e)
     {
@@ -260,7 +260,7 @@ namespace RenveNex
       this.printPreviewDialog1.Name = "printPreviewDialog1";
       this.printPreviewDialog1.Visible = false;
       this.printDocument1.DocumentName = "RTF Document";
-      this.printDocument1.EndPrint += this.printDocument1_BeginPrint;
+      this.printDocument1.EndPrint += this.printDocument1_EndPrint;
       this.printDocument1.PrintPage += this.printDocument1_PrintPage;
       this.shiftF1ToolStripMenuItem.Text = "Print";
       this.shiftF1ToolStripMenuItem.ShortcutKeys = Keys.Shift | Keys.F1;
