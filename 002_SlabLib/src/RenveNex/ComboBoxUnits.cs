@@ -3,6 +3,7 @@ using System.Windows.Forms;
 
 using GarviZo;
 using static GarviZo.Measurement;
+using GarviZo.ParsingLib;
 
 namespace RenveNex
 {

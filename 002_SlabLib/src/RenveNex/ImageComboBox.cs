@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.Windows;
 
 using static GarviZo.Measurement;
+using FENDETOHelperLib;
 
 namespace RenveNex
 {
