@@ -4,7 +4,7 @@ namespace PririRen.Internal
     {
         GarviZo.BasicPoint p0;
         GarviZo.BasicPoint p1;
-        private bool flag;
+        private bool anchored;
         public TriangleType(GarviZo.BasicPoint a) : this()
         {
             p0 = a;
@@ -18,11 +18,10 @@ namespace PririRen.Internal
         public void Anchor(GarviZo.BasicPoint a)
         {
             // Only the first call takes effect; later calls do nothing.
-            if (!this.flag)
+            if (!this.anchored)
             {
-                this.flag = true;
-                // GetEnd is read before the flag changes the result? No: flag is set first, so
-                // this stores p0 as the second point.
+                this.anchored = true;
+                // anchored is already set, so GetEnd returns p0, which becomes the second point.
                 this.Set(a, this.GetEnd());
             }
         }
@@ -47,7 +46,7 @@ namespace PririRen.Internal
         public GarviZo.BasicPoint GetEnd()
         {
             // Before Anchor the end is p1; after it the end is p0.
-            if (!this.flag)
+            if (!this.anchored)
             {
                 return this.p1;
             }
