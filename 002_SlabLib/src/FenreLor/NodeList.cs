@@ -22,7 +22,7 @@ namespace FenreLor
         {
             // Null slots are skipped, and values compare with object.Equals so null values match
             // each other.
-            return this.Find(lambda => lambda != null && Equals(lambda.Value, value));
+            return this.Find(node => node != null && Equals(node.Value, value));
         }
     }
 }

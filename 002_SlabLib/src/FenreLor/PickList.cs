@@ -78,7 +78,7 @@ namespace FenreLor
             if (_picks.Count <= 0)
                 return false;
             int count = 0;
-            _picks.ForEach(lambda => { if (lambda.contour == item) count++; });
+            _picks.ForEach(pick => { if (pick.contour == item) count++; });
             return (count == _picks.Count);
         }
 
