@@ -195,8 +195,7 @@ namespace PririRen
         /// </summary>
         public BasicLine L23()
         {
-            BasicLine l = new BasicLine(GetPoint(2), GetPoint(3));
-            return l;
+            return new BasicLine(GetPoint(2), GetPoint(3));
         }
 
         /// <summary>
@@ -204,8 +203,7 @@ namespace PririRen
         /// </summary>
         public BasicLine L12()
         {
-            BasicLine l = new BasicLine(GetPoint(1), GetPoint(2));
-            return l;
+            return new BasicLine(GetPoint(1), GetPoint(2));
         }
 
         /// <summary>
@@ -213,8 +211,7 @@ namespace PririRen
         /// </summary>
         public BasicLine L01()
         {
-            BasicLine l = new BasicLine(GetPoint(0), GetPoint(1));
-            return l;
+            return new BasicLine(GetPoint(0), GetPoint(1));
         }
 
 
@@ -223,8 +220,7 @@ namespace PririRen
         /// </summary>
         public BasicLine L30()
         {
-            BasicLine l = new BasicLine(GetPoint(3), GetPoint(0));
-            return l;
+            return new BasicLine(GetPoint(3), GetPoint(0));
         }
         #endregion
 
