@@ -103,8 +103,8 @@ namespace PririRen
                 if (double.IsNaN(rotation))
                     rotation = 0;
                 // Not a plain minimum of the corner X values: the corners are projected onto the
-                // rotated axis (see ThermometerMinXCoordinate).
-                return ThermometerMinXCoordinate(this, true, rotation);
+                // rotated axis (see MinRotatedCoordinate).
+                return MinRotatedCoordinate(this, true, rotation);
             }
         }
 
@@ -115,9 +115,9 @@ namespace PririRen
                 double rotation = m_Rotation;
                 if (double.IsNaN(rotation))
                     rotation = 0;
-                // Passing false selects the rotated Y axis, so despite the method name this is the
+                // Passing false selects the rotated Y axis, so this is the
                 // minimum along that axis.
-                return ThermometerMinXCoordinate(this, false, rotation);
+                return MinRotatedCoordinate(this, false, rotation);
             }
         }
         #endregion
@@ -235,30 +235,30 @@ namespace PririRen
         /// Projects every corner onto the rotated X axis (ortho true: x·cos + y·sin) or the rotated
         /// Y axis (ortho false: y·cos − x·sin) and returns the smallest value.
         /// </summary>
-        double ThermometerMinXCoordinate(BasicRectangle2D a, bool ortho, double theta)
+        double MinRotatedCoordinate(BasicRectangle2D a, bool ortho, double theta)
         { //computes the points of a rotated rectangle in the rotated space and returns the smallest coordinate
             double angle = theta;
 
-            double xred = 0;
+            double minimum = 0;
 
             // The branches differ only in the order the corners are visited; both take the minimum
             // of all four.
             if (((theta * (180.0 / GlobalArguments.Pi)) >= 90 && (theta * (180.0 / GlobalArguments.Pi)) < 180) || ((a.GetPoint(0).X < 0 && a.GetPoint(0).Y < 0)))
             {
-                xred = ((ortho == true) ? (a.GetPoint(0).X * System.Math.Cos(angle) + a.GetPoint(0).Y * System.Math.Sin(angle)) : (a.GetPoint(0).Y * System.Math.Cos(angle) - a.GetPoint(0).X * System.Math.Sin(angle)));
-                xred = GarviZo.Math.Minimum(xred, ((ortho == true) ? (a.GetPoint(1).X * System.Math.Cos(angle) + a.GetPoint(1).Y * System.Math.Sin(angle)) : (a.GetPoint(1).Y * System.Math.Cos(angle) - a.GetPoint(1).X * System.Math.Sin(angle))));
-                xred = GarviZo.Math.Minimum(xred, ((ortho == true) ? (a.GetPoint(2).X * System.Math.Cos(angle) + a.GetPoint(2).Y * System.Math.Sin(angle)) : (a.GetPoint(2).Y * System.Math.Cos(angle) - a.GetPoint(2).X * System.Math.Sin(angle))));
-                xred = GarviZo.Math.Minimum(xred, ((ortho == true) ? (a.GetPoint(3).X * System.Math.Cos(angle) + a.GetPoint(3).Y * System.Math.Sin(angle)) : (a.GetPoint(3).Y * System.Math.Cos(angle) - a.GetPoint(3).X * System.Math.Sin(angle))));
+                minimum = ((ortho == true) ? (a.GetPoint(0).X * System.Math.Cos(angle) + a.GetPoint(0).Y * System.Math.Sin(angle)) : (a.GetPoint(0).Y * System.Math.Cos(angle) - a.GetPoint(0).X * System.Math.Sin(angle)));
+                minimum = GarviZo.Math.Minimum(minimum, ((ortho == true) ? (a.GetPoint(1).X * System.Math.Cos(angle) + a.GetPoint(1).Y * System.Math.Sin(angle)) : (a.GetPoint(1).Y * System.Math.Cos(angle) - a.GetPoint(1).X * System.Math.Sin(angle))));
+                minimum = GarviZo.Math.Minimum(minimum, ((ortho == true) ? (a.GetPoint(2).X * System.Math.Cos(angle) + a.GetPoint(2).Y * System.Math.Sin(angle)) : (a.GetPoint(2).Y * System.Math.Cos(angle) - a.GetPoint(2).X * System.Math.Sin(angle))));
+                minimum = GarviZo.Math.Minimum(minimum, ((ortho == true) ? (a.GetPoint(3).X * System.Math.Cos(angle) + a.GetPoint(3).Y * System.Math.Sin(angle)) : (a.GetPoint(3).Y * System.Math.Cos(angle) - a.GetPoint(3).X * System.Math.Sin(angle))));
             }
             else
             {
-                xred = ((ortho == true) ? a.GetPoint(0).X * System.Math.Cos(angle) + a.GetPoint(0).Y * System.Math.Sin(angle) : (a.GetPoint(0).Y * System.Math.Cos(angle) - a.GetPoint(0).X * System.Math.Sin(angle)));
-                xred = GarviZo.Math.Minimum(xred, ((ortho == true) ? a.GetPoint(3).X * System.Math.Cos(angle) + a.GetPoint(3).Y * System.Math.Sin(angle) : (a.GetPoint(3).Y * System.Math.Cos(angle) - a.GetPoint(3).X * System.Math.Sin(angle))));
-                xred = GarviZo.Math.Minimum(xred, ((ortho == true) ? a.GetPoint(2).X * System.Math.Cos(angle) + a.GetPoint(2).Y * System.Math.Sin(angle) : (a.GetPoint(2).Y * System.Math.Cos(angle) - a.GetPoint(2).X * System.Math.Sin(angle))));
-                xred = GarviZo.Math.Minimum(xred, ((ortho == true) ? a.GetPoint(1).X * System.Math.Cos(angle) + a.GetPoint(1).Y * System.Math.Sin(angle) : (a.GetPoint(1).Y * System.Math.Cos(angle) - a.GetPoint(1).X * System.Math.Sin(angle))));
+                minimum = ((ortho == true) ? a.GetPoint(0).X * System.Math.Cos(angle) + a.GetPoint(0).Y * System.Math.Sin(angle) : (a.GetPoint(0).Y * System.Math.Cos(angle) - a.GetPoint(0).X * System.Math.Sin(angle)));
+                minimum = GarviZo.Math.Minimum(minimum, ((ortho == true) ? a.GetPoint(3).X * System.Math.Cos(angle) + a.GetPoint(3).Y * System.Math.Sin(angle) : (a.GetPoint(3).Y * System.Math.Cos(angle) - a.GetPoint(3).X * System.Math.Sin(angle))));
+                minimum = GarviZo.Math.Minimum(minimum, ((ortho == true) ? a.GetPoint(2).X * System.Math.Cos(angle) + a.GetPoint(2).Y * System.Math.Sin(angle) : (a.GetPoint(2).Y * System.Math.Cos(angle) - a.GetPoint(2).X * System.Math.Sin(angle))));
+                minimum = GarviZo.Math.Minimum(minimum, ((ortho == true) ? a.GetPoint(1).X * System.Math.Cos(angle) + a.GetPoint(1).Y * System.Math.Sin(angle) : (a.GetPoint(1).Y * System.Math.Cos(angle) - a.GetPoint(1).X * System.Math.Sin(angle))));
             }
 
-            return xred;
+            return minimum;
         }
         #endregion
 
