@@ -12,7 +12,7 @@ namespace FenreLor
         /// <summary>
         /// Marks a rejected pick: no entity, NaN parameter, view -1, and Valid is false.
         /// </summary>
-        public readonly static Pick BadPick = new Pick((IBasicGeometry)null, TParameter.NaN, (Contour)null, default(BasicInfiniteLine), -1);
+        public readonly static Pick BadPick = new Pick(null, TParameter.NaN, null, default(BasicInfiniteLine), -1);
 
 
         public bool worldCoordinate;
@@ -62,8 +62,7 @@ namespace FenreLor
             if (entity == null || !entity.Exists())
                 return (BasicVector)StandInNullObject.GetNull(typeof(BasicVector));
             // The tangent is taken at the picked parameter as a linear value.
-            BasicVector v = entity.MakeTangent(entityT.AsLinear);
-            return v;
+            return entity.MakeTangent(entityT.AsLinear);
         }
 
         public IBasicGeometry MakeTransformedEntity()
