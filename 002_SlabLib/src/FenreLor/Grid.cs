@@ -277,7 +277,7 @@ namespace FenreLor
 
             // p is the change in cell width between the west and east sides, scaled by half of
             // 2048.
-            float p = (float)(udPlusOne - ud) * (scanLineMiddle / 2);
+            float p = (udPlusOne - ud) * (scanLineMiddle / 2);
             float d = (float)center.correctedLocation.X * scanLineMiddle;
 
             // Interpolates from the center's corrected X using the fractional parts of the
@@ -326,8 +326,8 @@ namespace FenreLor
         public static ExposureStatus GetExposureStatus(int exposureDelta, out double t)
         {
             const int grayCardNotFoundDelta = 300;
-            const int overExposedDelta = -100;
-            const double smallestOfAll01 = 0.01;
+            const int underExposedDelta = -100;
+            const double bandMargin = 0.01;
             if (exposureDelta >= grayCardNotFoundDelta)
             {
                 t = 0;
@@ -338,25 +338,25 @@ namespace FenreLor
                 t = 0;
                 return ExposureStatus.OverExposed;
             }
-            if (exposureDelta <= overExposedDelta)
+            if (exposureDelta <= underExposedDelta)
             {
                 t = 0;
                 return ExposureStatus.UnderExposed;
             }
             // should now be between 0 and negative 100
-            int value = Math.Abs(exposureDelta - overExposedDelta);
+            int value = Math.Abs(exposureDelta - underExposedDelta);
             // the highest delta that reaches here is 0
             const int maximumExpected = 0;
             // t runs over 100 steps from -100; for example a delta of -50 gives 50 / 100 = 0.5,
             // which falls in GoodExposure, between the moderately dark and bright bands.
-            t = Math.Min((double)value / (maximumExpected - overExposedDelta), 1.0);
-            if (t >= (1.0 - smallestOfAll01))
+            t = Math.Min((double)value / (maximumExpected - underExposedDelta), 1.0);
+            if (t >= (1.0 - bandMargin))
                 return ExposureStatus.VeryBright;
-            if (t >= (0.5 + smallestOfAll01))
+            if (t >= (0.5 + bandMargin))
                 return ExposureStatus.ModeratelyBright;
-            if (t <= (smallestOfAll01))
+            if (t <= (bandMargin))
                 return ExposureStatus.VeryDark;
-            if (t <= (0.5 - smallestOfAll01))
+            if (t <= (0.5 - bandMargin))
                 return ExposureStatus.ModeratelyDark;
             return ExposureStatus.GoodExposure;
         }
@@ -496,14 +496,14 @@ namespace FenreLor
             // a zero point.
             finalGrid = new GridPoint[XCount, YCount];
             // fill in final grid with correct location... x and y flipped
-            for (int o = 0; o < YCount; o++)
+            for (int y = 0; y < YCount; y++)
             {
-                for (int p = 0; p < XCount; p++)
+                for (int x = 0; x < XCount; x++)
                 {
-                    if (o >= board.Count || p >= board[o].Count)
-                        finalGrid[p, o] = new GridPoint(new BasicPoint());
+                    if (y >= board.Count || x >= board[y].Count)
+                        finalGrid[x, y] = new GridPoint(new BasicPoint());
                     else
-                        finalGrid[p, o] = board[o][p];
+                        finalGrid[x, y] = board[y][x];
                 }
             }
         }
