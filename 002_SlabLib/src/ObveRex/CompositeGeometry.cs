@@ -116,13 +116,13 @@ namespace ObveRex
 		public BasicPoint ParametricPoint(TParameter t)
 		{
 		    BreakRecord at = GetBreakRecord(t);
-		    return components[at.GetIndex()].ParametricPoint(at.GetParameter2());
+		    return components[at.GetIndex()].ParametricPoint(at.GetParameter());
 		}
 
 		public BasicVector ParametricVector(TParameter t)
 		{
 		    BreakRecord at = GetBreakRecord(t);
-		    return components[at.GetIndex()].ParametricVector(at.GetParameter2());
+		    return components[at.GetIndex()].ParametricVector(at.GetParameter());
 		}
 
 		private BreakRecord GetBreakRecord(TParameter t)
@@ -222,7 +222,7 @@ namespace ObveRex
 				this._Index = i;
 			}
 
-			public TParameter GetParameter2()
+			public TParameter GetParameter()
 			{
 				return this._ParameterT;
 			}
@@ -276,8 +276,8 @@ namespace ObveRex
 		        BreakRecord at = GetBreakRecord(t);
 		        IBasicGeometry cut = components[at.GetIndex()];
 		        components.RemoveRange(at.GetIndex(), components.Count - at.GetIndex());
-		        if (at.GetParameter2() > 0.0)
-		            components.Add(cut.Break(new List<TParameter> { at.GetParameter2() })[0]);
+		        if (at.GetParameter() > 0.0)
+		            components.Add(cut.Break(new List<TParameter> { at.GetParameter() })[0]);
 		    }
 		    else if (t > 1.0)
 		    {
