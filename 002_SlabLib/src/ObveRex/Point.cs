@@ -1,8 +1,7 @@
 namespace ObveRex
 {
 	/// <summary>
-	/// The kinds of primitive an entity can be. The entity model of the program that fills these
-	/// is not part of these sources; the DXF export asks for them.
+	/// The kinds of primitive an entity can be; the DXF export asks for them.
 	/// </summary>
 	public enum EntityPrimitive
 	{
