@@ -328,10 +328,10 @@ namespace CalvoTia
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public ModifyListItemChange(StateTrackingList<T> target, int idx, T before, T after)
+            public ModifyListItemChange(StateTrackingList<T> target, int index, T before, T after)
             {
                 _originator = target;
-                index = idx;
+                this.index = index;
                 this.before = before;
                 this.after = after;
             }
@@ -350,10 +350,10 @@ namespace CalvoTia
             /// transaction can collapse into a single undo step.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public override bool Combine(AbstractStateChange a)
+            public override bool Combine(AbstractStateChange following)
             {
                 // A later edit of the same slot keeps this change's before and takes its after.
-                ModifyListItemChange next = a as ModifyListItemChange;
+                ModifyListItemChange next = following as ModifyListItemChange;
                 if (next == null || next._originator != _originator || next.index != index)
                     return false;
                 after = next.after;
