@@ -133,47 +133,47 @@ namespace ZENTAREN
                 _color = value;
             }
         }
-        void AddGeometry(IBasicGeometry a)
+        void AddGeometry(IBasicGeometry geometry)
         {
-            if ((a as IEntity)?.Primitive == EntityPrimitive.Point)
+            if ((geometry as IEntity)?.Primitive == EntityPrimitive.Point)
             {
-                var pid = (a as Point)?.PrimitiveInterface as DXFPrimitiveInterface;
-                var dip = pid.GetPrimitiveType() as DXFPrimitiveInterface_DXFImportProperties;
-                if (dip.DisplayAsPoint)
+                var primitive = (geometry as Point)?.PrimitiveInterface as DXFPrimitiveInterface;
+                var importProperties = primitive.GetPrimitiveType() as DXFPrimitiveInterface_DXFImportProperties;
+                if (importProperties.DisplayAsPoint)
                 {
-                    var dxd = new DxfCircle(ConvertBasicPoint2D(a.ToGeometryPainter2d().Point));
-                    dxd.Radius = dip.Diameter.ToM();
-                    var pen = (a as enhancedGeometry).Pen;
+                    var circle = new DxfCircle(ConvertBasicPoint2D(geometry.ToGeometryPainter2d().Point));
+                    circle.Radius = importProperties.Diameter.ToM();
+                    var pen = (geometry as enhancedGeometry).Pen;
                     if (pen != null)
-                        dxd.Color = Convert(pen.Color);
-                    Objects.Add(dxd);
+                        circle.Color = Convert(pen.Color);
+                    Objects.Add(circle);
                     return;
                 }
             }
-            var o = a.ToDXFEntity();
-            if (o != null)
+            var entity = geometry.ToDXFEntity();
+            if (entity != null)
             {
                 if (!_color.IsEmpty)
-                    o.Color = Convert(_color);
+                    entity.Color = Convert(_color);
                 else
-                    o.Color = EntityColors.ByLayer;
+                    entity.Color = EntityColors.ByLayer;
                 VerifyCurrentLayer();
-                o.Layer = _writeLayer;
-                Objects.Add(o);
+                entity.Layer = _writeLayer;
+                Objects.Add(entity);
             }
         }
 
         public bool WriteGeometry(List<IBasicGeometry> contour)
         {
-            contour.ForEach(a =>
+            contour.ForEach(geometry =>
             {
-                AddGeometry(a);
+                AddGeometry(geometry);
             });
             return true;
         }
-        DxfLwPolyline CreatePolyline(BasicPoint a)
+        DxfLwPolyline CreatePolyline(BasicPoint point)
         {
-            return new DxfLwPolyline(ConvertBasicPoint2D(a));
+            return new DxfLwPolyline(ConvertBasicPoint2D(point));
         }
         public bool WriteGeometry(IBasicGeometry g)
         {
@@ -252,7 +252,7 @@ namespace ZENTAREN
         }
         void WriteEntityCollection(DxfEntityCollection collection)
         {
-            bool t = FlattenOnWrite; 
+            bool flattenOnWrite = FlattenOnWrite; 
             for (int i = 0; i < collection.Count; i++)
             {
                 DxfEntity entity = collection[i];
@@ -280,7 +280,7 @@ namespace ZENTAREN
                     }
                 }
             }
-            FlattenOnWrite = t;
+            FlattenOnWrite = flattenOnWrite;
         }
 
         #endregion
@@ -327,21 +327,21 @@ namespace ZENTAREN
                 _dataDelegate -= value;
             }
         }
-        static bool IsAnnotationLayer(DxfLayer a)
+        static bool IsAnnotationLayer(DxfLayer layer)
         {
-            if (a.Name.Contains("dim"))
+            if (layer.Name.Contains("dim"))
                 return true;
-            if (a.Name.Contains("text"))
+            if (layer.Name.Contains("text"))
                 return false;
-            if (a.Name.Contains("tb"))
+            if (layer.Name.Contains("tb"))
                 return true;
-            if (a.Name.Contains("of"))
+            if (layer.Name.Contains("of"))
                 return true;
-            if (a.Name.Contains("anno"))
+            if (layer.Name.Contains("anno"))
                 return true;
-            if (a.Name.Contains("label"))
+            if (layer.Name.Contains("label"))
                 return false;
-            if (a.Name.Contains("number"))
+            if (layer.Name.Contains("number"))
                 return false;
             return false;
         }
