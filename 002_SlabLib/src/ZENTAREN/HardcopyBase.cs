@@ -157,8 +157,7 @@ namespace ZENTAREN
         }
         public DialogResult SetupPrinter()
         {
-            DialogResult dlg = ShowPrintSetupDialog();
-            return dlg;
+            return ShowPrintSetupDialog();
         }
         void PrintDocument_PrintPage(object sender, PrintPageEventArgs ev)
         {
@@ -179,7 +178,7 @@ namespace ZENTAREN
                         ev.PageBounds.Height,
                         ev.Graphics);
                 else
-                    singlePageHandlers[_pageCounter - bitmapPages]((int)ev.PageBounds.Width, (int)ev.PageBounds.Height, ev.Graphics);
+                    singlePageHandlers[_pageCounter - bitmapPages](ev.PageBounds.Width, ev.PageBounds.Height, ev.Graphics);
             }
             _pageCounter++;
             ev.HasMorePages = (pages != null && _pageCounter < pages.Count) ||
