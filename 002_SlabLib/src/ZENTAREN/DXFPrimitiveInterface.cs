@@ -1,8 +1,7 @@
 namespace ZENTAREN
 {
 	/// <summary>
-	/// The DXF side of a point entity's primitive: the properties it was imported with. The DXF
-	/// import that fills it is not part of these sources.
+	/// The DXF side of a point entity's primitive: the properties it was imported with.
 	/// </summary>
 	public class DXFPrimitiveInterface
 	{
