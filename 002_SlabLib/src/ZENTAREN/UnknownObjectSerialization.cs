@@ -22,14 +22,14 @@ namespace ZENTAREN
             stream.Close();
             return o;
         }
-        static string ToByteString(byte[] a)
+        static string ToByteString(byte[] bytes)
         {
             StringBuilder sb = new StringBuilder();
-            for (int i = 0; i < a.Length; i++)
+            for (int i = 0; i < bytes.Length; i++)
             {
                 if (i > 0)
                     sb.Append(" ");
-                sb.Append((int)a[i]);
+                sb.Append((int)bytes[i]);
             }
             return sb.ToString();
         }
@@ -76,8 +76,8 @@ namespace ZENTAREN
         }
         public static MemoryStream GetMemoryStream(string s)
         {
-            var binaryData2 = (new Regex(" ").Split(s)).Where(i => i != String.Empty).Select(i => (byte)Convert.ToInt32(i)).ToArray();
-            return new MemoryStream(binaryData2);
+            var bytes = (new Regex(" ").Split(s)).Where(i => i != String.Empty).Select(i => (byte)Convert.ToInt32(i)).ToArray();
+            return new MemoryStream(bytes);
         }
     }
 }
