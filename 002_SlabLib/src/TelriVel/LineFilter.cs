@@ -72,33 +72,33 @@ namespace TelriVel
                 while (end + 1 < relaxedStart.Count)
                 {
                     BasicLine next = new BasicLine(relaxedStart[start], relaxedStart[end + 1]);
-                    if (Bcut(ref next, start, end + 1))
+                    if (MustCut(ref next, start, end + 1))
                         break;
                     end++;
                 }
                 result.Add(relaxedStart[end]);
-                swap(ref start, end);
+                MoveTo(ref start, end);
             }
             return result;
         }
 
         /// <summary>
-        /// Moves a on to b.
+        /// Moves position on to target.
         /// </summary>
-        private void swap(ref int a, int b)
+        private void MoveTo(ref int position, int target)
         {
-            a = b;
+            position = target;
         }
 
         /// <summary>
-        /// True if a point of the relaxed path strictly between i and e is farther than the
-        /// tolerance from the segment a, so the path must be cut there.
+        /// True if a point of the relaxed path strictly between from and to is farther than the
+        /// tolerance from the segment, so the path must be cut there.
         /// </summary>
-        private bool Bcut(ref BasicLine a, int i, int e)
+        private bool MustCut(ref BasicLine segment, int from, int to)
         {
-            for (int k = i + 1; k < e; k++)
+            for (int k = from + 1; k < to; k++)
             {
-                if (relaxed[k].distanceToLine(a) > tolerance)
+                if (relaxed[k].distanceToLine(segment) > tolerance)
                     return true;
             }
             return false;
