@@ -463,8 +463,8 @@ namespace FenreLor
                     break;
                 XCount++;
                 // add the new column at the start of every row
-                foreach (List<GridPoint> gpPointList in board)
-                    gpPointList.Insert(0, rawPointList[west]);
+                foreach (List<GridPoint> row in board)
+                    row.Insert(0, rawPointList[west]);
             }
             // find neighbors going in the positive x direction (+1,0)
             // using old method to account for missed lines, but update existing lines
@@ -490,8 +490,8 @@ namespace FenreLor
                 }
             }
             // making final grid
-            foreach (List<GridPoint> gpPointList in board)
-                gpPointList.Sort((a, b) => a.correctedLocation.X.CompareTo(b.correctedLocation.X));
+            foreach (List<GridPoint> row in board)
+                row.Sort((a, b) => a.correctedLocation.X.CompareTo(b.correctedLocation.X));
             // finalGrid is indexed [x, y] while board is [row][column]; cells past a short row get
             // a zero point.
             finalGrid = new GridPoint[XCount, YCount];
@@ -525,31 +525,31 @@ namespace FenreLor
                 distortionMin = 0;
         }
 
-        private void ColorListOfGridPoints(GridPoint a)
+        private void ColorListOfGridPoints(GridPoint point)
         {
             // don't color white or gray values
-            if (a.initialR == 1.0)
+            if (point.initialR == 1.0)
                 return;
-            if (a.initialG == 1.0)
+            if (point.initialG == 1.0)
                 return;
-            if (a.initialB == 1.0)
+            if (point.initialB == 1.0)
                 return;
             int count = serializedGrid.Count;
             for (int i = 0; i < count; i++)
             {
-                if (serializedGrid[i].Contains(a))
+                if (serializedGrid[i].Contains(point))
                 {
                     // remove from serializedGrid and store in new list column R
-                    serializedGrid[i].Remove(a);
+                    serializedGrid[i].Remove(point);
                     // A point already present is moved to the front of the first column.
-                    serializedGrid[0].Insert(0, a);
+                    serializedGrid[0].Insert(0, point);
                     return;
                 }
             }
             // create a new column
             serializedGrid.Add(new List<GridPoint>());
             // Place GridPoint in column
-            serializedGrid[count].Insert(0, a);
+            serializedGrid[count].Insert(0, point);
             // move first column to end
             List<GridPoint> firstColumn = serializedGrid[0];
             serializedGrid.RemoveAt(0);
