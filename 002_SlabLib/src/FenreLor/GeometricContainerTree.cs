@@ -93,9 +93,9 @@ namespace FenreLor
 			    // The root (no container) holds everything.
 			    return container == null || container.Contains(element);
 			}
-			private bool IsContainedDirectlyBy(GeometricContainerTreeNode<S> newChild)
+			private bool IsContainedDirectlyBy(GeometricContainerTreeNode<S> parent)
 			{
-			    return newChild.CanContain(container);
+			    return parent.CanContain(container);
 			}
 			
 			public System.Collections.Generic.IEnumerator<S> GetEnumerator()
