@@ -235,7 +235,7 @@ namespace PririRen
         /// Projects every corner onto the rotated X axis (ortho true: x·cos + y·sin) or the rotated
         /// Y axis (ortho false: y·cos − x·sin) and returns the smallest value.
         /// </summary>
-        double MinRotatedCoordinate(BasicRectangle2D a, bool ortho, double theta)
+        double MinRotatedCoordinate(BasicRectangle2D rect, bool ortho, double theta)
         { //computes the points of a rotated rectangle in the rotated space and returns the smallest coordinate
             double angle = theta;
 
@@ -243,19 +243,19 @@ namespace PririRen
 
             // The branches differ only in the order the corners are visited; both take the minimum
             // of all four.
-            if (((theta * (180.0 / GlobalArguments.Pi)) >= 90 && (theta * (180.0 / GlobalArguments.Pi)) < 180) || ((a.GetPoint(0).X < 0 && a.GetPoint(0).Y < 0)))
+            if (((theta * (180.0 / GlobalArguments.Pi)) >= 90 && (theta * (180.0 / GlobalArguments.Pi)) < 180) || ((rect.GetPoint(0).X < 0 && rect.GetPoint(0).Y < 0)))
             {
-                minimum = ((ortho == true) ? (a.GetPoint(0).X * System.Math.Cos(angle) + a.GetPoint(0).Y * System.Math.Sin(angle)) : (a.GetPoint(0).Y * System.Math.Cos(angle) - a.GetPoint(0).X * System.Math.Sin(angle)));
-                minimum = GarviZo.Math.Minimum(minimum, ((ortho == true) ? (a.GetPoint(1).X * System.Math.Cos(angle) + a.GetPoint(1).Y * System.Math.Sin(angle)) : (a.GetPoint(1).Y * System.Math.Cos(angle) - a.GetPoint(1).X * System.Math.Sin(angle))));
-                minimum = GarviZo.Math.Minimum(minimum, ((ortho == true) ? (a.GetPoint(2).X * System.Math.Cos(angle) + a.GetPoint(2).Y * System.Math.Sin(angle)) : (a.GetPoint(2).Y * System.Math.Cos(angle) - a.GetPoint(2).X * System.Math.Sin(angle))));
-                minimum = GarviZo.Math.Minimum(minimum, ((ortho == true) ? (a.GetPoint(3).X * System.Math.Cos(angle) + a.GetPoint(3).Y * System.Math.Sin(angle)) : (a.GetPoint(3).Y * System.Math.Cos(angle) - a.GetPoint(3).X * System.Math.Sin(angle))));
+                minimum = ((ortho == true) ? (rect.GetPoint(0).X * System.Math.Cos(angle) + rect.GetPoint(0).Y * System.Math.Sin(angle)) : (rect.GetPoint(0).Y * System.Math.Cos(angle) - rect.GetPoint(0).X * System.Math.Sin(angle)));
+                minimum = GarviZo.Math.Minimum(minimum, ((ortho == true) ? (rect.GetPoint(1).X * System.Math.Cos(angle) + rect.GetPoint(1).Y * System.Math.Sin(angle)) : (rect.GetPoint(1).Y * System.Math.Cos(angle) - rect.GetPoint(1).X * System.Math.Sin(angle))));
+                minimum = GarviZo.Math.Minimum(minimum, ((ortho == true) ? (rect.GetPoint(2).X * System.Math.Cos(angle) + rect.GetPoint(2).Y * System.Math.Sin(angle)) : (rect.GetPoint(2).Y * System.Math.Cos(angle) - rect.GetPoint(2).X * System.Math.Sin(angle))));
+                minimum = GarviZo.Math.Minimum(minimum, ((ortho == true) ? (rect.GetPoint(3).X * System.Math.Cos(angle) + rect.GetPoint(3).Y * System.Math.Sin(angle)) : (rect.GetPoint(3).Y * System.Math.Cos(angle) - rect.GetPoint(3).X * System.Math.Sin(angle))));
             }
             else
             {
-                minimum = ((ortho == true) ? a.GetPoint(0).X * System.Math.Cos(angle) + a.GetPoint(0).Y * System.Math.Sin(angle) : (a.GetPoint(0).Y * System.Math.Cos(angle) - a.GetPoint(0).X * System.Math.Sin(angle)));
-                minimum = GarviZo.Math.Minimum(minimum, ((ortho == true) ? a.GetPoint(3).X * System.Math.Cos(angle) + a.GetPoint(3).Y * System.Math.Sin(angle) : (a.GetPoint(3).Y * System.Math.Cos(angle) - a.GetPoint(3).X * System.Math.Sin(angle))));
-                minimum = GarviZo.Math.Minimum(minimum, ((ortho == true) ? a.GetPoint(2).X * System.Math.Cos(angle) + a.GetPoint(2).Y * System.Math.Sin(angle) : (a.GetPoint(2).Y * System.Math.Cos(angle) - a.GetPoint(2).X * System.Math.Sin(angle))));
-                minimum = GarviZo.Math.Minimum(minimum, ((ortho == true) ? a.GetPoint(1).X * System.Math.Cos(angle) + a.GetPoint(1).Y * System.Math.Sin(angle) : (a.GetPoint(1).Y * System.Math.Cos(angle) - a.GetPoint(1).X * System.Math.Sin(angle))));
+                minimum = ((ortho == true) ? rect.GetPoint(0).X * System.Math.Cos(angle) + rect.GetPoint(0).Y * System.Math.Sin(angle) : (rect.GetPoint(0).Y * System.Math.Cos(angle) - rect.GetPoint(0).X * System.Math.Sin(angle)));
+                minimum = GarviZo.Math.Minimum(minimum, ((ortho == true) ? rect.GetPoint(3).X * System.Math.Cos(angle) + rect.GetPoint(3).Y * System.Math.Sin(angle) : (rect.GetPoint(3).Y * System.Math.Cos(angle) - rect.GetPoint(3).X * System.Math.Sin(angle))));
+                minimum = GarviZo.Math.Minimum(minimum, ((ortho == true) ? rect.GetPoint(2).X * System.Math.Cos(angle) + rect.GetPoint(2).Y * System.Math.Sin(angle) : (rect.GetPoint(2).Y * System.Math.Cos(angle) - rect.GetPoint(2).X * System.Math.Sin(angle))));
+                minimum = GarviZo.Math.Minimum(minimum, ((ortho == true) ? rect.GetPoint(1).X * System.Math.Cos(angle) + rect.GetPoint(1).Y * System.Math.Sin(angle) : (rect.GetPoint(1).Y * System.Math.Cos(angle) - rect.GetPoint(1).X * System.Math.Sin(angle))));
             }
 
             return minimum;
@@ -436,12 +436,12 @@ namespace PririRen
         /// <summary>
         /// Returns 1 if the point is to the right of the line, -1 if it is to the left and 0 if it is on it
         /// </summary>
-        private double OffsetPoint(ref BasicLine a, ref BasicPoint b)
+        private double OffsetPoint(ref BasicLine line, ref BasicPoint point)
         {
             double uSide, uTest;
             // Exact zero is needed for the 0 result; floating-point noise gives ±1 instead.
-            uSide = (b.X - a.StartPoint.X) * (a.EndPoint.Y - a.StartPoint.Y);
-            uTest = (b.Y - a.StartPoint.Y) * (a.EndPoint.X - a.StartPoint.X);
+            uSide = (point.X - line.StartPoint.X) * (line.EndPoint.Y - line.StartPoint.Y);
+            uTest = (point.Y - line.StartPoint.Y) * (line.EndPoint.X - line.StartPoint.X);
 
             double t = uSide - uTest;
             if (t > 0.0) // is to the right
