@@ -5,24 +5,24 @@ namespace PririRen.Internal
         GarviZo.BasicPoint p0;
         GarviZo.BasicPoint p1;
         private bool anchored;
-        public TriangleType(GarviZo.BasicPoint a) : this()
+        public TriangleType(GarviZo.BasicPoint point) : this()
         {
-            p0 = a;
+            p0 = point;
         }
-        public TriangleType(PririRen.BasicLine a) : this()
+        public TriangleType(PririRen.BasicLine line) : this()
         {
-            p0 = a.StartPoint;
-            p1 = a.EndPoint;
+            p0 = line.StartPoint;
+            p1 = line.EndPoint;
         }
 
-        public void Anchor(GarviZo.BasicPoint a)
+        public void Anchor(GarviZo.BasicPoint point)
         {
             // Only the first call takes effect; later calls do nothing.
             if (!this.anchored)
             {
                 this.anchored = true;
                 // anchored is already set, so GetEnd returns p0, which becomes the second point.
-                this.Set(a, this.GetEnd());
+                this.Set(point, this.GetEnd());
             }
         }
 
