@@ -60,10 +60,10 @@ namespace PririRen
         /// <summary>
         /// Returns true if the point is within tolerance of the last added point
         /// </summary>
-        private bool Match(ref BasicPoint a, double tolerance)
+        private bool Match(ref BasicPoint point, double tolerance)
         {
             // Throws if no points have been added yet.
-            return a.Distance(points[points.Count - 1]) < tolerance;
+            return point.Distance(points[points.Count - 1]) < tolerance;
         }
         /* Postconditions: The point has been added to the line strip,
             and the points list if a similar point does not exist in the list, within
