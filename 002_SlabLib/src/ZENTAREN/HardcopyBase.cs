@@ -164,11 +164,11 @@ namespace ZENTAREN
             int bitmapPages = pages == null ? 0 : pages.Count;
             if (pages != null && _pageCounter < pages.Count)
             {
-                Image pg = pages[_pageCounter];
+                Image page = pages[_pageCounter];
                 if (!_borderless)
-                    ev.Graphics.DrawImage(pg, new Point(ev.PageBounds.Left, ev.PageBounds.Top));
+                    ev.Graphics.DrawImage(page, new Point(ev.PageBounds.Left, ev.PageBounds.Top));
                 else
-                    ev.Graphics.DrawImage(pg, ev.PageBounds);
+                    ev.Graphics.DrawImage(page, ev.PageBounds);
             }
             else if (singlePageHandlers != null && _pageCounter - bitmapPages < singlePageHandlers.Count)
             {
@@ -186,7 +186,7 @@ namespace ZENTAREN
         }
         DialogResult ShowPrintSetupDialog()
         {
-            DialogResult d;
+            DialogResult result;
             PrintDialog dlg = new PrintDialog();
             dlg.PrintToFile = true;
             dlg.UseEXDialog = true;
@@ -194,11 +194,11 @@ namespace ZENTAREN
             dlg.ShowNetwork = true;
             dlg.ShowHelp = true;
             dlg.PrinterSettings = PrinterSettings;
-            d = dlg.ShowDialog();
+            result = dlg.ShowDialog();
             if (pd != null)
                 pd.PrinterSettings = dlg.PrinterSettings;
             _printerSettings = dlg.PrinterSettings;
-            return (d);
+            return (result);
         }
 
         public bool Disposed
