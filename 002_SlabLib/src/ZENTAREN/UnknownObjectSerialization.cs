@@ -38,10 +38,10 @@ namespace ZENTAREN
             if (obj == null)
                 return null;
             BinaryFormatter formatter = new BinaryFormatter();
-            MemoryStream writer = new MemoryStream();
-            formatter.Serialize(writer, obj);
-            string currentContent = GetString(writer);
-            writer.Close();
+            MemoryStream stream = new MemoryStream();
+            formatter.Serialize(stream, obj);
+            string currentContent = GetString(stream);
+            stream.Close();
             return currentContent;
         }
 
