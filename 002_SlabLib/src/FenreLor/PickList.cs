@@ -51,8 +51,7 @@ namespace FenreLor
 
         public bool AddPick(IBasicGeometry entity, TParameter entityT, Contour parent, BasicInfiniteLine pickLine, int view)
         {
-            Pick p = new Pick(entity, entityT, parent, pickLine, view);
-            return AddPick(p);
+            return AddPick(new Pick(entity, entityT, parent, pickLine, view));
         }
 
         public Pick LastPick
