@@ -6,8 +6,7 @@ using PelleVio;
 namespace PririRen
 {
     /// <summary>
-    /// A plain value holder. The two Equals overrides and GetHashCode are compared field by field
-    /// only in Equals.
+    /// A plain value holder; Equals compares it field by field.
     /// </summary>
     public struct BasicHelix
     {
