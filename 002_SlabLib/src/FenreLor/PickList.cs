@@ -51,8 +51,7 @@ namespace FenreLor
 
         public bool AddPick(IBasicGeometry entity, TParameter entityT, Contour parent, BasicInfiniteLine pickLine, int view)
         {
-            Pick p = new Pick(entity, entityT, parent, pickLine, view);
-            return AddPick(p);
+            return AddPick(new Pick(entity, entityT, parent, pickLine, view));
         }
 
         public Pick LastPick
@@ -78,7 +77,7 @@ namespace FenreLor
             if (_picks.Count <= 0)
                 return false;
             int count = 0;
-            _picks.ForEach(lambda => { if (lambda.contour == item) count++; });
+            _picks.ForEach(pick => { if (pick.contour == item) count++; });
             return (count == _picks.Count);
         }
 

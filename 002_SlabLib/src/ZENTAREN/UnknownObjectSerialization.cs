@@ -22,14 +22,14 @@ namespace ZENTAREN
             stream.Close();
             return o;
         }
-        static string ToByteString(byte[] a)
+        static string ToByteString(byte[] bytes)
         {
             StringBuilder sb = new StringBuilder();
-            for (int i = 0; i < a.Length; i++)
+            for (int i = 0; i < bytes.Length; i++)
             {
                 if (i > 0)
                     sb.Append(" ");
-                sb.Append((int)a[i]);
+                sb.Append((int)bytes[i]);
             }
             return sb.ToString();
         }
@@ -38,10 +38,10 @@ namespace ZENTAREN
             if (obj == null)
                 return null;
             BinaryFormatter formatter = new BinaryFormatter();
-            MemoryStream writer = new MemoryStream();
-            formatter.Serialize(writer, obj);
-            string currentContent = GetString(writer);
-            writer.Close();
+            MemoryStream stream = new MemoryStream();
+            formatter.Serialize(stream, obj);
+            string currentContent = GetString(stream);
+            stream.Close();
             return currentContent;
         }
 
@@ -76,8 +76,8 @@ namespace ZENTAREN
         }
         public static MemoryStream GetMemoryStream(string s)
         {
-            var binaryData2 = (new Regex(" ").Split(s)).Where(i => i != String.Empty).Select(i => (byte)Convert.ToInt32(i)).ToArray();
-            return new MemoryStream(binaryData2);
+            var bytes = (new Regex(" ").Split(s)).Where(i => i != String.Empty).Select(i => (byte)Convert.ToInt32(i)).ToArray();
+            return new MemoryStream(bytes);
         }
     }
 }

@@ -4,26 +4,25 @@ namespace PririRen.Internal
     {
         GarviZo.BasicPoint p0;
         GarviZo.BasicPoint p1;
-        private bool flag;
-        public TriangleType(GarviZo.BasicPoint a) : this()
+        private bool anchored;
+        public TriangleType(GarviZo.BasicPoint point) : this()
         {
-            p0 = a;
+            p0 = point;
         }
-        public TriangleType(PririRen.BasicLine a) : this()
+        public TriangleType(PririRen.BasicLine line) : this()
         {
-            p0 = a.StartPoint;
-            p1 = a.EndPoint;
+            p0 = line.StartPoint;
+            p1 = line.EndPoint;
         }
 
-        public void Anchor(GarviZo.BasicPoint a)
+        public void Anchor(GarviZo.BasicPoint point)
         {
             // Only the first call takes effect; later calls do nothing.
-            if (!this.flag)
+            if (!this.anchored)
             {
-                this.flag = true;
-                // GetEnd is read before the flag changes the result? No: flag is set first, so
-                // this stores p0 as the second point.
-                this.Set(a, this.GetEnd());
+                this.anchored = true;
+                // anchored is already set, so GetEnd returns p0, which becomes the second point.
+                this.Set(point, this.GetEnd());
             }
         }
 
@@ -47,7 +46,7 @@ namespace PririRen.Internal
         public GarviZo.BasicPoint GetEnd()
         {
             // Before Anchor the end is p1; after it the end is p0.
-            if (!this.flag)
+            if (!this.anchored)
             {
                 return this.p1;
             }
