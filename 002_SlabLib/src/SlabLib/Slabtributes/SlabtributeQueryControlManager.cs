@@ -54,7 +54,7 @@ namespace SlabLib.Slabtributes
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void OnSlabtributeChanged_Click()
+		private void RaiseFilterChanged()
         {
 			if (this.onFilterChanged != null)
 				this.onFilterChanged(this.GetQuery());
@@ -96,16 +96,16 @@ namespace SlabLib.Slabtributes
 					badQueries.Add(query);
 			}
 			this._globalLockout = false;
-			this.OnSlabtributeChanged_Click();
+			this.RaiseFilterChanged();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void _setUpControls(List<SlabtributeDef> defs)
+		private void SetUpControls(List<SlabtributeDef> defs)
 		{
 			int index = 0;
 			foreach (SlabtributeDef def in defs)
-				this._bin_add_control(this._visibilityCheck, ref index, def);
-			this._vc_BinSlabCategories(this._queryControls);
+				this.AddQueryControl(this._visibilityCheck, ref index, def);
+			this.ShowQueryControls(this._queryControls);
 			this.SetIdealWidth();
 		}
 
@@ -126,7 +126,7 @@ namespace SlabLib.Slabtributes
 		/// move to.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void _addControl_MouseMove(SlabtributeQueryControl sender, Point pt)
+		private void QueryControl_LabelMouseMove(SlabtributeQueryControl sender, Point pt)
 		{
 			if (this._startDragItem == null || (Control.MouseButtons & MouseButtons.Left) == 0)
 				return;
@@ -141,7 +141,7 @@ namespace SlabLib.Slabtributes
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void _addControl_MouseDown(SlabtributeQueryControl sender, Point pt)
+		private void QueryControl_LabelMouseDown(SlabtributeQueryControl sender, Point pt)
 		{
 			this._startDragItem = sender;
 			this._lastHoverItem = sender;
@@ -152,7 +152,7 @@ namespace SlabLib.Slabtributes
 		/// Releasing a dragged label moves its filter to the marked place.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void _addControl_LabelClick(SlabtributeQueryControl sender, Point pt)
+		private void QueryControl_LabelClick(SlabtributeQueryControl sender, Point pt)
 		{
 			SlabtributeQueryControl moved = this._startDragItem;
 			this._startDragItem = null;
@@ -161,7 +161,7 @@ namespace SlabLib.Slabtributes
 				return;
 			this._queryControls.Remove(moved);
 			this._queryControls.Insert(this._insertIndex, moved);
-			this._vc_BinSlabCategories(this._queryControls);
+			this.ShowQueryControls(this._queryControls);
 		}
 
 		/// <summary>
@@ -169,15 +169,15 @@ namespace SlabLib.Slabtributes
 		/// definition gets none (null).
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private SlabtributeQueryControl _bin_add_control(bool visibilityCheck, ref int index, SlabtributeDef def)
+		private SlabtributeQueryControl AddQueryControl(bool visibilityCheck, ref int index, SlabtributeDef def)
 		{
 			if (visibilityCheck && def.OimInternal)
 				return null;
 			SlabtributeQueryControl control = new SlabtributeQueryControl(def);
-			control.LabelMouseMove += this._addControl_MouseMove;
-			control.LabelMouseDown += this._addControl_MouseDown;
-			control.LabelClick += this._addControl_LabelClick;
-			control.Changed += this._queryControl_Changed;
+			control.LabelMouseMove += this.QueryControl_LabelMouseMove;
+			control.LabelMouseDown += this.QueryControl_LabelMouseDown;
+			control.LabelClick += this.QueryControl_LabelClick;
+			control.Changed += this.QueryControl_Changed;
 			this._queryControls.Insert(index++, control);
 			return control;
 		}
@@ -187,7 +187,7 @@ namespace SlabLib.Slabtributes
 		{
 			this.ClearControls();
 			this._visibilityCheck = visibilityCheck;
-			this._setUpControls(defs);
+			this.SetUpControls(defs);
 		}
 
 		public int MaxLabelWidth
@@ -201,9 +201,9 @@ namespace SlabLib.Slabtributes
 			set
 			{
 				this.maxLabelWidth = value;
-				foreach (SlabtributeQueryControl _queryControl in this._queryControls)
+				foreach (SlabtributeQueryControl control in this._queryControls)
 				{
-					_queryControl.LabelViewWidth = this.maxLabelWidth;
+					control.LabelViewWidth = this.maxLabelWidth;
 				}
 			}
 		}
@@ -215,19 +215,19 @@ namespace SlabLib.Slabtributes
 		{
 			get
 			{
-				int num = 100;
-				foreach (SlabtributeQueryControl _queryControl in this._queryControls)
+				int width = 100;
+				foreach (SlabtributeQueryControl control in this._queryControls)
 				{
 					// Each candidate is control width plus the shared label width plus a 10-pixel
 					// margin. For example, a control requesting 150 with labels of 80 needs 240.
-					num = Math.Max(_queryControl.BestControlSizeRequested + this.MaxLabelWidth + 10, num);
+					width = Math.Max(control.BestControlSizeRequested + this.MaxLabelWidth + 10, width);
 				}
-				return num;
+				return width;
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void _vc_BinSlabCategories(List<SlabtributeQueryControl> controls)
+		private void ShowQueryControls(List<SlabtributeQueryControl> controls)
 		{
 			this.flowLayoutPanel1.SuspendLayout();
 			this.flowLayoutPanel1.Controls.Clear();
@@ -289,8 +289,8 @@ namespace SlabLib.Slabtributes
 				}
 			}
 			this._queryControls = ordered.Concat(this._queryControls.Except(ordered)).ToList();
-			this._vc_BinSlabCategories(this._queryControls);
-			this.OnSlabtributeChanged_Click();
+			this.ShowQueryControls(this._queryControls);
+			this.RaiseFilterChanged();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -298,7 +298,7 @@ namespace SlabLib.Slabtributes
 		{
 			foreach (SlabtributeQueryControl control in this._queryControls)
 				control.QueryEnabled = enableList.Any(d => d.Name == control.Definition.Name);
-			this.OnSlabtributeChanged_Click();
+			this.RaiseFilterChanged();
 		}
 
 		/// <summary>
@@ -314,7 +314,7 @@ namespace SlabLib.Slabtributes
 				control.QueryEnabled = true;
 			}
 			this._globalLockout = false;
-			this.OnSlabtributeChanged_Click();
+			this.RaiseFilterChanged();
 		}
 
 		/// <summary>
@@ -327,7 +327,7 @@ namespace SlabLib.Slabtributes
 			foreach (SlabtributeQueryControl control in this._queryControls)
 				control.Reset();
 			this._globalLockout = false;
-			this.OnSlabtributeChanged_Click();
+			this.RaiseFilterChanged();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -365,10 +365,10 @@ namespace SlabLib.Slabtributes
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void _queryControl_Changed(SlabtributeQueryControl control)
+		private void QueryControl_Changed(SlabtributeQueryControl control)
 		{
 			if (!this._globalLockout)
-				this.OnSlabtributeChanged_Click();
+				this.RaiseFilterChanged();
 		}
 	}
 }
