@@ -299,7 +299,7 @@ namespace SlabLib
             database.slabService.UpdateStorageExtraData(dbSlab.Uid, dataViewName, StoragePathExtraData, dbSlab.SpcTable);
 
             // Attempt to save all elements, set storage last!
-            bool flagReturn = false;
+            bool imageSaved = false;
 
             try
             {
@@ -316,7 +316,7 @@ namespace SlabLib
                 ulong cancelledChecksum = ulong.MaxValue; // Changing the checksum value for an extra update --> first used in cancellation
                 bool saveCompleted = false;
 
-                if ((flagReturn = SaveImage()))
+                if ((imageSaved = SaveImage()))
                 {
                     logger.Log("SaveImage: saved (" + dbSlab.ImgTable + ")...");
 
@@ -413,7 +413,7 @@ namespace SlabLib
                 if (iProgressHandler != null) iProgressHandler.StepProgress = 100;
                 database.slabService.SetStorage(dbSlab.Uid, dataViewName, StoragePathExtraData);
             }
-            return flagReturn;
+            return imageSaved;
         }
 
         /// <summary>
@@ -434,14 +434,14 @@ namespace SlabLib
         /// </summary>
         protected bool SaveImageJpgPng(string target, EditableBitmap source, out ulong checksum)
         {
-            bool flagReturn = true;
+            bool saved = true;
             checksum = 0;
             lock (filesAcccessLocker)
             {
                 string tempResource = Guid.NewGuid().ToString() + ".dat";
-                MemoryStream tesBitmap = source.SaveToMemoryStream(ref file.settings, true,
+                MemoryStream encoded = source.SaveToMemoryStream(ref file.settings, true,
                     new MemoryStream(new byte[58240840], true) { Capacity = 58240840 });
-                using (var bitmapRawData = MemoryFileManager.ms[tempResource] = new MemoryStream(tesBitmap.GetBuffer(), 0, (int)tesBitmap.Length, false, true))
+                using (var bitmapRawData = MemoryFileManager.ms[tempResource] = new MemoryStream(encoded.GetBuffer(), 0, (int)encoded.Length, false, true))
                 {
                     bitmapRawData.Position = 0;
                     int checksumProgress = 0;
@@ -455,11 +455,11 @@ namespace SlabLib
 
                     dbSlab.SetFieldData(target, tempResource, true);
                     source.SetImageType(db: true);
-                    flagReturn = true;
+                    saved = true;
                 }
                 MemoryFileManager.ms.Remove(tempResource);
             }
-            return flagReturn;
+            return saved;
         }
 
         private Bitmap ResourceBitmapLoad(string target, bool delete = false)
@@ -480,10 +480,10 @@ namespace SlabLib
             if (trimmedBitmap == null)
                 return false;
 
-            bool flagReturn = SaveImageJpgPng(dbSlab.ImgTable, trimmedBitmap, out imageChecksum);
+            bool saved = SaveImageJpgPng(dbSlab.ImgTable, trimmedBitmap, out imageChecksum);
             imgBitDepth = trimmedBitmap.BitDepth;
             trimmedBitmap.SetImageType(db: true);
-            return flagReturn;
+            return saved;
         }
 
         protected internal override bool SaveMarkupImage()
@@ -491,9 +491,9 @@ namespace SlabLib
             if (markupBitmap == null)
                 return false;
 
-            bool flagReturn = SaveImageJpgPng(dbSlab.ImgAuxMarkupTable, markupBitmap, out imgMarkupChecksum);
+            bool saved = SaveImageJpgPng(dbSlab.ImgAuxMarkupTable, markupBitmap, out imgMarkupChecksum);
             markupBitmap.SetImageType(db: true);
-            return flagReturn;
+            return saved;
         }
 
         protected internal override bool SavePartialRes()
