@@ -15,14 +15,14 @@ namespace SlabLib
 	public class UpgradeSlab
 	{
 		/// <summary>
-		/// The slab is passed by reference so the upgrade can replace the slab object itself.
-		/// </summary>
-		/// <summary>
 		/// The slabtribute that holds the format of a stored slab, and the brand of the slabs
 		/// upgraded.
 		/// </summary>
 		public const string FormatVersion = "SLAB_FORMAT_VERSION", Format21 = "2.1", Brand = "BRAND";
 
+		/// <summary>
+		/// The slab is passed by reference so the upgrade can replace the slab object itself.
+		/// </summary>
 		private static void UpgradeSlabtributeTo21(SlabtributeDefinitionSet slabtributeDefinition, ref DatabaseSlab slab, Ratio mmPerPixel)
 		{
 			// Values under old names move to the current ones.
@@ -56,7 +56,7 @@ namespace SlabLib
 		/// Upgrades one slab not yet at 2.1: its names, and with convertUnits its lengths, outline
 		/// and usable areas from pixels to millimetres.
 		/// </summary>
-		private static bool UpgradeSlabTo21(SlabsmithDBDataContext db, SlabtributeDefinitionSet slabtributeDefinition, Guid slabID, bool convertUnits, int num)
+		private static bool UpgradeSlabTo21(SlabsmithDBDataContext db, SlabtributeDefinitionSet slabtributeDefinition, Guid slabID, bool convertUnits, int brand)
 		{
 			DatabaseSlab slab = new DatabaseSlab(db, "SlabView", slabID, slabtributeDefinition, false);
 			if (!slab.Restore())
@@ -71,7 +71,7 @@ namespace SlabLib
 			UsableAreas areas = new UsableAreas();
 			areas.AddRange(slab.UsableArea.Select(a => a * mmPerPixel));
 			slab.UsableArea = areas;
-			slab.SetSlabtributeAsDouble(Brand, num, false);
+			slab.SetSlabtributeAsDouble(Brand, brand, false);
 			slab.SetSlabtributeAsText(FormatVersion, Format21, false);
 			foreach (string legacy in db.FENDETOSlabtributes.Columns.Keys.Where(c => SlabtributeDefinitionSet.UpgradeSlabtributeName(c) != c).ToList())
 				db.FENDETOSlabtributes.RemoveSlabtribute(slabID.ToString(), legacy);
