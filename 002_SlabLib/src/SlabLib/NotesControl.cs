@@ -99,20 +99,19 @@ namespace SlabLib
 				note = value;
 
 				//Set operating values
-				SlablibNote temp = note;
 				// Text and Angle are applied before the font fields, and CurrentFont is set last
 				// because its setter recomputes fontFamily, fontSize, fontUnits and fontScale,
 				// overwriting the values just copied from PrivateData.
-				NoteText = temp.Text;
-				Angle = temp.Angle;
-				TextColor = temp.Color;
-				fontFamily = temp.PrivateData.FontFamily;
-				fontSize = temp.PrivateData.FontSize;
-				fontUnits = temp.PrivateData.FontUnits;
-				fontScale = temp.PrivateData.LogicalFontScale;
-				CurrentFont = temp.PrivateData.CurrentFont;
+				NoteText = note.Text;
+				Angle = note.Angle;
+				TextColor = note.Color;
+				fontFamily = note.PrivateData.FontFamily;
+				fontSize = note.PrivateData.FontSize;
+				fontUnits = note.PrivateData.FontUnits;
+				fontScale = note.PrivateData.LogicalFontScale;
+				CurrentFont = note.PrivateData.CurrentFont;
 
-				UpsideDown.Checked = temp.PrivateData.FlipText;
+				UpsideDown.Checked = note.PrivateData.FlipText;
 				Rotate90.Checked = false;
 				Rotate270.Checked = false;
 
@@ -121,7 +120,7 @@ namespace SlabLib
 				ExceptionalRotation = false;//Don't want to reset the rotation due to the upside-down text, again!
 				// An UpsideDownType of 0 or any other unmatched value leaves both rotate boxes
 				// cleared.
-				switch (temp.PrivateData.UpsideDownType) {
+				switch (note.PrivateData.UpsideDownType) {
 					case reRotate270: {
 						TransUpsideDown ();
 						Rotate270.Checked = true;
@@ -165,8 +164,8 @@ namespace SlabLib
 				fontUnits = GraphicsUnit.Pixel;
 				// A non-null CurrentEditFont takes priority over the passed font's family, size and
 				// style; otherwise value's family and style are taken at its size in points.
-				Font temp = (CurrentEditFont != null ? CurrentEditFont : value.LogicalFont (value.SizeInPoints));
-				zoomedFont = new Font (temp.FontFamily, temp.Size, temp.Style, GraphicsUnit.Pixel);
+				Font sourceFont = (CurrentEditFont != null ? CurrentEditFont : value.LogicalFont (value.SizeInPoints));
+				zoomedFont = new Font (sourceFont.FontFamily, sourceFont.Size, sourceFont.Style, GraphicsUnit.Pixel);
 				// BoldButton is only updated for a styled font, so a regular font leaves its
 				// previous checked state.
 				if (zoomedFont.Style != FontStyle.Regular)
