@@ -124,17 +124,14 @@ namespace SlabLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static EditableBitmap CreateBlankBitmap(Millimeter length, Millimeter width)
         {
-            var Height = (int)400;
-            Millimeter _width = length;
-            double ratio = 0.0;
+            int height = 400;
             // Millimetres of slab length per pixel row; for a length of 3000 mm this gives 3000 /
             // 400 = 7.5.
-            ratio = _width / Height;
+            double ratio = length / height;
             // Width in pixels at that same scale: a 1500 mm width at 7.5 mm per pixel gives 200
             // pixels, for a 200 x 400 bitmap.
-            var Width = (int)(width / ratio);
-            EditableBitmap sourceBitmap = new EditableBitmap(Width, Height);
-            return sourceBitmap;
+            int pixelWidth = (int)(width / ratio);
+            return new EditableBitmap(pixelWidth, height);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -166,10 +163,8 @@ namespace SlabLib
             switch (templateType)
             {
                 case TemplateSlab.TemplateTypes.Source:
-                    // ActualLength and ActualWidth are cast to double before being stored as the
-                    // source's full size.
-                    DB.Source.FullLength = (double)DB.Slab.ActualLength;
-                    DB.Source.FullWidth = (double)DB.Slab.ActualWidth;
+                    DB.Source.FullLength = DB.Slab.ActualLength;
+                    DB.Source.FullWidth = DB.Slab.ActualWidth;
                     DB.Source.DocumentLength = DB.Slab.DocumentLength;
                     DB.Source.DocumentWidth = DB.Slab.DocumentWidth;
                     DB.Slab.SlabSource = source;
