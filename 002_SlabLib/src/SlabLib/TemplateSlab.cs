@@ -46,7 +46,7 @@ namespace SlabLib
             // Indexes the blank image with the schema's own primary and secondary indexes and
             // tolerance, with zero offsets.
             qs.SetColorIndexes(sourceBitmap, qs.CDS.PrimaryIndex, qs.CDS.SecondaryIndex, qs.CDS.Tolerance,
-                (byte)0, Millimeter.Zero, Millimeter.Zero);
+                0, Millimeter.Zero, Millimeter.Zero);
             qs.Calculate(true);
             qs.EncodeSourceBitmap(sourceBitmap, length, width);
             // The same length and width are written into the result, slab and source records so

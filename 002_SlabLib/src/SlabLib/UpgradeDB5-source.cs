@@ -140,8 +140,7 @@ namespace SlabLib
         /// </summary>
         private BasicVector ToBasicVector(SizeF source)
         {
-            BasicVector vect = default(BasicVector);
-            return vect;
+            return default(BasicVector);
         } 
 
         private void DrawText(Graphics g, Font font, string s, BasicPoint location, Brush brush)
@@ -342,8 +341,7 @@ namespace SlabLib
             {
                 get
                 {
-                    string result = background.ToArgb().ToString("X8");
-                    return result;
+                    return background.ToArgb().ToString("X8");
                 }
                 set
                 {
@@ -645,9 +643,9 @@ namespace SlabLib
         /// <summary>
         /// The folder of the target directory that holds the images of one presentation.
         /// </summary>
-        private string GetWorkingFileName(PresentationOptions PO)
+        private string GetWorkingFileName(PresentationOptions po)
         {
-            return System.IO.Path.Combine(targetDir, PO.Name ?? "");
+            return System.IO.Path.Combine(targetDir, po.Name ?? "");
         }
 
         private  void AssignBackgroundOnly(PresentationSlab element, PresentationOptions options)
