@@ -33,7 +33,7 @@ namespace SlabLib
 			InitializeComponent ();
 		}
 
-		#region Dispose Merged functions
+		#region Dispose and button handlers
 		protected override void Dispose (bool disposing)
 		{
 			if (disposing && (components != null)) {
