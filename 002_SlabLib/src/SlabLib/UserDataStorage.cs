@@ -65,11 +65,11 @@ namespace SlabLib
             return connection.IntegratedSecurity ? PelleVio.FileHelper.GetUser(true) : connection.UserID;
         }
 
-        private ServiceContracts.UserData GetUserData(string a)
+        private ServiceContracts.UserData GetUserData(string property)
         {
             string user = GetAutoName();
-            return database.GetChangeSet().Inserts.OfType<ServiceContracts.UserData>().FirstOrDefault(d => d.UserName == user && d.Name == a)
-                ?? database.UserDatas.FirstOrDefault(d => d.UserName == user && d.Name == a);
+            return database.GetChangeSet().Inserts.OfType<ServiceContracts.UserData>().FirstOrDefault(d => d.UserName == user && d.Name == property)
+                ?? database.UserDatas.FirstOrDefault(d => d.UserName == user && d.Name == property);
         }
 
         /// <summary>
