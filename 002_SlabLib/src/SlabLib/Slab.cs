@@ -348,8 +348,7 @@ namespace SlabLib {
 		protected internal abstract bool SaveImage();
 
 		/// <summary>
-		/// Storage hook for the markup image, which the field notes say is kept apart from the DSA
-		/// file itself.
+		/// Storage hook for the markup image, which is kept apart from the DSA file itself.
 		/// </summary>
 		protected internal abstract bool SaveMarkupImage();
 
@@ -381,8 +380,8 @@ namespace SlabLib {
 		public abstract bool SaveUsableArea();
 
 		/// <summary>
-		/// Storage hook for calibration data, which the field notes say lives in its own DCD file
-		/// instead of the DSA file.
+		/// Storage hook for calibration data, which lives in its own DCD file instead of the DSA
+		/// file.
 		/// </summary>
 		protected internal abstract bool SaveCalibration();
 
@@ -404,8 +403,8 @@ namespace SlabLib {
 		protected abstract bool RestorePartialRes();
 
 		/// <summary>
-		/// Restore hook for the slabtribute list. The field notes say the units are only set
-		/// properly once slabtributes have been read.
+		/// Restore hook for the slabtribute list. The units are only set properly once
+		/// slabtributes have been read.
 		/// </summary>
 		protected abstract bool RestoreSlabtributes();
 
