@@ -27,8 +27,7 @@ namespace SlabLib.Slabtributes
         }
 
         /// <summary>
-        /// Of the attribute classes here, only the numeric one overrides CompareTo, so ordering by
-        /// value is defined for numbers.
+        /// Numbers are ordered by value; anything else as the base orders it.
         /// </summary>
         public override int CompareTo(SlabtributeData c)
         {
