@@ -59,10 +59,10 @@ namespace SlabLib
             // Custom settings
             if (slabtributeCustom != null)
             {
-                SlabtributeDef stD = (from st in sds
-                                      where st.Key == Slabtributes.Defaults.Defs.SlabtributeViewUid
-                                      select st).First();
-                stD.Value = dataViewName;
+                SlabtributeDef viewDefinition = (from definition in sds
+                                                 where definition.Key == Slabtributes.Defaults.Defs.SlabtributeViewUid
+                                                 select definition).First();
+                viewDefinition.Value = dataViewName;
             }
 
             // Set standard slabtributes
@@ -321,14 +321,14 @@ namespace SlabLib
                     logger.Log("SaveImage: saved (" + dbSlab.ImgTable + ")...");
 
                     bool assigned = false;
-                    foreach (var cnt in file.Files)
+                    foreach (var storedFile in file.Files)
                     {
-                        if (!assigned && cnt.Offset != -1)
+                        if (!assigned && storedFile.Offset != -1)
                         {
-                            ImgChecksum = cnt.ArchivedChecksum;
+                            ImgChecksum = storedFile.ArchivedChecksum;
                             assigned = true;
                         }
-                        else cnt.ResetArchiveStatus();
+                        else storedFile.ResetArchiveStatus();
                     }
 
                     if (!assigned) ImgChecksum = cancelledChecksum;
@@ -721,13 +721,13 @@ namespace SlabLib
             return true;
         }
 
-        private static void RetrieveDatabaseSlabtributes(DataRow dr, List<string> columnNames, out Dictionary<string, object> sbtes, out Guid uid)
+        private static void RetrieveDatabaseSlabtributes(DataRow dr, List<string> columnNames, out Dictionary<string, object> values, out Guid uid)
         {
-            sbtes = new Dictionary<string, object>();
+            values = new Dictionary<string, object>();
             foreach (string name in columnNames)
-                sbtes[name] = dr[name];
+                values[name] = dr[name];
 
-            uid = new Guid((string)sbtes[Slab.SlabtributeUid]);
+            uid = new Guid((string)values[Slab.SlabtributeUid]);
         }
 
         protected override bool RestoreSlabtributes()
@@ -743,11 +743,11 @@ namespace SlabLib
             if (dt == null || dt.Rows.Count == 0)
                 return false;
 
-            Dictionary<string, object> sbtes;
+            Dictionary<string, object> values;
             Guid slabUid;
-            RetrieveDatabaseSlabtributes(dt.Rows[0], columnNames, out sbtes, out slabUid);
-            foreach (var sbte in sbtes)
-                slabtributes[sbte.Key] = sbte.Value;
+            RetrieveDatabaseSlabtributes(dt.Rows[0], columnNames, out values, out slabUid);
+            foreach (var pair in values)
+                slabtributes[pair.Key] = pair.Value;
 
             RestoreCustomSlabtributes();
             slabtributeState = SlabtributeStates.Loaded;
