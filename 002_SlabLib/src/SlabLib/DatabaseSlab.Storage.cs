@@ -21,8 +21,8 @@ namespace SlabLib
 		private Dictionary<string, object> slabtributeCustom;
 		private ulong imgMarkupChecksum, calChecksum, traceChecksum, usableAreaChecksum;
 		private int imgBitDepth;
-		private readonly object filesAcccessLocker = new object();
-		private static readonly System.Xml.Serialization.XmlSerializer gpSerializer = new System.Xml.Serialization.XmlSerializer(typeof(UsableAreas));
+		private readonly object filesAccessLocker = new object();
+		private static readonly System.Xml.Serialization.XmlSerializer usableAreaSerializer = new System.Xml.Serialization.XmlSerializer(typeof(UsableAreas));
 		private DateTime resLastAccessed = DateTime.UtcNow;
 		private string savedAsSlabtribute;
 		private readonly SlabLog logger = new SlabLog();

@@ -436,7 +436,7 @@ namespace SlabLib
         {
             bool saved = true;
             checksum = 0;
-            lock (filesAcccessLocker)
+            lock (filesAccessLocker)
             {
                 string tempResource = Guid.NewGuid().ToString() + ".dat";
                 MemoryStream encoded = source.SaveToMemoryStream(ref file.settings, true,
@@ -465,7 +465,7 @@ namespace SlabLib
         private Bitmap ResourceBitmapLoad(string target, bool delete = false)
         {
             Bitmap returnImage = null;
-            lock (filesAcccessLocker)
+            lock (filesAccessLocker)
             {
                 byte[] image = GetFieldData(target);
                 MemoryStream ms = new MemoryStream(image);
@@ -510,23 +510,23 @@ namespace SlabLib
             if (trace.Count == 0)
                 return false;
 
-            lock (filesAcccessLocker)
+            lock (filesAccessLocker)
             {
                 using (var ms = new MemoryStream())
                 {
                     traceXmlSerializer.Serialize(ms, trace);
 
                     string tempResource = Guid.NewGuid().ToString() + ".dat";
-                    var fw = MemoryFileManager.ms[tempResource] = new MemoryStream(ms.GetBuffer(), 0, (int)ms.Length, false, true);
+                    var resource = MemoryFileManager.ms[tempResource] = new MemoryStream(ms.GetBuffer(), 0, (int)ms.Length, false, true);
                     traceChecksum = 0;
                     long checksumProgress = 0;
-                    for (; checksumProgress < fw.GetBuffer().Length - 8; checksumProgress += 8)
-                        traceChecksum += BitConverter.ToUInt64(fw.GetBuffer(), (int)checksumProgress);
-                    for (; checksumProgress < fw.GetBuffer().Length; checksumProgress++)
-                        traceChecksum += fw.GetBuffer()[checksumProgress];
+                    for (; checksumProgress < resource.GetBuffer().Length - 8; checksumProgress += 8)
+                        traceChecksum += BitConverter.ToUInt64(resource.GetBuffer(), (int)checksumProgress);
+                    for (; checksumProgress < resource.GetBuffer().Length; checksumProgress++)
+                        traceChecksum += resource.GetBuffer()[checksumProgress];
                     dbSlab.SetFieldData(dbSlab.TraceTable, tempResource, true);
                     MemoryFileManager.ms.Remove(tempResource);
-                    fw.Dispose();
+                    resource.Dispose();
                 }
 
             }
@@ -549,23 +549,23 @@ namespace SlabLib
             if (usableArea.Count == 0)
                 return false;
 
-            lock (filesAcccessLocker)
+            lock (filesAccessLocker)
             {
                 using (var ms = new MemoryStream())
                 {
-                    gpSerializer.Serialize(ms, usableArea);
+                    usableAreaSerializer.Serialize(ms, usableArea);
 
                     string tempResource = Guid.NewGuid().ToString() + ".dat";
-                    var fw = MemoryFileManager.ms[tempResource] = new MemoryStream(ms.GetBuffer(), 0, (int)ms.Length, false, true);
+                    var resource = MemoryFileManager.ms[tempResource] = new MemoryStream(ms.GetBuffer(), 0, (int)ms.Length, false, true);
                     usableAreaChecksum = 0;
                     long checksumProgress = 0;
-                    for (; checksumProgress < fw.GetBuffer().Length - 8; checksumProgress += 8)
-                        usableAreaChecksum += BitConverter.ToUInt64(fw.GetBuffer(), (int)checksumProgress);
-                    for (; checksumProgress < fw.GetBuffer().Length; checksumProgress++)
-                        usableAreaChecksum += fw.GetBuffer()[checksumProgress];
+                    for (; checksumProgress < resource.GetBuffer().Length - 8; checksumProgress += 8)
+                        usableAreaChecksum += BitConverter.ToUInt64(resource.GetBuffer(), (int)checksumProgress);
+                    for (; checksumProgress < resource.GetBuffer().Length; checksumProgress++)
+                        usableAreaChecksum += resource.GetBuffer()[checksumProgress];
                     dbSlab.SetFieldData(dbSlab.ModelStateTable, tempResource, true);
                     MemoryFileManager.ms.Remove(tempResource);
-                    fw.Dispose();
+                    resource.Dispose();
                 }
             }
 
@@ -761,17 +761,17 @@ namespace SlabLib
 
         protected override bool RestoreTrace()
         {
-            lock (filesAcccessLocker)
+            lock (filesAccessLocker)
             {
                 ClearTrace();
                 List<List<BasicPoint>> archive;
 
                 byte[] data = GetFieldData(dbSlab.TraceTable);
-                using (MemoryStream fr = new MemoryStream(data))
+                using (MemoryStream stream = new MemoryStream(data))
                 {
                     try
                     {
-                        archive = (List<List<BasicPoint>>)traceXmlSerializer.Deserialize(fr);
+                        archive = (List<List<BasicPoint>>)traceXmlSerializer.Deserialize(stream);
                     }
                     catch (Exception) { return false; }
                 }
@@ -795,7 +795,7 @@ namespace SlabLib
         {
             byte[] data = GetFieldData(dbSlab.ModelStateTable);
             if (data != null)
-                usableArea = (UsableAreas)gpSerializer.Deserialize(new MemoryStream(data));
+                usableArea = (UsableAreas)usableAreaSerializer.Deserialize(new MemoryStream(data));
             return true;
         }
 
