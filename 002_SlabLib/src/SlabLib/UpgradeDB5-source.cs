@@ -83,12 +83,12 @@ namespace SlabLib
         }
 
         /// <summary>
-        /// Writes the text in len at the left of (x, y); returns the width of the text.
+        /// Writes the text at the left of (x, y); returns the width of the text.
         /// </summary>
-        private int DrawDimensionY(Graphics g, Font font, int x, int y, ref string len, BasicPoint startLocation)
+        private int DrawDimensionY(Graphics g, Font font, int x, int y, ref string text, BasicPoint startLocation)
         {
-            SizeF size = g.MeasureString(len, font);
-            DrawText(g, font, len, new BasicPoint(x - size.Width - 4, y), Brushes.Yellow);
+            SizeF size = g.MeasureString(text, font);
+            DrawText(g, font, text, new BasicPoint(x - size.Width - 4, y), Brushes.Yellow);
             return (int)size.Width;
         }
 
