@@ -84,14 +84,14 @@ namespace SlabLib.Slabtributes
 			this._globalLockout = true;
 			foreach (SlabtributeQueryControl control in this._queryControls)
 				control.Reset();
-			HashSet<SlabtributeQueryControl> set = new HashSet<SlabtributeQueryControl>();
+			HashSet<SlabtributeQueryControl> alreadySet = new HashSet<SlabtributeQueryControl>();
 			foreach (SlabtributeQuery query in queries)
 			{
 				SlabtributeQueryControl control = this._queryControls.FirstOrDefault(c => c.Definition.Name == query.Name);
-				SlabtributeQuery combined = control != null && set.Contains(control) ? new SlabtributeQuery(control.Query) : null;
+				SlabtributeQuery combined = control != null && alreadySet.Contains(control) ? new SlabtributeQuery(control.Query) : null;
 				bool applied = control != null && (combined == null ? control.SetQuery(query) : combined.Combine(query) && control.SetQuery(combined));
 				if (applied)
-					set.Add(control);
+					alreadySet.Add(control);
 				else
 					badQueries.Add(query);
 			}
