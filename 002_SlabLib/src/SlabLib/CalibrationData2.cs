@@ -17,7 +17,7 @@ namespace SlabLib.Imaging.Calibration
 		{
 			Image = image;
 			float dpi = image.Bitmap.HorizontalResolution;
-			PixelSize = new MillimetersPerPixel(new Millimeter(25.4), dpi > 0 ? dpi : 1);
+			PixelSize = new MillimetersPerPixel(new Millimeter(Inch.Millimeters), dpi > 0 ? dpi : 1);
 		}
 
 		/// <summary>
@@ -50,7 +50,7 @@ namespace SlabLib.Imaging.Calibration
 		/// </summary>
 		public void WriteToMeta()
 		{
-			float dpi = (float)(25.4 / (double)PixelSize);
+			float dpi = (float)(Inch.Millimeters / (double)PixelSize);
 			Image.Bitmap.SetResolution(dpi, dpi);
 		}
 

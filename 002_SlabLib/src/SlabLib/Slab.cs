@@ -474,7 +474,7 @@ namespace SlabLib {
 		/// </summary>
 		private double UnitInMillimeters {
 			get {
-				return units == UnitsType.Imperial ? 25.4 : 1;
+				return units == UnitsType.Imperial ? Inch.Millimeters : 1;
 			}
 		}
 
