@@ -209,7 +209,7 @@ namespace SlabLib
             RemoveDataFiles();
 
             // Remove our slabtributes
-            if ((database.FENDETOSlabtributes.RemoveSlabtributeValue(dbSlab.Uid)) <= 0)
+            if (database.FENDETOSlabtributes.RemoveSlabtributeValue(dbSlab.Uid) <= 0)
                 return -1;
 
             // Remove the slab itself from the service
@@ -425,7 +425,7 @@ namespace SlabLib
             checksum = 0;
             DataTable dt = database.slabService.GetOpaqueSlabData(dbSlab.Uid, new string[] { target });
 
-            byte[] checksumContent = ((byte[])dt.Rows[0][target]);
+            byte[] checksumContent = (byte[])dt.Rows[0][target];
             checksum = GetChecksum(new MemoryStream(checksumContent));
         }
 

@@ -127,7 +127,7 @@ namespace SlabLib
 
             // Each definition becomes a data instance through its own initializer on a fresh
             // SlabData, because the insert takes SlabtributeData and not definitions.
-            foreach (SlabtributeDef defToAdd in customDefinitions) initializedTributes.Add((defToAdd.Intializer(new SlabData())));
+            foreach (SlabtributeDef defToAdd in customDefinitions) initializedTributes.Add(defToAdd.Intializer(new SlabData()));
 
             GallevanDB insertDB = new GallevanDB(connectionStringTo);
             insertDB.InsertUpdateSlabtributeDefinitions(initializedTributes);
