@@ -59,10 +59,10 @@ namespace SlabLib
             // Custom settings
             if (slabtributeCustom != null)
             {
-                SlabtributeDef stD = (from st in sds
-                                      where st.Key == Slabtributes.Defaults.Defs.SlabtributeViewUid
-                                      select st).First();
-                stD.Value = dataViewName;
+                SlabtributeDef viewDefinition = (from definition in sds
+                                                 where definition.Key == Slabtributes.Defaults.Defs.SlabtributeViewUid
+                                                 select definition).First();
+                viewDefinition.Value = dataViewName;
             }
 
             // Set standard slabtributes
@@ -209,7 +209,7 @@ namespace SlabLib
             RemoveDataFiles();
 
             // Remove our slabtributes
-            if ((database.FENDETOSlabtributes.RemoveSlabtributeValue(dbSlab.Uid)) <= 0)
+            if (database.FENDETOSlabtributes.RemoveSlabtributeValue(dbSlab.Uid) <= 0)
                 return -1;
 
             // Remove the slab itself from the service
@@ -299,7 +299,7 @@ namespace SlabLib
             database.slabService.UpdateStorageExtraData(dbSlab.Uid, dataViewName, StoragePathExtraData, dbSlab.SpcTable);
 
             // Attempt to save all elements, set storage last!
-            bool flagReturn = false;
+            bool imageSaved = false;
 
             try
             {
@@ -316,19 +316,19 @@ namespace SlabLib
                 ulong cancelledChecksum = ulong.MaxValue; // Changing the checksum value for an extra update --> first used in cancellation
                 bool saveCompleted = false;
 
-                if ((flagReturn = SaveImage()))
+                if ((imageSaved = SaveImage()))
                 {
                     logger.Log("SaveImage: saved (" + dbSlab.ImgTable + ")...");
 
                     bool assigned = false;
-                    foreach (var cnt in file.Files)
+                    foreach (var storedFile in file.Files)
                     {
-                        if (!assigned && cnt.Offset != -1)
+                        if (!assigned && storedFile.Offset != -1)
                         {
-                            ImgChecksum = cnt.ArchivedChecksum;
+                            ImgChecksum = storedFile.ArchivedChecksum;
                             assigned = true;
                         }
-                        else cnt.ResetArchiveStatus();
+                        else storedFile.ResetArchiveStatus();
                     }
 
                     if (!assigned) ImgChecksum = cancelledChecksum;
@@ -413,7 +413,7 @@ namespace SlabLib
                 if (iProgressHandler != null) iProgressHandler.StepProgress = 100;
                 database.slabService.SetStorage(dbSlab.Uid, dataViewName, StoragePathExtraData);
             }
-            return flagReturn;
+            return imageSaved;
         }
 
         /// <summary>
@@ -425,7 +425,7 @@ namespace SlabLib
             checksum = 0;
             DataTable dt = database.slabService.GetOpaqueSlabData(dbSlab.Uid, new string[] { target });
 
-            byte[] checksumContent = ((byte[])dt.Rows[0][target]);
+            byte[] checksumContent = (byte[])dt.Rows[0][target];
             checksum = GetChecksum(new MemoryStream(checksumContent));
         }
 
@@ -434,14 +434,14 @@ namespace SlabLib
         /// </summary>
         protected bool SaveImageJpgPng(string target, EditableBitmap source, out ulong checksum)
         {
-            bool flagReturn = true;
+            bool saved = true;
             checksum = 0;
-            lock (filesAcccessLocker)
+            lock (filesAccessLocker)
             {
                 string tempResource = Guid.NewGuid().ToString() + ".dat";
-                MemoryStream tesBitmap = source.SaveToMemoryStream(ref file.settings, true,
+                MemoryStream encoded = source.SaveToMemoryStream(ref file.settings, true,
                     new MemoryStream(new byte[58240840], true) { Capacity = 58240840 });
-                using (var bitmapRawData = MemoryFileManager.ms[tempResource] = new MemoryStream(tesBitmap.GetBuffer(), 0, (int)tesBitmap.Length, false, true))
+                using (var bitmapRawData = MemoryFileManager.ms[tempResource] = new MemoryStream(encoded.GetBuffer(), 0, (int)encoded.Length, false, true))
                 {
                     bitmapRawData.Position = 0;
                     int checksumProgress = 0;
@@ -455,17 +455,17 @@ namespace SlabLib
 
                     dbSlab.SetFieldData(target, tempResource, true);
                     source.SetImageType(db: true);
-                    flagReturn = true;
+                    saved = true;
                 }
                 MemoryFileManager.ms.Remove(tempResource);
             }
-            return flagReturn;
+            return saved;
         }
 
         private Bitmap ResourceBitmapLoad(string target, bool delete = false)
         {
             Bitmap returnImage = null;
-            lock (filesAcccessLocker)
+            lock (filesAccessLocker)
             {
                 byte[] image = GetFieldData(target);
                 MemoryStream ms = new MemoryStream(image);
@@ -480,10 +480,10 @@ namespace SlabLib
             if (trimmedBitmap == null)
                 return false;
 
-            bool flagReturn = SaveImageJpgPng(dbSlab.ImgTable, trimmedBitmap, out imageChecksum);
+            bool saved = SaveImageJpgPng(dbSlab.ImgTable, trimmedBitmap, out imageChecksum);
             imgBitDepth = trimmedBitmap.BitDepth;
             trimmedBitmap.SetImageType(db: true);
-            return flagReturn;
+            return saved;
         }
 
         protected internal override bool SaveMarkupImage()
@@ -491,9 +491,9 @@ namespace SlabLib
             if (markupBitmap == null)
                 return false;
 
-            bool flagReturn = SaveImageJpgPng(dbSlab.ImgAuxMarkupTable, markupBitmap, out imgMarkupChecksum);
+            bool saved = SaveImageJpgPng(dbSlab.ImgAuxMarkupTable, markupBitmap, out imgMarkupChecksum);
             markupBitmap.SetImageType(db: true);
-            return flagReturn;
+            return saved;
         }
 
         protected internal override bool SavePartialRes()
@@ -510,23 +510,23 @@ namespace SlabLib
             if (trace.Count == 0)
                 return false;
 
-            lock (filesAcccessLocker)
+            lock (filesAccessLocker)
             {
                 using (var ms = new MemoryStream())
                 {
                     traceXmlSerializer.Serialize(ms, trace);
 
                     string tempResource = Guid.NewGuid().ToString() + ".dat";
-                    var fw = MemoryFileManager.ms[tempResource] = new MemoryStream(ms.GetBuffer(), 0, (int)ms.Length, false, true);
+                    var resource = MemoryFileManager.ms[tempResource] = new MemoryStream(ms.GetBuffer(), 0, (int)ms.Length, false, true);
                     traceChecksum = 0;
                     long checksumProgress = 0;
-                    for (; checksumProgress < fw.GetBuffer().Length - 8; checksumProgress += 8)
-                        traceChecksum += BitConverter.ToUInt64(fw.GetBuffer(), (int)checksumProgress);
-                    for (; checksumProgress < fw.GetBuffer().Length; checksumProgress++)
-                        traceChecksum += fw.GetBuffer()[checksumProgress];
+                    for (; checksumProgress < resource.GetBuffer().Length - 8; checksumProgress += 8)
+                        traceChecksum += BitConverter.ToUInt64(resource.GetBuffer(), (int)checksumProgress);
+                    for (; checksumProgress < resource.GetBuffer().Length; checksumProgress++)
+                        traceChecksum += resource.GetBuffer()[checksumProgress];
                     dbSlab.SetFieldData(dbSlab.TraceTable, tempResource, true);
                     MemoryFileManager.ms.Remove(tempResource);
-                    fw.Dispose();
+                    resource.Dispose();
                 }
 
             }
@@ -549,23 +549,23 @@ namespace SlabLib
             if (usableArea.Count == 0)
                 return false;
 
-            lock (filesAcccessLocker)
+            lock (filesAccessLocker)
             {
                 using (var ms = new MemoryStream())
                 {
-                    gpSerializer.Serialize(ms, usableArea);
+                    usableAreaSerializer.Serialize(ms, usableArea);
 
                     string tempResource = Guid.NewGuid().ToString() + ".dat";
-                    var fw = MemoryFileManager.ms[tempResource] = new MemoryStream(ms.GetBuffer(), 0, (int)ms.Length, false, true);
+                    var resource = MemoryFileManager.ms[tempResource] = new MemoryStream(ms.GetBuffer(), 0, (int)ms.Length, false, true);
                     usableAreaChecksum = 0;
                     long checksumProgress = 0;
-                    for (; checksumProgress < fw.GetBuffer().Length - 8; checksumProgress += 8)
-                        usableAreaChecksum += BitConverter.ToUInt64(fw.GetBuffer(), (int)checksumProgress);
-                    for (; checksumProgress < fw.GetBuffer().Length; checksumProgress++)
-                        usableAreaChecksum += fw.GetBuffer()[checksumProgress];
+                    for (; checksumProgress < resource.GetBuffer().Length - 8; checksumProgress += 8)
+                        usableAreaChecksum += BitConverter.ToUInt64(resource.GetBuffer(), (int)checksumProgress);
+                    for (; checksumProgress < resource.GetBuffer().Length; checksumProgress++)
+                        usableAreaChecksum += resource.GetBuffer()[checksumProgress];
                     dbSlab.SetFieldData(dbSlab.ModelStateTable, tempResource, true);
                     MemoryFileManager.ms.Remove(tempResource);
-                    fw.Dispose();
+                    resource.Dispose();
                 }
             }
 
@@ -721,13 +721,13 @@ namespace SlabLib
             return true;
         }
 
-        private static void RetrieveDatabaseSlabtributes(DataRow dr, List<string> columnNames, out Dictionary<string, object> sbtes, out Guid uid)
+        private static void RetrieveDatabaseSlabtributes(DataRow dr, List<string> columnNames, out Dictionary<string, object> values, out Guid uid)
         {
-            sbtes = new Dictionary<string, object>();
+            values = new Dictionary<string, object>();
             foreach (string name in columnNames)
-                sbtes[name] = dr[name];
+                values[name] = dr[name];
 
-            uid = new Guid((string)sbtes[Slab.SlabtributeUid]);
+            uid = new Guid((string)values[Slab.SlabtributeUid]);
         }
 
         protected override bool RestoreSlabtributes()
@@ -743,11 +743,11 @@ namespace SlabLib
             if (dt == null || dt.Rows.Count == 0)
                 return false;
 
-            Dictionary<string, object> sbtes;
+            Dictionary<string, object> values;
             Guid slabUid;
-            RetrieveDatabaseSlabtributes(dt.Rows[0], columnNames, out sbtes, out slabUid);
-            foreach (var sbte in sbtes)
-                slabtributes[sbte.Key] = sbte.Value;
+            RetrieveDatabaseSlabtributes(dt.Rows[0], columnNames, out values, out slabUid);
+            foreach (var pair in values)
+                slabtributes[pair.Key] = pair.Value;
 
             RestoreCustomSlabtributes();
             slabtributeState = SlabtributeStates.Loaded;
@@ -761,17 +761,17 @@ namespace SlabLib
 
         protected override bool RestoreTrace()
         {
-            lock (filesAcccessLocker)
+            lock (filesAccessLocker)
             {
                 ClearTrace();
                 List<List<BasicPoint>> archive;
 
                 byte[] data = GetFieldData(dbSlab.TraceTable);
-                using (MemoryStream fr = new MemoryStream(data))
+                using (MemoryStream stream = new MemoryStream(data))
                 {
                     try
                     {
-                        archive = (List<List<BasicPoint>>)traceXmlSerializer.Deserialize(fr);
+                        archive = (List<List<BasicPoint>>)traceXmlSerializer.Deserialize(stream);
                     }
                     catch (Exception) { return false; }
                 }
@@ -795,7 +795,7 @@ namespace SlabLib
         {
             byte[] data = GetFieldData(dbSlab.ModelStateTable);
             if (data != null)
-                usableArea = (UsableAreas)gpSerializer.Deserialize(new MemoryStream(data));
+                usableArea = (UsableAreas)usableAreaSerializer.Deserialize(new MemoryStream(data));
             return true;
         }
 
