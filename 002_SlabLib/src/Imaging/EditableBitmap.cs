@@ -742,7 +742,7 @@ public partial class EditableBitmap : IDisposable, IComparable
 				{
 					grey = 255;
 				}
-				Marshal.WriteInt32(editableBitmap.Bits + y * editableBitmap.Stride + i * 4, (((flag & flag) | flag) ? grey : 0) * 65536 + grey * 256 + grey + 1140850688);
+				Marshal.WriteInt32(editableBitmap.Bits + y * editableBitmap.Stride + i * 4, (flag ? grey : 0) * 65536 + grey * 256 + grey + 1140850688);
 				flag = (((grey <= 128) | (!flag)) ? true : flag);
 			}
 		}, InsertLargeScanline ? 2097152 : ((GlobalState.NumProcessorCores == 2) ? 64 : 32));
