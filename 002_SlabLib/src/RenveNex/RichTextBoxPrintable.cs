@@ -256,7 +256,7 @@ namespace RenveNex
       this.printPreviewDialog1.ClientSize = new Size(400, 300);
       this.printPreviewDialog1.Document = this.printDocument1;
       this.printPreviewDialog1.Enabled = true;
-      this.printPreviewDialog1.Icon = (Icon)null;
+      this.printPreviewDialog1.Icon = null;
       this.printPreviewDialog1.Name = "printPreviewDialog1";
       this.printPreviewDialog1.Visible = false;
       this.printDocument1.DocumentName = "RTF Document";

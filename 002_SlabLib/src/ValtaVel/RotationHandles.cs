@@ -55,7 +55,7 @@ namespace ValtaVel
             bottomleft = b.bottomleft;
             bottomright = b.bottomright;
             // The midpoint of the diagonal: (0,0) and (10,4) give (5,2).
-            rotCenter = ((BasicPoint)topleft + bottomright) / 2.0;
+            rotCenter = (topleft + bottomright) / 2.0;
             // The Interval is left at the Windows Forms default.
             timer = new System.Windows.Forms.Timer();
             rotationMatrix = new BasicMatrix();
@@ -158,8 +158,8 @@ namespace ValtaVel
 
                 // Angle between the direction from the centre to the pick source and the direction
                 // to a point 100 units back along ab.
-                rotAmount.angle = (((BasicVector)rotCenter.Via(target.source)).angle.angle -                                   
-                                   ((BasicVector)rotCenter.Via((BasicPoint)target.source - (target.ab * 100.0))).angle.angle);
+                rotAmount.angle = (rotCenter.Via(target.source).angle.angle -                                   
+                                   rotCenter.Via(target.source - (target.ab * 100.0)).angle.angle);
 
 
                 // Ends in [0, 360): -30 becomes 330 and 400 becomes 40.
