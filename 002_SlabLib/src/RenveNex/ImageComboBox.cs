@@ -63,15 +63,15 @@ namespace RenveNex
             // A new 10 by 15 bitmap; only rows 7 to 12 are painted, so the rest stays as created.
             Bitmap headerImage = new Bitmap(10, 15);
             Color sampleColor = new Color();
-            Color previousColor = new Color();
+            Color existingColor = new Color();
             int alpha;
             int red;
             int green;
             int blue;
-            int previousAlpha;
-            int previousRed;
-            int previousGreen;
-            int previousBlue;
+            int existingAlpha;
+            int existingRed;
+            int existingGreen;
+            int existingBlue;
             // Six rows, each one step darker than the last: at row 10 the shade is 3, so each
             // channel of the sample colour is lowered by 3.
             for (y = 7; y < 13; y++)// colors
@@ -89,11 +89,11 @@ namespace RenveNex
                 blue = System.Math.Max(0, sampleColor.B - shade);
                 alpha = sampleColor.A;
 
-                previousColor = headerImage.GetPixel(0, y);
-                previousRed = previousColor.R;
-                previousGreen = previousColor.G;
-                previousBlue = previousColor.B;
-                previousAlpha = previousColor.A;
+                existingColor = headerImage.GetPixel(0, y);
+                existingRed = existingColor.R;
+                existingGreen = existingColor.G;
+                existingBlue = existingColor.B;
+                existingAlpha = existingColor.A;
 
                 // Columns 0 to 8 are filled, so column 9 is left unpainted.
                 for (i = 0; i < 9; i++)

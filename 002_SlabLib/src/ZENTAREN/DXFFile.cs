@@ -252,7 +252,7 @@ namespace ZENTAREN
         }
         void WriteEntityCollection(DxfEntityCollection collection)
         {
-            bool flattenOnWrite = FlattenOnWrite; 
+            bool savedFlattenOnWrite = FlattenOnWrite; 
             for (int i = 0; i < collection.Count; i++)
             {
                 DxfEntity entity = collection[i];
@@ -280,7 +280,7 @@ namespace ZENTAREN
                     }
                 }
             }
-            FlattenOnWrite = flattenOnWrite;
+            FlattenOnWrite = savedFlattenOnWrite;
         }
 
         #endregion
